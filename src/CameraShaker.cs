@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// 镜头震动
+/// </summary>
+public class CameraShaker : MonoBehaviour
+{
+
+    private static CameraShaker instan;
+    public static CameraShaker Instantiate {
+        get {
+            if (instan == null) {
+                // Used when no Awake has set instan yet; the object must sit at this path in the
+                // scene.
+                instan = GameObject.Find("UI Root (2D)/CamParent").GetComponent<CameraShaker>();
+            }
+            return instan;
+        }
+    }
+	public void Awake(){
+		// The most recently woken shaker replaces any earlier one.
+		instan = this;
+	}
+
+    void Start()
+    {
+		
+    }
+
+    /// <summary>
+    /// 镜头震动
+    /// </summary>
+    public void Shaker(float value)
+    {
+        // Shakes on x and y only for 0.3 s; value 0.5 gives up to 0.5 units on each.
+        iTween.ShakePosition(gameObject, new Vector3(1f, 1f, 0f) * value, 0.3f);
+    }
+}

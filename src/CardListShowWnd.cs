@@ -1,0 +1,70 @@
+using UnityEngine;
+using System.Collections.Generic;
+public class CardListShowWnd : Window<CardListShowWnd>
+{
+    public UIGrid grid;
+    public delegate void OnCloseDelegate();
+    private OnCloseDelegate mOnCloseDelegate;
+
+    public void Open(List<SmartInt> cards, OnCloseDelegate nCloseDelegate)
+    {
+        mOnCloseDelegate = nCloseDelegate;
+        // The loading window stays up until the last card has been added.
+        Window<DataLoadingWnd>.instance.Show();
+        LoadCards(cards, 0);
+    }
+
+    /// <summary>
+    /// Adds one card per call and moves to the next index. Past the end, it lays out the grid,
+    /// opens the window and hides the loading window.
+    /// </summary>
+    void LoadCards(List<SmartInt> cards, int index)
+    {
+        if (index >= cards.Count)
+        {
+            grid.repositionNow = true;
+            UIHelper.TweenPlay(this.gameObject, AnimationOrTween.Direction.Reverse);
+            Window<DataLoadingWnd>.instance.Hide();
+            return;
+        }
+        int cardid = cards[index];
+        CardData carddata = CardDataManager.Instance.GetNewItem(cardid);
+        if (carddata != null)
+        {
+            AddCard(carddata);
+            LoadCards(cards, ++index);
+        }
+    }
+
+    void AddCard(CardData carddata)
+    {
+        CTCard go = Card.Create<CTCard>(carddata);
+        go.transform.parent = grid.transform;
+        // Each card object is named by its card ID.
+        go.name = carddata.ID.ToString();
+        go.transform.localScale = Vector3.one;
+        go.transform.localPosition = Vector3.zero;
+    }
+
+    void Close()
+    {
+
+        foreach (Transform item in grid.transform)
+        {
+            Destroy(item.gameObject);
+        }
+        UIHelper.TweenPlay(this.gameObject, AnimationOrTween.Direction.Forward);
+        // The callback is cleared after it runs, so it fires at most once per Open.
+        if (mOnCloseDelegate != null)
+        {
+            mOnCloseDelegate();
+            mOnCloseDelegate = null;
+        }
+    }
+
+    void OnClick()
+    {
+        Close();
+    }
+
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Caches the two marker points in grid-local space at start.
+/// </summary>
+public class DragPanelEffectEx : MonoBehaviour {
+	
+	public Transform oneT;
+	
+	public Transform twoT;
+	
+	private Vector3 oneVector3;
+	
+	private Vector3 twoVector3;
+	
+	public UIDraggablePanel drag;
+	
+	public UIGrid grid;
+	
+	// Use this for initialization
+	void Start () {
+		oneVector3 = grid.transform.InverseTransformPoint(oneT.position);
+		// Converted from localPosition, not world position, unlike oneT just above.
+		twoVector3 = grid.transform.InverseTransformPoint(twoT.localPosition);
+		Debug.Log("oneVector3 : "+oneVector3 +"  twoVector3 : "+twoVector3);
+	}
+	
+	public void XChange(float s)
+	{
+		
+	}
+}

@@ -1,0 +1,223 @@
+using UnityEngine;
+
+public class Global
+{
+    public static string PassWord = "CHANGE_ME";    
+    public static bool loginSuccess;
+	public static string NickName = string.Empty;
+	public static string SceneName;    
+    public static string ToJumpByOnClickName;    
+    public static BonjourType bonjourName {
+        get {
+            return (Window<MainMonoBehavior>.instance != null) ? Window<MainMonoBehavior>.instance.bonjourName : BonjourType.Normail;
+        }
+    }
+    public static string GetBonjourName()
+    {        
+        return "Tencent";
+    }
+	public static void Initialize()
+	{
+        SoundManager.Singleton.Init();
+	}    
+    public static void InitTable()
+    {
+        CardDataManager.Instance.InitCardDataManager();
+        MapDataManager.Instance.InitMapDataManager();
+        LevelDataManager.Instance.InitLevelDataManager();        
+        LevelSayDataManager.Instance.InitLevelSayDataManager();
+        SayDataManager.Instance.InitSayDataManager();
+        QianDaoDataManager.Instance.InitQianDaoDataManager();
+        CTDataManager.Instance.InitCTDataManager();       
+        ParticleDataManager.Instance.InitParticleDataManager();
+        GameOptionDataManager.Instance.InitGameOptionDataManager();
+        ForbiddenWordManager.Instance.InitForbiddenWordManager();
+        RandomNameManager.Instance.InitRandomNameManager();
+        RechargeDataManager.Instance.InitRechargeDataManager();
+    }
+
+    public static void ClearInfo()
+    {
+        SayWnd.mSayInfo = null;
+		Singleton<CombatManager>.instance.levelData = null;
+        Singleton<CombatManager>.instance.levelInfo = null;
+        Singleton<UserInfoManager>.instance.Guide_Index = 0;
+        Singleton<CTManager>.instance.ctGameInfo = null;
+    }
+    public static void Close()
+    {
+        SDKPlugins.ExitSDK();        
+    }
+	public static bool OnLevelLoad( string name )
+	{
+        if (!string.IsNullOrEmpty(name))
+        {            
+            // Rest clears SceneName first, so the new name has to be assigned after it or it would
+            // be wiped.
+            Rest();
+			SceneName = name;
+            if (Window<LoadingWnd>.instance != null)
+            {
+                Window<LoadingWnd>.instance.Hide();
+            }
+			return true;
+		}
+		return false;
+	}
+    public static void OnLoadMainMonoBehavior()
+    {
+        OnLevelLoad("MainMonoBehavior");
+    }
+    public static void SwitchAccount()
+    {
+        Singleton<UserInfoManager>.instance.Guide_Index = 0;
+        Singleton<UserInfoManager>.instance.combatTrigger = CombatTrigger.None;
+        Singleton<UserInfoManager>.instance.loginData = null;
+        Singleton<UserInfoManager>.instance.userInfo = null;
+        loginSuccess = false;
+        // The login scene loads only when no login window is open, so switching account from the
+        // login screen just resets the user state.
+        if (Window<LoginWnd>.instance == null)
+        {
+            OnLoadLogin();            
+        }
+    }
+
+    public static void OnLoadLogin()
+    {
+        Singleton<UserInfoManager>.instance.Guide_Index = 0;
+        OnLevelLoad("Login");
+    }
+    public static void OnLoadMainUI()
+    {
+        OnLevelLoad( "Main" );
+    }
+    public static void OnLoadCombat()
+    {
+        OnLevelLoad( "Combat" );
+    }
+    public static void OnLoadMelee()
+    {
+        OnLevelLoad( "Melee" );
+    }
+    public static void OnLoadMainUI(string clickname)
+    {
+        OnLoadMainUI();
+        // Set after the load request; OnLevelLoad only records the scene name, so the value is
+        // still in place when the main scene is entered.
+        ToJumpByOnClickName = clickname;
+    }
+    public static bool OnLevelReplay()
+    {
+        return OnLevelLoad( Application.loadedLevelName );
+    }
+	public static void OnLoadingLeave()
+	{
+        Resources.UnloadUnusedAssets();
+		Time.timeScale = 1f;
+		if ( !string.IsNullOrEmpty(SceneName) )
+		{
+			// SceneName is cleared once the load is issued, so a second call does nothing until
+			// OnLevelLoad sets a new name.
+			Application.LoadLevel( SceneName );
+			SceneName = null;
+		}
+    }
+    
+    public static void Rest()
+    {
+        SceneName = null;
+        Time.timeScale = 1f;        
+        // Assumes the MainMonoBehavior window exists; Rest has no null check here, unlike the
+        // bonjourName getter.
+        Window<MainMonoBehavior>.instance.Reset();
+    }
+
+    #region  区间获取随机值
+    /// <summary>
+    /// 将cs泛型列表随机排序，返回一个新的泛型列表
+    /// </summary>
+    /// <typeparam name="T"></typeparam>
+    /// <param name="ListT"></param>
+    /// <returns></returns>
+    public static System.Collections.Generic.List<T> RandomSortList<T>(System.Collections.Generic.List<T> ListT)
+    {
+        System.Random random = new System.Random();
+        System.Collections.Generic.List<T> newList = new System.Collections.Generic.List<T>();
+        foreach (T item in ListT)
+        {
+            // Inserting each item at a random index among the Count+1 gaps of the list built so
+            // far yields a shuffled copy; the input list is left unchanged.
+            newList.Insert(random.Next(newList.Count + 1), item);
+        }
+        return newList;
+    }
+    /// <summary>
+    /// 随机取出list中的count个数
+    /// </summary>
+    /// <typeparam name="T"></typeparam>
+    /// <param name="ListT"></param>
+    /// <param name="count"></param>
+    /// <returns></returns>
+    public static System.Collections.Generic.List<T> RandomSortList<T>(System.Collections.Generic.List<T> ListT, int count)
+    {
+        // GetRange throws if count is negative or larger than the list, so count must be between 0
+        // and ListT.Count.
+        return RandomSortList<T>(ListT).GetRange(0, count);
+    }
+    #endregion
+
+    #region 调试
+    static UILabel ms_debug;                                
+    public static void SetDebug(UILabel text)
+    {
+        ms_debug = text;
+    }
+    public static void DebugText( string text )
+    {
+        // SetDebug must be called first; until then ms_debug is unassigned.
+        ms_debug.text = text;
+    }
+    #endregion
+
+
+    #region 数字千，百转换
+    public static string NumEx(SmartInt num)
+    {
+        string data = num.ToString();
+        int flag = 3;
+        // Only values under three characters return early; a three-digit value still passes
+        // through the loops and comes back unchanged, because a comma goes in only once i reaches
+        // 3.
+        if (data.Length < flag)
+        {
+            return data;
+        }
+        string strTemp = string.Empty, data1 = string.Empty, data2 = string.Empty;
+
+        // Reverses the digits so commas can be placed every three characters from the least
+        // significant end, then reversed back. Example: 1234567 becomes "7654321", then
+        // "765,432,1", then "1,234,567".
+        for (int i = data.Length - 1; i >= 0; i--)
+        {
+            strTemp += data[i];
+        }
+
+        for (int i = 0; i < strTemp.Length; i++)
+        {
+            if (i >= flag)
+            {
+                data1 += ",";
+                flag += 3;
+            }
+            data1 += strTemp[i];
+        }
+
+        for (int i = data1.Length - 1; i >= 0; i--)
+        {
+            data2 += data1[i];
+        }
+        return data2;
+    }
+    #endregion
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// Plain copy of the particle row.
+/// </summary>
+public class ParticleData
+{
+    public SmartInt ID { get; set; }
+    public string Name { get; set; }
+
+    public void Deserialize(ParticleDataTable sdt)
+    {
+        ID = sdt.ID;
+        Name = sdt.Name;
+    }
+}

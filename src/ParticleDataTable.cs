@@ -1,0 +1,8 @@
+/// <summary>
+/// Raw particle row read from CSV.
+/// </summary>
+public class ParticleDataTable
+{
+    public SmartInt ID;
+    public string Name;
+}
