@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using MiniJSON;
 using System.Collections;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameMessage;
 
 /// <summary>
 /// Card list of the deck-building screen: filters and sorts the player's cards, shows one card's

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using xxlibrary;
-using Network.packet;
 
 /// <summary>
 /// Modal card picker used in three modes: summon (count shown in the needOblation label), select

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using xxlibrary;
 
 public class CardShow : Card {
 	public Transform grid;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using xxlibrary;
 
 /// <summary>
 /// Face-down trap: the base face is built first, then its art and frame are hidden and the card

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using xxlibrary;
 
 public class Cemetery : MonoBehaviour {
 	private List<Card> mCards = new List<Card>();

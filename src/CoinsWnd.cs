@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using xxlibrary;
-using Network.packet;
-using Network;
 
 public class CoinsWnd : Window<CoinsWnd> {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using xxlibrary;
 
 public class CombatFXManager : Window<CombatFXManager> {
 	public GameObject chuPai_1;

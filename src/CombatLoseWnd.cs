@@ -1,5 +1,4 @@
 using UnityEngine;
-using xxlibrary;
 
 public class CombatLoseWnd : Window<CombatLoseWnd> {
 

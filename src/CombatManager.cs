@@ -66,7 +66,7 @@ public class CombatManager : Singleton<CombatManager>
 	{
 		// Rebuilds state from the cached JSON, so Reset can replay a fight from its initial data
 		// without a new Init.
-		mCruuent = JsonMapper.ToObject<CombatInitDto> (mCachaInitDto, false);
+		mCruuent = JsonMapper.ToObject<CombatInitDto> (mCachaInitDto);
 		// In PVP the JSON may name either side as attacker; the sides are swapped so AttackerDto
 		// is always the local player, and Self records whether the local player really attacked.
 		if(mCombatType == CombatType.PVP)

@@ -34,6 +34,9 @@ public enum CombatType
     NORMAL,
     PVP,
     Play,
+
+    // The name CombatWnd uses for a normal (server-checked) fight.
+    VERSACOMBAT = NORMAL,
 }
 
 public enum ECompareType
@@ -144,6 +147,15 @@ public enum PropsType
     ExpAp,
     ExpAdd,
     HunShi = 500,
+
+    // Reward kinds, as RewardMail.I and PropsReward.I carry them.
+    Exp = 1,
+    Gold = 2,
+    Masonry = 3,
+    Strength = 4,
+    Magic = 5,
+    Card = 6,
+    Score = 7,
 }
 
 public enum UIOption
@@ -316,7 +328,7 @@ public enum PveDifficulty
 }
 
 /// <summary>
-/// Enemy targets use 1 to 7, ours add 10 (11 to 17), both sides use 21 to 25, and Self is 31.
+/// Enemy targets use 1 to 9, ours add 10 (11 to 19), both sides use 21 to 25, and Self is 31.
 /// </summary>
 public enum Target
 {
@@ -347,6 +359,37 @@ public enum Target
 	DoubleTrap,
 	
     Self = 31,
+
+    // Names the combat code uses for the values above. The *Self codes and DetailSelf are the
+    // local side's (our) codes; OurPlayer is the player's life; the *In codes give both sides'
+    // cards in two lists; ThisCard is the card using the effect.
+    GroupSelf = 11,
+    HandCardSelf = 12,
+    CombatCardSelf = 13,
+    TrapArea = 17,
+    DetailSelf = 11,
+    EnemyGroup = 1,
+    OurGroup = 11,
+    OurPlayer = 15,
+    DoubleGroupIn = 21,
+    DoubleHandIn = 22,
+    DoubleCombatIn = 23,
+    ThisCard = 31,
+
+    // The attacking (our) and attacked (enemy) card of the current fight, 10 apart like the areas.
+    LookEnemyCard = 8,
+    LookOurCard = 18,
+
+    // Every card of the enemy's side (DoubleGroup) or ours (DoubleOur): deck, hand, field and
+    // cemetery.
+    DoubleGroup = 9,
+    DoubleOur = 19,
+
+    // Filter codes in a card's effect list, as in its trap conditions: 21 star, 22 type. With the
+    // type filter, All keeps every monster (types up to 11).
+    SelfStar = 21,
+    SelfType = 22,
+    All = 11,
 }
 
 public enum CardCommand
@@ -395,6 +438,12 @@ public enum ActionID
 	
     CannalBufferByCard =45,
     CannalBufferByPlayer=46,
+
+    // Player buffer IDs are the codes of the actions that set them.
+    SafeBuffer = XiaoGuoFanZhuan,
+    ReverseBuffer = ShangHaiFanTan,
+    BecomeBuffer = ShangHaiGongXiang,
+    CantUseBuffer = WuFaShiYong,
 	
     ParticleShow = 997,
     DrawCards = 998,
@@ -404,8 +453,11 @@ public enum ActionID
 /// <summary>
 /// Kinds 1 to 5 differ from card categories 11, 21, 31 and 41, which step by ten.
 /// </summary>
-public enum CardType
+public static class CardType
 {
+    // Plain int constants: the card table's Type is an int and the views compare it with these
+    // directly (Type <= CardType.MONSTER_XUANXIANG).
+    public const int
     King = 1,
     Savage = 2,
     Machinery = 3,
@@ -418,6 +470,28 @@ public enum CardType
     TrapCard = 31,
 
     NengliangCard = 41,
+
+    // The views' names for the category bounds: a Type up to 11 is a monster, up to 21 magic,
+    // anything higher a trap.
+    MonsterEarthTAG11 = 11,
+    Type_SpecialCard = 11,
+    MONSTER_XUANXIANG = 11,
+    SpriteY = 11,
+    MagicTAG21 = 21,
+    Type_MagicCard = 21,
+    MAGIC_XUANXIANG = 21,
+    Juxianshu = 21,
+
+    // Card selector filters: Spell keeps every monster (Type up to 11), Building the magic cards,
+    // Trap the traps; the five races are the monster Types 1 to 5 in the selector's order.
+    Spell = 11,
+    Building = 21,
+    Trap = 31,
+    Barbarian = 1,
+    Archer = 2,
+    Giant = 3,
+    Magician = 4,
+    Mountaineer = 5;
 }
 public enum GameLink
 {

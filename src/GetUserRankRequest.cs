@@ -1,4 +1,3 @@
-using ZsCommon;
 using System.Collections.Generic;
 /// <summary>
 /// Request with no parameters for the player's rank.

@@ -2,6 +2,77 @@ using UnityEngine;
 
 public class Global
 {
+    #region 战斗
+    /// <summary>
+    /// Card categories as CardData.Type holds them: a Type up to CardMonsterType is a monster.
+    /// </summary>
+    public const int CardMonsterType = CardType.MonsterCard;
+    public const int CardMagicType = CardType.MagicCard;
+    public const int CardTrapType = CardType.TrapCard;
+
+    /// <summary>
+    /// Action codes, the first value of an ActionRunDto and of a card's effect lists.
+    /// </summary>
+    public const int Action_RoundOver = (int)ActionID.RoundOver;
+    public const int Action_ChangeLife = (int)ActionID.ChangeLife;
+    public const int Action_ChangeAtk = (int)ActionID.ChangeAtk;
+    public const int Action_ChangeDef = (int)ActionID.ChangeDef;
+    public const int Action_IntoCemetery = (int)ActionID.IntoCemetery;
+    public const int Action_RemovalCard = (int)ActionID.RemovalCard;
+    public const int Action_Summom = (int)ActionID.Summom;
+    public const int Action_AddHand = (int)ActionID.AddHand;
+    public const int Action_CardAttack = (int)ActionID.CardAttack;
+    public const int Action_UseMagic = (int)ActionID.UseMagic;
+    public const int Action_UseTrap = (int)ActionID.UseTrap;
+    public const int Action_ChangeOurs = (int)ActionID.CardExchange;
+    public const int Action_ChangeCardState = (int)ActionID.ChangeCardState;
+    public const int Action_IntoTrap = (int)ActionID.IntoTrap;
+    public const int Action_JinGu = (int)ActionID.JinGu;
+    public const int Action_XiaoGuoFanZhuan = (int)ActionID.XiaoGuoFanZhuan;
+    public const int Action_ShangHaiFanTan = (int)ActionID.ShangHaiFanTan;
+    public const int Action_ShangHaiGongXiang = (int)ActionID.ShangHaiGongXiang;
+    public const int Action_HunLuan = (int)ActionID.HunLuan;
+    public const int Action_GongFangZhuanHuan = (int)ActionID.GongFangZhuanHuan;
+    public const int Action_TouZhenYingBi = (int)ActionID.TouZhenYingBi;
+    public const int Action_TouZhenShaiZi = (int)ActionID.TouZhenShaiZi;
+    public const int Action_LookSelf = (int)ActionID.ChaKan;
+    public const int Action_XiQuShengMing = (int)ActionID.XiQuShengMing;
+    public const int Action_WuFaShiYong = (int)ActionID.WuFaShiYong;
+    // A trap whose result is Cannal makes the action that set it off be skipped.
+    public const int Action_Cannal = (int)ActionID.TiaoGuoHuiHe;
+    public const int Action_CannalBufferByCard = (int)ActionID.CannalBufferByCard;
+    public const int Action_CannalBufferByPlayer = (int)ActionID.CannalBufferByPlayer;
+    public const int Action_DrawCards = (int)ActionID.DrawCards;
+
+    /// <summary>
+    /// Side of an action, the player's life codes: the enemy player or our player.
+    /// </summary>
+    public const int Action_Enemy = (int)Target.EnemyLife;
+    public const int Action_Our = (int)Target.OurLife;
+
+    /// <summary>
+    /// Target codes from SelfPlayer up are our side's; an enemy code plus SelfPlayerOffset is the
+    /// same area on our side.
+    /// </summary>
+    public const int SelfPlayer = (int)Target.OurCardGroup;
+    public const int SelfPlayerOffset = (int)Target.OurCardGroup - (int)Target.EnemyCardGroup;
+
+    /// <summary>
+    /// How an effect picks its cards (value 6 of its list): all of them, the first ones, random
+    /// ones, or ones the player chooses.
+    /// </summary>
+    public const int TargetType_OneVersus = 1;
+    public const int TargetType_Head = 2;
+    public const int TargetType_Rand = 3;
+    public const int TargetType_Type = 4;
+
+    /// <summary>
+    /// Clips of the combat tips animation.
+    /// </summary>
+    public const string CombatTipsAnimationClipName_Kaizhan = "Kaizhan";
+    public const string CombatTipsAnimationClipName_Drawcard = "Drawcard";
+    #endregion
+
     public static string PassWord = "CHANGE_ME";    
     public static bool loginSuccess;
 	public static string NickName = string.Empty;

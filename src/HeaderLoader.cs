@@ -93,7 +93,7 @@ public class HeaderLoader : Window<HeaderLoader>
 
         // Each listed file gets its own Loader, registered in LoaderManager under the file name
         // and tracked here for progress.
-        FileUpdateData data = LitJson.JsonMapper.ToObject<FileUpdateData>(www.text, false);
+        FileUpdateData data = LitJson.JsonMapper.ToObject<FileUpdateData>(www.text);
 
         foreach (FileUpdate fileUpdate in data.filelist)
         {

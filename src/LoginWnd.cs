@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameLogic;
 
 /// <summary>
 /// Login entry screen: decides between the SDK or local name login, role creation, and going

@@ -1,4 +1,3 @@
-using ZsCommon;
 using UnityEngine;
 /// <summary>
 /// Request with no parameters that fetches the player's PvP record.

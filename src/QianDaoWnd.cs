@@ -1,4 +1,3 @@
-using NewServerData;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -81,7 +80,7 @@ public class QianDaoWnd:Window<QianDaoWnd>
 
         // Assumes the month list holds at least ris.Length entries. A shorter list throws on
         // items[i].
-        List<QianDaoData> items = NewServerData.QianDaoDataManager.Instance.getMonthItem();
+        List<QianDaoData> items = QianDaoDataManager.Instance.getMonthItem();
         for (int i = 0; i < ris.Length; i++)
         {
             ris[i].label_num.text = (i + 1).ToString();

@@ -1,4 +1,3 @@
-using ZsCommon;
 using System.Collections.Generic;
 /// <summary>
 /// Starts a ranked combat against the player with the given serial. The serial is sent as a string.

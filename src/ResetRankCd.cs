@@ -1,4 +1,3 @@
-using ZsCommon;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using NewServerData;
 
 /// <summary>
 /// Reward mail window. It drives the treasure-chest indicator, the mail list, and the claim that

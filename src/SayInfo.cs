@@ -1,4 +1,3 @@
-using NewServerData;
 using System.Collections.Generic;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using LitJson;
-using NewServerData;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

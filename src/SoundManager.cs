@@ -108,7 +108,7 @@ public class SoundManager
     }
     
 	//随机播放声音
-    public void PlaySound(string[] clipnames)
+    public void PlaySound(params string[] clipnames)
     {
         // Random.Range with int arguments excludes the upper bound, so any index is valid; an
         // empty array is not handled.

@@ -249,7 +249,7 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
           UnityEngine.Debug.Log("===============guide <11  ================");
           return;
         }
-        if(Singleton<CombatManager>.instance.combatType ==  CombatManager.CombatType.NormalBattle)
+        if(Singleton<CombatManager>.instance.combatType ==  CombatType.NORMAL)
         {
         }
         else

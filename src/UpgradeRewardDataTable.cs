@@ -1,7 +1,6 @@
 #pragma warning disable 649 // 通知没有指定对序列化而言必要的值的变量
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleDebug;
 
 // 等级奖励配置表数据
 public class UpgradeRewardDataTable

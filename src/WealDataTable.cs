@@ -1,7 +1,6 @@
 #pragma warning disable 649 // 通知没有指定对序列化而言必要的值的变量
 using System;
 using UnityEngine;
-using SimpleDebug;
 
 public class WealDataTable
 {

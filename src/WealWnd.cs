@@ -51,7 +51,7 @@ public class WealWnd : Window<WealWnd>
                         // otherwise from the server.
                         if (PlayerPrefs.HasKey("wealdatas"))
                         {
-                            wealdatas = LitJson.JsonMapper.ToObject<List<WealData>>(PlayerPrefs.GetString("wealdatas"), false);
+                            wealdatas = LitJson.JsonMapper.ToObject<List<WealData>>(PlayerPrefs.GetString("wealdatas"));
                             InitAll();
                         }
                         else

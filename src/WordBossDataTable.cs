@@ -1,7 +1,6 @@
 #pragma warning disable 649 // 通知没有指定对序列化而言必要的值的变量
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleDebug;
 
 // 世界boss的配置数据
 public class WordBossDataTable

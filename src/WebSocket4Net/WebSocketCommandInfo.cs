@@ -1,6 +1,5 @@
 using System.Text;
-using SuperSocket.ClientEngine;
-using SuperSocket.ClientEngine.Protocol;
+using WebSocket4Net.Common;
 using WebSocket4Net.Protocol;
 
 namespace WebSocket4Net
@@ -94,7 +93,7 @@ namespace WebSocket4Net
 
 		    switch (frame.OpCode)
 		    {
-                case (byte)OpCode.Close:
+                case (sbyte)OpCode.Close:
                     if (len >= 2)
                     {
                         var closeCodes = frame.InnerData.ToArrayData(posOffset, 2);
@@ -110,7 +109,7 @@ namespace WebSocket4Net
                     // A close frame with fewer than 2 payload bytes falls through to the text
                     // decode below, and CloseStatusCode stays 0.
                     break;
-                case (byte)OpCode.Binary:
+                case (sbyte)OpCode.Binary:
                     if (len > 0)
                         Data = frame.InnerData.ToArrayData(posOffset, len);
                     else

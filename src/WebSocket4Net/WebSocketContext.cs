@@ -1,5 +1,4 @@
 using WebSocket4Net.Protocol;
-using SuperSocket.ClientEngine;
 
 
 namespace WebSocket4Net

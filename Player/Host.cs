@@ -1,0 +1,186 @@
+// The start: a short host that does the Unity player's part and no more. It builds scenes from
+// scenes.json through the engine stand-in, runs frames in real time and carries out the
+// commands show, click, type, wait and quit.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using UnityEngine;
+
+public class Host
+{
+    /// <summary>Seconds of one frame; frames are paced in real time so that server replies arrive as they would.</summary>
+    public const float FrameTime = 1f / 30f;
+
+    readonly Dictionary<string, string[]> mScenes = new Dictionary<string, string[]>();
+    readonly Dictionary<string, string[]> mPrefabs = new Dictionary<string, string[]>();
+    readonly Dictionary<string, Dictionary<string, object>> mValues = new Dictionary<string, Dictionary<string, object>>();
+
+    public bool Quit { get; private set; }
+
+    /// <summary>
+    /// Reads scenes.json and points the engine at the data folder, the prefs file, the SDK
+    /// account and the server (HOST:PORT, default 127.0.0.1 as scenes.json says).
+    /// </summary>
+    public Host(string scenesFile, string resourcesPath, string dataPath, string server, string account)
+    {
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(scenesFile)))
+        {
+            foreach (JsonProperty p in doc.RootElement.GetProperty("scenes").EnumerateObject())
+                mScenes[p.Name] = p.Value.EnumerateArray().Select(e => e.GetString()).ToArray();
+            foreach (JsonProperty p in doc.RootElement.GetProperty("prefabs").EnumerateObject())
+                mPrefabs[p.Name] = p.Value.EnumerateArray().Select(e => e.GetString()).ToArray();
+            foreach (JsonProperty p in doc.RootElement.GetProperty("values").EnumerateObject())
+                mValues[p.Name] = p.Value.EnumerateObject().ToDictionary(f => f.Name, f => ToValue(f.Value));
+        }
+        if (!string.IsNullOrEmpty(server))
+        {
+            string[] hp = server.Split(':');
+            foreach (string host in new[] { "MainMonoBehavior", "GMMainMonBehavior" })
+            {
+                if (!mValues.ContainsKey(host))
+                    mValues[host] = new Dictionary<string, object>();
+                mValues[host]["ServerIP"] = hp[0];
+                if (hp.Length > 1)
+                    mValues[host]["ServerPort"] = (double)int.Parse(hp[1]);
+            }
+        }
+
+        EngineHost.Reset();
+        EngineHost.ResourcesPath = resourcesPath;
+        EngineHost.DataPath = dataPath;
+        EngineHost.PrefsPath = Path.Combine(dataPath, "PlayerPrefs.json");
+        EngineHost.Account = account;
+        EngineHost.PrefabComponents = name => mPrefabs.TryGetValue(name, out string[] c) ? c : null;
+        EngineHost.FieldValue = (type, field) =>
+            mValues.TryGetValue(type, out Dictionary<string, object> v) && v.TryGetValue(field, out object o) ? o : null;
+        EngineHost.SceneBuilder = BuildScene;
+    }
+
+    static object ToValue(JsonElement e)
+    {
+        switch (e.ValueKind)
+        {
+            case JsonValueKind.String: return e.GetString();
+            case JsonValueKind.Number: return e.GetDouble();
+            case JsonValueKind.True: return true;
+            case JsonValueKind.False: return false;
+            case JsonValueKind.Array: return e.EnumerateArray().Select(ToValue).ToArray();
+            default: return null;
+        }
+    }
+
+    void BuildScene(string name)
+    {
+        if (!mScenes.TryGetValue(name, out string[] components))
+        {
+            Debug.Log("scene " + name + " is not in scenes.json");
+            return;
+        }
+        EngineHost.CreateSceneObjects(components);
+    }
+
+    /// <summary>Builds the first scene, as the player does with the first scene of the build.</summary>
+    public void Boot(string scene)
+    {
+        Application.LoadLevel(scene);
+        Frame();
+    }
+
+    /// <summary>One frame, paced in real time.</summary>
+    public void Frame()
+    {
+        EngineHost.Frame(FrameTime);
+        Thread.Sleep((int)(FrameTime * 1000));
+    }
+
+    public void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds; t += FrameTime)
+            Frame();
+    }
+
+    /// <summary>Carries out one command line and returns what it prints.</summary>
+    public string Execute(string line)
+    {
+        string[] parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
+            return "";
+        GameObject go;
+        switch (parts[0])
+        {
+            case "show":
+                return Show(parts.Length > 1 ? line.Trim().Substring(5).Trim() : null);
+            case "click":
+                go = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+                if (go == null)
+                    return "no active object " + (parts.Length > 1 ? parts[1] : "") + "\n";
+                if (parts.Length > 2)
+                    go.SendMessage(parts[2].Trim());
+                else if (!UICamera.Click(go))
+                    return "click refused: only " + UICamera.OnlyClickGo.name + " may be clicked\n";
+                Frame();
+                return "";
+            case "type":
+                go = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+                UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+                if (input == null)
+                    return "no active input " + (parts.Length > 1 ? parts[1] : "") + "\n";
+                input.text = parts.Length > 2 ? parts[2] : "";
+                Frame();
+                return "";
+            case "wait":
+                Wait(parts.Length > 1 ? float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
+                return "";
+            case "quit":
+                Quit = true;
+                return "";
+            default:
+                return "commands: show [PATH] | click PATH [METHOD] | type PATH TEXT | wait SECONDS | quit\n";
+        }
+    }
+
+    /// <summary>The active objects under path (or every root), with label texts, input values and sprite names.</summary>
+    public string Show(string path)
+    {
+        StringBuilder sb = new StringBuilder();
+        if (string.IsNullOrEmpty(path))
+        {
+            foreach (GameObject root in EngineHost.Roots.ToList())
+                if (root != null && root.activeSelf)
+                    Show(root.transform, 0, sb);
+        }
+        else
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+                return "no active object " + path + "\n";
+            Show(go.transform, 0, sb);
+        }
+        return sb.ToString();
+    }
+
+    static void Show(Transform t, int depth, StringBuilder sb)
+    {
+        sb.Append(' ', depth * 2).Append(t.gameObject.name);
+        UILabel label = t.GetComponent<UILabel>();
+        if (label != null && label.enabled)
+            sb.Append(" \"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
+        UIInput input = t.GetComponent<UIInput>();
+        if (input != null)
+            sb.Append(" [input: ").Append(input.text).Append(']');
+        UISprite sprite = t.GetComponent<UISprite>();
+        if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+            sb.Append(" <").Append(sprite.spriteName).Append('>');
+        sb.Append('\n');
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform c = t.GetChild(i);
+            if (c.gameObject.activeSelf)
+                Show(c, depth + 1, sb);
+        }
+    }
+}

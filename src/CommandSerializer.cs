@@ -1,0 +1,6 @@
+/// <summary>
+/// Named by IBinaryCommand.Serialize only; nothing implements that interface.
+/// </summary>
+public class CommandSerializer
+{
+}
