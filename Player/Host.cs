@@ -166,6 +166,13 @@ public class Host
     static void Show(Transform t, int depth, StringBuilder sb)
     {
         sb.Append(' ', depth * 2).Append(t.gameObject.name);
+        // A window closed by its tween is faded out: its panel's alpha is 0.
+        UIPanel panel = t.GetComponent<UIPanel>();
+        if (panel != null && panel.alpha <= 0f)
+        {
+            sb.Append(" (hidden)\n");
+            return;
+        }
         UILabel label = t.GetComponent<UILabel>();
         if (label != null && label.enabled)
             sb.Append(" \"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
