@@ -69,6 +69,7 @@ public class Host
             case JsonValueKind.True: return true;
             case JsonValueKind.False: return false;
             case JsonValueKind.Array: return e.EnumerateArray().Select(ToValue).ToArray();
+            case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(f => f.Name, f => ToValue(f.Value));
             default: return null;
         }
     }
@@ -119,9 +120,14 @@ public class Host
                 if (go == null)
                     return "no active object " + (parts.Length > 1 ? parts[1] : "") + "\n";
                 if (parts.Length > 2)
-                    go.SendMessage(parts[2].Trim());
-                else if (!UICamera.Click(go))
-                    return "click refused: only " + UICamera.OnlyClickGo.name + " may be clicked\n";
+                    SendMessage(go, parts[2].Trim());
+                else if (!UICamera.Press(go))
+                    return "click refused: " + (UICamera.OnlyClickGo != null ? "only " + UICamera.OnlyClickGo.name + " may be clicked" : parts[1] + " is switched off") + "\n";
+                else
+                {
+                    Frame();
+                    UICamera.Release(go);
+                }
                 Frame();
                 return "";
             case "type":
@@ -141,6 +147,21 @@ public class Host
             default:
                 return "commands: show [PATH] | click PATH [METHOD] | type PATH TEXT | wait SECONDS | quit\n";
         }
+    }
+
+    /// <summary>
+    /// What a button wired in the scene does: METHOD, or METHOD ARG with ARG as a whole number when it
+    /// is one (what a scene-wired drag or list passes), else as text.
+    /// </summary>
+    static void SendMessage(GameObject go, string call)
+    {
+        string[] m = call.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (m.Length == 1)
+            go.SendMessage(m[0]);
+        else if (int.TryParse(m[1], out int n))
+            go.SendMessage(m[0], n);
+        else
+            go.SendMessage(m[0], m[1]);
     }
 
     /// <summary>The active objects under path (or every root), with label texts, input values and sprite names.</summary>

@@ -52,13 +52,13 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Host glue, not an NGUI member: a tap on go, as the UI camera delivers it. Returns false
-	/// when the tap cannot reach go (inactive, collider or button switched off, or outside
-	/// OnlyClickGo). Otherwise go becomes the selected object and gets OnPress(true),
-	/// OnPress(false) and OnClick, so UIEventListener.onClick and any OnClick of its own run.
+	/// Host glue, not an NGUI member: the press of a tap on go, as the UI camera delivers it.
+	/// Returns false when the tap cannot reach go (inactive, collider or button switched off, or
+	/// outside OnlyClickGo). Otherwise go becomes the selected object and gets OnPress(true); the
+	/// host sends Release on a later frame, as a finger lifts.
 	/// </summary>
 
-	static public bool Click (GameObject go)
+	static public bool Press (GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
 		if (OnlyClickGo != null && !IsInside(go.transform, OnlyClickGo.transform)) return false;
@@ -75,9 +75,19 @@ public class UICamera : MonoBehaviour
 
 		selectedObject = go;
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>
+	/// Host glue: the end of the tap, OnPress(false) and OnClick, so UIEventListener.onClick and
+	/// any OnClick of its own run.
+	/// </summary>
+
+	static public void Release (GameObject go)
+	{
+		if (go == null) return;
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		return true;
 	}
 
 	static bool IsInside (Transform t, Transform root)

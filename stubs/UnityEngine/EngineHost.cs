@@ -12,12 +12,19 @@
 //                               default: the type of that name if one exists, else a blank object.
 //   Func<string,string,object> FieldValue
 //                               (component type name, field name) -> value for a serialized field of a
-//                               scene object or prefab, or null to leave it. string/double/bool/object[]
-//                               are converted to the field's type. For a field of a Unity object type a
+//                               scene object or prefab, or null to leave it; asked first as
+//                               ("ObjectName=Type", field) for that one object, then as (Type, field).
+//                               string/double/bool/object[]
+//                               are converted to the field's type (a list of numbers fills a struct
+//                               such as Vector3 in field order). For a field of a Unity object type a
 //                               number gives an array's length, a string names a GameObject/Transform
 //                               placeholder or sets a component placeholder's text, and "prefab:NAME"
 //                               points the field at the prefab Resources.Load(NAME) (as a scene links
-//                               a prefab asset; Instantiate makes live copies of it).
+//                               a prefab asset; Instantiate makes live copies of it); false leaves
+//                               the field empty; {"under": "a/b", "value": v} makes the placeholder(s)
+//                               below the children a/b of the object, as a scene nests them. "NAME=TypeA,TypeB" names the placeholder NAME (a path
+//                               "a/b" puts it under the child a) and adds those components to it; a
+//                               list [NAME, TEXT] names a component placeholder and sets its text.
 //   Action<string> SceneBuilder called by Application.LoadLevel (at the end of a frame, after the
 //                               old objects are destroyed) to build the named scene.
 //   GameObject[] CreateSceneObjects(IEnumerable<string> componentTypeNames)
@@ -479,9 +486,11 @@ namespace UnityEngine
             foreach (FieldInfo f in Serialization.Fields(type, false))
             {
                 Type ft = f.FieldType;
-                object value = EngineHost.FieldValue != null ? EngineHost.FieldValue(typeName, f.Name) : null;
+                object value = EngineHost.FieldValue != null ? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, f.Name) ?? EngineHost.FieldValue(typeName, f.Name) : null;
                 try
                 {
+                    // false keeps an object field empty, as a scene that leaves it unset.
+                    if (value is bool && !(bool)value && !ft.IsValueType) continue;
                     if (Serialization.IsUnityObject(ft))
                     {
                         Object cur = f.GetValue(c) as Object;
@@ -516,6 +525,7 @@ namespace UnityEngine
 
         static Array MakeMany(GameObject parent, Type element, string field, object value, int depth, bool array)
         {
+            Under(ref parent, ref value);
             List<object> texts = new List<object>();
             if (value is IEnumerable && !(value is string))
                 foreach (object o in (IEnumerable)value) texts.Add(o);
@@ -523,12 +533,39 @@ namespace UnityEngine
                 for (int i = (int)System.Convert.ToDouble(Plain(value), CultureInfo.InvariantCulture); i > 0; i--) texts.Add(null);
             Array result = Array.CreateInstance(element, texts.Count);
             for (int i = 0; i < texts.Count; i++)
-                result.SetValue(Make(parent, element, field + i, texts[i] == null ? null : Plain(texts[i]), depth), i);
+                result.SetValue(Make(parent, element, field + i, texts[i] == null || texts[i] is IDictionary<string, object> ? texts[i] : Plain(texts[i]), depth), i);
             return result;
+        }
+
+        /// <summary>
+        /// A value {"under": "a/b", "value": v} puts the placeholder below the children a/b of the
+        /// object (made blank on first use, shared by the fields that name them), as a scene nests it.
+        /// </summary>
+        static void Under(ref GameObject parent, ref object value)
+        {
+            IDictionary<string, object> d = value as IDictionary<string, object>;
+            if (d == null) return;
+            object under;
+            if (d.TryGetValue("under", out under) && under is string)
+            {
+                foreach (string part in ((string)under).Split('/'))
+                {
+                    Transform child = parent.transform.Find(part);
+                    if (child == null)
+                    {
+                        child = new GameObject(part).transform;
+                        child.SetParentRaw(parent.transform);
+                        child.gameObject.layer = parent.layer;
+                    }
+                    parent = child.gameObject;
+                }
+            }
+            d.TryGetValue("value", out value);
         }
 
         static Object Make(GameObject parent, Type t, string name, object value, int depth)
         {
+            Under(ref parent, ref value);
             string text = value is string ? (string)value : null;
             if (text != null && text.StartsWith("prefab:") && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
             {
@@ -541,15 +578,53 @@ namespace UnityEngine
                 if (t != typeof(GameObject) && t != typeof(Transform) && (t.IsAbstract || t.ContainsGenericParameters || t == typeof(Component)))
                     return null;
                 bool isObject = t == typeof(GameObject) || t == typeof(Transform);
-                GameObject child = new GameObject(isObject && text != null ? text : name);
-                child.transform.SetParentRaw(parent.transform);
+                // A name: the string itself for a GameObject/Transform, "NAME=TypeA,TypeB" (as a scene
+                // entry: the placeholder also carries those types), or the first of a list [NAME, TEXT]
+                // (TEXT is then the component's text). A NAME "a/b" puts it under the owner's child a.
+                string childName = null;
+                object[] pair = value as object[];
+                if (pair != null && pair.Length == 2 && pair[0] is string)
+                {
+                    childName = (string)pair[0];
+                    text = pair[1] as string;
+                }
+                else if (text != null && (isObject || NamesTypes(text)))
+                {
+                    childName = text;
+                    text = null;
+                }
+                string[] types = null;
+                if (childName != null && NamesTypes(childName))
+                {
+                    types = childName.Substring(childName.IndexOf('=') + 1).Split(',');
+                    childName = childName.Substring(0, childName.IndexOf('='));
+                }
+                if (childName == null) childName = name;
+                Transform under = parent.transform;
+                for (int slash = childName.IndexOf('/'); slash > 0; slash = childName.IndexOf('/'))
+                {
+                    string part = childName.Substring(0, slash);
+                    childName = childName.Substring(slash + 1);
+                    Transform next = under.Find(part);
+                    if (next == null)
+                    {
+                        next = new GameObject(part).transform;
+                        next.SetParentRaw(under);
+                    }
+                    under = next;
+                }
+                GameObject child = new GameObject(childName);
+                child.transform.SetParentRaw(under);
                 child.layer = parent.layer;
-                if (t == typeof(GameObject)) return child;
-                if (t == typeof(Transform)) return child.transform;
-                Component comp = child.AddComponent(t);
-                if (text != null) SetText(comp, text);
+                Component comp = isObject ? null : child.AddComponent(t);
+                if (types != null)
+                    foreach (string n in types)
+                        if (child.GetComponent(EngineHost.FindType(n)) == null) child.AddComponent(EngineHost.FindType(n));
+                if (comp != null && text != null) SetText(comp, text);
                 if (depth < MaxDepth)
                     foreach (Component cc in child.components.ToArray()) Fill(cc, depth + 1);
+                if (t == typeof(GameObject)) return child;
+                if (t == typeof(Transform)) return child.transform;
                 return comp;
             }
             if (t.IsAbstract || t == typeof(Object) || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
@@ -557,6 +632,13 @@ namespace UnityEngine
             Object asset = (Object)Activator.CreateInstance(t, true);
             asset.name = name;
             return asset;
+        }
+
+        /// <summary>"NAME=TypeA,TypeB" with component types after the "=".</summary>
+        static bool NamesTypes(string text)
+        {
+            int eq = text.IndexOf('=');
+            return eq > 0 && text.Substring(eq + 1).Split(',').All(n => EngineHost.FindType(n) != null && typeof(Component).IsAssignableFrom(EngineHost.FindType(n)));
         }
 
         static void SetText(Component comp, string text)
@@ -596,6 +678,15 @@ namespace UnityEngine
                 IList list = (IList)Activator.CreateInstance(target);
                 foreach (object o in items) list.Add(o);
                 return list;
+            }
+            // A list of numbers fills a struct's fields in order (a Vector3 from [x, y, z]).
+            if (value is object[] && target.IsValueType && !target.IsPrimitive && !target.IsEnum)
+            {
+                object s = Activator.CreateInstance(target);
+                FieldInfo[] fs = target.GetFields(BindingFlags.Instance | BindingFlags.Public);
+                object[] items = (object[])value;
+                for (int i = 0; i < items.Length && i < fs.Length; i++) fs[i].SetValue(s, Convert(items[i], fs[i].FieldType));
+                return s;
             }
             value = Plain(value);
             if (target == typeof(string))

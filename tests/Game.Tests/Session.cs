@@ -13,10 +13,13 @@ public sealed class Session : IDisposable
 {
     public readonly Server Server = new Server();
     public readonly Host Host;
-    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    /// <summary>A folder of the test's own; the Player's data folder is Data inside it.</summary>
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    public readonly string DataPath;
 
     public Session(string scene = "MainMonoBehavior", string account = "player1", string responses = null)
     {
+        DataPath = Path.Combine(Root, "Data");
         Directory.CreateDirectory(DataPath);
         Server.Start(0, responses ?? Server.DefaultResponsesPath);
         string dir = AppContext.BaseDirectory;
@@ -50,6 +53,6 @@ public sealed class Session : IDisposable
     {
         UnityEngine.EngineHost.Reset();
         Server.Dispose();
-        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        try { Directory.Delete(Root, true); } catch (IOException) { }
     }
 }
