@@ -187,9 +187,10 @@ public class Host
     static void Show(Transform t, int depth, StringBuilder sb)
     {
         sb.Append(' ', depth * 2).Append(t.gameObject.name);
-        // A window closed by its tween is faded out: its panel's alpha is 0.
+        // A window closed by its tween is faded out (its panel's alpha is 0); SystemInfoWnd closes by
+        // moving off the screen.
         UIPanel panel = t.GetComponent<UIPanel>();
-        if (panel != null && panel.alpha <= 0f)
+        if ((panel != null && panel.alpha <= 0f) || Mathf.Abs(t.localPosition.x) >= 2000f || Mathf.Abs(t.localPosition.y) >= 2000f)
         {
             sb.Append(" (hidden)\n");
             return;
