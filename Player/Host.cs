@@ -116,7 +116,7 @@ public class Host
             case "show":
                 return Show(parts.Length > 1 ? line.Trim().Substring(5).Trim() : null);
             case "click":
-                go = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+                go = parts.Length > 1 ? Find(parts[1]) : null;
                 if (go == null)
                     return "no active object " + (parts.Length > 1 ? parts[1] : "") + "\n";
                 if (parts.Length > 2)
@@ -131,7 +131,7 @@ public class Host
                 Frame();
                 return "";
             case "type":
-                go = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
+                go = parts.Length > 1 ? Find(parts[1]) : null;
                 UIInput input = go != null ? go.GetComponent<UIInput>() : null;
                 if (input == null)
                     return "no active input " + (parts.Length > 1 ? parts[1] : "") + "\n";
@@ -145,23 +145,80 @@ public class Host
                 Quit = true;
                 return "";
             default:
-                return "commands: show [PATH] | click PATH [METHOD] | type PATH TEXT | wait SECONDS | quit\n";
+                return "commands: show [PATH] | click PATH [METHOD [ARG]] | type PATH TEXT | wait SECONDS | quit\n";
         }
     }
 
     /// <summary>
     /// What a button wired in the scene does: METHOD, or METHOD ARG with ARG as a whole number when it
-    /// is one (what a scene-wired drag or list passes), else as text.
+    /// is one (what a scene-wired drag or list passes), as the object at @PATH, else as text. A
+    /// METHOD that takes only a GameObject gets the object itself, as a scene's button message sends it.
     /// </summary>
     static void SendMessage(GameObject go, string call)
     {
         string[] m = call.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-        if (m.Length == 1)
-            go.SendMessage(m[0]);
-        else if (int.TryParse(m[1], out int n))
-            go.SendMessage(m[0], n);
+        if (m.Length > 1)
+        {
+            if (int.TryParse(m[1], out int n))
+                go.SendMessage(m[0], n);
+            else if (m[1].StartsWith("@"))
+                go.SendMessage(m[0], Find(m[1].Substring(1)));
+            else
+                go.SendMessage(m[0], m[1]);
+        }
+        else if (TakesOnlyAnObject(go, m[0]))
+            go.SendMessage(m[0], go);
         else
-            go.SendMessage(m[0], m[1]);
+            go.SendMessage(m[0]);
+    }
+
+    static bool TakesOnlyAnObject(GameObject go, string method)
+    {
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        bool withObject = false;
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            for (Type t = c.GetType(); t != null; t = t.BaseType)
+            {
+                foreach (System.Reflection.MethodInfo mi in t.GetMethods(flags | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (mi.Name != method)
+                        continue;
+                    System.Reflection.ParameterInfo[] ps = mi.GetParameters();
+                    if (ps.Length == 0)
+                        return false;
+                    if (ps.Length == 1 && ps[0].ParameterType == typeof(GameObject))
+                        withObject = true;
+                }
+            }
+        }
+        return withObject;
+    }
+
+    /// <summary>
+    /// An active object by path, as GameObject.Find; a part "Name#N" is the N-th active child of that
+    /// name (from 1), for rows that share their name.
+    /// </summary>
+    public static GameObject Find(string path)
+    {
+        if (!path.Contains('#'))
+            return GameObject.Find(path);
+        Transform t = null;
+        foreach (string part in path.Split('/'))
+        {
+            string name = part;
+            int n = 1;
+            int hash = part.LastIndexOf('#');
+            if (hash >= 0 && int.TryParse(part.Substring(hash + 1), out n))
+                name = part.Substring(0, hash);
+            IEnumerable<Transform> candidates = t == null
+                ? EngineHost.Roots.Where(g => g != null).Select(g => g.transform)
+                : Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i));
+            t = candidates.Where(c => c.gameObject.activeSelf && c.gameObject.name == name).Skip(n - 1).FirstOrDefault();
+            if (t == null)
+                return null;
+        }
+        return t.gameObject;
     }
 
     /// <summary>The active objects under path (or every root), with label texts, input values and sprite names.</summary>
@@ -176,7 +233,7 @@ public class Host
         }
         else
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Find(path);
             if (go == null)
                 return "no active object " + path + "\n";
             Show(go.transform, 0, sb);
@@ -202,7 +259,7 @@ public class Host
         if (input != null)
             sb.Append(" [input: ").Append(input.text).Append(']');
         UISprite sprite = t.GetComponent<UISprite>();
-        if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+        if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
             sb.Append(" <").Append(sprite.spriteName).Append('>');
         sb.Append('\n');
         for (int i = 0; i < t.childCount; i++)

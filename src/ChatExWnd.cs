@@ -14,7 +14,7 @@ public class ChatExWnd : Window<ChatExWnd>
     /// Static flag shared by all instances. While it is false and login has succeeded, Update tries
     /// to join every frame. A successful join sets it true and destroy sets it false.
     /// </summary>
-    public static bool ChatSuccess = true;
+    public static bool ChatSuccess = false;
 
     public GameObject popup_list;
     public UILabel label_channl;

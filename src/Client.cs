@@ -90,6 +90,15 @@ public class Client
         socket.Error += (sender, e) => Enqueue(() => Debug.Log("WebSocket error: " + e.Exception.Message));
         socket.MessageReceived += (sender, e) => Enqueue(() => OnMessage(e.Message));
         socket.Open();
+        // WebSocket4Net at times reports nothing for a refused connect and stays Connecting.
+        // Closing it raises Closed, so a connect still pending after 10 seconds counts as failed.
+        System.Threading.Tasks.Task.Delay(10000).ContinueWith(task =>
+        {
+            if (socket.State == WebSocketState.Connecting)
+            {
+                socket.Close();
+            }
+        });
     }
 
     /// <summary>
@@ -124,7 +133,7 @@ public class Client
     }
 
     /// <summary>
-    /// Closes the socket for good; nothing queued after this reaches the game.
+    /// Closes the socket for good: this close shows no notice and starts no reconnect.
     /// </summary>
     public void ApplictionQuitCloseWebSocket()
     {

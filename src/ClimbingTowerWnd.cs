@@ -614,6 +614,15 @@ public struct SmartInt
 	{
 		return ((int)this).ToString();
 	}
+	// Equal when the numbers are, whatever the noise bits, so lists of SmartInt find their items.
+	public override bool Equals(object obj)
+	{
+		return obj is SmartInt && (int)this == (int)(SmartInt)obj;
+	}
+	public override int GetHashCode()
+	{
+		return ((int)this).GetHashCode();
+	}
 	public static implicit operator int(SmartInt value)
     {
 		

@@ -27,6 +27,7 @@ public class LoginWnd : Window<LoginWnd>
 	{
 		SoundManager.Singleton.PlaySound(new string[] { "bg1", "bg2", "bg3"});
 		UIHelper.Register (button_start.gameObject).onClick = OnClickStart;
+		UIHelper.Register (button_changeAccount.gameObject).onClick = OnClickChangeAccount;
 		Window<DataLoadingWnd>.instance.Show();
 		// The check waits half a second so the loading window shown just above is up before any
 		// login window replaces it.

@@ -350,7 +350,7 @@ public class RankWnd : Window<RankWnd>
                 {
                     Client.ExecuteEx(new ResetRankCd(), (err, response) =>
                     {
-                        if (string.IsNullOrEmpty(err))
+                        if (string.IsNullOrEmpty(response.error))
                         {
                             // The balance is deducted locally only after the server accepts; the
                             // cooldown label is zeroed but rankTime keeps running until its own
@@ -360,7 +360,7 @@ public class RankWnd : Window<RankWnd>
                         }
                         else
                         {
-                            Window<SystemInfoWnd>.instance.Open(err);
+                            Window<SystemInfoWnd>.instance.Open(response.error);
                         }
                     });
                 });

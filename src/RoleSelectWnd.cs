@@ -13,8 +13,10 @@ using UnityEngine;
 		// Use this for initialization
 		void Start ()
 		{
-            // Sends OnClick to the button so the highlight matches the stored sex. This assumes
-            // each button routes OnClick to OnClickMan or OnClickGirl.
+            // Each button routes OnClick to OnClickMan or OnClickGirl; SetSex sends OnClick to the
+            // button so the highlight matches the stored sex.
+            UIHelper.Register(button_selectman).onClick = go => OnClickMan();
+            UIHelper.Register(button_selectgirl).onClick = go => OnClickGirl();
             SetSex(sex);
 		}
 

@@ -306,9 +306,6 @@ public class ScoreStoreWnd : Window<ScoreStoreWnd>
         // mid-fetch is picked up on a later frame.
         if (curDan != mCacheSelectorCardDan && !changeDaning)
         {
-            // This overwrites the stored player tier with the browsed tier, so the own-tier checks
-            // in refresh and buy compare against it.
-            Singleton<UserInfoManager>.instance.MyRankInfo.Dan = curDan;
             mCacheSelectorCardDan = curDan;
             changeDaning = true;
             ChangeDan();

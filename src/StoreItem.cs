@@ -8,8 +8,8 @@ using System.Collections.Generic;
 public class StoreItem : MonoBehaviour
 {
     /// <summary>
-    /// StoreData ID of the last pack bought; CardListWnd offers its gem trade only for packs 2
-    /// and 4.
+    /// StoreData ID of the last pack bought; CardListWnd shows its dictionary button only for packs
+    /// 2 and 4.
     /// </summary>
     public static int buyId;
 

@@ -8,8 +8,8 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	string mText = "";
-	string mCacheText = null;
+	[SerializeField] string mText = "";
+	[SerializeField] string mCacheText = null;
 	int mLineWidth = 0;
 
 	/// <summary>

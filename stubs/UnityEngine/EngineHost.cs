@@ -10,6 +10,7 @@
 //   Func<string,string[]> PrefabComponents
 //                               component type names of the prefab with that name, or null for the
 //                               default: the type of that name if one exists, else a blank object.
+//                               An entry "NAME=TypeA,TypeB" is a child object NAME carrying those types.
 //   Func<string,string,object> FieldValue
 //                               (component type name, field name) -> value for a serialized field of a
 //                               scene object or prefab, or null to leave it; asked first as
@@ -24,13 +25,18 @@
 //                               the field empty; {"under": "a/b", "value": v} makes the placeholder(s)
 //                               below the children a/b of the object, as a scene nests them. "NAME=TypeA,TypeB" names the placeholder NAME (a path
 //                               "a/b" puts it under the child a) and adds those components to it; a
-//                               list [NAME, TEXT] names a component placeholder and sets its text.
+//                               list [NAME, TEXT] names a component placeholder and sets its text;
+//                               "@PATH" links the field to the object already at PATH below the object
+//                               ("@/a/b": from the roots; objects listed before are filled first), as a
+//                               scene links one object to another. An object below another is asked
+//                               first as ("a/b/Name=Type", field), by its path from the root.
 //   Action<string> SceneBuilder called by Application.LoadLevel (at the end of a frame, after the
 //                               old objects are destroyed) to build the named scene.
 //   GameObject[] CreateSceneObjects(IEnumerable<string> componentTypeNames)
 //                               one root GameObject per name, named after it, carrying that component
 //                               (an entry "Name=Type" makes a root named Name carrying Type; "A,B" or
-//                               "Name=A,B" one root carrying both);
+//                               "Name=A,B" one root carrying both; a Name "a/b/c" is made under the
+//                               object a/b, a listed before it, missing steps blank, as a scene nests it);
 //                               all are made, then their placeholders filled, then Awake+OnEnable run on
 //                               each in order. Start runs before their first Update. Unknown names are
 //                               logged and skipped.
@@ -117,6 +123,7 @@ namespace UnityEngine
                     {
                         go = new GameObject(name, true);
                         made.Add(go);
+                        if (name.IndexOf('/') > 0) Nest(go, made);
                     }
                     go.AddComponent(t);
                 }
@@ -130,6 +137,27 @@ namespace UnityEngine
                 Sync(go);
             }
             return made.ToArray();
+        }
+
+        /// <summary>Puts an entry "a/b/c" under the object a/b (a made before it), making missing steps blank.</summary>
+        static void Nest(GameObject go, List<GameObject> made)
+        {
+            string[] parts = go.name.Split('/');
+            GameObject root = made.LastOrDefault(m => m.name == parts[0] && m.transform.parent == null);
+            if (root == null) return;
+            Transform under = root.transform;
+            for (int i = 1; i < parts.Length - 1; i++)
+            {
+                Transform next = under.Find(parts[i]);
+                if (next == null)
+                {
+                    next = new GameObject(parts[i]).transform;
+                    next.SetParentRaw(under);
+                }
+                under = next;
+            }
+            go.name = parts[parts.Length - 1];
+            go.transform.SetParentRaw(under);
         }
 
         public static void Frame(float deltaTime)
@@ -353,7 +381,7 @@ namespace UnityEngine
         internal static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (Coroutine c in sCoroutines)
-                if (ReferenceEquals(c.owner, mb)) c.Stop();
+                if (ReferenceEquals(c.owner, mb)) { c.stopped = true; c.Stop(); }
         }
 
         internal static void AddInvoke(MonoBehaviour mb, string method, float delay)
@@ -458,17 +486,33 @@ namespace UnityEngine
             GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             RemoveRoot(go);
             go.template = true;
+            List<GameObject> children = new List<GameObject>();
             foreach (string n in names)
             {
-                Type t = FindType(n);
-                if (t == null || !typeof(Component).IsAssignableFrom(t))
+                // "NAME=TypeA,TypeB": a child object NAME of the prefab carrying those types.
+                GameObject owner = go;
+                string typeNames = n;
+                if (n.IndexOf('=') > 0)
                 {
-                    Debug.Log("prefab " + path + ": no such component type " + n);
-                    continue;
+                    owner = new GameObject(n.Substring(0, n.IndexOf('=')));
+                    owner.transform.SetParentRaw(go.transform);
+                    children.Add(owner);
+                    typeNames = n.Substring(n.IndexOf('=') + 1);
                 }
-                go.AddComponent(t);
+                foreach (string tn in typeNames.Split(','))
+                {
+                    Type t = FindType(tn);
+                    if (t == null || !typeof(Component).IsAssignableFrom(t))
+                    {
+                        Debug.Log("prefab " + path + ": no such component type " + tn);
+                        continue;
+                    }
+                    owner.AddComponent(t);
+                }
             }
             foreach (Component c in go.components.ToArray()) Placeholders.Fill(c, 0);
+            foreach (GameObject child in children)
+                foreach (Component c in child.components.ToArray()) Placeholders.Fill(c, 1);
             return go;
         }
     }
@@ -486,7 +530,7 @@ namespace UnityEngine
             foreach (FieldInfo f in Serialization.Fields(type, false))
             {
                 Type ft = f.FieldType;
-                object value = EngineHost.FieldValue != null ? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, f.Name) ?? EngineHost.FieldValue(typeName, f.Name) : null;
+                object value = EngineHost.FieldValue != null ? (c.transform.parent != null ? EngineHost.FieldValue(PathOf(c.transform) + "=" + typeName, f.Name) : null) ?? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, f.Name) ?? EngineHost.FieldValue(typeName, f.Name) : null;
                 try
                 {
                     // false keeps an object field empty, as a scene that leaves it unset.
@@ -563,10 +607,21 @@ namespace UnityEngine
             d.TryGetValue("value", out value);
         }
 
+        static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
         static Object Make(GameObject parent, Type t, string name, object value, int depth)
         {
             Under(ref parent, ref value);
             string text = value is string ? (string)value : null;
+            if (text != null && text.StartsWith("@") && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+            {
+                GameObject at = text.StartsWith("@/") ? GameObject.Find(text.Substring(1)) : parent.transform.Find(text.Substring(1)) != null ? parent.transform.Find(text.Substring(1)).gameObject : null;
+                if (at != null) return t == typeof(GameObject) ? at : at.GetComponent(t) ?? at.AddComponent(t);
+                Debug.Log("no object " + text.Substring(1) + " below " + parent.name + " for " + name);
+            }
             if (text != null && text.StartsWith("prefab:") && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
             {
                 GameObject prefab = Resources.Load(text.Substring(7)) as GameObject;

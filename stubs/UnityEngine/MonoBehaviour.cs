@@ -97,6 +97,8 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         internal bool done;
+        /// <summary>Stopped by StopAllCoroutines or its owner going away: a coroutine waiting on it never resumes, as in Unity.</summary>
+        internal bool stopped;
         float mResumeAt;
         int mResumeFrame;
         Coroutine mWaitFor;
@@ -114,7 +116,7 @@ namespace UnityEngine
             {
                 if (done) return false;
                 if (Time.frameCount < mResumeFrame || Time.time < mResumeAt) return false;
-                if (mWaitFor != null && !mWaitFor.done) return false;
+                if (mWaitFor != null && (!mWaitFor.done || mWaitFor.stopped)) return false;
                 return true;
             }
         }
@@ -157,7 +159,7 @@ namespace UnityEngine
                 if (cur is Coroutine)
                 {
                     Coroutine c = (Coroutine)cur;
-                    if (c.done) continue;
+                    if (c.done && !c.stopped) continue;
                     mWaitFor = c;
                     return;
                 }
