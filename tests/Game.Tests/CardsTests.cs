@@ -474,9 +474,8 @@ public class CardsTests
             Assert.Contains("4\n    label_name \"1980 gems\"", offers);
 
             s.Run("click StoreWnd/grid/2");
-            Assert.True(Window<DataLoadingWnd>.instance.gameObject.activeSelf);
-            // The pay reply hides the loading screen; the SDK never pays, and the server's
-            // recharge list (checked on its push) is empty.
+            // The pay reply hides the loading screen (it may come within the click's frames); the
+            // SDK never pays, and the server's recharge list (checked on its push) is empty.
             Assert.True(s.WaitFor(() => !Window<DataLoadingWnd>.instance.gameObject.activeSelf));
             s.Run("wait 2");
             Assert.Equal(500, (int)User().Masonry);
