@@ -30,16 +30,6 @@ public class CardsTests
         return s;
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     static CardGroupData Cards()
     {
@@ -165,7 +155,7 @@ public class CardsTests
         new[] { "0000" }, "The deck's cost is over the limit.")]
     public void E1_SaveIsRefusedWithItsReason(string deck, string[] picks, string tip)
     {
-        using (Session s = Main(deck == null ? null : Responses("get_cardgroup_data", deck)))
+        using (Session s = Main(deck == null ? null : Session.Responses("get_cardgroup_data", deck)))
         {
             List<SmartInt> saved = new List<SmartInt>(Cards().Group);
             OpenAllCards(s);
@@ -179,7 +169,7 @@ public class CardsTests
     [Fact]
     public void E1_SavingAnUnchangedDeckSendsNothing()
     {
-        using (Session s = Main(Responses("set_cardgroup", "{\"data\": null, \"error\": \"set_cardgroup was sent.\"}")))
+        using (Session s = Main(Session.Responses("set_cardgroup", "{\"data\": null, \"error\": \"set_cardgroup was sent.\"}")))
         {
             OpenAllCards(s);
             Pick(s, "allcardpanel", "0000", "0017");
@@ -256,7 +246,7 @@ public class CardsTests
     [InlineData("\"600\"", 500, "Not enough gems.")]
     public void E1_BuyingDeckPowerTakesTheGemsOrOffersARecharge(string price, int gems, string dialog)
     {
-        using (Session s = Main(Responses("get_buyPowerNum", "{\"data\": " + price + "}")))
+        using (Session s = Main(Session.Responses("get_buyPowerNum", "{\"data\": " + price + "}")))
         {
             OpenDeck(s);
             s.Run("click CardGroupWnd AddFightPoint");
@@ -305,7 +295,7 @@ public class CardsTests
     [Fact]
     public void E2_ASaleTheServerRefusesKeepsTheCardsAndTheSelection()
     {
-        using (Session s = Main(Responses("exchange_gold", "{\"data\": null, \"error\": \"No sale today.\"}")))
+        using (Session s = Main(Session.Responses("exchange_gold", "{\"data\": null, \"error\": \"No sale today.\"}")))
         {
             OpenDeck(s);
             s.Run("click CardGroupWnd ShowGoldPanel");
@@ -386,7 +376,7 @@ public class CardsTests
     public void E6_TheMerchantsPackOpensCardByCardAndTheCardsAreAdded()
     {
         // No level-up draw at the start: it would use the same tip window.
-        using (Session s = Main(Responses("get_upgrade_reward", "{\"data\": null}"), "merchant"))
+        using (Session s = Main(Session.Responses("get_upgrade_reward", "{\"data\": null}"), "merchant"))
         {
             Assert.True(s.WaitFor(() => Window<SayWnd>.instance.label_say.text == "Psst, traveller! I have a pack of cards for you.", 15));
             for (int i = 0; i < 10 && !Shown<TCWnd>(); i++)
@@ -445,7 +435,7 @@ public class CardsTests
     public void G1_APackNeedsItsPrice(string row, int gold, int gems, string dialog)
     {
         string user = "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Sex\": \"0\", \"Head\": 6001, \"Lv\": 20, \"Exp\": 300, \"ExpMax\": 1000, \"Hp\": 5000, \"Gold\": " + gold + ", \"Masonry\": " + gems + ", \"EMasonry\": 0, \"Magic\": 10, \"Guide\": 11}}";
-        using (Session s = Main(Responses("get_user_info", user)))
+        using (Session s = Main(Session.Responses("get_user_info", user)))
         {
             s.Run("click MainWnd OnClickOpenStore");
             Assert.True(s.WaitFor(() => Shown<StoreWnd>()));
@@ -486,7 +476,7 @@ public class CardsTests
     [Fact]
     public void G1_ARechargePushCreditsWhatTheServersListSays()
     {
-        using (Session s = Main(Responses("get_recharge_list", "{\"data\": {\"list\": [300, 60], \"Masonry\": 860, \"EMasonry\": 360}}")))
+        using (Session s = Main(Session.Responses("get_recharge_list", "{\"data\": {\"list\": [300, 60], \"Masonry\": 860, \"EMasonry\": 360}}")))
         {
             // The hub checks once at the start; dismiss those dialogs first.
             Assert.True(s.WaitFor(() => Dialog() == "Recharge done: 300 gems."));
@@ -507,7 +497,7 @@ public class CardsTests
     [Fact]
     public void G2_TheMerchantComesAfterAWonLevelFight_AndSellsWithTheGemCheck()
     {
-        string responses = Responses(
+        string responses = Session.Responses(
             "combat_check", "{\"data\": {\"reward\": {\"win\": true, \"cs\": [], \"pr\": {\"exp\": 50, \"gold\": 200}, \"mc\": 0}}}",
             "get_RandomEvent", "{\"data\": [{\"id\": 1007, \"masonry\": 50}, {\"id\": 1009, \"masonry\": 900}]}");
         using (Session s = Main(responses))
@@ -543,7 +533,7 @@ public class CardsTests
     public void G3_BuyingStrengthNeedsAHundredGems(int gems, string strength, int gemsAfter)
     {
         string user = "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Sex\": \"0\", \"Head\": 6001, \"Lv\": 20, \"Exp\": 300, \"ExpMax\": 1000, \"Hp\": 5000, \"Gold\": 5000, \"Masonry\": " + gems + ", \"EMasonry\": 0, \"Magic\": 10, \"Guide\": 11}}";
-        using (Session s = Main(Responses("get_user_info", user)))
+        using (Session s = Main(Session.Responses("get_user_info", user)))
         {
             s.Run("click AutoStrengthShow AddStrength");
             Assert.True(s.WaitFor(() => Dialog() == "Buy 10 strength for 100 gems?"));

@@ -64,16 +64,6 @@ public class CompetitiveTests
         return Application.loadedLevelName == scene && Window<LoadingWnd>.instance != null && !Window<LoadingWnd>.instance.panel1.enabled;
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     static string RankInfo(int dan, int waitCD)
     {
@@ -202,7 +192,7 @@ public class CompetitiveTests
     public void D1_EndingTheWaitNeedsTheGemsAndTheServersYes(int gems, string error, string dialog, int gemsAfter)
     {
         string reset = error == null ? "{\"data\": null}" : "{\"data\": null, \"error\": \"" + error + "\"}";
-        using (Session s = Arena(Responses("get_user_info", UserWith(gems), "get_user_rankinfo", RankInfo(2, 300), "reset_rank_cd", reset)))
+        using (Session s = Arena(Session.Responses("get_user_info", UserWith(gems), "get_user_rankinfo", RankInfo(2, 300), "reset_rank_cd", reset)))
         {
             Assert.True(s.WaitFor(() => Text("RankWnd/countdown").StartsWith("00:04:")));
             Assert.True(Window<RankWnd>.instance.go_rcd.activeSelf);
@@ -244,7 +234,7 @@ public class CompetitiveTests
     [Fact]
     public void D2_ARoomSearchPairsTwoPlayersForADuelThatEndsOnTheServersRoundOver()
     {
-        using (Session s = Room(Responses("pvp_combat_ready",
+        using (Session s = Room(Session.Responses("pvp_combat_ready",
             "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, {\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}")))
         {
             Assert.Equal("player1", Text("PvpRoomWnd/label_playerName1"));
@@ -292,7 +282,7 @@ public class CompetitiveTests
     [Fact]
     public void D2_AFailedDuelStartPutsTheRoomBackToIdle()
     {
-        using (Session s = Room(Responses("get_pvp_combat_init", "{\"data\": null, \"error\": \"The rival has left.\"}")))
+        using (Session s = Room(Session.Responses("get_pvp_combat_init", "{\"data\": null, \"error\": \"The rival has left.\"}")))
         {
             s.Run("click PvpRoomWnd OnClickFindPlayer");
             Assert.True(s.WaitFor(() => Dialog() == "The rival has left."));
@@ -311,7 +301,7 @@ public class CompetitiveTests
     [InlineData("OnClickDuiHuanXunzhang", 10, 99, "Not enough gems.", 10, 99)]
     public void D2_MedalsAndGemsExchangeOnlyFromOneHundred(string button, int medals, int gems, string dialog, int medalsAfter, int gemsAfter)
     {
-        using (Session s = Room(Responses("get_user_info", UserWith(gems),
+        using (Session s = Room(Session.Responses("get_user_info", UserWith(gems),
             "get_pvp_info", "{\"data\": {\"Win\": 7, \"Count\": 10, \"Medal\": " + medals + "}}")))
         {
             s.Run("click PvpRoomWnd " + button, "wait 0.5");
@@ -390,7 +380,7 @@ public class CompetitiveTests
     [InlineData(20, "Refresh the offers for 20 gems?", 0)]
     public void D3_ARefreshNeedsItsGems(int gems, string dialog, int gemsAfter)
     {
-        using (Session s = Store(Responses("get_user_info", UserWith(gems),
+        using (Session s = Store(Session.Responses("get_user_info", UserWith(gems),
             "refresh_score_exchanges", "{\"data\": [{\"ID\": 7, \"Score\": 90, \"Card\": 1003}]}")))
         {
             s.Run("click ScoreStoreWnd OnClickRefresh", "wait 0.5");
@@ -411,7 +401,7 @@ public class CompetitiveTests
     public void D4_AFullEnergyBarGivesAFreeCard()
     {
         string group = "{\"data\": {\"Cards\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"NewCards\": [], \"Group\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"Count\": 10, \"TotalCost\": 32, \"CostPower\": 0, \"NengliangCard\": 7}}";
-        using (Session s = Main(Responses("get_cardgroup_data", group)))
+        using (Session s = Main(Session.Responses("get_cardgroup_data", group)))
         {
             Assert.True(s.WaitFor(() => Text("StoreWnd/shengqiBar/bar_tip_label") == "The bar is full: tap it for a free card."));
             Assert.True(Window<StoreWnd>.instance.transform.Find("shengqiBar/maxEffect").gameObject.activeSelf);
@@ -528,7 +518,7 @@ public class CompetitiveTests
     public void D5_TheChoiceStopsAtCardMax()
     {
         string deck = "{\"data\": {\"Hp\": 4000, \"CardMax\": 3, \"Group\": [1001, 1002, 1003, 1004, 1005, 1006, 1007, 8001, 8002, 8003, 9011, 9012, 1001, 1002, 1003], \"Cards\": [], \"RewardCard\": 0, \"ChangeCount\": 0, \"RewardMasonry\": 200}}";
-        using (Session s = Melee(Responses("change_melee_cardgroup", deck)))
+        using (Session s = Melee(Session.Responses("change_melee_cardgroup", deck)))
         {
             DrawDeck(s);
             for (int i = 0; i < 4; i++)
@@ -550,7 +540,7 @@ public class CompetitiveTests
     public void D5_ARerollCostsFiftyMoreEachTime(int changes, int gems, string dialog, int gemsAfter)
     {
         string deck = "{\"data\": {\"Hp\": 4000, \"CardMax\": 10, \"Group\": [1001, 1002, 1003, 1004, 1005, 1006, 1007, 8001, 8002, 8003, 9011, 9012, 1001, 1002, 1003], \"Cards\": [1001, 1002, 1003], \"RewardCard\": 1001, \"ChangeCount\": " + changes + ", \"RewardMasonry\": 200}}";
-        using (Session s = Melee(Responses("get_user_info", UserWith(gems), "change_melee_cardgroup", deck,
+        using (Session s = Melee(Session.Responses("get_user_info", UserWith(gems), "change_melee_cardgroup", deck,
             "get_melee_info", "{\"data\": {\"Winner\": 20004, \"Reward\": 500, \"Fee\": 100, \"CFee\": 50, \"WaitCD\": 86400, \"Join\": false}}")))
         {
             DrawDeck(s);
@@ -575,7 +565,7 @@ public class CompetitiveTests
     [InlineData(true, "[]", "You are through to the next round.")]
     public void D5_TheStateLineFollowsTheJoinAndTheRounds(bool joined, string four, string state)
     {
-        using (Session s = Melee(Responses(
+        using (Session s = Melee(Session.Responses(
             "get_melee_info", "{\"data\": {\"Winner\": 20004, \"Reward\": 500, \"Fee\": 100, \"CFee\": 50, \"WaitCD\": 86400, \"Join\": " + (joined ? "true" : "false") + "}}",
             "get_entry_info", "{\"data\": {\"eight\": [10001, 20001, 20002, 20003, 20004, 20005, 20006, 20007], \"four\": " + four + ", \"two\": []}}")))
         {
@@ -593,7 +583,7 @@ public class CompetitiveTests
     [Fact]
     public void D5_ARefusedDeckShowsATip()
     {
-        using (Session s = Melee(Responses("melee_card_setting", "{\"data\": null, \"error\": \"The melee has already begun.\"}")))
+        using (Session s = Melee(Session.Responses("melee_card_setting", "{\"data\": null, \"error\": \"The melee has already begun.\"}")))
         {
             DrawDeck(s);
             Pick(s, 0);

@@ -47,16 +47,6 @@ public class GmTests
         File.WriteAllText(Path.Combine(dir, name + ".txt"), text);
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     [Fact]
     public void J1_ConnectsLogsInAndSavesTheInputs()
@@ -77,7 +67,7 @@ public class GmTests
     [Fact]
     public void J1_LoginErrorIsShownAndTheLoadingScreenGoes()
     {
-        string responses = Responses("id_login", "{\"data\": null, \"error\": \"No staff account {user}.\"}");
+        string responses = Session.Responses("id_login", "{\"data\": null, \"error\": \"No staff account {user}.\"}");
         using (Session s = Gm(responses))
         {
             Login(s);
@@ -102,7 +92,7 @@ public class GmTests
     [Fact]
     public void J2_ImportsTheRobotTableAndUpdatesTheRobotsWithTheirPassword()
     {
-        string responses = Responses("/update_robot", "{\"data\": null, \"error\": \"Wrong password.\"}",
+        string responses = Session.Responses("/update_robot", "{\"data\": null, \"error\": \"Wrong password.\"}",
             "/update_robot?password=r-pass", "{\"data\": null}");
         using (Session s = Gm(responses))
         {
@@ -119,7 +109,7 @@ public class GmTests
     [Fact]
     public void J2_RowsGoAsJsonWithNumbersAndAnErrorStopsTheChain()
     {
-        string responses = Responses("/import_table", "{\"data\": null, \"error\": \"{tablename} {tabledata}\"}");
+        string responses = Session.Responses("/import_table", "{\"data\": null, \"error\": \"{tablename} {tabledata}\"}");
         using (Session s = Gm(responses))
         {
             WriteTable(s, "RobotData", RobotTable);
@@ -192,7 +182,7 @@ public class GmTests
     [Fact]
     public void J5_ChecksEveryLevelInOrderAndExports()
     {
-        string responses = Responses("/level_jiance", "{\"data\": \"passed {id}\"}");
+        string responses = Session.Responses("/level_jiance", "{\"data\": \"passed {id}\"}");
         using (Session s = Gm(responses))
         {
             string[] lines = LevelDataManager.Instance.GetAllNewItem()
@@ -211,7 +201,7 @@ public class GmTests
     [Fact]
     public void J5_AnErrorStopsTheLevelCheck()
     {
-        string responses = Responses("/level_jiance", "[{\"data\": \"ok\"}, {\"data\": null, \"error\": \"Level {id} has no exit.\"}]");
+        string responses = Session.Responses("/level_jiance", "[{\"data\": \"ok\"}, {\"data\": null, \"error\": \"Level {id} has no exit.\"}]");
         using (Session s = Gm(responses))
         {
             Login(s);

@@ -25,16 +25,6 @@ public class HubTests
         return s;
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     static string Dialog()
     {
@@ -91,7 +81,7 @@ public class HubTests
     [Fact]
     public void B1_ChaptersPastTheLastOpenedLevelStayLocked_AndARechargeHidesTheFirstRechargeButton()
     {
-        string responses = Responses(
+        string responses = Session.Responses(
             "get_maplevel_info", "{\"data\": {\"PassLevel\": {\"Levels\": [{\"ID\": 101, \"Num\": 0}]}, \"MoveLevel\": 0, \"NewLevelTips\": [101]}}",
             "get_recharge_list", "{\"data\": {\"list\": [60], \"Masonry\": 560, \"EMasonry\": 60}}");
         using (Session s = Hub(responses))
@@ -124,7 +114,7 @@ public class HubTests
     [Fact]
     public void B2_ALockedFeatureOnlyShowsItsLevelForAWhile()
     {
-        using (Session s = Hub(Responses("get_user_info", NewPlayer)))
+        using (Session s = Hub(Session.Responses("get_user_info", NewPlayer)))
         {
             Assert.Contains("label_tips \"Score store opens at level 4.\"\n  target", s.Run("show AutoGameOptionShow"));
             s.Run("click AutoGameOptionShow OnClickShowTips", "wait 0.5");
@@ -138,7 +128,7 @@ public class HubTests
     [Fact]
     public void B2_AFeatureTheServerRefusesStaysClosed()
     {
-        using (Session s = Hub(Responses("game_option_open", "{\"data\": null, \"error\": \"Not yet.\"}")))
+        using (Session s = Hub(Session.Responses("game_option_open", "{\"data\": null, \"error\": \"Not yet.\"}")))
         {
             s.Run("click AutoGameOptionShow OnClickShowTips");
             Assert.True(s.WaitFor(() => Dialog() == "Not yet."));
@@ -150,7 +140,7 @@ public class HubTests
     [Fact]
     public void B3_TheGuideLeadsANewPlayerIntoTheFirstFight()
     {
-        using (Session s = Hub(Responses("get_user_info", NewPlayer)))
+        using (Session s = Hub(Session.Responses("get_user_info", NewPlayer)))
         {
             Assert.True(s.WaitFor(() => Window<SayWnd>.instance.left_label_name.text == "Elder"));
             ReadStory(s);
@@ -242,7 +232,7 @@ public class HubTests
     [Fact]
     public void C1_UnopenedLevelsAreHidden_AClickedLevelBlocksBack_AndAMoveErrorOnlyShowsADialog()
     {
-        using (Session s = Hub(Responses("set_move_level", "{\"data\": null, \"error\": \"Move failed.\"}")))
+        using (Session s = Hub(Session.Responses("set_move_level", "{\"data\": null, \"error\": \"Move failed.\"}")))
         {
             s.Run("click MainWnd/Level_DragPanel/Grid/2");
             Assert.True(s.WaitFor(() => Shown<MapWnd>()));
@@ -320,7 +310,7 @@ public class HubTests
     [InlineData("level_explore", "{\"data\": null, \"error\": \"The level is closed.\"}", "The level is closed.")]
     public void C4_ExploreIsRefused(string request, string answer, string message)
     {
-        using (Session s = Hub(Responses(request, answer)))
+        using (Session s = Hub(Session.Responses(request, answer)))
         {
             Assert.True(s.WaitFor(() => Singleton<UserInfoManager>.instance.cardGroupData != null && Singleton<UserInfoManager>.instance.strengthInfo != null));
             OpenLevel(s, 3);
@@ -385,7 +375,7 @@ public class HubTests
     [Fact]
     public void C8_ADrawDearerThanTheGemsIsRefused()
     {
-        using (Session s = Hub(Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 11").Replace("\"Masonry\": 100", "\"Masonry\": 10"))))
+        using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 11").Replace("\"Masonry\": 100", "\"Masonry\": 10"))))
         {
             Assert.True(s.WaitFor(() => Shown<TCWnd>()));
             s.Run("click TCWnd");

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
 using GameServer;
 using Xunit;
 
@@ -31,6 +32,17 @@ public sealed class Session : IDisposable
         Host = new Host(Path.Combine(dir, "scenes.json"), Path.Combine(dir, "Resources"), DataPath,
             "127.0.0.1:" + Server.Port, account);
         Host.Boot(scene);
+    }
+
+    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
+    public static string Responses(params string[] answers)
+    {
+        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
+        for (int i = 0; i < answers.Length; i += 2)
+            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, all.ToJsonString());
+        return file;
     }
 
     /// <summary>Runs the commands in turn and returns what the last one printed.</summary>

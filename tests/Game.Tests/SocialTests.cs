@@ -31,16 +31,6 @@ public class SocialTests
         return s;
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     static UserInfo User()
     {
@@ -142,7 +132,7 @@ public class SocialTests
     [Fact]
     public void F1_ARepeatCheckMarksTheSameDaysButOnlyOpensWhenAsked()
     {
-        using (Session s = Main(Responses("qiandao_check", "{\"data\": -3}")))
+        using (Session s = Main(Session.Responses("qiandao_check", "{\"data\": -3}")))
         {
             s.Run("wait 5");
             Assert.True(Hidden<QianDaoWnd>());
@@ -157,7 +147,7 @@ public class SocialTests
     [Fact]
     public void F1_AFailedCheckIsShown_AndTheMailIsStillChecked()
     {
-        using (Session s = Main(Responses("qiandao_check", "{\"data\": null, \"error\": \"Sign-in is closed.\"}")))
+        using (Session s = Main(Session.Responses("qiandao_check", "{\"data\": null, \"error\": \"Sign-in is closed.\"}")))
         {
             Assert.True(s.WaitFor(() => Dialog() == "Sign-in is closed."));
             Assert.True(s.WaitFor(() => Window<RewardMailWnd>.instance.rewardBaoXiang.activeSelf));
@@ -195,7 +185,7 @@ public class SocialTests
     public void F2_ARechargeMakesTheRechargeRowClaimable()
     {
         string user = "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Sex\": \"0\", \"Head\": 6001, \"Lv\": 20, \"Exp\": 300, \"ExpMax\": 1000, \"Hp\": 5000, \"Gold\": 5000, \"Masonry\": 500, \"EMasonry\": 60, \"Magic\": 10, \"Guide\": 11}}";
-        using (Session s = Main(Responses("get_user_info", user)))
+        using (Session s = Main(Session.Responses("get_user_info", user)))
         {
             s.Run("click MainWnd OnClickOpenWeal");
             Assert.True(s.WaitFor(() => Window<WealWnd>.instance.grid.transform.childCount == 4));
@@ -208,7 +198,7 @@ public class SocialTests
     [Fact]
     public void F2_AClaimedRowSendsNothing_AndARefusedClaimChangesNothing()
     {
-        using (Session s = Main(Responses("draw_weal", "{\"data\": null, \"error\": \"Already claimed.\"}")))
+        using (Session s = Main(Session.Responses("draw_weal", "{\"data\": null, \"error\": \"Already claimed.\"}")))
         {
             s.Run("click MainWnd OnClickOpenWeal");
             Assert.True(s.WaitFor(() => Window<WealWnd>.instance.grid.transform.childCount == 4));
@@ -260,7 +250,7 @@ public class SocialTests
     {
         string none = "{\"data\": {\"list\": [], \"Max\": 20}}";
         string one = "{\"data\": {\"list\": [{\"Str\": \"Arena reward\", \"I\": 2, \"V\": 500}], \"Max\": 20}}";
-        using (Session s = Main(Responses("get_reward_mail", "[" + none + ", " + none + ", " + one + "]")))
+        using (Session s = Main(Session.Responses("get_reward_mail", "[" + none + ", " + none + ", " + one + "]")))
         {
             Assert.True(s.WaitFor(() => Singleton<UserInfoManager>.instance.userInfo != null && Window<QianDaoWnd>.instance != null));
             s.Run("wait 2");
@@ -301,7 +291,7 @@ public class SocialTests
     public void F4_AGoalAlreadyClaimedShowsClaimedOnly()
     {
         string info = "{\"data\": {\"invitedatas\": [{\"ID\": 1, \"Level\": 10, \"Count\": 1, \"Reward\": {\"I\": 3, \"V\": 50}}], \"inviteinfos\": [{\"ID\": 1, \"Count\": 2, \"Over\": true}]}}";
-        using (Session s = Main(Responses("get_invitereward_info", info)))
+        using (Session s = Main(Session.Responses("get_invitereward_info", info)))
         {
             s.Run("click MainWnd OnClickOpenSocial");
             Assert.True(s.WaitFor(() => Window<InviteWnd>.instance.grid.transform.childCount == 1));
@@ -426,7 +416,7 @@ public class SocialTests
     [Fact]
     public void F7_ARefusedClaimIsOnlyLogged()
     {
-        using (Session s = Main(Responses("get_activity_type1", "{\"data\": null, \"error\": \"Come back later.\"}")))
+        using (Session s = Main(Session.Responses("get_activity_type1", "{\"data\": null, \"error\": \"Come back later.\"}")))
         {
             s.Run("click MainWnd OnClickOpenActivity");
             Assert.True(s.WaitFor(() => Window<ActivityWnd>.instance.grid.transform.childCount == 3));
@@ -490,7 +480,7 @@ public class SocialTests
     public void H1_AnEmptyListShowsNoSlots()
     {
         string none = "{\"data\": {\"list\": [], \"max\": 30, \"giftsday\": \"2024-05-01T00:00:00\", \"mygifts\": [], \"togifts\": [], \"togiftsmax\": 10, \"removes\": [], \"newfriends\": []}}";
-        using (Session s = Main(Responses("get_friend_info", none)))
+        using (Session s = Main(Session.Responses("get_friend_info", none)))
         {
             FriendWnd w = Window<FriendWnd>.instance;
             Assert.Equal("1/0", w.label_page.text);
@@ -540,7 +530,7 @@ public class SocialTests
     public void H2_GivingIsHiddenForAFriendGivenToToday()
     {
         string given = "{\"data\": {\"list\": [20001], \"max\": 30, \"giftsday\": \"" + DateTime.Now.ToString("yyyy-MM-dd") + "T00:00:00\", \"mygifts\": [], \"togifts\": [20001], \"togiftsmax\": 10, \"removes\": [], \"newfriends\": []}}";
-        using (Session s = Main(Responses("get_friend_info", given)))
+        using (Session s = Main(Session.Responses("get_friend_info", given)))
         {
             s.Run("click MainWnd OnClickOpenFriend");
             Assert.True(s.WaitFor(() => Window<FriendWnd>.instance.frienditems[0].label_name.text == "Player20001"));

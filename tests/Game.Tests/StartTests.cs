@@ -22,16 +22,6 @@ public class StartTests
         MainWnd.isLogin = false;
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     static string Info()
     {
@@ -97,7 +87,7 @@ public class StartTests
     [Fact]
     public void A2_SdkSignInShowsTheNicknameAndTheSex()
     {
-        using (Session s = new Session(responses: Responses("id_login", "{\"data\": {\"user\": \"{user}\", \"sn\": 10001, \"nickname\": \"Ann\", \"sex\": \"1\"}}")))
+        using (Session s = new Session(responses: Session.Responses("id_login", "{\"data\": {\"user\": \"{user}\", \"sn\": 10001, \"nickname\": \"Ann\", \"sex\": \"1\"}}")))
         {
             SignedIn(s, "Ann");
             Assert.True(Shown(Window<LoginWnd>.instance));
@@ -123,7 +113,7 @@ public class StartTests
     public void A2_ASignInErrorShowsTheMessageAndOkSignsInAgain()
     {
         string answers = "[{\"data\": null, \"error\": \"The server is full.\"}, {\"data\": {\"user\": \"{user}\", \"sn\": 10001, \"nickname\": \"{user}\", \"sex\": \"0\"}}]";
-        using (Session s = new Session(responses: Responses("id_login", answers)))
+        using (Session s = new Session(responses: Session.Responses("id_login", answers)))
         {
             Assert.True(s.WaitFor(() => Application.loadedLevelName == "Login" && Info() == "The server is full."));
             Assert.Null(Singleton<UserInfoManager>.instance.loginData);
@@ -217,7 +207,7 @@ public class StartTests
     [InlineData("{\"data\": null}", "Login GetUserInfo error")]
     public void A5_NoUserInfoKeepsThePlayerInLogin(string answer, string message)
     {
-        using (Session s = new Session(responses: Responses("get_user_info", answer)))
+        using (Session s = new Session(responses: Session.Responses("get_user_info", answer)))
         {
             SignedIn(s, "player1");
             s.Run("click LoginWnd/button_start");
@@ -239,7 +229,7 @@ public class StartTests
             s.Server.Stop();
             Assert.True(s.WaitFor(() => Window<MainMonoBehavior>.instance.reConnection && Window<DataLoadingWnd>.instance.gameObject.activeSelf));
             Assert.False(Global.loginSuccess);
-            second.Start(s.Server.Port, Responses("get_user_info", "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Lv\": 21, \"Gold\": 7777}}"));
+            second.Start(s.Server.Port, Session.Responses("get_user_info", "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Lv\": 21, \"Gold\": 7777}}"));
             Assert.True(s.WaitFor(() => Global.loginSuccess && Singleton<UserInfoManager>.instance.userInfo.Gold == 7777, 20f));
             Assert.Equal("player1|Lv.21|7,777", Hud(s));
             Assert.False(Window<DataLoadingWnd>.instance.gameObject.activeSelf);
@@ -295,7 +285,7 @@ public class StartTests
     [Fact]
     public void I3_APlayTimeErrorIsShown()
     {
-        using (Session s = new Session(responses: Responses("fangchenmi", "{\"data\": null, \"error\": \"Play time is not tracked.\"}")))
+        using (Session s = new Session(responses: Session.Responses("fangchenmi", "{\"data\": null, \"error\": \"Play time is not tracked.\"}")))
         {
             SignedIn(s, "player1");
             s.Run("click MainMonoBehavior BeginFangChenMi");

@@ -28,16 +28,6 @@ public class TowerTests
         return s;
     }
 
-    /// <summary>The shipped replies with some answers changed (request name, answer, ...), in a temp file.</summary>
-    static string Responses(params string[] answers)
-    {
-        JsonObject all = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath)).AsObject();
-        for (int i = 0; i < answers.Length; i += 2)
-            all[answers[i]] = JsonNode.Parse(answers[i + 1]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, all.ToJsonString());
-        return file;
-    }
 
     /// <summary>An into_ct / reset_ct answer.</summary>
     static string Run(int cur, int dice, int nDice, int freeCDice, int cDice, int freeReset)
@@ -188,7 +178,7 @@ public class TowerTests
     [InlineData(0, 4, 150)]
     public void AChosenDieIsFreeWhileFreeCDiceLast_ElseItCostsGemsByCDiceAfterAConfirm(int freeCDice, int cDice, int price)
     {
-        using (Session s = Hub(Responses("into_ct", Run(1, 5, 0, freeCDice, cDice, 1))))
+        using (Session s = Hub(Session.Responses("into_ct", Run(1, 5, 0, freeCDice, cDice, 1))))
         {
             Board(s);
             s.Run("click ClimbingTowerWnd UseCDice2");
@@ -208,7 +198,7 @@ public class TowerTests
     [Fact]
     public void AChosenDieIsCutToTheTilesLeft()
     {
-        using (Session s = Hub(Responses("into_ct", Run(6, 5, 0, 1, 0, 1), "use_cdice", "{\"error\": \"num {num}\"}")))
+        using (Session s = Hub(Session.Responses("into_ct", Run(6, 5, 0, 1, 0, 1), "use_cdice", "{\"error\": \"num {num}\"}")))
         {
             Board(s);
             s.Run("click ClimbingTowerWnd UseCDice6");
@@ -220,7 +210,7 @@ public class TowerTests
     [Fact]
     public void ABoughtDieCostsGemsByNDiceAfterAConfirm()
     {
-        using (Session s = Hub(Responses("into_ct", Run(1, 5, 2, 1, 0, 1))))
+        using (Session s = Hub(Session.Responses("into_ct", Run(1, 5, 2, 1, 0, 1))))
         {
             Board(s);
             s.Run("click ClimbingTowerWnd AddDice");
@@ -240,7 +230,7 @@ public class TowerTests
     public void WithoutTheGemsADieOrAResetOffersTheRechargeStore(int cur, string click)
     {
         string fail = "{\"error\": \"asked the server\"}";
-        using (Session s = Hub(Responses("get_user_info", PoorPlayer, "into_ct", Run(cur, 5, 0, 0, 0, 0),
+        using (Session s = Hub(Session.Responses("get_user_info", PoorPlayer, "into_ct", Run(cur, 5, 0, 0, 0, 0),
             "use_cdice", fail, "add_dice", fail, "reset_ct", fail)))
         {
             Board(s);
@@ -258,7 +248,7 @@ public class TowerTests
     [InlineData("click ClimbingTowerWnd UseCDice3")]
     public void UnderTwoStrengthTheDiceDoNotRoll(string click)
     {
-        using (Session s = Hub(Responses("get_user_strength", Tired)))
+        using (Session s = Hub(Session.Responses("get_user_strength", Tired)))
         {
             Board(s);
             s.Run(click, "wait 0.5");
@@ -273,7 +263,7 @@ public class TowerTests
     [Fact]
     public void TheEndOfTheRouteOpensTheOverWindow_AndAFreeResetStartsAgain()
     {
-        using (Session s = Hub(Responses("into_ct", Run(8, 0, 0, 0, 0, 1))))
+        using (Session s = Hub(Session.Responses("into_ct", Run(8, 0, 0, 0, 0, 1))))
         {
             Board(s);
             Assert.True(s.WaitFor(() => Shown<ClimbingTowerOverWnd>()));
@@ -298,7 +288,7 @@ public class TowerTests
     [InlineData(7, "1", true)]
     public void AfterATowerFightTheBoardOpensAgain_OrOnTheLastTileTheWonClimbEnds(int cur, string roll, bool end)
     {
-        using (Session s = Hub(Responses("into_ct", Run(cur, 5, 0, 1, 0, 1), "get_ct_dice", "{\"data\": \"" + roll + "\"}", "combat_check", Won)))
+        using (Session s = Hub(Session.Responses("into_ct", Run(cur, 5, 0, 1, 0, 1), "get_ct_dice", "{\"data\": \"" + roll + "\"}", "combat_check", Won)))
         {
             Board(s);
             s.Run("click ClimbingTowerWnd/dice");
@@ -324,7 +314,7 @@ public class TowerTests
     [Fact]
     public void AResetWithoutFreeResetsAsksForTheFeeAndTakesIt()
     {
-        using (Session s = Hub(Responses("into_ct", Run(4, 2, 0, 0, 0, 0))))
+        using (Session s = Hub(Session.Responses("into_ct", Run(4, 2, 0, 0, 0, 0))))
         {
             Board(s);
             s.Run("click ClimbingTowerWnd CTReset");
@@ -339,7 +329,7 @@ public class TowerTests
     [Fact]
     public void AfterABossFightTheBossWindowOpensAgain_AndTheNextFightCostsGems()
     {
-        using (Session s = Hub(Responses("combat_check", Won)))
+        using (Session s = Hub(Session.Responses("combat_check", Won)))
         {
             WordBoss(s);
             s.Run("click WordBossWnd OnClickTiliTiaoZhan");
@@ -362,7 +352,7 @@ public class TowerTests
     [InlineData("get_user_strength", Rested, 0, 0, "OnClickTiliTiaoZhan", "The boss is already dead.")]
     public void TheBossRefusesWithoutStrengthOrGems_OrWhenItIsDead(string request, string answer, int hp, int againFee, string click, string refusal)
     {
-        using (Session s = Hub(Responses(request, answer, "get_wordboss_info", Boss(hp, againFee),
+        using (Session s = Hub(Session.Responses(request, answer, "get_wordboss_info", Boss(hp, againFee),
             "wordboss_combat_init", "{\"error\": \"asked the server\"}")))
         {
             WordBoss(s);
