@@ -14,11 +14,6 @@ public class CardGroupData
     public SmartInt TotalCost { get; set; }
 
     /// <summary>
-    /// Deck power bought with gems, as GetbuyPowerRequest returns it.
-    /// </summary>
-    public SmartInt CostPower { get; set; }
-
-    /// <summary>
     /// Energy cards held; seven of them buy one free card in the score store.
     /// </summary>
     public SmartInt NengliangCard { get; set; }

@@ -282,6 +282,7 @@ public class CardGroupWnd : Window<CardGroupWnd>
 			if (!string.IsNullOrEmpty(response.error))
 			{ 
 				Window<SystemInfoWnd>.instance.Open(response.error);
+				return;
 			}
 			Singleton<UserInfoManager>.instance.cardGroupData.Group = mGroup;
 			ShowCardGroupPanel();
@@ -386,7 +387,7 @@ public class CardGroupWnd : Window<CardGroupWnd>
 			int temp = 0;
 			if (int.TryParse(temps, out temp))
 			{
-				Singleton<UserInfoManager>.instance.cardGroupData.CostPower = temp;
+				Singleton<UserInfoManager>.instance.cardGroupData.TotalCost = temp;
 				// Gems are deducted locally only after the server returns a power value that
 				// parses as an integer.
 				Singleton<UserInfoManager>.instance.userInfo.Masonry = Singleton<UserInfoManager>.instance.userInfo.Masonry - masonryTemp;

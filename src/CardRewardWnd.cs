@@ -26,7 +26,7 @@ public class CardRewardWnd : Window<CardRewardWnd>
     bool nextCard;
     bool firstNext = true;
     /// <summary>
-    /// index is never reset, so it carries over between opens of this window.
+    /// index is reset by each Open, so every open starts at the first card.
     /// </summary>
     int index;
 
@@ -36,6 +36,7 @@ public class CardRewardWnd : Window<CardRewardWnd>
     {
         cards = cs;
         mFinishDelegate = finishDelegate;
+        index = 0;
         // Assumes cs has at least one entry; the result windows only open this window when Count >
         // 0.
         NextCard(cards[index]);

@@ -50,11 +50,8 @@ public class FriendItem : MonoBehaviour {
         }
         sprite_str.enabled = t;
 		
-		// isnew is only ever set true here; it is cleared after the server confirms on click.
-		if(Window<FriendWnd>.instance.friendInfo.newfriends.IndexOf(mSN) >= 0)
-		{
-			isnew = true;
-		}
+		// isnew follows the list for the friend shown; it is cleared after the server confirms on click.
+		isnew = Window<FriendWnd>.instance.friendInfo.newfriends.IndexOf(mSN) >= 0;
 		
 		sprite_new.enabled = isnew;
 

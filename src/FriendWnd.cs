@@ -226,9 +226,8 @@ public class FriendWnd : Window<FriendWnd>
 				zenglidisable = false;
 			}
 			
-			// The collect button is checked against the player's own sn, while the collect request
-			// below removes the friend's sn.
-			if(friendInfo.mygifts.IndexOf(Singleton<UserInfoManager>.instance.loginData.sn) >= 0)
+			// Collecting is hidden unless the selected friend has sent a gift.
+			if(friendInfo.mygifts.IndexOf(curSelectFriendItem.mSN) < 0)
 			{
 				lingqudisable = false;
 			}

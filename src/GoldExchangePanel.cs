@@ -352,9 +352,10 @@ public class GoldExchangePanel : MonoBehaviour
     void OnClickAllSelect()
     {
         mSelectedIds.Clear();
-        // The toggle applies only to cells now in the grid; the list is rebuilt, so cards picked
-        // one by one are not counted twice.
+        // The toggle applies only to cells now in the grid; the list and the total are rebuilt, so
+        // cards picked one by one are not counted twice.
         mSelectedAll = !mSelectedAll;
+        shellgold = 0;
         foreach (Transform child in grid.transform)
         {
             CardGroupSelect select = child.GetComponent<CardGroupSelect>();
@@ -366,9 +367,7 @@ public class GoldExchangePanel : MonoBehaviour
             }
             else
             {
-                // Subtracts the gold of every visible cell, even ones not picked before, so the
-                // total can go below zero when some were unpicked.
-                UpdateInfo(-select.mCardData.Gold);
+                UpdateInfo(0);
             }
         }
     }
@@ -376,8 +375,8 @@ public class GoldExchangePanel : MonoBehaviour
 
     void OnClickSure()
     {
-        // Blocks a second exchange until IRemoveAllSelectedCard clears the flag; on a failed
-        // request the flag stays set.
+        // Blocks a second exchange until IRemoveAllSelectedCard, or a failed request, clears the
+        // flag.
         if (onClickSure)
         {
             return;
@@ -419,6 +418,7 @@ public class GoldExchangePanel : MonoBehaviour
             else
             {
                 Window<SystemInfoWnd>.instance.Open(response.error);
+                onClickSure = false;
                 Window<DataLoadingWnd>.instance.Hide();
             }
         });

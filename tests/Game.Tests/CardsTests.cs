@@ -241,6 +241,28 @@ public class CardsTests
         }
     }
 
+    /// <summary>
+    /// Bought power is the deck's cost limit: a card past the old limit goes in. A deck the server
+    /// then refuses is not kept.
+    /// </summary>
+    [Fact]
+    public void E1_BoughtPowerRaisesTheLimit_AndARefusedDeckIsNotKept()
+    {
+        using (Session s = Main(Session.Responses("set_cardgroup", "{\"data\": null, \"error\": \"Deck refused.\"}")))
+        {
+            OpenAllCards(s);
+            s.Run("click CardGroupWnd AddFightPoint");
+            Assert.True(s.WaitFor(() => Dialog() == "Raise the deck's cost limit for 50 gems?"));
+            s.Run("click SystemInfoWnd OnClickSure");
+            Assert.True(s.WaitFor(() => (int)User().Masonry == 450));
+            Pick(s, "allcardpanel", "0000", "0011");
+            Assert.Equal("Cost 33/37", Window<AllCardPanel>.instance.label_zhandouli.text);
+            s.Run("click CardGroupWnd OnClickSure");
+            Assert.True(s.WaitFor(() => Dialog() == "Deck refused."));
+            Assert.Equal(0, Count(Cards().Group, 1007));
+        }
+    }
+
     [Theory]
     [InlineData("\"50\"", 450, "")]
     [InlineData("\"600\"", 500, "Not enough gems.")]
@@ -255,8 +277,8 @@ public class CardsTests
             Assert.Equal(gems, (int)User().Masonry);
             if (dialog == "")
             {
-                Assert.Equal(5, (int)Cards().CostPower);
-                Assert.Equal("Cost 29/[FF0000]32[-]", Window<CardGroupPanel>.instance.label_zhandouli.text);
+                Assert.Equal(37, (int)Cards().TotalCost);
+                Assert.Equal("Cost 29/[FF0000]37[-]", Window<CardGroupPanel>.instance.label_zhandouli.text);
             }
             else
             {
@@ -307,6 +329,26 @@ public class CardsTests
             Assert.Equal(19, Cards().Cards.Count);
             Assert.Equal("1", Window<CardGroupWnd>.instance.goldpanel.label_selectCount.text);
             Assert.Equal("500", Window<CardGroupWnd>.instance.goldpanel.label_shellgold.text);
+        }
+    }
+
+    /// <summary>Select-all after one pick totals each card once, and a sale works after a refused one.</summary>
+    [Fact]
+    public void E2_SelectAllTotalsTheCards_AndASaleWorksAfterAnError()
+    {
+        using (Session s = Main(Session.Responses("exchange_gold", "[{\"data\": null, \"error\": \"No sale today.\"}, {\"data\": null}]")))
+        {
+            GoldExchangePanel g = Window<CardGroupWnd>.instance.goldpanel;
+            OpenDeck(s);
+            s.Run("click CardGroupWnd ShowGoldPanel");
+            Assert.True(s.WaitFor(() => g.label_count.text == "9"));
+            Pick(s, "goldpanel", "0000");
+            s.Run("click CardGroupWnd/goldpanel OnClickAllSelect");
+            Assert.Equal("3300", g.label_shellgold.text);
+            s.Run("click CardGroupWnd/goldpanel OnClickSure");
+            Assert.True(s.WaitFor(() => Dialog() == "No sale today."));
+            s.Run("click CardGroupWnd/goldpanel OnClickSure");
+            Assert.True(s.WaitFor(() => (int)User().Gold == 8300));
         }
     }
 

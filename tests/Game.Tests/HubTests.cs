@@ -304,6 +304,27 @@ public class HubTests
         }
     }
 
+    /// <summary>A second explore in the same visit reveals its won card too.</summary>
+    [Fact]
+    public void C4_ASecondExploreShowsItsCardToo()
+    {
+        using (Session s = Hub(Session.Responses("get_upgrade_reward", "{\"data\": null}")))
+        {
+            OpenLevel(s, 3);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(s.WaitFor(() => !Window<LevelInfoWnd>.instance.exploreing));
+                s.Run("click LevelInfoWnd OnClickExplore");
+                Assert.True(s.WaitFor(() => Shown<CombatRewardWnd>()));
+                s.Run("click CombatRewardWnd");
+                Assert.True(s.WaitFor(() => Shown<CardRewardWnd>()));
+                // A card after the first slides in for a second before it can be flipped.
+                s.Run("wait 1", "click CardRewardWnd", "wait 0.8", "click CardRewardWnd");
+                Assert.True(s.WaitFor(() => Hidden<CardRewardWnd>()));
+            }
+        }
+    }
+
     [Theory]
     [InlineData("get_cardgroup_data", "{\"data\": {\"Cards\": [1001, 1002], \"NewCards\": [], \"Group\": [1001, 1002], \"Count\": 10, \"TotalCost\": 5, \"CostPower\": 0, \"NengliangCard\": 0}}", "The deck must hold 10 cards.")]
     [InlineData("get_user_strength", "{\"data\": {\"Strength\": 1, \"StrengthMax\": 60}}", "Not enough strength.")]

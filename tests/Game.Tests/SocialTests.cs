@@ -540,6 +540,28 @@ public class SocialTests
         }
     }
 
+    /// <summary>
+    /// A friend who sent nothing offers no collect; once 20001 is removed, the slot that showed
+    /// new 20003 shows 20004 unmarked.
+    /// </summary>
+    [Fact]
+    public void H1_H2_OnlyAGiftIsCollected_AndTheNewMarkGoesWithItsFriend()
+    {
+        using (Session s = Main())
+        {
+            FriendWnd w = Window<FriendWnd>.instance;
+            s.Run("click MainWnd OnClickOpenFriend");
+            Assert.True(s.WaitFor(() => w.frienditems[2].sprite_new.enabled));
+            s.Run("click FriendWnd/frienditems0", "click FriendWnd OnClickZengli");
+            Assert.True(s.WaitFor(() => Shown<FriendZengLiWnd>()));
+            Assert.False(Window<FriendZengLiWnd>.instance.button_ling.activeSelf);
+
+            s.Run("click FriendWnd OnClickShanchu", "click SystemInfoWnd OnClickSure");
+            Assert.True(s.WaitFor(() => w.frienditems[2].label_name.text == "Player20004"));
+            Assert.False(w.frienditems[2].sprite_new.enabled);
+        }
+    }
+
     [Fact]
     public void H3_RemovingAFriendAsksFirst()
     {
