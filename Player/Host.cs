@@ -19,6 +19,7 @@ public class Host
     readonly Dictionary<string, string[]> mPrefabs = new Dictionary<string, string[]>();
     readonly Dictionary<string, Dictionary<string, object>> mValues = new Dictionary<string, Dictionary<string, object>>();
 
+    /// <summary>Set by the quit command, or by the game's Application.Quit at the end of a frame.</summary>
     public bool Quit { get; private set; }
 
     /// <summary>
@@ -95,6 +96,7 @@ public class Host
     public void Frame()
     {
         EngineHost.Frame(FrameTime);
+        Quit |= EngineHost.Quit;
         Thread.Sleep((int)(FrameTime * 1000));
     }
 

@@ -15,15 +15,13 @@ using UnityEngine;
 			Invoke("Open", 0.5f);
 		}
 		void OnClickCreate() {
-			if (isClick && string.IsNullOrEmpty(input_name.text))
+			if (isClick || string.IsNullOrEmpty(input_name.text))
 				return;
 			
 			if(!ForbiddenWordManager.Instance.IsValid(input_name.text)) {
 				Window<SystemInfoWnd>.instance.Open(mingantips);
 				return;
 			}
-			
-			isClick = true;
 			
 			string nickname = input_name.text;
 			
@@ -33,6 +31,7 @@ using UnityEngine;
 				return;
 			}
 			
+			isClick = true;
 			Client.ExecuteEx(new ExistsUserNickname(nickname), delegate(string err, Response response) {
 				if (string.IsNullOrEmpty(response.error)) {
                     int parsed = 0;

@@ -16,6 +16,12 @@ public class MeleeMainWnd : Window<MeleeMainWnd>
     /// </summary>
     public MeleeInfo meleeinfo;
 
+    /// <summary>
+    /// The last winner's name and the prize; label_reward's text is the format, {0} the prize.
+    /// </summary>
+    public GetNickNameShow label_winner;
+    public UILabel label_reward;
+
     void Start()
     {
         Open();
@@ -25,6 +31,8 @@ public class MeleeMainWnd : Window<MeleeMainWnd>
             {
                 Debug.Log(response.data);
                 meleeinfo = response.Parse<MeleeInfo>();
+                label_winner.Show(meleeinfo.Winner);
+                label_reward.text = string.Format(label_reward.cacheText, meleeinfo.Reward);
             }
             else
             {
@@ -59,7 +67,8 @@ public class MeleeMainWnd : Window<MeleeMainWnd>
 
     /// <summary>
     /// With a drawn deck this opens the deck view (joined) or the deck setting (not joined yet).
-    /// Without one, a player who has not joined pays the entry fee to draw the card pool, which
+    /// Without one (a later visit), a joined player's deck is fetched and shown as the bracket shows
+    /// an entrant's; a player who has not joined pays the entry fee to draw the card pool, which
     /// is shown card by card before the deck setting opens, as after a reroll.
     /// </summary>
     void OnClickCardGroup()
@@ -83,6 +92,20 @@ public class MeleeMainWnd : Window<MeleeMainWnd>
         }
         if (meleeinfo.Join)
         {
+            UserInfo user = Singleton<UserInfoManager>.instance.userInfo;
+            Client.ExecuteEx(new GetPlayerCards(user.SN), (err, response) =>
+            {
+                if (string.IsNullOrEmpty(response.error))
+                {
+                    EventPlayerInfo info = response.Parse<EventPlayerInfo>();
+                    Close();
+                    Window<EntryAllCardWnd>.instance.OtherCardsShow(info.cards, user.NickName, user.Head, info.lv, info.rewardcard, info.hp, null);
+                }
+                else
+                {
+                    Window<SystemInfoWnd>.instance.Open(response.error);
+                }
+            });
             return;
         }
         int money = meleeinfo.Fee;

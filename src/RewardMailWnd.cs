@@ -124,6 +124,7 @@ public class RewardMailWnd : Window<RewardMailWnd>
             }
             else
             {
+                Window<DataLoadingWnd>.instance.Hide();
                 Window<SystemInfoWnd>.instance.Open(response.error);
             }
         });

@@ -77,7 +77,7 @@ public class SDKPlugins
 
     public static void ExitSDK()
     {
-
+        Application.Quit();
     }
 
     public static void BeginFangChenMi()

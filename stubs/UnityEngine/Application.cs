@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: Application (levels, paths, platform), Time, Screen, SystemInfo, Input and Debug.
+// Plain stand-in for the Unity engine: Application (levels, paths, platform, quit), Time, Screen, SystemInfo, Input and Debug.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +49,12 @@ namespace UnityEngine
                 return;
             }
             LoadLevel(sLevels[index]);
+        }
+
+        /// <summary>Sets EngineHost.Quit; the host ends the player on it.</summary>
+        public static void Quit()
+        {
+            EngineHost.Quit = true;
         }
     }
 

@@ -44,11 +44,12 @@
 //                               newly enabled; coroutines and Invokes that are due; Update; LateUpdate;
 //                               then the destroys due and a pending LoadLevel.
 //   void Run(float seconds, float step = 1/30f)   frames of `step` until `seconds` have passed.
+//   bool Quit                   set by Application.Quit: the game asks to end the player.
 //   IEnumerable<GameObject> Roots                 live root objects in creation order.
 //   Type FindType(string name)  a type by full name or short name over all loaded assemblies (the
 //                               assemblies beside the application are loaded once when a name is missing).
 //   void Reset()                destroys every object (kept ones too, OnDestroy is called), clears the
-//                               caches, the pending calls and the clock; settings above stay. For tests.
+//                               caches, the pending calls, the clock and Quit; settings above stay. For tests.
 //
 // Placeholders: when a scene object or prefab template is made, each serialized field (public or
 // [SerializeField]) of a Unity object type that is still null gets a blank child GameObject named after
@@ -76,6 +77,7 @@ namespace UnityEngine
         public static Func<string, string[]> PrefabComponents;
         public static Func<string, string, object> FieldValue;
         public static Action<string> SceneBuilder;
+        public static bool Quit { get; internal set; }
 
         static readonly List<GameObject> sRoots = new List<GameObject>();
         static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
@@ -289,6 +291,7 @@ namespace UnityEngine
             sDestroys.Clear();
             sNextFrame.Clear();
             pendingLevel = null;
+            Quit = false;
             Application.sLoadedLevelName = "";
             Application.sLevels.Clear();
             Time.sTime = 0f;

@@ -513,6 +513,24 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>
+    /// D5: the lobby shows the last winner and the prize; once joined, the deck button shows the
+    /// player's own deck in a later visit, and Back returns to the lobby.
+    /// </summary>
+    [Fact]
+    public void D5_TheLobbyShowsTheWinnerAndThePrize_AndAJoinedPlayersDeck()
+    {
+        using (Session s = Melee(Session.Responses("get_melee_info", "{\"data\": {\"Winner\": 20004, \"Reward\": 500, \"Fee\": 100, \"CFee\": 50, \"WaitCD\": 86400, \"Join\": true}}")))
+        {
+            Assert.True(s.WaitFor(() => Text("MeleeMainWnd/label_winner/label_name") == "Player20004"));
+            Assert.Equal("Prize: 500", Text("MeleeMainWnd/label_reward"));
+            s.Run("click MeleeMainWnd OnClickCardGroup");
+            Assert.True(s.WaitFor(() => Shown<EntryAllCardWnd>() && Text("EntryAllCardWnd/label_username") == "player1"));
+            s.Run("click EntryAllCardWnd OnClickBack");
+            Assert.True(s.WaitFor(() => Shown<MeleeMainWnd>()));
+        }
+    }
+
     /// <summary>D5: no card is added past CardMax (3 here), but one can always be taken out.</summary>
     [Fact]
     public void D5_TheChoiceStopsAtCardMax()

@@ -263,6 +263,21 @@ public class SocialTests
         }
     }
 
+    /// <summary>F3: a refused claim shows the error and takes the loading screen away.</summary>
+    [Fact]
+    public void F3_ARefusedClaimShowsTheErrorAndLeavesTheHubUsable()
+    {
+        using (Session s = Main(Session.Responses("draw_reward_mail", "{\"data\": null, \"error\": \"The mail has expired.\"}")))
+        {
+            Assert.True(s.WaitFor(() => Window<RewardMailWnd>.instance.rewardBaoXiang.activeSelf));
+            s.Run("click MainWnd OnClickRewardBaoXiang");
+            Assert.True(s.WaitFor(() => Shown<RewardMailWnd>()));
+            s.Run("click RewardMailWnd OnClickGet");
+            Assert.True(s.WaitFor(() => Dialog() == "The mail has expired."));
+            Assert.False(Window<DataLoadingWnd>.instance.gameObject.activeSelf);
+        }
+    }
+
     // ---------------------------------------------------------------- F4 invites
 
     [Fact]

@@ -190,6 +190,21 @@ public class StartTests
         }
     }
 
+    /// <summary>An empty name is not sent; a refused long name does not block the next try.</summary>
+    [Fact]
+    public void A4_AnEmptyNameIsRefusedAndALongOneDoesNotBlock()
+    {
+        using (Session s = new Session(account: "newplayer"))
+        {
+            CreatingRole(s);
+            s.Run("click CreateRoleWnd OnClickCreate", "wait 1");
+            Assert.Equal("newplayer", Singleton<UserInfoManager>.instance.loginData.user);
+            s.Run("type CreateRoleWnd/input_name abcdefghijklm", "click CreateRoleWnd OnClickCreate",
+                "type CreateRoleWnd/input_name Ann", "click CreateRoleWnd OnClickCreate");
+            SignedIn(s, "Ann");
+        }
+    }
+
     [Fact]
     public void A5_StartEntersTheHubWithTheUserInfoOnTheHud()
     {
@@ -252,6 +267,20 @@ public class StartTests
             Assert.True(InLogin(s));
             Assert.False(Global.loginSuccess);
             SignedIn(s, "player1");
+        }
+    }
+
+    /// <summary>Cancel on the kick notice ends the game.</summary>
+    [Fact]
+    public void I1_CancelAfterAKickEndsThePlayer()
+    {
+        using (Session s = new Session())
+        {
+            SignedIn(s, "player1");
+            s.Server.Push(88, "{\"state\": 0, \"info\": \"\"}");
+            Assert.True(s.WaitFor(() => Info() == "You were signed out."));
+            s.Run("click SystemInfoWnd OnClickClose");
+            Assert.True(s.Host.Quit);
         }
     }
 
