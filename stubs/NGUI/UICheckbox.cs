@@ -14,6 +14,13 @@ public class UICheckbox : MonoBehaviour
 
 	public Transform radioButtonRoot;
 
+	/// <summary>
+	/// Object told when the box is checked, and the message it is sent (with the state).
+	/// </summary>
+
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
+
 	bool mChecked = false;
 
 	/// <summary>
@@ -36,6 +43,7 @@ public class UICheckbox : MonoBehaviour
 				}
 			}
 			mChecked = value;
+			if (value && eventReceiver != null) eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

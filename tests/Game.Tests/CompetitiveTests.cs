@@ -513,6 +513,23 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>D5: each pairing of the bracket opens its entrants' decks, those of the later rounds too.</summary>
+    [Fact]
+    public void D5_EveryPairingOfTheBracketOpensItsDecks()
+    {
+        using (Session s = Melee())
+        {
+            s.Run("click MeleeMainWnd OnClickEntryInfo");
+            Assert.True(s.WaitFor(() => Shown<EntryInfoWnd>() && Text("EntryInfoWnd/twoUnits1/label_name") == "Player20004"));
+            s.Run("click EntryInfoWnd/pair4 OnClickLookCards2");
+            Assert.True(s.WaitFor(() => Shown<EntryAllCardWnd>() && Text("EntryAllCardWnd/label_username") == "Player20007"));
+            s.Run("click EntryAllCardWnd OnClickBack");
+            Assert.True(s.WaitFor(() => Shown<EntryInfoWnd>()));
+            s.Run("click EntryInfoWnd/pair7 OnClickLookCards2");
+            Assert.True(s.WaitFor(() => Text("EntryAllCardWnd/label_username") == "Player20004"));
+        }
+    }
+
     /// <summary>D5: no card is added past CardMax (3 here), but one can always be taken out.</summary>
     [Fact]
     public void D5_TheChoiceStopsAtCardMax()

@@ -98,6 +98,18 @@ public class StartTests
         }
     }
 
+    /// <summary>A2: after a sign-in the sex buttons take no click; the signed-in sex stays for Start.</summary>
+    [Fact]
+    public void A2_TheSexButtonsRefuseAClickAfterSignIn()
+    {
+        using (Session s = new Session())
+        {
+            SignedIn(s, "player1");
+            Assert.StartsWith("click refused", s.Run("click RoleSelectWnd/button_selectgirl"));
+            Assert.True(Window<RoleSelectWnd>.instance.sex);
+        }
+    }
+
     [Fact]
     public void A2_AnAccountWithNoNicknameGoesToRoleCreation()
     {
