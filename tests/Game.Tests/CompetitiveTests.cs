@@ -278,6 +278,21 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>D2: our turn left idle ends by itself when its 30 s run out, and the rival's turn begins.</summary>
+    [Fact]
+    public void D2_AnIdleTurnEndsWhenItsThirtySecondsRunOut()
+    {
+        using (Session s = Room(Session.Responses("pvp_combat_ready", "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, "
+            + "{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}")))
+        {
+            s.Run("click PvpRoomWnd OnClickFindPlayer");
+            Assert.True(s.WaitFor(() => Application.loadedLevelName == "Combat" && Window<CombatWnd>.instance.Round == 2 && Text("CombatWnd/label_time") == "Turn time: 29 s", 20));
+            Assert.True(Window<CombatWnd>.instance.Self);
+            Assert.True(s.WaitFor(() => Window<CombatWnd>.instance.Round == 3, 33));
+            Assert.False(Window<CombatWnd>.instance.Self);
+        }
+    }
+
     /// <summary>D2: a failed duel start leaves the channel and puts the room back to idle with the error.</summary>
     [Fact]
     public void D2_AFailedDuelStartPutsTheRoomBackToIdle()

@@ -116,7 +116,7 @@ public class HubTests
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer)))
         {
-            Assert.Contains("label_tips \"Score store opens at level 4.\"\n  target", s.Run("show AutoGameOptionShow"));
+            Assert.EndsWith("label_tips \"Score store opens at level 4.\"\n", s.Run("show AutoGameOptionShow"));
             s.Run("click AutoGameOptionShow OnClickShowTips", "wait 0.5");
             Assert.Contains("\n  tips\n", s.Run("show AutoGameOptionShow"));
             s.Run("wait 3");
@@ -134,6 +134,23 @@ public class HubTests
             Assert.True(s.WaitFor(() => Dialog() == "Not yet."));
             Assert.DoesNotContain(Singleton<UserInfoManager>.instance.GameOptions, o => o.ID == 8);
             Assert.Equal(1, AutoGameOptionShow.haveNew);
+        }
+    }
+
+    /// <summary>
+    /// B2: at Lv 3 the score store's hub button takes no tap, and the first tap on the reached
+    /// Friends tip opens the feature and its window; the friends button then takes taps.
+    /// </summary>
+    [Fact]
+    public void B2_AGatedHubButtonIsLockedUntilItsFeatureOpens()
+    {
+        using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Lv\": 1,", "\"Lv\": 3,").Replace("\"Guide\": 1}", "\"Guide\": 11}"),
+            "get_game_option", "{\"data\": []}")))
+        {
+            Assert.Equal("click refused: AutoScoreShow is switched off\n", s.Run("click AutoScoreShow"));
+            s.Run("click AutoGameOptionShow_Friend OnClickShowTips");
+            Assert.True(s.WaitFor(() => Shown<FriendWnd>()));
+            Assert.Equal("", s.Run("click MainWnd/right/user_option/button_friend"));
         }
     }
 
