@@ -316,6 +316,20 @@ public class CombatTests
         }
     }
 
+    /// <summary>C6: a card shows its cost in the hand, in the info window and on the field.</summary>
+    [Fact]
+    public void CardsShowTheirCost()
+    {
+        using (Session s = Spar())
+        {
+            Assert.Contains("label_cost \"Cost 2\"", s.Run("show " + HandGrid + "000"));
+            s.Run("click " + HandGrid + "000");
+            Assert.Contains("label_cost \"Cost 2\"", s.Run("show CardInfoWnd"));
+            s.Run("click CardInfoWnd OnClickAtkSummon");
+            Assert.True(s.WaitFor(() => s.Run("show CombatWnd/SelfHandController/CombatPanel/grid/CardSlot1").Contains("label_cost \"Cost 2\"")));
+        }
+    }
+
     /// <summary>
     /// A summon needs its sacrifices on the field (else no summon buttons), one summon a round,
     /// and exactly the asked number of sacrifices, which go to the cemetery. A tap on an older

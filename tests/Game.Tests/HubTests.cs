@@ -163,6 +163,7 @@ public class HubTests
             Assert.Equal(5, (int)Singleton<UserInfoManager>.instance.Guide_Index);
             s.Run("click LevelInfoWnd OnClickCombat");
             Assert.True(s.WaitFor(() => Application.loadedLevelName == "Combat"));
+            Assert.True(s.WaitFor(() => s.Run("show OnlyClickTipsWnd/label_tips") == "label_tips \"This is your life: at 0 the fight is lost.\"\n", 20));
         }
     }
 
@@ -369,6 +370,20 @@ public class HubTests
             Assert.True(Shown<UpgradeRewardWnd>());
             s.Run("click SystemInfoWnd OnClickSure");
             Assert.True(s.WaitFor(() => Hidden<UpgradeRewardWnd>()));
+        }
+    }
+
+    /// <summary>Guide chapter 3 leads through the level-up draw: the guide's tip and the draw's own hints are shown.</summary>
+    [Fact]
+    public void C8_TheGuidedDrawShowsTheGuideTipAndTheDrawHints()
+    {
+        using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 3"))))
+        {
+            Assert.True(s.WaitFor(() => Shown<TCWnd>()));
+            s.Run("click TCWnd");
+            Assert.True(s.WaitFor(() => s.Run("show OnlyClickTipsWnd/label_tips") == "label_tips \"Tap the cards to shuffle them.\"\n"));
+            string draw = s.Run("show UpgradeRewardWnd");
+            Assert.Contains("label_onclicktips \"Tap the cards to shuffle them.\"\n  label_onclicktips2 \"Tap a card to draw it.\"", draw);
         }
     }
 

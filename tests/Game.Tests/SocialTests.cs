@@ -217,6 +217,25 @@ public class SocialTests
         }
     }
 
+    /// <summary>F2-F4: the card rows of welfare, mail and invites show the card's ATK, DEF and cost.</summary>
+    [Fact]
+    public void F2_CardRowsOfWelfareMailAndInvitesShowTheCard()
+    {
+        using (Session s = Main())
+        {
+            s.Run("click MainWnd OnClickOpenWeal");
+            Assert.True(s.WaitFor(() => Window<WealWnd>.instance.grid.transform.childCount == 4));
+            s.Run("wait 0.1");
+            Assert.Contains("label_atk \"ATK 2200\"\n  label_def \"DEF 1600\"\n  label_cost \"Cost 6\"", s.Run("show WealWnd/grid/WealItem2(Clone)"));
+            Assert.True(s.WaitFor(() => Window<RewardMailWnd>.instance.rewardBaoXiang.activeSelf));
+            s.Run("click MainWnd OnClickRewardBaoXiang", "click MainWnd OnClickOpenSocial");
+            Assert.True(s.WaitFor(() => Window<InviteWnd>.instance.grid.transform.childCount == 2 && Window<RewardMailWnd>.instance.grid.transform.childCount == 3));
+            s.Run("wait 0.1");
+            Assert.Contains("label_atk \"ATK 1800\"\n  label_def \"DEF 1300\"\n  label_cost \"Cost 5\"", s.Run("show RewardMailWnd/grid/RewardMailItem2(Clone)"));
+            Assert.Contains("label_atk \"ATK 2200\"\n  label_def \"DEF 1600\"\n  label_cost \"Cost 6\"", s.Run("show InviteWnd/grid/InviteItem2(Clone)"));
+        }
+    }
+
     // ---------------------------------------------------------------- F3 reward mail
 
     [Fact]
