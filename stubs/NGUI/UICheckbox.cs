@@ -15,7 +15,7 @@ public class UICheckbox : MonoBehaviour
 	public Transform radioButtonRoot;
 
 	/// <summary>
-	/// Object told when the box is checked, and the message it is sent (with the state).
+	/// Object told of each change of the box's state, and the message it is sent (with the state).
 	/// </summary>
 
 	public GameObject eventReceiver;
@@ -42,8 +42,9 @@ public class UICheckbox : MonoBehaviour
 					if (cb != this && cb.radioButtonRoot == radioButtonRoot) cb.mChecked = false;
 				}
 			}
+			bool changed = mChecked != value;
 			mChecked = value;
-			if (value && eventReceiver != null) eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
+			if (changed && eventReceiver != null) eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

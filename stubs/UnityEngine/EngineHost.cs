@@ -24,7 +24,7 @@
 //                               a prefab asset; Instantiate makes live copies of it); false leaves
 //                               the field empty; {"under": "a/b", "value": v} makes the placeholder(s)
 //                               below the children a/b of the object, as a scene nests them. "NAME=TypeA,TypeB" names the placeholder NAME (a path
-//                               "a/b" puts it under the child a) and adds those components to it; a
+//                               "a/b" puts it under the child a, another field's placeholder a too) and adds those components to it; a
 //                               list [NAME, TEXT] names a component placeholder and sets its text;
 //                               "@PATH" links the field to the object already at PATH below the object
 //                               ("@/a/b": from the roots; objects listed before are filled first), as a
@@ -530,10 +530,16 @@ namespace UnityEngine
             Type type = c.GetType();
             if (type.Assembly == typeof(Object).Assembly) return;
             string typeName = type.Name;
-            foreach (FieldInfo f in Serialization.Fields(type, false))
+            // A placeholder named below another ("a/b") is made after the rest, so that it can go
+            // under another field's object a, as a scene nests one inside the other.
+            var fields = Serialization.Fields(type, false)
+                .Select(f => new KeyValuePair<FieldInfo, object>(f, EngineHost.FieldValue != null ? (c.transform.parent != null ? EngineHost.FieldValue(PathOf(c.transform) + "=" + typeName, f.Name) : null) ?? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, f.Name) ?? EngineHost.FieldValue(typeName, f.Name) : null))
+                .OrderBy(p => p.Value is string && ((string)p.Value).IndexOf('/') > 0).ToList();
+            foreach (KeyValuePair<FieldInfo, object> field in fields)
             {
+                FieldInfo f = field.Key;
                 Type ft = f.FieldType;
-                object value = EngineHost.FieldValue != null ? (c.transform.parent != null ? EngineHost.FieldValue(PathOf(c.transform) + "=" + typeName, f.Name) : null) ?? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, f.Name) ?? EngineHost.FieldValue(typeName, f.Name) : null;
+                object value = field.Value;
                 try
                 {
                     // false keeps an object field empty, as a scene that leaves it unset.

@@ -316,17 +316,28 @@ public class CombatTests
         }
     }
 
-    /// <summary>C6: a card shows its cost in the hand, in the info window and on the field.</summary>
+    /// <summary>
+    /// C6: a card shows its cost in the hand, in the info window and on the field; a used magic
+    /// card, a graveyard card, a set trap and the graveyard's picker show theirs too.
+    /// </summary>
     [Fact]
     public void CardsShowTheirCost()
     {
-        using (Session s = Spar())
+        using (Session s = Spar(Responses("normal_combat_init", Fight(new[] { 1001, 8003, 9018, 1002, 1003, 1004 }, 4000, new[] { 1001, 1001, 1001, 1001, 1001, 1001 }))))
         {
             Assert.Contains("label_cost \"Cost 2\"", s.Run("show " + HandGrid + "000"));
             s.Run("click " + HandGrid + "000");
             Assert.Contains("label_cost \"Cost 2\"", s.Run("show CardInfoWnd"));
             s.Run("click CardInfoWnd OnClickAtkSummon");
             Assert.True(s.WaitFor(() => s.Run("show CombatWnd/SelfHandController/CombatPanel/grid/CardSlot1").Contains("label_cost \"Cost 2\"")));
+            UseMagic(s);
+            Assert.True(s.WaitFor(() => s.Run("show CombatWnd/SelfHandController/drawCardPoint").Contains("label_cost \"Cost 5\"")));
+            Assert.True(s.WaitFor(() => s.Run("show CombatWnd/SelfHandController/Cemetery").Contains("label_cost \"Cost 5\"")));
+            Play(s, 0, "OnClickPut");
+            Assert.True(s.WaitFor(() => s.Run("show CombatWnd/SelfHandController/trap").Contains("label_cost \"Cost 4\"")));
+            s.Run("click CombatWnd/SelfHandController/Cemetery");
+            Assert.True(s.WaitFor(() => Shown<CardSelectWnd>() && Window<CardSelectWnd>.instance.label_cost.text == "Cost 5"));
+            Assert.Contains("label_cost \"Cost 5\"", s.Run("show CardSelectWnd/CardPanel/grid"));
         }
     }
 

@@ -102,11 +102,11 @@ public class HubTests
     {
         using (Session s = Hub())
         {
-            Assert.True(s.WaitFor(() => s.Run("show AutoGameOptionShow").Contains("label_tips \"Score store is ready: tap to open it.\"\n  tips\n")));
+            Assert.True(s.WaitFor(() => s.Run("show AutoGameOptionShow").Contains("\n  tips\n    label_tips \"Score store is ready: tap to open it.\"\n")));
             Assert.Equal(1, AutoGameOptionShow.haveNew);
             s.Run("click AutoGameOptionShow OnClickShowTips");
             Assert.True(s.WaitFor(() => Singleton<UserInfoManager>.instance.GameOptions.Exists(o => o.ID == 8 && o.Open)));
-            Assert.DoesNotContain("\n  tips", s.Run("show AutoGameOptionShow"));
+            Assert.Equal("AutoGameOptionShow\n", s.Run("show AutoGameOptionShow"));
             Assert.Equal(0, AutoGameOptionShow.haveNew);
         }
     }
@@ -116,9 +116,9 @@ public class HubTests
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer)))
         {
-            Assert.EndsWith("label_tips \"Score store opens at level 4.\"\n", s.Run("show AutoGameOptionShow"));
+            Assert.Equal("AutoGameOptionShow\n", s.Run("show AutoGameOptionShow"));
             s.Run("click AutoGameOptionShow OnClickShowTips", "wait 0.5");
-            Assert.Contains("\n  tips\n", s.Run("show AutoGameOptionShow"));
+            Assert.EndsWith("\n  tips\n    label_tips \"Score store opens at level 4.\"\n", s.Run("show AutoGameOptionShow"));
             s.Run("wait 3");
             Assert.Contains("tips (hidden)", s.Run("show AutoGameOptionShow"));
             Assert.DoesNotContain(Singleton<UserInfoManager>.instance.GameOptions, o => o.ID == 8);
@@ -422,6 +422,20 @@ public class HubTests
             Assert.True(s.WaitFor(() => s.Run("show OnlyClickTipsWnd/label_tips") == "label_tips \"Tap the cards to shuffle them.\"\n"));
             string draw = s.Run("show UpgradeRewardWnd");
             Assert.Contains("label_onclicktips \"Tap the cards to shuffle them.\"\n  label_onclicktips2 \"Tap a card to draw it.\"", draw);
+        }
+    }
+
+    /// <summary>C8: a draw already begun goes on at once, and its five-card tip shows in place of the shuffle hint.</summary>
+    [Fact]
+    public void C8_ABegunDrawShowsTheFiveCardTip()
+    {
+        using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 11"),
+            "get_upgrade_reward", "{\"data\": {\"cards\": [1006, 1007, 1008, 8003, 9018], \"prices\": [0, 20, 50, 100, 200], \"index\": 1}}")))
+        {
+            Assert.True(s.WaitFor(() => Shown<TCWnd>()));
+            s.Run("click TCWnd");
+            Assert.True(s.WaitFor(() => Window<UpgradeRewardWnd>.instance.canDraw));
+            Assert.Contains("label_wuzhangtips \"Tap one of the five cards to draw it.\"\n  label_onclicktips\n", s.Run("show UpgradeRewardWnd"));
         }
     }
 

@@ -173,18 +173,23 @@ public class TowerTests
 
     /// <summary>
     /// C9: the boss window opens with today's ranks in its rows (the scene's today box tells the
-    /// window), and the total box shows the all-time ranks.
+    /// window), and the total box shows the all-time ranks; opened again, it shows the new ranks.
     /// </summary>
     [Fact]
     public void C9_TheBossWindowOpensWithTodaysRanks_AndTheTotalBoxShowsAllTime()
     {
         string info = "{\"data\": {\"TopTen\": [{\"s\": 20001, \"k\": 3, \"n\": \"Ann\"}], \"TotalTopTen\": [{\"s\": 20002, \"k\": 9, \"n\": \"Bob\"}], \"InitHp\": 100000, \"Hp\": 65000, \"JoinFee\": 5}}";
-        using (Session s = Hub(Session.Responses("get_wordboss_info", info)))
+        string again = "{\"data\": {\"TopTen\": [{\"s\": 20003, \"k\": 5, \"n\": \"Cid\"}, {\"s\": 20001, \"k\": 4, \"n\": \"Ann\"}], \"InitHp\": 100000, \"Hp\": 60000, \"JoinFee\": 5}}";
+        using (Session s = Hub(Session.Responses("get_wordboss_info", "[" + info + ", " + again + "]")))
         {
             WordBoss(s);
             Assert.Contains("wbris0\n    lable_name \"Ann\"\n    label_kill \"3\"\n  wbris1\n    lable_name \"\"", s.Run("show WordBossWnd"));
             s.Run("click WordBossWnd/checkbos_zong");
             Assert.Contains("wbris0\n    lable_name \"Bob\"\n    label_kill \"9\"", s.Run("show WordBossWnd"));
+            s.Run("click WordBossWnd OnClickBack", "click MainWnd OnClickOpenActivity");
+            Assert.True(s.WaitFor(() => Shown<ActivityWnd>()));
+            s.Run("click ActivityWnd/grid/ActivityItem(Clone)#2 onBtnClick");
+            Assert.True(s.WaitFor(() => s.Run("show WordBossWnd").Contains("wbris0\n    lable_name \"Cid\"\n    label_kill \"5\"\n  wbris1\n    lable_name \"Ann\"")));
         }
     }
 
