@@ -273,7 +273,8 @@ public class CardsTests
             OpenDeck(s);
             s.Run("click CardGroupWnd AddFightPoint");
             Assert.True(s.WaitFor(() => Dialog() == "Raise the deck's cost limit for " + price.Trim('"') + " gems?"));
-            s.Run("click SystemInfoWnd OnClickSure", "wait 0.5");
+            s.Run("click SystemInfoWnd OnClickSure");
+            s.WaitFor(() => (int)User().Masonry == gems);
             Assert.Equal(gems, (int)User().Masonry);
             if (dialog == "")
             {

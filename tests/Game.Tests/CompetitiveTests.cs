@@ -129,8 +129,10 @@ public class CompetitiveTests
         Session s = Main(responses);
         s.Run("click MainWnd OpenSportWnd", "click SportsWnd OnClickOpenRankWnd");
         Assert.True(s.WaitFor(() => Shown<RankWnd>() && Text("RankWnd/2/label_name/label_name") == "Player20003"));
-        // The window loads its rivals and rank info again 0.5 s after it opens.
-        s.Run("wait 1");
+        // The window loads its rivals and rank info again 0.5 s after it opens; the rank info's
+        // reply takes the loading screen away.
+        s.Run("wait 0.5");
+        Assert.True(s.WaitFor(() => !Window<DataLoadingWnd>.instance.gameObject.activeSelf));
         return s;
     }
 
@@ -199,7 +201,8 @@ public class CompetitiveTests
 
             s.Run("click RankWnd OnClickResetCD");
             Assert.Equal(dialog, Dialog());
-            s.Run("click SystemInfoWnd OnClickSure", "wait 0.5");
+            s.Run("click SystemInfoWnd OnClickSure");
+            s.WaitFor(() => (int)User().Masonry == gemsAfter && (error == null || Dialog() == error));
             Assert.Equal(gemsAfter, (int)User().Masonry);
             if (gemsAfter == 0)
             {
@@ -319,7 +322,8 @@ public class CompetitiveTests
         using (Session s = Room(Session.Responses("get_user_info", UserWith(gems),
             "get_pvp_info", "{\"data\": {\"Win\": 7, \"Count\": 10, \"Medal\": " + medals + "}}")))
         {
-            s.Run("click PvpRoomWnd " + button, "wait 0.5");
+            s.Run("click PvpRoomWnd " + button);
+            s.WaitFor(() => (int)Singleton<UserInfoManager>.instance.pvpInfo.Medal == medalsAfter && (int)User().Masonry == gemsAfter);
             Assert.Equal(dialog, Dialog());
             Assert.Equal(medalsAfter, (int)Singleton<UserInfoManager>.instance.pvpInfo.Medal);
             Assert.Equal(gemsAfter, (int)User().Masonry);
@@ -398,9 +402,10 @@ public class CompetitiveTests
         using (Session s = Store(Session.Responses("get_user_info", UserWith(gems),
             "refresh_score_exchanges", "{\"data\": [{\"ID\": 7, \"Score\": 90, \"Card\": 1003}]}")))
         {
-            s.Run("click ScoreStoreWnd OnClickRefresh", "wait 0.5");
-            Assert.Equal(dialog, Dialog());
-            s.Run("click SystemInfoWnd OnClickSure", "wait 0.5");
+            s.Run("click ScoreStoreWnd OnClickRefresh");
+            Assert.True(s.WaitFor(() => Dialog() == dialog));
+            s.Run("click SystemInfoWnd OnClickSure");
+            s.WaitFor(() => (int)User().Masonry == gemsAfter);
             Assert.Equal(gemsAfter, (int)User().Masonry);
             Assert.Equal(gemsAfter == 0 ? "Wood Guard" : "Iron Knight", Text("ScoreStoreWnd/label_name"));
         }
@@ -598,7 +603,8 @@ public class CompetitiveTests
             Assert.True(s.WaitFor(() => Shown<EntryAllCardWnd>()));
             s.Run("click EntryAllCardWnd OnClickChange");
             Assert.Equal(dialog, Dialog());
-            s.Run("click SystemInfoWnd OnClickSure", "wait 0.5");
+            s.Run("click SystemInfoWnd OnClickSure");
+            s.WaitFor(() => (int)User().Masonry == gemsAfter && Shown<CardsInfoWnd>() == (gemsAfter != gems - 100));
             Assert.Equal(gemsAfter, (int)User().Masonry);
             Assert.Equal(gemsAfter != gems - 100, Shown<CardsInfoWnd>());
         }

@@ -134,7 +134,8 @@ public class SocialTests
     {
         using (Session s = Main(Session.Responses("qiandao_check", "{\"data\": -3}")))
         {
-            s.Run("wait 5");
+            // The month is filled 4 s after the check's reply; a new sign-in would open the window then.
+            Assert.True(s.WaitFor(() => Window<QianDaoWnd>.instance.label_day.text == "Days signed before today: 2"));
             Assert.True(Hidden<QianDaoWnd>());
             s.Run("click MainWnd OnClickOpenQianDao");
             Assert.True(s.WaitFor(() => Shown<QianDaoWnd>()));
@@ -653,10 +654,11 @@ public class SocialTests
             Assert.Equal(0, log.Count("find_friends"));
             Assert.Equal(0, log.Count("add_friend"));
 
+            GameObject old = Row(a.grid, 0);
             s.Run("click AddFriendWnd OnClickRefresh");
             Assert.True(s.WaitFor(() => log.Count("randonfind_friends") == 2));
-            s.Run("wait 0.5");
-            Assert.Equal(3, a.grid.transform.childCount);
+            // The reply's rows take the old ones' place.
+            Assert.True(s.WaitFor(() => old == null && a.grid.transform.childCount == 3));
         }
     }
 
