@@ -533,7 +533,7 @@ namespace UnityEngine
             // A placeholder named below another ("a/b") is made after the rest, so that it can go
             // under another field's object a, as a scene nests one inside the other.
             var fields = Serialization.Fields(type, false)
-                .Select(f => new KeyValuePair<FieldInfo, object>(f, EngineHost.FieldValue != null ? (c.transform.parent != null ? EngineHost.FieldValue(PathOf(c.transform) + "=" + typeName, f.Name) : null) ?? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, f.Name) ?? EngineHost.FieldValue(typeName, f.Name) : null))
+                .Select(f => new KeyValuePair<FieldInfo, object>(f, ValueOf(c, typeName, f.Name)))
                 .OrderBy(p => p.Value is string && ((string)p.Value).IndexOf('/') > 0).ToList();
             foreach (KeyValuePair<FieldInfo, object> field in fields)
             {
@@ -574,6 +574,14 @@ namespace UnityEngine
                     Debug.LogError("value for " + typeName + "." + f.Name + ": " + e.Message);
                 }
             }
+        }
+
+        /// <summary>The host's value for the field: for this object by its path, then by its name, then for its type.</summary>
+        static object ValueOf(Component c, string typeName, string field)
+        {
+            if (EngineHost.FieldValue == null) return null;
+            return (c.transform.parent != null ? EngineHost.FieldValue(PathOf(c.transform) + "=" + typeName, field) : null)
+                ?? EngineHost.FieldValue(c.gameObject.name + "=" + typeName, field) ?? EngineHost.FieldValue(typeName, field);
         }
 
         static Array MakeMany(GameObject parent, Type element, string field, object value, int depth, bool array)
