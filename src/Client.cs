@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using LitJson;
+using SuperSocket.ClientEngine;
 using UnityEngine;
 using WebSocket4Net;
 
@@ -89,9 +92,10 @@ public class Client
         socket.Closed += (sender, e) => Enqueue(() => OnClosed(socket));
         socket.Error += (sender, e) => Enqueue(() => Debug.Log("WebSocket error: " + e.Exception.Message));
         socket.MessageReceived += (sender, e) => Enqueue(() => OnMessage(e.Message));
+        socket.Proxy = new Connector();
         socket.Open();
-        // WebSocket4Net at times reports nothing for a refused connect and stays Connecting.
-        // Closing it raises Closed, so a connect still pending after 10 seconds counts as failed.
+        // A connect that gets no answer at all would stay Connecting. Closing it raises Closed, so
+        // a connect still pending after 10 seconds counts as failed.
         System.Threading.Tasks.Task.Delay(10000).ContinueWith(task =>
         {
             if (socket.State == WebSocketState.Connecting)
@@ -343,6 +347,41 @@ public class Client
         else if (Window<SystemInfoWnd>.instance != null)
         {
             Window<SystemInfoWnd>.instance.OpenWSError();
+        }
+    }
+
+    /// <summary>
+    /// Makes the TCP connect that WebSocket4Net then speaks over. The package's own connect ignores
+    /// a connect that .NET finishes at once (a refused one, and on a busy machine at times one that
+    /// succeeded), so the socket would stay Connecting with nothing reported; this one reports both
+    /// ways.
+    /// </summary>
+    private class Connector : IProxyConnector
+    {
+        public event EventHandler<ProxyEventArgs> Completed;
+
+        public void Connect(EndPoint remoteEndPoint)
+        {
+            SocketAsyncEventArgs e = new SocketAsyncEventArgs();
+            e.RemoteEndPoint = remoteEndPoint;
+            e.Completed += (sender, args) => Done(args);
+            if (!Socket.ConnectAsync(SocketType.Stream, ProtocolType.Tcp, e))
+            {
+                Done(e);
+            }
+        }
+
+        private void Done(SocketAsyncEventArgs e)
+        {
+            if (e.SocketError == SocketError.Success)
+            {
+                Completed(this, new ProxyEventArgs(e.ConnectSocket));
+            }
+            else
+            {
+                Completed(this, new ProxyEventArgs(new SocketException((int)e.SocketError)));
+            }
+            e.Dispose();
         }
     }
 }
