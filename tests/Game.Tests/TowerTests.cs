@@ -186,9 +186,8 @@ public class TowerTests
             Assert.Contains("wbris0\n    lable_name \"Ann\"\n    label_kill \"3\"\n  wbris1\n    lable_name \"\"", s.Run("show WordBossWnd"));
             s.Run("click WordBossWnd/checkbos_zong");
             Assert.Contains("wbris0\n    lable_name \"Bob\"\n    label_kill \"9\"", s.Run("show WordBossWnd"));
-            s.Run("click WordBossWnd OnClickBack", "click MainWnd OnClickOpenActivity");
-            Assert.True(s.WaitFor(() => Shown<ActivityWnd>()));
-            s.Run("click ActivityWnd/grid/ActivityItem(Clone)#2 onBtnClick");
+            s.Run("click WordBossWnd OnClickBack");
+            WordBoss(s);
             Assert.True(s.WaitFor(() => s.Run("show WordBossWnd").Contains("wbris0\n    lable_name \"Cid\"\n    label_kill \"5\"\n  wbris1\n    lable_name \"Ann\"")));
         }
     }
