@@ -88,8 +88,9 @@ public class JiancePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the file under the data path, creating it or appending after earlier exports. The
-    /// success message shows no matter how much text was written.
+    /// Writes the file under the data path, creating it or appending after earlier exports; what is
+    /// written is not written again by the next export. The success message shows no matter how much
+    /// text was written.
     /// </summary>
     void OnClickDaoChu()
     {
@@ -107,6 +108,7 @@ public class JiancePanel : MonoBehaviour
 
         wr.Write(text);
         wr.Close();
+        text = "";
 
         Window<SystemInfoWnd>.instance.Open("Success");
     }

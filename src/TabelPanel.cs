@@ -92,16 +92,16 @@ public class TabelPanel : MonoBehaviour {
 	void OnClickQueren()
 	{
 		Window<DataLoadingWnd>.instance.Show();
-		GMMainMonBehavior.instance.ServerIP = input_ip.text;
+		// The prefixes that an earlier click put before the address and the port are taken off, so
+		// each click uses and saves them bare.
+		GMMainMonBehavior.instance.ServerIP = input_ip.text.Replace("IP:","");
 		PlayerPrefs.SetString("ServerIP",GMMainMonBehavior.instance.ServerIP);
-		// The prefix is added only after the bare address has been stored, so this click uses and
-		// saves the address without it.
-		input_ip.text = "IP:"+input_ip.text;
+		input_ip.text = "IP:"+GMMainMonBehavior.instance.ServerIP;
 		// int.Parse throws on anything but a plain integer. By then the loading window is already
 		// shown and the IP already saved.
-		GMMainMonBehavior.instance.ServerPort = int.Parse(input_port.text);
+		GMMainMonBehavior.instance.ServerPort = int.Parse(input_port.text.Replace("Port:",""));
 		PlayerPrefs.SetInt("ServerPort",GMMainMonBehavior.instance.ServerPort);
-		input_port.text = "Port:"+input_port.text;
+		input_port.text = "Port:"+GMMainMonBehavior.instance.ServerPort;
 
 		tablepassword = input_tablepassword.text;
 		PlayerPrefs.SetString("TablePassWord",tablepassword);

@@ -61,6 +61,12 @@ public class GmTests
             Assert.Equal(s.Server.Port, PlayerPrefs.GetInt("ServerPort"));
             Assert.Equal("t-pass", PlayerPrefs.GetString("TablePassWord"));
             Assert.Equal("r-pass", PlayerPrefs.GetString("RobotPassWord"));
+            // A second confirm reads the inputs that now carry their prefixes.
+            Login(s);
+            Assert.Equal(WebSocketState.Open, GMMainMonBehavior.instance.WSClient.state);
+            Assert.Contains("input_ip [input: IP:127.0.0.1]", s.Run("show TabelPanel"));
+            Assert.Equal("127.0.0.1", PlayerPrefs.GetString("ServerIP"));
+            Assert.Equal(s.Server.Port, PlayerPrefs.GetInt("ServerPort"));
         }
     }
 
