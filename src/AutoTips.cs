@@ -19,7 +19,7 @@ public class AutoTips : MonoBehaviour {
         // and the total is reset to 0.
         if (num <= 0)
         {
-            mNum -= num;
+            mNum += num;
         }
         else
         {

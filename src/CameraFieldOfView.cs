@@ -12,8 +12,8 @@ public class CameraFieldOfView : MonoBehaviour {
 			target = Camera.mainCamera;
 	}
 	
-	void OnClick(){
-		// Resetting lastDistance makes the next gesture take a fresh baseline.
+	void OnPress(bool isPressed){
+		// Resetting lastDistance at each press makes the next gesture take a fresh baseline.
 		lastDistance = 0;
 	}
 	

@@ -20,8 +20,7 @@ public class DragPanelEffectEx : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		oneVector3 = grid.transform.InverseTransformPoint(oneT.position);
-		// Converted from localPosition, not world position, unlike oneT just above.
-		twoVector3 = grid.transform.InverseTransformPoint(twoT.localPosition);
+		twoVector3 = grid.transform.InverseTransformPoint(twoT.position);
 		Debug.Log("oneVector3 : "+oneVector3 +"  twoVector3 : "+twoVector3);
 	}
 	

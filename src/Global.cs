@@ -199,12 +199,16 @@ public class Global
     {
         SceneName = null;
         Time.timeScale = 1f;        
-        // Assumes the MainMonoBehavior window exists; Rest has no null check here, unlike the
-        // bonjourName getter.
-        Window<MainMonoBehavior>.instance.Reset();
+        // As in the bonjourName getter, the MainMonoBehavior window may not exist.
+        if (Window<MainMonoBehavior>.instance != null)
+        {
+            Window<MainMonoBehavior>.instance.Reset();
+        }
     }
 
     #region  区间获取随机值
+    // One generator for every shuffle: a new one per call could take the same time seed as the last.
+    static System.Random random = new System.Random();
     /// <summary>
     /// 将cs泛型列表随机排序，返回一个新的泛型列表
     /// </summary>
@@ -213,7 +217,6 @@ public class Global
     /// <returns></returns>
     public static System.Collections.Generic.List<T> RandomSortList<T>(System.Collections.Generic.List<T> ListT)
     {
-        System.Random random = new System.Random();
         System.Collections.Generic.List<T> newList = new System.Collections.Generic.List<T>();
         foreach (T item in ListT)
         {

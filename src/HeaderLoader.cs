@@ -147,9 +147,10 @@ public class HeaderLoader : Window<HeaderLoader>
 		foreach (Loader loader in loaders)
 		{
 			// A finished loader with an error is restarted and skipped, so it adds no progress
-			// this frame and does not count as unfinished.
+			// this frame and counts as unfinished.
 			if (loader.loaded && loader.error != null)
 			{
+				allLoaded = false;
 				loader.LoadWWW();
 				Debug.Log(loader.error);
 				continue;

@@ -793,7 +793,7 @@ public class MainMonoBehavior : Window<MainMonoBehavior>
                 }
                 else if (number / 1000 > 0)
                 {
-                    return (number / 1000f).ToString("f" + displayLength) + "T";
+                    return (number / 1000f).ToString("f" + displayLength) + "K";
                 }
             }
             else

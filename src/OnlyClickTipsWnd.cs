@@ -755,6 +755,10 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
         else
         {
             print(path);
+            // The window holding the target has not opened yet: it is looked up each frame until it has.
+            while (go_button == null) { yield return null; go_button = GameObject.Find(path); }
+            if (ifclick) { UICamera.OnlyClickGo = go_button; }
+            button = go_button.transform;
         }
         Vector3 pos = Vector3.zero;
         Vector3 initpos = Vector3.zero;

@@ -57,13 +57,13 @@ public class RandomNameManager
     }
 
     /// <summary>
-    /// Range(1, n) with ints excludes n, so IDs are drawn from 1 to n-1. Names therefore assume IDs
-    /// run 1..n, and a missing ID throws.
+    /// Range(1, n + 1) with ints excludes n + 1, so IDs are drawn from 1 to n. Names therefore
+    /// assume IDs run 1..n, and a missing ID throws.
     /// </summary>
     public string GetRandomName()
     {
-        int first = UnityEngine.Random.Range(1,itemArray.Length);
-        int second = UnityEngine.Random.Range(1, itemArray.Length);
+        int first = UnityEngine.Random.Range(1,itemArray.Length + 1);
+        int second = UnityEngine.Random.Range(1, itemArray.Length + 1);
         string firstName = KeyTItemMap[first].Name1;
         string secondName = KeyTItemMap[second].Name2;
         return firstName + secondName;

@@ -48,6 +48,7 @@ using UnityEngine;
                 // mSayInfo.
                 mSays = JsonMapper.ToObject<List<SayData>>(JsonMapper.ToJson(mSayInfo.say2));
                 mSayInfo = null;
+                index = 0;
                 UIHelper.SetActive(go_dian, true);
                 NextSay();
             }

@@ -383,6 +383,26 @@ public class HubTests
         }
     }
 
+    /// <summary>C5: after a won fight, the level's second story, played after its first, begins at its own first line.</summary>
+    [Fact]
+    public void C5_TheSecondStoryStartsAtItsFirstLine()
+    {
+        using (Session s = Hub(Session.Responses("get_upgrade_reward", "{\"data\": null}")))
+        {
+            // What a fight won earlier in the visit leaves.
+            Singleton<UserInfoManager>.instance.upLevelResult = true;
+            OpenLevel(s, 1);
+            ReadStory(s);
+            Assert.True(s.WaitFor(() => Shown<LevelInfoWnd>()));
+            s.Run("click LevelInfoWnd OnClickExplore");
+            Assert.True(s.WaitFor(() => Shown<CombatRewardWnd>()));
+            s.Run("click CombatRewardWnd");
+            Assert.True(s.WaitFor(() => Shown<CardRewardWnd>()));
+            s.Run("click CardRewardWnd", "wait 0.8", "click CardRewardWnd");
+            Assert.True(s.WaitFor(() => Window<SayWnd>.instance.label_say.text == "Well fought, player1. Go on to the bridge."));
+        }
+    }
+
     [Fact]
     public void C8_LevelUpDrawShufflesDrawsAndAsksBeforeLeaving()
     {

@@ -84,6 +84,26 @@ public class StartTests
         }
     }
 
+    /// <summary>A1: with the download on, a file whose download failed is fetched again before the game starts.</summary>
+    [Fact]
+    public void A1_AFailedDownloadIsFetchedAgainBeforeTheGameStarts()
+    {
+        using (Session s = new Session())
+        {
+            string dir = Path.Combine(s.Root, "files") + "/";
+            Directory.CreateDirectory(dir + "android");
+            File.WriteAllText(dir + "android/filelist.txt", "{\"filelist\": [{\"file\": \"a.unity3d\", \"version\": 1}, {\"file\": \"b.unity3d\", \"version\": 1}]}");
+            File.WriteAllText(dir + "android/a.unity3d", "");
+            Window<MainMonoBehavior>.instance.ifLoader = true;
+            Window<MainMonoBehavior>.instance.loaderPath = dir;
+            s.Run("click HeaderLoader Start");
+            Assert.True(s.WaitFor(() => Window<HeaderLoader>.instance.label_progress.text == "50%"));
+            File.WriteAllText(dir + "android/b.unity3d", "");
+            Assert.True(s.WaitFor(() => LoaderManager.Get("b.unity3d").error == null));
+            Assert.True(InLogin(s));
+        }
+    }
+
     [Fact]
     public void A2_SdkSignInShowsTheNicknameAndTheSex()
     {
