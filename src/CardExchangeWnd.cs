@@ -92,7 +92,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         if (null == mRankInfo)
         {
             // Requested only once per window instance; a failed request leaves mRankInfo null, and
-            // a score trade would then fail when it adds to mRankInfo.Score.
+            // a score trade then adds its score to nothing.
             Client.ExecuteEx(new GetUserRankInfoRequest(), delegate(string err, Response response)
             {
                 if (!string.IsNullOrEmpty(response.error))
@@ -149,8 +149,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     }
 
     /// <summary>
-    /// Walks the list recursively, one frame of stack per card, and stops silently at the first id
-    /// with no card data; the grid is then never built and the loading overlay stays up.
+    /// Walks the list recursively, one frame of stack per card, and skips an id with no card data.
     /// </summary>
     void LoadCardData(List<SmartInt> cards,int index)
     {
@@ -167,8 +166,8 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         if (card != null)
         {
             mCardDatasCache.Add(card);
-            LoadCardData(cards, ++index);
-        }     
+        }
+        LoadCardData(cards, ++index);
     }
 
     /// <summary>
@@ -215,6 +214,11 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     /// </summary>
     void ShowBySelector()
     {
+        // The tiles are rebuilt unselected, so the selection and its totals start again.
+        mSelectedIds.Clear();
+        shellgold = 0;
+        shellscore = 0;
+        UpdateInfo(0);
         if (mSelectorCardType == 0 && mSelectorStar == 0)
         {
             mCardDatas = new List<CardData>(mCardDatasCache);
@@ -316,13 +320,15 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         }
     }
     /// <summary>
-    /// Clears the selection first, so toggling on never adds duplicates, but the gold or score
-    /// total and the count labels are not recomputed here.
+    /// Clears the selection first, so toggling on never adds duplicates, and recomputes the gold
+    /// and score totals and the count labels.
     /// </summary>
     void OnClickAllSelect()
     {
         mSelectedIds.Clear();
         mSelectedAll = !mSelectedAll;
+        shellgold = 0;
+        shellscore = 0;
         foreach (Transform t in grid.transform)
         {
             var cs = t.GetComponent<CardSelect>();
@@ -330,8 +336,11 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             if (mSelectedAll)
             {
                 mSelectedIds.Add(cs);
+                shellgold = shellgold + cs.cardData.Gold;
+                shellscore = shellscore + cs.cardData.Score;
             }            
         }            
+        UpdateInfo(0);
     }
 
     void OnClickSure()
@@ -400,7 +409,10 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             {
                 if (string.IsNullOrEmpty(response.error))
                 {
-                    mRankInfo.Score = mRankInfo.Score + scoretatal;
+                    if (mRankInfo != null)
+                    {
+                        mRankInfo.Score = mRankInfo.Score + scoretatal;
+                    }
                     shellscore = 0;
                     foreach (var item in ids)
                     {
@@ -419,8 +431,8 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     }
 
     /// <summary>
-    /// Each selected card must still be in mCardDatasCache; if one is missing, FindIndex returns -1
-    /// and RemoveAt throws.
+    /// Each selected card is still in mCardDatasCache, since a rebuild of the tiles clears the
+    /// selection.
     /// </summary>
     void RemoveAllSelectedCard()
     {

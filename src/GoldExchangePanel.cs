@@ -129,8 +129,7 @@ public class GoldExchangePanel : MonoBehaviour
     /// <param name="index">当前index</param>
     void LoadCardData(List<SmartInt> cards, int index)
     {
-        // Recursion ends here and builds the grid once; if any card id yields null, the chain
-        // stops early, ShowBySelector is never reached and the loading window stays up.
+        // Recursion ends here and builds the grid once; a card id that yields null is skipped.
         if(index >= cards.Count)
         {
             ShowBySelector();
@@ -143,9 +142,9 @@ public class GoldExchangePanel : MonoBehaviour
         if (child != null)
         {
             mCardDatasCache.Add(child);
-            // The pre-increment passes the next position; index is not read again after this call.
-            LoadCardData(cards, ++index);
         }
+        // The pre-increment passes the next position; index is not read again after this call.
+        LoadCardData(cards, ++index);
     }
     /// <summary>
     /// show the grid
@@ -166,6 +165,11 @@ public class GoldExchangePanel : MonoBehaviour
 
             cgs.mCardData = mCardDatas[i];
             cgs.OnSetSelected(mSelectedAll);
+            if (mSelectedAll)
+            {
+                mSelectedIds.Add(cgs);
+                shellgold += cgs.mCardData.Gold;
+            }
             UIHelper.Register(cgs.gameObject).onSelect = OnClickLook;
             UIHelper.Register(cgs.sprite_selected.gameObject).onClick = OnClickSelect;
 
@@ -253,6 +257,9 @@ public class GoldExchangePanel : MonoBehaviour
             // adds new ones; the zero-padded names from Show keep the grid order.
             Destroy(child.gameObject);
         }
+        // The destroyed cells leave the selection; Show selects the new ones again under select-all.
+        mSelectedIds.Clear();
+        shellgold = 0;
 
         // A zero type or zero star means that filter is off.
         if (mSelectorCardType == 0 && mSelectorStar == 0)
@@ -446,9 +453,9 @@ public class GoldExchangePanel : MonoBehaviour
             mCardDatasCache.RemoveAt(j);
         }
 
+        // The sold cards are gone, so the rebuilt cells start unselected.
+        mSelectedAll = false;
         ShowBySelector();
-        // Clear runs after ShowBySelector, so the selected count shown falls to zero only in
-        // UpdateInfo below.
         mSelectedIds.Clear();
         UpdateInfo(0);
         onClickSure = false;

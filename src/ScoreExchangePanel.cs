@@ -126,12 +126,11 @@ public class ScoreExchangePanel : MonoBehaviour
 		}
 		SmartInt id = cards [index];
 		CardData card = CardDataManager.Instance.GetNewItem (id);
-		// If GetNewItem returns null the recursion stops here, ShowBySelector is never reached and
-		// the loading window stays open.
+		// If GetNewItem returns null the card is skipped and the recursion goes on.
 		if (card != null) {
 			mCardDatasCache.Add (card);
-			LoadCardData (cards, ++index);
 		}
+		LoadCardData (cards, ++index);
 	}
 
 	private void Show ()
@@ -150,6 +149,10 @@ public class ScoreExchangePanel : MonoBehaviour
 			card.transform.localPosition = new Vector3 (0, 0, 0);
 			card.mCardData = mCardDatas [i];
 			card.OnSetSelected (mSelectedAll);
+			if (mSelectedAll) {
+				mSelectedIds.Add (card);
+				shellscore += card.mCardData.Score;
+			}
 			UIHelper.Register (card.gameObject).onSelect = OnClickLook;
 			UIHelper.Register (card.sprite_selected.gameObject).onClick = OnClickSelect;
 			// Selecting the first cell fires OnClickLook, so its details show without a click.
@@ -207,6 +210,9 @@ public class ScoreExchangePanel : MonoBehaviour
 		foreach (Transform item in grid.transform) {
 			Destroy (item.gameObject);
 		}
+		// The destroyed cells leave the selection; Show selects the new ones again under select-all.
+		mSelectedIds.Clear ();
+		shellscore = 0;
 		// Star 0 and type 0 each mean "any", giving four filter combinations.
 		if (mSelectorCardType == 0 && mSelectorStar == 0) {
 			mCardDatas = new List<CardData> (mCardDatasCache);
@@ -340,8 +346,10 @@ public class ScoreExchangePanel : MonoBehaviour
 			if (string.IsNullOrEmpty (response.error)) {
 				var rank = Singleton<UserInfoManager>.instance.MyRankInfo;
 				// The points are added locally on success with no rank refresh, so the shown rank
-				// reflects the trade at once.
-				rank.Score += scoretatal;
+				// reflects the trade at once; with no rank info loaded there is none to add to.
+				if (rank != null) {
+					rank.Score += scoretatal;
+				}
 				shellscore = 0;
 				// Removes one matching copy for each traded id, so duplicate copies that were not
 				// selected stay owned.
@@ -381,9 +389,9 @@ public class ScoreExchangePanel : MonoBehaviour
 			});
 			mCardDatasCache.RemoveAt (id);
 		}
+		// The traded cards are gone, so the rebuilt cells start unselected.
+		mSelectedAll = false;
 		ShowBySelector ();
-		// Cleared after ShowBySelector because Show reads mSelectedAll and not this list; with it
-		// already empty, UpdateInfo then shows a count of 0.
 		mSelectedIds.Clear ();
 		UpdateInfo (0);
 		onClickSure = false;

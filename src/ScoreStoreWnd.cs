@@ -278,8 +278,8 @@ public class ScoreStoreWnd : Window<ScoreStoreWnd>
     }
 
     /// <summary>
-    /// Fills the slots in order and hides extras, then selects slot 0; an empty offer list still
-    /// selects that slot and reads its cleared data.
+    /// Fills the slots in order and hides extras, then selects slot 0; an empty offer list hides
+    /// the details and shows no card.
     /// </summary>
     void UpdateAll()
     {
@@ -293,11 +293,14 @@ public class ScoreStoreWnd : Window<ScoreStoreWnd>
                 scoreItems[i].SetCardExchangeData(mCardExchangeDatas[i]);
         }
 
-        UIHelper.SetActive(description, true);
+        UIHelper.SetActive(description, mCardExchangeDatas.Count > 0);
         mCurrentScoreStoreItem = scoreItems[0];
         UICamera.selectedObject = mCurrentScoreStoreItem.gameObject;
         mCurrentScoreStoreItem.Select(true);
-        ShowSeletedCardInfo();
+        if (mCardExchangeDatas.Count > 0)
+        {
+            ShowSeletedCardInfo();
+        }
     }
 
     void LateUpdate()

@@ -223,7 +223,8 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
 	public static bool isOpen = false;
 	public void GetRandomEvent()
 	{
-        // Only one mystery-shop request per window instance; first is never reset here.
+        // Only one mystery-shop request per window instance; one that fails to reach the server
+        // resets first, so a later win asks again.
         if(first)return;
         UnityEngine.Debug.Log("================GetRandomEvent=====================");
         UnityEngine.Debug.Log("ClimbingTowerWnd.IsCTCombat=========== " + ClimbingTowerMaster.IsCombat);
@@ -268,7 +269,7 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
 			{
 				if (!string.IsNullOrEmpty(err))
 				{
-
+					first = false;
 				}
 				else
 				{

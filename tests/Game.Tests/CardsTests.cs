@@ -353,6 +353,47 @@ public class CardsTests
         }
     }
 
+    /// <summary>The shipped cards with one of no data (9999) among the spare ones.</summary>
+    const string UnknownCard = "{\"data\": {\"Cards\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002, 9999, 1006, 1007, 8003, 8007, 9012, 9018, 1003, 1001, 1001], \"NewCards\": [], \"Group\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"Count\": 10, \"TotalCost\": 32, \"CostPower\": 0, \"NengliangCard\": 3}}";
+
+    /// <summary>
+    /// A card with no data is left out of the list; a card picked again on its new cell after a
+    /// re-sort is counted and sold once; after a select-all sale the rebuilt cells start unpicked.
+    /// </summary>
+    [Fact]
+    public void E2_ARepickAfterAReSortIsSoldOnce_AndASelectAllSaleLeavesNonePicked()
+    {
+        using (Session s = Main(Session.Responses("get_cardgroup_data", UnknownCard)))
+        {
+            GoldExchangePanel g = Window<CardGroupWnd>.instance.goldpanel;
+            OpenDeck(s);
+            s.Run("click CardGroupWnd ShowGoldPanel");
+            Assert.True(s.WaitFor(() => g.label_count.text == "9"));
+            Pick(s, "goldpanel", "0000");
+            s.Run("click CardGroupWnd/goldpanel SetSelectorCardSort 0");
+            Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/goldpanel/grid") == "1001 1001 1003 9018 9012 8007 8003 1007 1006"));
+            Pick(s, "goldpanel", "0008");
+            Assert.Equal("500", g.label_shellgold.text);
+            Assert.Equal("1", g.label_selectCount.text);
+            s.Run("click CardGroupWnd/goldpanel OnClickSure");
+            Assert.True(s.WaitFor(() => g.label_count.text == "8"));
+            Assert.Equal(5500, (int)User().Gold);
+            Assert.Equal(0, Count(Cards().Cards, 1006));
+
+            // Traps only (9018, 9012): select all and sell them, then list every type again.
+            s.Run("click CardGroupWnd/goldpanel SetSelectorCardType 3");
+            Assert.True(s.WaitFor(() => g.label_count.text == "2"));
+            s.Run("click CardGroupWnd/goldpanel OnClickAllSelect", "click CardGroupWnd/goldpanel OnClickSure");
+            Assert.True(s.WaitFor(() => (int)User().Gold == 6200 && g.label_count.text == "0"));
+            s.Run("click CardGroupWnd/goldpanel SetSelectorCardType 0");
+            Assert.True(s.WaitFor(() => g.label_count.text == "6"));
+            Assert.Equal("0", g.label_selectCount.text);
+            Pick(s, "goldpanel", "0000");
+            Assert.Equal("1", g.label_selectCount.text);
+            Assert.Equal("200", g.label_shellgold.text);
+        }
+    }
+
     [Fact]
     public void E3_SellingAllSpareCardsForScore()
     {
@@ -371,6 +412,34 @@ public class CardsTests
             Assert.Equal(1130, (int)Singleton<UserInfoManager>.instance.MyRankInfo.Score);
             Assert.Equal(10, Cards().Cards.Count);
             Assert.Equal("", Ids(s, "CardGroupWnd/scorepanel/grid"));
+        }
+    }
+
+    /// <summary>
+    /// With a card of no data among the spares and no rank info (its request refused), a card
+    /// picked again on its new cell after a re-sort is counted and traded once.
+    /// </summary>
+    [Fact]
+    public void E3_ARepickAfterAReSortIsTradedOnce_EvenWithoutRankInfo()
+    {
+        using (Session s = Main(Session.Responses("get_cardgroup_data", UnknownCard,
+            "get_user_rankinfo", "{\"data\": null, \"error\": \"No rank today.\"}")))
+        {
+            ScoreExchangePanel p = Window<CardGroupWnd>.instance.scorepanel;
+            OpenDeck(s);
+            s.Run("click CardGroupWnd ShowScorePanel");
+            Assert.True(s.WaitFor(() => p.label_count.text == "9"));
+            Pick(s, "scorepanel", "0000");
+            s.Run("click CardGroupWnd/scorepanel SetSelectorCardSort 0");
+            Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/scorepanel/grid") == "1001 1001 1003 9018 9012 8007 8003 1007 1006"));
+            Pick(s, "scorepanel", "0008");
+            Assert.Equal("50", p.label_shellscore.text);
+            Assert.Equal("1", p.label_selectCount.text);
+            s.Run("click CardGroupWnd/scorepanel OnClickSure");
+            Assert.True(s.WaitFor(() => p.label_count.text == "8"));
+            Assert.Equal(0, Count(Cards().Cards, 1006));
+            Assert.Equal(19, Cards().Cards.Count);
+            Assert.False(Window<DataLoadingWnd>.instance.gameObject.activeSelf);
         }
     }
 

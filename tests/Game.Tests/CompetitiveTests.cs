@@ -411,6 +411,22 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>D3: a tier with no offers shows none and no details, and the next tier browsed still loads its offers.</summary>
+    [Fact]
+    public void D3_ATierWithNoOffersShowsNone()
+    {
+        using (Session s = Store(Session.Responses("get_score_exchanges?dan=1", "{\"data\": []}")))
+        {
+            ScoreStoreWnd w = Window<ScoreStoreWnd>.instance;
+            s.Run("click ScoreStoreWnd SetSelectorCardDan 0");
+            Assert.True(s.WaitFor(() => !w.scoreItems[0].gameObject.activeSelf));
+            Assert.False(w.description.activeSelf);
+            s.Run("click ScoreStoreWnd SetSelectorCardDan 2");
+            Assert.True(s.WaitFor(() => w.scoreItems[0].gameObject.activeSelf));
+            Assert.True(w.description.activeSelf);
+        }
+    }
+
     // ------------------------------------------------------------------ D4 energy bar
 
     /// <summary>
