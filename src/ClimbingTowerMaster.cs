@@ -25,8 +25,8 @@ public class ClimbingTowerMaster : MonoBehaviour {
 	}
 
 	void Move(){
-		// At the last tile the move stops, and OnMoveComplete is not reached, so no fight request
-		// is sent.
+		// A roll never starts on the last tile (the run is over there); OnMoveComplete starts the
+		// fight there when steps are left.
 		if(currentBox.nextBox == null){return;}
 		currentBox.sprite_bg.color = new Color(1,1,1);
 		currentBox = currentBox.nextBox;
@@ -40,10 +40,10 @@ public class ClimbingTowerMaster : MonoBehaviour {
 
 		currentBox.sprite_bg.color = new Color(1,1,.7f);
 
-		// Each hop takes one step off. The next hop waits 0.2 s; after the last hop the fight
-		// starts on the tile where the piece stopped.
+		// Each hop takes one step off. The next hop waits 0.2 s; after the last hop, or on the last
+		// tile with steps left, the fight starts on the tile where the piece stopped.
 		mStep -= 1;
-		if(mStep > 0){
+		if(mStep > 0 && currentBox.nextBox != null){
 			Invoke("Move",.2f);
 		}else{
 

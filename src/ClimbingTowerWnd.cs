@@ -117,14 +117,14 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 			robe.transform.parent = grid.transform;
 			robe.transform.localPosition = new Vector3 (x,y,0);
 			robe.transform.localScale = Vector3.one;
-			// Robe tiles are appended after all route tiles, so the nextBox chain runs through the
-			// route first and then the robe. The last box gets no nextBox.
+			// Robe tiles are appended after all route tiles; the nextBox chain runs through the
+			// route only, so the last route tile gets no nextBox.
 			mAllCTbs.Add(robe);
 		}
 		
 		for(int i = 0; i < mAllCTbs.Count; i++)
 		{
-			if(i + 1 < mAllCTbs.Count)
+			if(i + 1 < mCTData.Route.Count)
 			{
 				mAllCTbs[i].nextBox = mAllCTbs[i + 1];
 				mAllCTbs[i].upBox = mAllCTbs[i];

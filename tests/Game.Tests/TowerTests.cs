@@ -333,6 +333,19 @@ public class TowerTests
     }
 
     [Fact]
+    public void ARollPastTheLastTileStopsThereAndFightsOnIt()
+    {
+        using (Session s = Hub(Session.Responses("into_ct", Run(7, 5, 0, 1, 0, 1), "get_ct_dice", "{\"data\": \"3\"}",
+            "ctcombat_init", "{\"error\": \"tile {index}\"}")))
+        {
+            Board(s);
+            s.Run("click ClimbingTowerWnd/dice");
+            Assert.True(s.WaitFor(() => Dialog() == "tile 7"));
+            Assert.Equal(7, Window<ClimbingTowerWnd>.instance.masterBox.currentBox.index);
+        }
+    }
+
+    [Fact]
     public void AResetWithoutFreeResetsAsksForTheFeeAndTakesIt()
     {
         using (Session s = Hub(Session.Responses("into_ct", Run(4, 2, 0, 0, 0, 0))))
