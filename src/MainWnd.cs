@@ -133,9 +133,7 @@ public class MainWnd : Window<MainWnd>
 			
 			InitMap(mapMax);
 			
-			// mapLevelInfo is used here without the null check made above, so a null parse fails
-			// at this line.
-			if(Singleton<UserInfoManager>.instance.mapLevelInfo.NewLevelTips != null && Singleton<UserInfoManager>.instance.mapLevelInfo.NewLevelTips.Count > 0)
+			if(Singleton<UserInfoManager>.instance.mapLevelInfo != null && Singleton<UserInfoManager>.instance.mapLevelInfo.NewLevelTips != null && Singleton<UserInfoManager>.instance.mapLevelInfo.NewLevelTips.Count > 0)
 			{
 				// Only the first new-level tip is used to center the map.
 				int newLevel = Singleton<UserInfoManager>.instance.mapLevelInfo.NewLevelTips[0];

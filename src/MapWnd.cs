@@ -83,7 +83,15 @@ public class MapWnd : Window<MapWnd>
 			Debug.Log(response.data);
 			Window<DataLoadingWnd>.instance.OnlyHide();
 			
-			Singleton<UserInfoManager>.instance.mapLevelInfo = response.Parse<MapLevelInfo>();
+			// A failed request keeps the map info already held.
+			if(!string.IsNullOrEmpty(response.error))
+			{
+				Window<SystemInfoWnd>.instance.Open(response.error);
+			}
+			else
+			{
+				Singleton<UserInfoManager>.instance.mapLevelInfo = response.Parse<MapLevelInfo>();
+			}
 
             LoadAllMap();
             

@@ -98,6 +98,17 @@ public class HubTests
     }
 
     [Fact]
+    public void B1_AFailedMapRequestStillOpensTheHubWithTheFirstChapter()
+    {
+        using (Session s = Hub(Session.Responses("get_maplevel_info", "{\"error\": \"Map busy.\"}")))
+        {
+            Assert.True(s.WaitFor(() => MainWnd.firstIntoMainWnd));
+            Assert.Null(GameObject.Find("MainWnd/Level_DragPanel/Grid/1/sprite_lock"));
+            Assert.NotNull(GameObject.Find("MainWnd/Level_DragPanel/Grid/2/sprite_lock"));
+        }
+    }
+
+    [Fact]
     public void B2_AReachedFeatureOpensFromItsTip()
     {
         using (Session s = Hub())
@@ -244,6 +255,19 @@ public class HubTests
             Assert.True(s.WaitFor(() => Shown<LevelInfoWnd>()));
             Assert.Equal(103, (int)Singleton<UserInfoManager>.instance.mapLevelInfo.MoveLevel);
             Assert.Equal(Window<MapWnd>.instance.button_levels[2].transform.localPosition, Window<MapWnd>.instance.plane.transform.localPosition);
+        }
+    }
+
+    [Fact]
+    public void C1_AFailedMapRefreshShowsItsErrorAndKeepsTheLevels()
+    {
+        string map = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath))["get_maplevel_info"].ToJsonString();
+        using (Session s = Hub(Session.Responses("get_maplevel_info", "[" + map + ", {\"error\": \"Map busy.\"}]")))
+        {
+            Assert.True(s.WaitFor(() => Dialog() == "Map busy."));
+            s.Run("click SystemInfoWnd OnClickSure", "click MainWnd/Level_DragPanel/Grid/1");
+            Assert.True(s.WaitFor(() => Shown<MapWnd>()));
+            Assert.Contains("label_mapstar \"Stars 7/15\"", s.Run("show MapWnd"));
         }
     }
 
