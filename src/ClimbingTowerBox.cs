@@ -53,8 +53,9 @@ public class ClimbingTowerBox : MonoBehaviour {
 
 	void Start () {
 		
-		// The boss head starts hidden and is shown only once a matching card is found.
-		sprite_boss.gameObject.SetActive(false);
+		// The boss head starts hidden and is shown only once a matching card is found; an ID set
+		// before Start has already shown it.
+		if((int)mID == 0){sprite_boss.gameObject.SetActive(false);}
 		// type picks the tile art and its turn in 90 degree steps; any other value keeps the
 		// prefab's sprite.
 		switch (type) {

@@ -20,7 +20,7 @@ public class ClimbingTowerMapWnd : Window<ClimbingTowerMapWnd> {
 	}
 	void Start () {
 
-		// The map list is read from local data once, when the window starts.
+		// The map list is read from local data when the window starts, or at an Open before that.
 		ctmaps = CTDataManager.Instance.GetAllNewItem();
 	}
 
@@ -31,7 +31,7 @@ public class ClimbingTowerMapWnd : Window<ClimbingTowerMapWnd> {
 			return;
 		}
 		Window<DataLoadingWnd>.instance.Show();
-
+		ctmaps = CTDataManager.Instance.GetAllNewItem();
 
 
 		InitAll();

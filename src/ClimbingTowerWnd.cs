@@ -727,6 +727,10 @@ public class DragPanelEffect : MonoBehaviour
 		Debug.Log ("currentNum:" + currentNum);
 		currentPercent = mCurrentNum - currentNum;// 当前偏移百分比
 		Debug.Log ("currentPercent:" + currentPercent);
+		// Dragged before the first item or past the last, no item is under the clip.
+		if (currentNum < 0 || currentNum >= count) {
+			return;
+		}
 		if(currentPercent > 0)
 		{
 			Transform currentTransform = grid.transform.GetChild (currentNum);

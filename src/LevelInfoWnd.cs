@@ -195,7 +195,7 @@ public class LevelInfoWnd : Window<LevelInfoWnd> {
         Vector3 scalelight = targetlight.transform.localScale;
         target.transform.localScale = new Vector3(1f,1f,1f);
         targetlight.transform.localScale = new Vector3(1f, 1f, 1f);
-        iTween.ScaleTo(targetlight, iTween.Hash("scale", scale, "time", 3f, "easetype", iTween.EaseType.linear));
+        iTween.ScaleTo(targetlight, iTween.Hash("scale", scalelight, "time", 3f, "easetype", iTween.EaseType.linear));
         iTween.ScaleTo(target, iTween.Hash("scale", scale * 2f, "time", 2f, "easetype", iTween.EaseType.linear));
         iTween.ScaleTo(target, iTween.Hash("scale", scale, "time", 1f, "delay", 2f, "easetype", iTween.EaseType.linear));
         iTween.RotateTo(target, iTween.Hash("z", 270, "time", 2f, "easetype", iTween.EaseType.linear));

@@ -93,6 +93,7 @@ public class WordBossWnd : Window<WordBossWnd>
 	public void Open()
 	{
 		UIHelper.TweenPlay( gameObject, AnimationOrTween.Direction.Reverse );
+		isOpen = true;
 		StartCoroutine( IOpen() );
 	}
 
@@ -106,8 +107,8 @@ public class WordBossWnd : Window<WordBossWnd>
 	IEnumerator IOpen()
 	{
 		yield return new WaitForSeconds( 0.3f );
-		// Set after the delay, so the refresh runs only once the window has been opened.
-		isOpen = true;
+		// A window closed during the delay sends no request.
+		if( !isOpen ) yield break;
 		Client.ExecuteEx( new GetWordBossInfoRequest(),
 		delegate( string err, Response response )
 		{
