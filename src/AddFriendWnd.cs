@@ -111,7 +111,9 @@ public class AddFriendWnd : Window<AddFriendWnd>
     {
         if (selectedFriendItem != null)
         {
-            Client.ExecuteEx(new AddFriendRequest(selectedFriendItem.SN), delegate(string err, Response response)
+            // The SN is kept here, so a later selection before the reply does not change it.
+            int sn = selectedFriendItem.SN;
+            Client.ExecuteEx(new AddFriendRequest(sn), delegate(string err, Response response)
             {
                 if (!string.IsNullOrEmpty(response.error))
                 {
@@ -119,9 +121,7 @@ public class AddFriendWnd : Window<AddFriendWnd>
                 }
                 else
                 {
-                    // selectedFriendItem is read when the reply arrives, so a later selection
-                    // before then changes which SN is added locally.
-                    Window<FriendWnd>.instance.AddFriend(selectedFriendItem.SN);
+                    Window<FriendWnd>.instance.AddFriend(sn);
                 }
             });
         }

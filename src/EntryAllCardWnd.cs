@@ -388,8 +388,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
     /// <param name="index"></param>
     void LoadEntryCards(List<SmartInt> cards, int index)
     {
-        // Loads cards recursively; an unknown id stops the chain, so Show never runs and the
-        // loading screen stays up.
+        // Loads cards recursively; an unknown id is skipped, so Show still runs.
         if (index >= cards.Count)
         {
             Show();
@@ -400,8 +399,8 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
         if (data != null)
         {
             mCardDatasCache.Add(data);
-            LoadEntryCards(cards, ++index);
         }
+        LoadEntryCards(cards, ++index);
     }
 
     /// <summary>

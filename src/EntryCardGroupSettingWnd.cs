@@ -196,8 +196,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
     }
 
     /// <summary>
-    /// Recursive load with one call per card. A null CardData stops the recursion, so UpdateInfo
-    /// and ShowBySelector never run and the loading screen stays up.
+    /// Recursive load with one call per card. A card id with no CardData is skipped.
     /// </summary>
     void LoadEntryCards(List<SmartInt> cards, int index) {
         if(index >= cards.Count) {
@@ -209,8 +208,8 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
         CardData cardData = CardDataManager.Instance.GetNewItem(cardID);
         if (cardData != null) {
             mCardDatasCache.Add(cardData);
-            LoadEntryCards(cards, ++index);
         }
+        LoadEntryCards(cards, ++index);
     }
 
     void Show() {

@@ -54,6 +54,9 @@ public class EntryInfoWnd : Window<EntryInfoWnd> {
     }
 
     void OnClickMyEvents() {
+        if (onclickenvent) {
+            return;
+        }
         onclickenvent = true;
         Client.ExecuteEx(new GetPlayerEvents((SmartInt)Singleton<UserInfoManager>.instance.loginData.sn), delegate(string err, Response response) {
             onclickenvent = false;

@@ -44,14 +44,20 @@ public class FriendZengLiWnd : Window<FriendZengLiWnd>
 	/// </summary>
 	void OnClickZengli()
 	{
-		this.delegateZengli();
+		if (this.delegateZengli != null)
+		{
+			this.delegateZengli();
+		}
 		this.delegateZengli = null;
 		Close();
 	}
 	
 	void OnClickLingqu()
 	{
-		this.delegateLingqu();
+		if (this.delegateLingqu != null)
+		{
+			this.delegateLingqu();
+		}
 		this.delegateLingqu = null;
 		Close();
 	}

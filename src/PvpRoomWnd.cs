@@ -217,6 +217,9 @@ public class PvpRoomWnd : Window<PvpRoomWnd>
         else
         {
             label_playerName2.text = string.Empty;
+            label_win2.text = string.Empty;
+            label_lose2.text = string.Empty;
+            label_shenglv2.text = string.Empty;
             sprite_playerRole2.spriteName = "Y-27";
             sprite_playerRole2.transform.localScale = new Vector3(172, 471, 1);
         }

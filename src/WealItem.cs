@@ -176,7 +176,15 @@ public class WealItem : MonoBehaviour {
                     if (wealdata.Reward != null)
                     {
                         // The ID goes into Pass before crediting, so a rebuilt row shows as
-                        // claimed.
+                        // claimed. Missing welfare info or a missing Pass list is made here.
+                        if (Singleton<UserInfoManager>.instance.wealInfo == null)
+                        {
+                            Singleton<UserInfoManager>.instance.wealInfo = new WealInfo();
+                        }
+                        if (Singleton<UserInfoManager>.instance.wealInfo.Pass == null)
+                        {
+                            Singleton<UserInfoManager>.instance.wealInfo.Pass = new System.Collections.Generic.List<int>();
+                        }
                         Singleton<UserInfoManager>.instance.wealInfo.Pass.Add(wealdata.ID);
                         // Totals are credited locally only after the server accepts. A card id
                         // goes into both Cards and NewCards.

@@ -568,6 +568,33 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>
+    /// D5: a card id with no card data is left out of an entrant's deck and of the drawn card pool;
+    /// the other cards are shown and the loading screen goes.
+    /// </summary>
+    [Fact]
+    public void D5_ACardWithNoDataIsLeftOutOfTheDecks()
+    {
+        string cards = "{\"data\": {\"lv\": 18, \"cards\": [1001, 99999, 1002], \"rewardcard\": 1002, \"hp\": 4000}}";
+        string deck = "{\"data\": {\"Hp\": 4000, \"CardMax\": 10, \"Group\": [1001, 1002, 1003, 1004, 1005, 1006, 1007, 99999, 8001, 8002, 8003, 9011, 9012, 1001, 1002, 1003], \"Cards\": [], \"RewardCard\": 0, \"ChangeCount\": 0, \"RewardMasonry\": 200}}";
+        using (Session s = Melee(Session.Responses("get_player_cards", cards, "change_melee_cardgroup", deck)))
+        {
+            s.Run("click MeleeMainWnd OnClickEntryInfo");
+            Assert.True(s.WaitFor(() => Shown<EntryInfoWnd>() && Text("EntryInfoWnd/twoUnits1/label_name") == "Player20004"));
+            s.Run("click EntryInfoWnd/pair1 OnClickLookCards2");
+            Assert.True(s.WaitFor(() => GameObject.Find("EntryAllCardWnd/grid/0001/go_reward") != null));
+            Assert.Equal(2, Window<EntryAllCardWnd>.instance.grid.transform.childCount);
+            s.Run("click EntryAllCardWnd OnClickBack");
+            Assert.True(s.WaitFor(() => Shown<EntryInfoWnd>()));
+            s.Run("click EntryInfoWnd OnClickBack");
+            Assert.True(s.WaitFor(() => Shown<MeleeMainWnd>()));
+
+            DrawDeck(s);
+            Assert.True(s.WaitFor(() => !Window<DataLoadingWnd>.instance.gameObject.activeSelf));
+            Assert.Null(GameObject.Find("EntryCardGroupSettingWnd/grid/0015"));
+        }
+    }
+
     /// <summary>D5: no card is added past CardMax (3 here), but one can always be taken out.</summary>
     [Fact]
     public void D5_TheChoiceStopsAtCardMax()

@@ -182,6 +182,27 @@ public class SocialTests
         }
     }
 
+    /// <summary>F2: a player with nothing claimed yet (no Pass list, or no welfare info) claims a row.</summary>
+    [Theory]
+    [InlineData("{\"data\": {}}")]
+    [InlineData("{\"data\": null}")]
+    public void F2_AClaimWorksBeforeAnyRowWasClaimed(string drawInfo)
+    {
+        using (Session s = Main(Session.Responses("get_draw_info", drawInfo)))
+        {
+            s.Run("click MainWnd OnClickOpenWeal");
+            Assert.True(s.WaitFor(() => Window<WealWnd>.instance.grid.transform.childCount == 4));
+            s.Run("wait 0.1");
+            Assert.Equal("Rewards to claim: 2", Window<WealWnd>.instance.label_kelingqu.text);
+            WealItem row = Row(Window<WealWnd>.instance.grid, 0).GetComponent<WealItem>();
+            row.SendMessage("OnClickDraw");
+            Assert.True(s.WaitFor(() => row.button_yilingqu.activeSelf));
+            Assert.False(row.button_yidacheng.activeSelf);
+            Assert.Equal(5500, (int)User().Gold);
+            Assert.Equal("Rewards to claim: 1", Window<WealWnd>.instance.label_kelingqu.text);
+        }
+    }
+
     [Fact]
     public void F2_ARechargeMakesTheRechargeRowClaimable()
     {
