@@ -170,8 +170,7 @@ public class AllCardPanel : Window<AllCardPanel>
     }
 
     /// <summary>
-    /// Recursion stops at the first id with no CardData, and then ShowBySelector is never called,
-    /// so the list stays empty.
+    /// An id with no CardData is skipped (GetNewItem shows its notice); the rest still load.
     /// </summary>
     void LoadCardData(List<SmartInt> cards, int index)
     {
@@ -185,13 +184,13 @@ public class AllCardPanel : Window<AllCardPanel>
         if (cd != null)
         {
             mCardDatasCache.Add(cd);
-            LoadCardData(cards, ++index);
         }
+        LoadCardData(cards, ++index);
     }
 
     /// <summary>
     /// Run through Invoke from ShowBySelector, so the grid children destroyed there are gone before
-    /// new ones are added.
+    /// new ones are added; a later ShowBySelector cancels a pending run, so only one builds.
     /// </summary>
     void Show()
     {
@@ -423,11 +422,15 @@ public class AllCardPanel : Window<AllCardPanel>
         }
         else if (mSelectorStar == 0)
         {
-            // 11 selects all monsters (type 11 and below); any other type matches exactly, so 21
-            // and 31 match only that value.
+            // 11 selects all monsters (type 11 and below), 21 all magic (12 to 21) and 31 all
+            // traps (22 to 31); any other type matches exactly.
             if (mSelectorCardType == (SmartInt)11)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType);
+            }
+            else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
+            {
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Type > mSelectorCardType - 10);
             }
             else
             {
@@ -439,6 +442,10 @@ public class AllCardPanel : Window<AllCardPanel>
             if (mSelectorCardType == (SmartInt)11)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Star == mSelectorStar);
+            }
+            else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
+            {
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
             else
             {
@@ -505,6 +512,7 @@ public class AllCardPanel : Window<AllCardPanel>
             mCardDatas = list1;
         }
 
+        CancelInvoke("Show");
         Invoke("Show", 0.1f);
     }
 

@@ -116,8 +116,7 @@ public class CardGroupPanel : Window<CardGroupPanel>
     }
 
     /// <summary>
-    /// Loads cards one by one by recursion. If GetNewItem returns null, loading stops there and
-    /// ShowBySelector is never called, so the grid stays empty and the loading window stays up.
+    /// Loads cards one by one by recursion. An id GetNewItem has no data for is skipped.
     /// </summary>
     private void LoadCardData(List<SmartInt> cards, int index)
     {
@@ -132,8 +131,8 @@ public class CardGroupPanel : Window<CardGroupPanel>
         if (cardData != null)
         {
             mCardDatasCache.Add(cardData);
-            LoadCardData(cards, ++index);
         }
+        LoadCardData(cards, ++index);
     }
 
     private void Show()
@@ -176,7 +175,7 @@ public class CardGroupPanel : Window<CardGroupPanel>
                     }
                     else
                     {
-                        if (i == 0 && mFirst == false)
+                        if (i == 0 && mFirst == false && !mCardDatas.Exists((CardData obj) => { return obj.ID == (int)currentSelectedCardId; }))
                         {
                             cardGroup.FirstShow = true;
                             mFirst = true;
@@ -318,10 +317,15 @@ public class CardGroupPanel : Window<CardGroupPanel>
         else if (mSelectorStar == (int)SelectorType.All)
         {
             // Monster is the upper bound of the monster kinds, so "Type <= Monster" includes every
-            // monster subtype, while other kinds need an exact match.
+            // monster subtype; MagicSpell and MagicTrap take their whole group (12 to 21, 22 to
+            // 31), while the monster subtypes need an exact match.
             if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType; });
+            }
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
+            {
+                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10; });
             }
             else
             {
@@ -333,6 +337,10 @@ public class CardGroupPanel : Window<CardGroupPanel>
             if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && (int)obj.Star == mSelectorStar; });
+            }
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
+            {
+                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && (int)obj.Star == mSelectorStar; });
             }
             else
             {

@@ -284,7 +284,7 @@ public class CardGroupWnd : Window<CardGroupWnd>
 				Window<SystemInfoWnd>.instance.Open(response.error);
 				return;
 			}
-			Singleton<UserInfoManager>.instance.cardGroupData.Group = mGroup;
+			Singleton<UserInfoManager>.instance.cardGroupData.Group = new List<SmartInt>(mGroup);
 			ShowCardGroupPanel();
 			//新手引导
 			if((int)Singleton<UserInfoManager>.instance.userInfo.Guide == 4 && (int)Singleton<UserInfoManager>.instance.Guide_Index == 4)

@@ -73,6 +73,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
     {
         mCard = card;
         mCardData = card.cardData;
+        UIHelper.SetActive(panel_buffer_grid.gameObject, true);
         // A negative result from CheckSummon means the summon is not allowed, so both summon
         // buttons are hidden and the sacrifice label is shown instead.
         if (mCardData.CheckSummon(Window<CombatWnd>.instance.GetAttackCombatCardCount()) >= 0)
@@ -101,6 +102,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
     {
         mCard = card;
         mCardData = card.cardData;
+        UIHelper.SetActive(panel_buffer_grid.gameObject, true);
         UIHelper.SetActive(button_atk.gameObject, false);
         UIHelper.SetActive(button_def.gameObject, false);
         UIHelper.SetActive(button_use.gameObject, true);
@@ -116,6 +118,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
     {
         mCard = card;
         mCardData = card.cardData;
+        UIHelper.SetActive(panel_buffer_grid.gameObject, true);
 
         UIHelper.SetActive(button_atk.gameObject, false);
         UIHelper.SetActive(button_def.gameObject, false);

@@ -15,8 +15,8 @@ public class CardListShowWnd : Window<CardListShowWnd>
     }
 
     /// <summary>
-    /// Adds one card per call and moves to the next index. Past the end, it lays out the grid,
-    /// opens the window and hides the loading window.
+    /// Adds one card per call (none for an id with no data) and moves to the next index. Past the
+    /// end, it lays out the grid, opens the window and hides the loading window.
     /// </summary>
     void LoadCards(List<SmartInt> cards, int index)
     {
@@ -32,8 +32,8 @@ public class CardListShowWnd : Window<CardListShowWnd>
         if (carddata != null)
         {
             AddCard(carddata);
-            LoadCards(cards, ++index);
         }
+        LoadCards(cards, ++index);
     }
 
     void AddCard(CardData carddata)

@@ -134,15 +134,14 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
         {
             SmartInt cardid = cards[index];
             CardData data = CardDataManager.Instance.GetNewItem(cardid);
-            // If GetNewItem returns null the recursion stops without reaching ShowBySelector, so
-            // later cards are never loaded and nothing is shown.
+            // An id GetNewItem has no data for is skipped; the later cards still load.
             if(data != null)
             {
                 mCardDatasCache.Add(data);
-                // Recursion depth grows by one per card, so a very long card list means a deep
-                // call stack.
-                LoadCardData(cards, ++index);
             }
+            // Recursion depth grows by one per card, so a very long card list means a deep
+            // call stack.
+            LoadCardData(cards, ++index);
         }
     }
     #endregion
@@ -223,6 +222,11 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
                 // the Spell filter covers more than one type.
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
+            else if (mSelectorCardType == (int)CardType.Building || mSelectorCardType == (int)CardType.Trap)
+            {
+                // Building and Trap keep their whole group: 12 to 21 and 22 to 31.
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10);
+            }
             else
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == mSelectorCardType);
@@ -233,6 +237,10 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
             if (mSelectorCardType == (int)CardType.Spell)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
+            }
+            else if (mSelectorCardType == (int)CardType.Building || mSelectorCardType == (int)CardType.Trap)
+            {
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
             else
             {

@@ -115,10 +115,10 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
     /// </summary>
     public void Open(List<SmartInt> cards)
     {
-        // Deck mode shows the remaining-count label and the "more cards" tips; single-card mode
-        // hides the extra tips.
+        // Deck mode shows the remaining-count label and, unless its only card is the last, the
+        // "more cards" tips; single-card mode hides the extra tips.
         UIHelper.SetActive(othertips, true);
-        tips.SetActive(true);
+        tips.SetActive(cards.Count > 1);
         mCards.Clear();
         mCards.AddRange(cards);
         // This stays enabled once set; InitInfo uses it to decide whether to write the remaining

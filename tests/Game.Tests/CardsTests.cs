@@ -148,6 +148,51 @@ public class CardsTests
         }
     }
 
+    /// <summary>
+    /// A deck card picked after a save stays picked when the deck tab is sorted. The list edited
+    /// after the save is not the saved deck: a later edit asks at Back, and leaving drops it.
+    /// </summary>
+    [Fact]
+    public void E1_EditsAfterASaveAreNotKept_AndThePickedCardStaysPicked()
+    {
+        using (Session s = Main())
+        {
+            OpenAllCards(s);
+            Pick(s, "allcardpanel", "0000", "0010");
+            s.Run("click CardGroupWnd OnClickSure");
+            Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/cardgrouppanel/grid").Split(' ').Contains("1006")));
+            // Iron Knight, picked in the seventh slot, stays picked when the tab is sorted by attack
+            // (Tide Serpent first).
+            s.Run("click CardGroupWnd/cardgrouppanel/grid/0006");
+            Assert.Equal("Iron Knight", Window<CardGroupPanel>.instance.label_name.text);
+            s.Run("click CardGroupWnd/cardgrouppanel SetSelectorCardSort 1");
+            Assert.Equal("Iron Knight", Window<CardGroupPanel>.instance.label_name.text);
+
+            s.Run("click CardGroupWnd ShowAllCardPanel");
+            Assert.True(s.WaitFor(() => !Window<DataLoadingWnd>.instance.gameObject.activeSelf));
+            Pick(s, "allcardpanel", "0000");
+            s.Run("click CardGroupWnd OnClickBack");
+            Assert.True(s.WaitFor(() => Dialog() == "Leave without saving the deck changes?"));
+            s.Run("click SystemInfoWnd OnClickSure");
+            Assert.True(s.WaitFor(() => Hidden<CardGroupWnd>()));
+            Assert.Equal(10, Cards().Group.Count);
+        }
+    }
+
+    /// <summary>A card id with no card data is skipped: both tabs list the rest of the deck and the cards.</summary>
+    [Fact]
+    public void E1_ACardWithNoDataDoesNotStopTheDeckLists()
+    {
+        string deck = "{\"data\": {\"Cards\": [1001, 4242, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002, 1006, 1007, 8003, 8007, 9012, 9018, 1003, 1001, 1001], \"NewCards\": [], \"Group\": [1001, 4242, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001], \"Count\": 10, \"TotalCost\": 32, \"CostPower\": 0, \"NengliangCard\": 0}}";
+        using (Session s = Main(Session.Responses("get_cardgroup_data", deck)))
+        {
+            OpenDeck(s);
+            Assert.Equal("1001 9011 8002 8001 1005 1004 1003 1002 1001", Ids(s, "CardGroupWnd/cardgrouppanel/grid"));
+            s.Run("click CardGroupWnd ShowAllCardPanel");
+            Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/allcardpanel/grid").Split(' ').Length == 19));
+        }
+    }
+
     [Theory]
     [InlineData(null, new[] { "0001", "0009", "0017", "0018" }, "No more than three of the same card.")]
     [InlineData(null, new[] { "0000" }, "The deck's card count is out of range.")]
@@ -238,6 +283,30 @@ public class CardsTests
             s.Run("click CardGroupWnd/allcardpanel SetSelectorCardType 0", "wait 0.3");
             s.Run("click CardGroupWnd/allcardpanel SetSelectorStar 5");
             Assert.True(s.WaitFor(() => Ids(s, grid) == "1006 8003"));
+        }
+    }
+
+    /// <summary>
+    /// The magic and trap filters take their whole group (magic 12 to 21, traps 22 to 31), and two
+    /// changes at once list each card once.
+    /// </summary>
+    [Fact]
+    public void E1_MagicAndTrapFiltersShowTheirWholeGroup_AndQuickChangesListEachCardOnce()
+    {
+        using (Session s = Main())
+        {
+            // A magic card of type 15 and a trap of type 25.
+            CardDataManager.Instance.GetNewItem(8007).Type = 15;
+            CardDataManager.Instance.GetNewItem(9018).Type = 25;
+            OpenAllCards(s);
+            string grid = "CardGroupWnd/allcardpanel/grid";
+            s.Run("click CardGroupWnd/allcardpanel SetSelectorCardType 3");
+            Assert.True(s.WaitFor(() => Ids(s, grid) == "9011 9012 9018"));
+            // Magic, newest first; the deck's cards stay in front.
+            s.Run("click CardGroupWnd/allcardpanel SetSelectorCardType 2", "click CardGroupWnd/allcardpanel SetSelectorCardSort 0");
+            Assert.True(s.WaitFor(() => Ids(s, grid) == "8002 8001 8007 8003"));
+            s.Run("wait 0.3");
+            Assert.Equal("8002 8001 8007 8003", Ids(s, grid));
         }
     }
 
@@ -412,6 +481,24 @@ public class CardsTests
             Assert.True(s.WaitFor(() => Hidden<CardsInfoWnd>()));
             s.Run("click CardListShowWnd");
             Assert.True(s.WaitFor(() => Hidden<CardListShowWnd>()));
+        }
+    }
+
+    [Fact]
+    public void E5_ACardWithNoDataDoesNotStopTheChestList()
+    {
+        using (Session s = Main())
+        {
+            // Level 1-3's chest lists a card the card table lacks before its Flame Dragon.
+            LevelDataManager.Instance.GetNewItem(103).CompleteReward.Insert(0, new Exchange { I = 4242, N = 1 });
+            s.Run("click MainWnd/Level_DragPanel/Grid/1");
+            Assert.True(s.WaitFor(() => Shown<MapWnd>()));
+            s.Run("click MapWnd/levels/button_level3");
+            Assert.True(s.WaitFor(() => Shown<LevelInfoWnd>()));
+            s.Run("click LevelInfoWnd OnClickBaoXiang");
+            Assert.True(s.WaitFor(() => Shown<CardListShowWnd>()));
+            Assert.Equal("1007", Ids(s, "CardListShowWnd/grid"));
+            Assert.False(Window<DataLoadingWnd>.instance.gameObject.activeSelf);
         }
     }
 

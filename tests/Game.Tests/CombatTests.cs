@@ -390,6 +390,28 @@ public class CombatTests
     }
 
     /// <summary>
+    /// The info window hides its buff panel for a card that is only looked at, and shows it again
+    /// for a card that can be used.
+    /// </summary>
+    [Fact]
+    public void TheBuffPanelShowsAgainAfterALookOnly()
+    {
+        using (Session s = Spar(Responses("normal_combat_init", Fight(new[] { 1001, 1002, 8003, 1003, 1004, 1005 }, 4000, new[] { 1001, 1001, 1001, 1001, 1001, 1001 }))))
+        {
+            Play(s, 0, "OnClickAtkSummon");
+            Assert.True(s.WaitFor(() => Ours.GetCombatCardCount() == 1));
+            // A second summon in the round: the Fire Imp is only looked at.
+            s.Run("click " + HandGrid + "000");
+            Assert.True(s.WaitFor(() => Shown<CardInfoWnd>() && Window<CardInfoWnd>.instance.label_name1.text == "Fire Imp"));
+            Assert.False(Window<CardInfoWnd>.instance.panel_buffer_grid.gameObject.activeSelf);
+            s.Run("click CardInfoWnd OnClickBack", "click " + HandGrid + "001");
+            Assert.True(s.WaitFor(() => Window<CardInfoWnd>.instance.label_name1.text == "Meteor"));
+            Assert.True(Window<CardInfoWnd>.instance.button_use.gameObject.activeSelf);
+            Assert.True(Window<CardInfoWnd>.instance.panel_buffer_grid.gameObject.activeSelf);
+        }
+    }
+
+    /// <summary>
     /// The enemy's monster (Fire Imp, ATK 1000) attacks in round 2: our life when we have no
     /// monster; its own life against a stronger face-down defender, which is revealed; a weaker
     /// attacker goes to our cemetery and we lose the difference.
