@@ -199,14 +199,18 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
     IEnumerator IShow(SmartInt id)
     {
         BlockEffect(true);
-        // Waits for the blocker tween before filling in the labels; if the card id is unknown the
-        // blocker stays up.
+        // Waits for the blocker tween before filling in the labels; for an unknown card id only
+        // the blocker is lifted, so the next press moves on.
         yield return new WaitForSeconds(0.3f);
 
         mCardData = CardDataManager.Instance.GetNewItem((int)id);
         if (mCardData != null)
         {
             InitInfo();
+        }
+        else
+        {
+            BlockEffect(false);
         }
     }
 

@@ -528,6 +528,27 @@ public class CardsTests
         }
     }
 
+    [Fact]
+    public void E6_ACardWithNoDataDoesNotBlockThePack()
+    {
+        string responses = Session.Responses("get_upgrade_reward", "{\"data\": null}", "get_shenmijiangli", "{\"data\": [1006, 4242, 1007]}");
+        using (Session s = Main(responses, "merchant"))
+        {
+            Assert.True(s.WaitFor(() => Window<SayWnd>.instance.label_say.text == "Psst, traveller! I have a pack of cards for you.", 15));
+            for (int i = 0; i < 10 && !Shown<TCWnd>(); i++)
+                s.Run("click SayWnd", "wait 0.3");
+            Assert.True(s.WaitFor(() => Shown<TCWnd>()));
+            s.Run("click TCWnd");
+            Assert.True(s.WaitFor(() => Window<CardsInfoWnd>.instance.label_name1.text == "Tide Serpent"));
+            s.Run("click CardsInfoWnd OnClickClose");
+            // The unknown card gives its notice and lifts the blocker, so the next press goes on.
+            Assert.True(s.WaitFor(() => Dialog() == "CardData id : 4242 is none"));
+            Assert.True(s.WaitFor(() => !Window<CardsInfoWnd>.instance.sprite_block.collider.enabled));
+            s.Run("click CardsInfoWnd OnClickClose");
+            Assert.True(s.WaitFor(() => Window<CardsInfoWnd>.instance.label_name1.text == "Flame Dragon"));
+        }
+    }
+
     // ------------------------------------------------------------------ E7, G1 store and recharge
 
     [Fact]
