@@ -115,10 +115,10 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
     /// </summary>
     public void Open(List<SmartInt> cards)
     {
-        // Deck mode shows the remaining-count label and the "more cards" tips; single-card mode
-        // hides the extra tips.
+        // Deck mode shows the remaining-count label and, unless its only card is the last, the
+        // "more cards" tips; single-card mode hides the extra tips.
         UIHelper.SetActive(othertips, true);
-        tips.SetActive(true);
+        tips.SetActive(cards.Count > 1);
         mCards.Clear();
         mCards.AddRange(cards);
         // This stays enabled once set; InitInfo uses it to decide whether to write the remaining
@@ -199,14 +199,18 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
     IEnumerator IShow(SmartInt id)
     {
         BlockEffect(true);
-        // Waits for the blocker tween before filling in the labels; if the card id is unknown the
-        // blocker stays up.
+        // Waits for the blocker tween before filling in the labels; for an unknown card id only
+        // the blocker is lifted, so the next press moves on.
         yield return new WaitForSeconds(0.3f);
 
         mCardData = CardDataManager.Instance.GetNewItem((int)id);
         if (mCardData != null)
         {
             InitInfo();
+        }
+        else
+        {
+            BlockEffect(false);
         }
     }
 
