@@ -110,7 +110,7 @@ public class CardGroupPoint : MonoBehaviour {
         mCardGroup.Add(card.cardDto.Clone());
         mCards.Add(cs);
 
-        Destroy(card);
+        Destroy(card.gameObject);
 
         TweenPosition.Begin(cs.gameObject, 0.5f, Vector3.zero);
 

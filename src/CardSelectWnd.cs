@@ -199,6 +199,7 @@ public class CardSelectWnd : Window<CardSelectWnd> {
 		mSelectCards = new List<Card>();
 		cardIndexs = new List<SmartInt>();
 		mNeedCount = Mathf.Abs (needcount);
+		selectedCount = -1;
 		onClickSure = sureCallback;
 		onClickBack = backCallback;
 		mAllCards = cards;

@@ -56,7 +56,7 @@ public class CoinsWnd : Window<CoinsWnd> {
 		mValue = Random.value>0.5f?1:2;
 		string anim = "Dice" + mValue;
 		diceAnimation.CrossFade(anim);
-		float time = diceAnimation[anim].time;
+		float time = diceAnimation[anim].length;
 		// The callback fires 2.5 s after the clip length so the player can read the result.
 		// PlayAnimationOver is called by name, so renaming it breaks the call.
 		Invoke ("PlayAnimationOver",time+2.5f);
@@ -72,7 +72,7 @@ public class CoinsWnd : Window<CoinsWnd> {
 		mValue = val;
 		string anim = "Dice" + mValue;
 		diceAnimation.CrossFade(anim);
-		float time = diceAnimation[anim].time;
+		float time = diceAnimation[anim].length;
 		Invoke ("PlayAnimationOver",time+2.5f);
 	}
 	private void PlayAnimationOver(){

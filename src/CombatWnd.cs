@@ -511,9 +511,12 @@ public class CombatWnd : Window<CombatWnd>
             ActionRunDto run = new ActionRunDto();
             run.vs.Add((int)Global.Action_DrawCards);
             run.vs.Add(our ? Global.Action_Our : Global.Action_Enemy);
-            foreach (SmartInt card in cards)
+            if (cards != null)
             {
-                run.vs.Add(card);
+                foreach (SmartInt card in cards)
+                {
+                    run.vs.Add(card);
+                }
             }
             OnPvpCombatSend(run);
         }
@@ -1348,7 +1351,9 @@ public class CombatWnd : Window<CombatWnd>
             }
 
             // The change is sent to the peer and recorded before it is applied locally, so the
-            // peer sees the same order.
+            // peer sees the same order, with the side and amount that the buffers left.
+            temprun.vs[1] = our ? Global.Action_Our : Global.Action_Enemy;
+            temprun.vs[2] = life;
             OnPvpCombatSend(temprun);
             CombatManager.instance.AddActionRunDto(temprun);
             yield return StartCoroutine(OnChangeLifeDo(card, life, our));
@@ -1906,6 +1911,7 @@ public class CombatWnd : Window<CombatWnd>
                         {
                             damage = dcc.Atk - acc.Atk;
                             ourIntoCemetery = true;
+                            our = !our;
                         }
                     }
                     else
@@ -1915,6 +1921,7 @@ public class CombatWnd : Window<CombatWnd>
                         {
                             damage = dcc.Def - acc.Atk;
                             our = !our;
+                            intoCemetery = false;
                         }
                     }
 
@@ -3495,7 +3502,7 @@ public class CombatWnd : Window<CombatWnd>
                     int count = selectcards.Count;
                     if (vs.Count > 7)
                     {
-                        if ((int)vs[7] < 0 && ((int)vs[7] == 1 || (int)vs[7] == 3))
+                        if ((int)vs[7] < 0)
                         {
                             int num = (int)Mathf.Abs(vs[7]);
                             if (num > count)
@@ -3575,7 +3582,7 @@ public class CombatWnd : Window<CombatWnd>
                     int count = selectcards.Count;
                     if (vs.Count > 7)
                     {
-                        if ((int)vs[7] < 0 && ((int)vs[7] == 1 || (int)vs[7] == 3))
+                        if ((int)vs[7] < 0)
                         {
                             int num = (int)Mathf.Abs(vs[7]);
                             if (num > count)

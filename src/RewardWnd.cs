@@ -42,6 +42,8 @@ public class RewardWnd : Window<RewardWnd>
     {
         // Re-enabled because the final click turns the collider off to stop further input.
         collider.enabled = true;
+        over = false;
+        mCardRewardIndex = 0;
         if (label_result != null && label_result.gameObject.activeSelf)
         {
             if (reward.win)

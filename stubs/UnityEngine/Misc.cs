@@ -32,6 +32,7 @@ namespace UnityEngine
     {
         public string name;
         public float time;
+        public float length;
         public float speed = 1f;
     }
 
