@@ -1959,7 +1959,9 @@ public class CombatWnd : Window<CombatWnd>
                 intoCemetery = false;
             }
 
-            if (damage > 0 && !acc.IsJinGu && acc != null)
+            // A plain reference check: an attacker sent to the cemetery above is destroyed, and
+            // Unity's != null would then spare its owner the loss.
+            if (damage > 0 && !acc.IsJinGu && (object)acc != null)
             {
                 yield return StartCoroutine(OnChangeLife(acc, -damage, !our));
             }

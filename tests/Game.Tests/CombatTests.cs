@@ -34,6 +34,8 @@ public class CombatTests
         new[] { "8112", "Silence", "21", "0", "", "", "42;2;0;0;15", "" },
         new[] { "8113", "Coin Toss", "21", "0", "", "37", "3;1;100;0;15", "3;2;100;0;5" },
         new[] { "8114", "Dice Roll", "21", "0", "", "38", "3;2;100;0;5", "" },
+        new[] { "8115", "All Guard", "21", "0", "", "", "23;0;0;0;23;0;1", "" },
+        new[] { "8116", "Twin Curse", "21", "0", "", "", "5;1;-300;0;3;0;2;-2", "" },
         new[] { "9101", "Snare Net", "31", "0", "14;0;1", "", "43", "" },
     };
 
@@ -420,6 +422,41 @@ public class CombatTests
         }
     }
 
+    /// <summary>
+    /// Our confused Water Sprite (ATK 800) hits one of two Iron Knights (ATK 1400, DEF 1000), ours
+    /// or the enemy's: in attack mode (ours under JinGu) the Sprite goes to our cemetery and we lose
+    /// 600; in defence mode (All Guard) the knight holds and we lose 200.
+    /// </summary>
+    [Theory]
+    [InlineData(8102, 3400, 0)]
+    [InlineData(8115, 3800, 1)]
+    public void AConfusedAttackerThatLosesHurtsItsOwnPlayer(int card, int ourLife, int ourField)
+    {
+        string fight = Fight(new[] { 1005, card, 1001, 8103, 1001, 1001, 1001 }, 4000, new[] { 1005, 1005, 1005, 1005, 1005, 1005 });
+        using (Session s = Spar(Responses("normal_combat_init", fight), true))
+        {
+            Play(s, 0, "OnClickAtkSummon");
+            Assert.True(s.WaitFor(() => Ours.GetCombatCardCount() == 1));
+            Begin(s);
+            Assert.True(OurTurn(s, 3));
+            Assert.Equal(1, Theirs.GetCombatCardCount());
+            CardCombat knight = Ours.AllCardCombat[0];
+            UseMagic(s);
+            Assert.True(s.WaitFor(() => knight.IsJinGu || !knight.CombatState && !Theirs.AllCardCombat[0].CombatState));
+            Play(s, 0, "OnClickAtkSummon");
+            Assert.True(s.WaitFor(() => Ours.GetCombatCardCount() == 2));
+            CardCombat sprite = Ours.AllCardCombat.Find(c => c.cardData.Name == "Water Sprite");
+            UseMagic(s);
+            Assert.True(s.WaitFor(() => sprite.IsHunLuan));
+            Begin(s);
+            Assert.True(s.WaitFor(() => Ours.GetLife() != 4000 || Theirs.GetLife() != 4000));
+            Assert.Equal(ourLife, Ours.GetLife());
+            Assert.Equal(4000, Theirs.GetLife());
+            Assert.Equal(1 + ourField, Ours.GetCombatCardCount());
+            Assert.Equal(1, Theirs.GetCombatCardCount());
+        }
+    }
+
     /// <summary>Magic on our monster: attack (the monster chosen in CardSelectWnd), defence, JinGu and HunLuan.</summary>
     [Fact]
     public void MagicChangesOurMonster()
@@ -529,6 +566,22 @@ public class CombatTests
             Assert.True(s.WaitFor(() => Shown<CardInfoWnd>()));
             Assert.Equal("Fireball", Window<CardInfoWnd>.instance.label_name1.text);
             Assert.False(Window<CardInfoWnd>.instance.button_use.gameObject.activeSelf);
+        }
+    }
+
+    /// <summary>The enemy keeps a magic card that must hit two of our monsters while we have one.</summary>
+    [Fact]
+    public void EnemyKeepsMagicThatLacksItsTargets()
+    {
+        string fight = Fight(new[] { 1004, 1001, 1001, 1001, 1001, 1001, 1001 }, 4000, new[] { 8116, 9012, 9012, 9012, 9012, 9012 });
+        using (Session s = Spar(Responses("normal_combat_init", fight), true))
+        {
+            Play(s, 0, "OnClickAtkSummon");
+            Assert.True(s.WaitFor(() => Ours.GetCombatCardCount() == 1));
+            Begin(s);
+            Assert.True(OurTurn(s, 3));
+            Assert.Contains(Theirs.CardHandList, c => c.cardData.Name == "Twin Curse");
+            Assert.Empty(Theirs.cemetery.Cards);
         }
     }
 

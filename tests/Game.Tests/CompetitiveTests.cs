@@ -296,6 +296,30 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>
+    /// D2: the rival's RoundOver without cards still starts our next turn: its (empty) draw goes to
+    /// the rival, whose server then ends the duel.
+    /// </summary>
+    [Fact]
+    public void D2_ARoundOverWithoutCardsStartsOurTurn()
+    {
+        using (Session s = Room(Session.Responses("pvp_combat_ready", "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, "
+            + "{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}",
+            "pvp_combat_send?dto={\"s\":null,\"result\":null,\"vs\":[0]}",
+            "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"s\": null, \"result\": {}, \"vs\": [0]}, \"delay\": 1}]}",
+            "pvp_combat_send?dto={\"s\":null,\"result\":null,\"vs\":[998,15]}",
+            "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"reward\": {\"win\": true, \"cs\": [], \"pvpr\": {\"Medal\": 20}}}, \"vs\": [0]}, \"delay\": 1}]}")))
+        {
+            s.Run("click PvpRoomWnd OnClickFindPlayer");
+            Assert.True(s.WaitFor(() => Application.loadedLevelName == "Combat" && Window<CombatWnd>.instance.Round == 2
+                && !Window<CombatWnd>.instance.button_beginCombat.activeSelf, 20));
+            s.Run("click CombatWnd OnClickCombatBegin");
+            Assert.True(s.WaitFor(() => Window<CombatWnd>.instance.Round == 4 && Window<CombatWnd>.instance.Self
+                && !Window<CombatWnd>.instance.button_beginCombat.activeSelf, 20));
+            Assert.True(s.WaitFor(() => Shown<PvpCombatRewardWnd>()));
+        }
+    }
+
     /// <summary>D2: a failed duel start leaves the channel and puts the room back to idle with the error.</summary>
     [Fact]
     public void D2_AFailedDuelStartPutsTheRoomBackToIdle()
