@@ -69,9 +69,9 @@ public class AutoShengQiBar : MonoBehaviour
 
 
 
-        // The width is full width times count / 7. For example, a width of 210 with a count of 3
-        // gives 90. At zero the sprite is hidden instead of scaled.
-        float scal = initbarScale.x * nengliang_exp / allNengLiang;
+        // The width is full width times count / 7, the count kept within 0 to 7. For example, a width
+        // of 210 with a count of 3 gives 90. At zero the sprite is hidden instead of scaled.
+        float scal = initbarScale.x * Mathf.Clamp(nengliang_exp, 0, allNengLiang) / allNengLiang;
 
         Debug.Log("======bar==========scal==" + scal);
 
@@ -89,6 +89,11 @@ public class AutoShengQiBar : MonoBehaviour
     void OnClick()
     {
         Debug.Log("bar click ");
+
+        if (Singleton<UserInfoManager>.instance.cardGroupData == null)
+        {
+            return;
+        }
 
         int nengliang_exp = (int)Singleton<UserInfoManager>.instance.cardGroupData.NengliangCard;
 
