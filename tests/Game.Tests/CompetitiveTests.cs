@@ -320,6 +320,50 @@ public class CompetitiveTests
         }
     }
 
+    /// <summary>
+    /// D2: a card that turns the damage back (ShangHaiFanTan) and then hurts its player: the rival
+    /// is told of the 500 that the local side takes off the rival, whose server then ends the duel.
+    /// </summary>
+    [Fact]
+    public void D2_TheRivalIsToldTheLifeChangeThatTheBufferLeft()
+    {
+        string deck = "[{\"s\": 1, \"i\": 8109}, {\"s\": 2, \"i\": 1001}, {\"s\": 3, \"i\": 1001}, {\"s\": 4, \"i\": 1001}, {\"s\": 5, \"i\": 1001}, {\"s\": 6, \"i\": 1001}]";
+        string side = "{\"UserName\": \"Hero\", \"Lv\": 20, \"Hp\": 4000, \"Head\": 6001, \"InitHands\": [1, 2, 3, 4, 5], \"CardGroup\": " + deck + "}";
+        Fresh();
+        using (Session s = new Session(responses: Session.Responses(
+            "get_pvp_combat_init", "{\"data\": {\"AttackerDto\": " + side + ", \"DefenderDto\": " + side + ", \"Self\": true}}",
+            "pvp_combat_ready", "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, "
+            + "{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}",
+            "pvp_combat_send?dto={\"s\":null,\"result\":null,\"vs\":[3,5,-500]}",
+            "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"reward\": {\"win\": true, \"cs\": [], \"pvpr\": {\"Medal\": 20}}}, \"vs\": [0]}, \"delay\": 1}]}")))
+        {
+            // The shipped card table and Thorn Mirror, read at the sign-in.
+            string dir = Path.Combine(s.Root, "Resources");
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(EngineHost.ResourcesPath))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            File.AppendAllText(Path.Combine(dir, "CardData.txt"), "8109\tThorn Mirror\t21\t3\t0\t0\t3\t300\t30\t0\t0\t8109\tMagic\t\tThorn Mirror\tUse from the hand\t\t33;0;0;0;15\t3;2;500;0;15\t\n");
+            EngineHost.ResourcesPath = dir;
+            Assert.True(s.WaitFor(() => Window<LoginWnd>.instance != null && Window<LoginWnd>.instance.label_user.text != "" && !Window<LoadingWnd>.instance.collider.enabled));
+            s.Run("click LoginWnd/button_start");
+            Assert.True(s.WaitFor(() => Loaded("Main") && Singleton<UserInfoManager>.instance.pvpInfo != null, 20));
+            s.Run("click MainWnd OpenPvpWnd", "click PvpWnd OnClickOpenPvpRoomWnd");
+            Assert.True(s.WaitFor(() => Shown<PvpRoomWnd>()));
+            s.Run("click PvpRoomWnd OnClickFindPlayer");
+            Assert.True(s.WaitFor(() => Application.loadedLevelName == "Combat" && Window<CombatWnd>.instance.Round == 2
+                && !Window<CombatWnd>.instance.button_beginCombat.activeSelf, 20));
+            HandController ours = Window<CombatWnd>.instance.selfHandController;
+            Assert.True(s.WaitFor(() =>
+            {
+                if (ours.CardHandList.Count == 5)
+                    s.Run("click CombatWnd/SelfHandController/HandPanel/grid/000", "click CardInfoWnd OnClickUse");
+                return ours.CardHandList.Count < 5;
+            }));
+            Assert.True(s.WaitFor(() => Window<CombatWnd>.instance.otherHandController.GetLife() == 3500));
+            Assert.True(s.WaitFor(() => Shown<PvpCombatRewardWnd>()));
+        }
+    }
+
     /// <summary>D2: a failed duel start leaves the channel and puts the room back to idle with the error.</summary>
     [Fact]
     public void D2_AFailedDuelStartPutsTheRoomBackToIdle()
