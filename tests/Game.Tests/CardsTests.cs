@@ -426,6 +426,21 @@ public class CardsTests
     const string UnknownCard = "{\"data\": {\"Cards\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002, 9999, 1006, 1007, 8003, 8007, 9012, 9018, 1003, 1001, 1001], \"NewCards\": [], \"Group\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"Count\": 10, \"TotalCost\": 32, \"CostPower\": 0, \"NengliangCard\": 3}}";
 
     /// <summary>
+    /// The sale panel lists the nine spare cards of UnknownCard; its first card is picked, the list
+    /// re-sorted, and the same card picked again on its new cell.
+    /// </summary>
+    static void RepickAfterAReSort(Session s, string show, string panel, UILabel count)
+    {
+        OpenDeck(s);
+        s.Run("click CardGroupWnd " + show);
+        Assert.True(s.WaitFor(() => count.text == "9"));
+        Pick(s, panel, "0000");
+        s.Run("click CardGroupWnd/" + panel + " SetSelectorCardSort 0");
+        Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/" + panel + "/grid") == "1001 1001 1003 9018 9012 8007 8003 1007 1006"));
+        Pick(s, panel, "0008");
+    }
+
+    /// <summary>
     /// A card with no data is left out of the list; a card picked again on its new cell after a
     /// re-sort is counted and sold once; after a select-all sale the rebuilt cells start unpicked.
     /// </summary>
@@ -435,13 +450,7 @@ public class CardsTests
         using (Session s = Main(Session.Responses("get_cardgroup_data", UnknownCard)))
         {
             GoldExchangePanel g = Window<CardGroupWnd>.instance.goldpanel;
-            OpenDeck(s);
-            s.Run("click CardGroupWnd ShowGoldPanel");
-            Assert.True(s.WaitFor(() => g.label_count.text == "9"));
-            Pick(s, "goldpanel", "0000");
-            s.Run("click CardGroupWnd/goldpanel SetSelectorCardSort 0");
-            Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/goldpanel/grid") == "1001 1001 1003 9018 9012 8007 8003 1007 1006"));
-            Pick(s, "goldpanel", "0008");
+            RepickAfterAReSort(s, "ShowGoldPanel", "goldpanel", g.label_count);
             Assert.Equal("500", g.label_shellgold.text);
             Assert.Equal("1", g.label_selectCount.text);
             s.Run("click CardGroupWnd/goldpanel OnClickSure");
@@ -495,13 +504,7 @@ public class CardsTests
             "get_user_rankinfo", "{\"data\": null, \"error\": \"No rank today.\"}")))
         {
             ScoreExchangePanel p = Window<CardGroupWnd>.instance.scorepanel;
-            OpenDeck(s);
-            s.Run("click CardGroupWnd ShowScorePanel");
-            Assert.True(s.WaitFor(() => p.label_count.text == "9"));
-            Pick(s, "scorepanel", "0000");
-            s.Run("click CardGroupWnd/scorepanel SetSelectorCardSort 0");
-            Assert.True(s.WaitFor(() => Ids(s, "CardGroupWnd/scorepanel/grid") == "1001 1001 1003 9018 9012 8007 8003 1007 1006"));
-            Pick(s, "scorepanel", "0008");
+            RepickAfterAReSort(s, "ShowScorePanel", "scorepanel", p.label_count);
             Assert.Equal("50", p.label_shellscore.text);
             Assert.Equal("1", p.label_selectCount.text);
             s.Run("click CardGroupWnd/scorepanel OnClickSure");
