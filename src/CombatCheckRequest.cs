@@ -8,12 +8,12 @@ internal class CombatCheckRequest : ApiRequest
 {
     string mRoundDto;
 
-    public CombatCheckRequest(OneRoundActionRunDto orard)
+    public CombatCheckRequest(OneRoundActionRunDto roundDto)
         : base("combat_check")
     {
         // Snapshot of the round at construction time; later AddActionRunDto calls are not
         // included.
-        mRoundDto = JsonMapper.ToJson(orard);
+        mRoundDto = JsonMapper.ToJson(roundDto);
         Debug.Log(mRoundDto);
     }
 
