@@ -152,8 +152,7 @@ namespace UnityEngine
         static object CloneAsset(Object original)
         {
             MethodInfo mc = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-            Object copy = (Object)mc.Invoke(original, null);
-            return copy;
+            return mc.Invoke(original, null);
         }
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
