@@ -14,7 +14,7 @@ public class TablesTests
     }
 
     [Fact]
-    public void BootLoadsEveryTableThatTheJobsLookUp()
+    public void BootLoadsEveryTableTheGameLooksUp()
     {
         using (Session s = Boot())
         {
