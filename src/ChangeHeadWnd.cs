@@ -10,7 +10,7 @@ public class ChangeHeadWnd : Window<ChangeHeadWnd>
 
     public void Open()
     {
-        headshow.InitHead((int)Singleton<UserInfoManager>.instance.userInfo.Head);
+        headshow.InitHead(Singleton<UserInfoManager>.instance.userInfo.Head);
         UIHelper.TweenPlay(gameObject, AnimationOrTween.Direction.Reverse);
     }
 

@@ -91,13 +91,13 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
         // The index is raised before the switch, so a chapter starts at index 0 and its first call
         // runs case 1. Any case that calls IntoGuid again right away skips to the next step in the
         // same frame.
-        Singleton<UserInfoManager>.instance.Guide_Index = (SmartInt)((int)Singleton<UserInfoManager>.instance.Guide_Index + 1);
+        Singleton<UserInfoManager>.instance.Guide_Index = Singleton<UserInfoManager>.instance.Guide_Index + 1;
         print("新手引导=" + Singleton<UserInfoManager>.instance.userInfo.Guide + "-" + Singleton<UserInfoManager>.instance.Guide_Index);
-        switch ((int)Singleton<UserInfoManager>.instance.userInfo.Guide)
+        switch (Singleton<UserInfoManager>.instance.userInfo.Guide)
         {
             //进击抉择
             case 1:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         PlayVideo_Guid();
@@ -208,7 +208,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //收复联盟
             case 2:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         if (Singleton<UserInfoManager>.instance.combatTrigger != CombatTrigger.Level) { StartCoroutine(Button_Guid("MainWnd/Level_DragPanel/Grid/1", 0.3f, button_map_tips, new Vector3(101, 114, -20), new Vector3(-41, 11, 0), new Vector3(0, 180, 180), delegate () { Close(); })); }
@@ -230,7 +230,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                             // While the level-up dialogue is still showing, only SayWnd accepts
                             // clicks. The map button step is queued on SayWnd's otherDelegate so
                             // it starts after the dialogue ends.
-                            UICamera.OnlyClickGo = ((Component)Window<SayWnd>.instance).gameObject;
+                            UICamera.OnlyClickGo = Window<SayWnd>.instance.gameObject;
 
                             Window<SayWnd>.instance.otherDelegate = delegate ()
                             {
@@ -255,7 +255,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //成长-卡组
             case 3:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         //选卡抽卡
@@ -272,8 +272,8 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         // reset to 0. IntoGuid then raises it to 1 and starts that chapter at its
                         // first step.
                         Close();
-                        Singleton<UserInfoManager>.instance.userInfo.Guide = (SmartInt)4;
-                        Singleton<UserInfoManager>.instance.Guide_Index = (SmartInt)0;
+                        Singleton<UserInfoManager>.instance.userInfo.Guide = 4;
+                        Singleton<UserInfoManager>.instance.Guide_Index = 0;
                         IntoGuid();
                         break;
                     default:
@@ -282,7 +282,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 }
                 break;
             case 4:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         if (Singleton<UserInfoManager>.instance.upLevelResult)
@@ -333,8 +333,8 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         break;
                     case 6:
                         Close();
-                        Singleton<UserInfoManager>.instance.userInfo.Guide = (SmartInt)5;
-                        Singleton<UserInfoManager>.instance.Guide_Index = (SmartInt)0;
+                        Singleton<UserInfoManager>.instance.userInfo.Guide = 5;
+                        Singleton<UserInfoManager>.instance.Guide_Index = 0;
                         IntoGuid();
                         break;
                     default:
@@ -344,7 +344,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //卡组-遗物
             case 5:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         if (Singleton<UserInfoManager>.instance.combatTrigger != CombatTrigger.Level) { StartCoroutine(Button_Guid("MainWnd/Level_DragPanel/Grid/1", 0.3f, button_map_tips, new Vector3(-47, 75, -20), new Vector3(50, 11, 0), new Vector3(0, 180, 180), delegate () { Close(); })); } else { IntoGuid();  }
@@ -394,7 +394,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //第二章解锁+陷阱
             case 6:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         if (Singleton<UserInfoManager>.instance.combatTrigger != CombatTrigger.Level) { StartCoroutine(Button_Guid("MainWnd/Level_DragPanel/Grid/1", 0.3f, button_map_tips, new Vector3(-47, 75, -20), new Vector3(50, 11, 0), new Vector3(0, 180, 180), delegate () { Close(); })); }
@@ -413,7 +413,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         }
                         else
                         {
-                            UICamera.OnlyClickGo = ((Component)Window<SayWnd>.instance).gameObject;
+                            UICamera.OnlyClickGo = Window<SayWnd>.instance.gameObject;
                             // When no SayInfo is pending, there is no dialogue to wait for, so the
                             // level button step starts immediately.
                             if (SayWnd.mSayInfo != null)
@@ -453,7 +453,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //陷阱卡
             case 7:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         Window<UpgradeRewardWnd>.instance.CheckUpgrade();
@@ -466,8 +466,8 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         break;
                     case 4:
                         Close();
-                        Singleton<UserInfoManager>.instance.userInfo.Guide = (SmartInt)8;
-                        Singleton<UserInfoManager>.instance.Guide_Index = (SmartInt)0;
+                        Singleton<UserInfoManager>.instance.userInfo.Guide = 8;
+                        Singleton<UserInfoManager>.instance.Guide_Index = 0;
                         IntoGuid();
                         break;
                     default:
@@ -477,7 +477,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //进击抉择 陷阱卡
             case 8:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         if (Singleton<UserInfoManager>.instance.upLevelResult)
@@ -510,8 +510,8 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         break;
                     case 6:
                         Close();
-                        Singleton<UserInfoManager>.instance.userInfo.Guide = (SmartInt)9;
-                        Singleton<UserInfoManager>.instance.Guide_Index = (SmartInt)0;
+                        Singleton<UserInfoManager>.instance.userInfo.Guide = 9;
+                        Singleton<UserInfoManager>.instance.Guide_Index = 0;
                         IntoGuid();
                         break;
                     default:
@@ -521,7 +521,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 break;
             //陷阱
             case 9:
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         if (Singleton<UserInfoManager>.instance.combatTrigger != CombatTrigger.Level) { StartCoroutine(Button_Guid("MainWnd/Level_DragPanel/Grid/1", 0.3f, button_map_tips, new Vector3(-47, 75, -20), new Vector3(50, 11, 0), new Vector3(0, 180, 180), delegate () { Close(); })); } else { IntoGuid(); }
@@ -556,7 +556,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
             //神秘商人npc
             case 10:
                 print("新手引导"+ Singleton<UserInfoManager>.instance.Guide_Index);
-                switch ((int)Singleton<UserInfoManager>.instance.Guide_Index)
+                switch (Singleton<UserInfoManager>.instance.Guide_Index)
                 {
                     case 1:
                         Mystery_1();
@@ -589,7 +589,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
 
     private void SetGuide(SmartInt guide)
     {
-        Singleton<UserInfoManager>.instance.Guide_Index = (SmartInt)0;
+        Singleton<UserInfoManager>.instance.Guide_Index = 0;
     }
 
     /// <summary>
@@ -614,7 +614,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
             data.Icon = new SpriteInfoBase();
             data.Icon.Atlas = "60001";
             data.Icon.Name = "6003";
-            data.Pos = (SmartInt)0;
+            data.Pos = 0;
             data.Name = npcname;
             data.Say = item;
             say.say1.Add(data);
@@ -631,7 +631,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
         data.Icon = new SpriteInfoBase();
         data.Icon.Atlas = "60001";
         data.Icon.Name = "6004";
-        data.Pos = (SmartInt)0;
+        data.Pos = 0;
         data.Name = shenmishangrenName;
         data.Say = button_shenmishangren1_tips;
         say.say1.Add(data);
@@ -646,7 +646,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
         data.Icon = new SpriteInfoBase();
         data.Icon.Atlas = "60001";
         data.Icon.Name = "6004";
-        data.Pos = (SmartInt)0;
+        data.Pos = 0;
         data.Name = shenmishangrenName;
         data.Say = button_shenmishangren2_tips;
         say.say1.Add(data);

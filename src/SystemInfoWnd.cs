@@ -35,9 +35,8 @@ public class SystemInfoWnd : Window<SystemInfoWnd>
         Debug.Log(str);
         label_info.text = str;
         transform.localPosition = new Vector3(0, 0, transform.localPosition.z);
-        // Hides the climbing-tower dice while the notice shows. The cast tests the Unity object
-        // itself, so a destroyed instance counts as null.
-        if ((MonoBehaviour)Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
+        // Hides the climbing-tower dice while the notice shows.
+        if (Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
         {
             Window<ClimbingTowerWnd>.instance.DiceVisable(false);
         }
@@ -70,7 +69,7 @@ public class SystemInfoWnd : Window<SystemInfoWnd>
         // Shows the dice again only when the store window is not open.
         if (!SteryStoreWindow.isOpen)
         {
-            if ((MonoBehaviour)Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
+            if (Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
             {
                 Window<ClimbingTowerWnd>.instance.DiceVisable(true);
             }
