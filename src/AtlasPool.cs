@@ -17,33 +17,33 @@ public class AtlasPool : Singleton<AtlasPool>
             return null;
         }
 
-        UIAtlas a = null;
+        UIAtlas result = null;
 
-        if (!atlas.TryGetValue(name, out a))
+        if (!atlas.TryGetValue(name, out result))
         {
-            GameObject gameObject = null;
+            GameObject prefab = null;
             
             if (Window<MainMonoBehavior>.instance.ifLoaderAtlas)
             {
-                gameObject = LoaderManager.Get(name+ ".unity3d").asset.Load(name, typeof(GameObject)) as GameObject;
+                prefab = LoaderManager.Get(name+ ".unity3d").asset.Load(name, typeof(GameObject)) as GameObject;
             }
             else
             {
-                gameObject = Resources.Load(name) as GameObject;
+                prefab = Resources.Load(name) as GameObject;
             }
 
             // A failed load is not cached, so the next call tries again.
-            if (gameObject == null)
+            if (prefab == null)
             {
                 Debug.Log(name + " is none!");
                 return null;
             }
            
-            a = gameObject.GetComponent<UIAtlas>();
-            atlas.Add(name, a);
+            result = prefab.GetComponent<UIAtlas>();
+            atlas.Add(name, result);
         }
 
-        return a;
+        return result;
 
     }
 }

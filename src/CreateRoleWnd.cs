@@ -25,8 +25,8 @@ using UnityEngine;
 			
 			string nickname = input_name.text;
 			
-			byte[] bytes1 = System.Text.Encoding.Default.GetBytes(nickname);
-			if(bytes1.Length>12){
+			byte[] nameBytes = System.Text.Encoding.Default.GetBytes(nickname);
+			if(nameBytes.Length>12){
 				Window<SystemInfoWnd>.instance.Open(nameOut);
 				return;
 			}

@@ -45,17 +45,17 @@ public class NormalLoginWnd : Window<NormalLoginWnd>
 
 	private void OnClickLogin (GameObject go)
 	{
-		string cdk = input_name.text;
+		string loginName = input_name.text;
 		System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"^[A-Za-z0-9]+$");
 		// Accepts 1 to 10 ASCII letters or digits only, so "abc123" passes and "ab_1" or an
 		// 11-character name is rejected.
-		if(!reg.IsMatch(cdk) || (cdk.Length > 10) || (cdk.Length < 1))
+		if(!reg.IsMatch(loginName) || (loginName.Length > 10) || (loginName.Length < 1))
 		{
 			Window<SystemInfoWnd>.instance.Open(nameorror);
 			return;
 		}
 		// The name is saved before login so it is restored even if login fails.
-		PlayerPrefs.SetString("LoginName", cdk);
+		PlayerPrefs.SetString("LoginName", loginName);
 		OpenLoginWnd(input_name.text);
 	}
 }

@@ -35,12 +35,12 @@ public class Window<T> : MonoBehaviour where T : MonoBehaviour
     public static T Create()
     {
         string assetname = typeof(T).FullName;
-        Object obj = Resources.Load(assetname);
-        if (obj == null)
+        Object prefab = Resources.Load(assetname);
+        if (prefab == null)
         {
             Debug.Log(assetname);
         }
-        GameObject go = Object.Instantiate(obj) as GameObject;
+        GameObject go = Object.Instantiate(prefab) as GameObject;
         return go.GetComponent<T>();
     }
 }
