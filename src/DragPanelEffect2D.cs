@@ -35,17 +35,17 @@ public class DragPanelEffect2D : MonoBehaviour {
 	{
 		get
 		{
-			int t = mCurrentNum;
+			int index = mCurrentNum;
 			if(grid.arrangement == UIGrid.Arrangement.Horizontal)
 			{
-				t = mCurrentNum-1;
+				index = mCurrentNum-1;
 			}
 			
-			if(t < 0)
-			t = 0;
-			if(t >= childrens.Count)
-			t = childrens.Count-1;
-			return t;
+			if(index < 0)
+			index = 0;
+			if(index >= childrens.Count)
+			index = childrens.Count-1;
+			return index;
 		}
 	}
 	private float currentPercent;
@@ -122,28 +122,28 @@ public class DragPanelEffect2D : MonoBehaviour {
 			return ;
 		}
 		
-		Vector4 v4 = drag.panel.clipRange;
-		float f = 0;
+		Vector4 clip = drag.panel.clipRange;
+		float cellOffset = 0;
 		if(grid.arrangement == UIGrid.Arrangement.Horizontal)
 		{
-			// Clip offset in cells; e.g. x = 250 with cellWidth 100 gives f = 2.5, so item 2 at 50
-			// percent.
-			f = (v4.x/grid.cellWidth);
+			// Clip offset in cells; e.g. x = 250 with cellWidth 100 gives cellOffset = 2.5, so item 2
+			// at 50 percent.
+			cellOffset = (clip.x/grid.cellWidth);
 		}
 		else
 		{
-			f = (-v4.y/grid.cellHeight);
+			cellOffset = (-clip.y/grid.cellHeight);
 		}
 		
-		mCurrentNum = (int)f;
-		currentPercent = f - mCurrentNum;
+		mCurrentNum = (int)cellOffset;
+		currentPercent = cellOffset - mCurrentNum;
 		
 		// Skips layout when the panel has not moved since the last frame.
-		if(cachePercent == f)
+		if(cachePercent == cellOffset)
 		return ;
 		
-		fangxiang = f>cachePercent;
-		cachePercent = f;
+		fangxiang = cellOffset>cachePercent;
+		cachePercent = cellOffset;
 		
 		if(mCurrentNum >= 0 && mCurrentNum < childrens.Count)
 		{
@@ -152,7 +152,7 @@ public class DragPanelEffect2D : MonoBehaviour {
 			{
 				if(i == mCurrentNum)
 				{
-					Transform go = childrens[mCurrentNum];
+					Transform item = childrens[mCurrentNum];
 					
 					// Scale grows from 1 toward max as the fraction rises; e.g. max 1.5 at 0.5
 					// gives 1.25.
@@ -161,91 +161,91 @@ public class DragPanelEffect2D : MonoBehaviour {
 					if(grid.arrangement == UIGrid.Arrangement.Horizontal)
 					{
 						float x = grid.cellWidth*mCurrentNum - grid.cellWidth*movedelat  *currentPercent;
-						go.localPosition = new Vector3(x,go.localPosition.y,go.localPosition.z);
+						item.localPosition = new Vector3(x,item.localPosition.y,item.localPosition.z);
 					}
 					else
 					{
 						float y = -grid.cellHeight*mCurrentNum - (-grid.cellHeight*movedelat*currentPercent );
 						
-						go.localPosition = new Vector3(go.localPosition.x,y,go.localPosition.z);
+						item.localPosition = new Vector3(item.localPosition.x,y,item.localPosition.z);
 					}
 					
 					// Keeps scale positive so a large graded or max below 1 never collapses or
 					// flips an item.
 					if(scale <= 0)
 					scale = 0.1f;
-					go.localScale = new Vector3(scale,scale,1);
+					item.localScale = new Vector3(scale,scale,1);
 				}
 				else
 				if(i == moveNum)
 				{
-					Transform go = childrens[i];
+					Transform item = childrens[i];
 					// The previous item shrinks back from max as the current one grows, so the two
 					// scales mirror each other.
 					float scale = 1 + (max -1)*(1 - currentPercent);
 					if(grid.arrangement == UIGrid.Arrangement.Horizontal )
 					{
 						float x = grid.cellWidth*i - grid.cellWidth*movedelat*(1+currentPercent);
-						go.localPosition = new Vector3(x,go.localPosition.y,go.localPosition.z);
+						item.localPosition = new Vector3(x,item.localPosition.y,item.localPosition.z);
 					}
 					else
 					{
 						float y = -grid.cellHeight*i - (-grid.cellHeight*movedelat*(1+currentPercent));
-						go.localPosition = new Vector3(go.localPosition.x,y,go.localPosition.z);
+						item.localPosition = new Vector3(item.localPosition.x,y,item.localPosition.z);
 					}
 					
 					
 					if(scale <= 0)
 					scale = 0.1f;
-					go.localScale = new Vector3(scale,scale,1);
+					item.localScale = new Vector3(scale,scale,1);
 				}
 				else
 				if(grid.arrangement == UIGrid.Arrangement.Horizontal && i < mCurrentNum -1)
 				{
-					Transform go = childrens[i];
+					Transform item = childrens[i];
 					float x = grid.cellWidth*i - grid.cellWidth*movedelat *2;
-					go.localPosition = new Vector3(x,go.localPosition.y,go.localPosition.z);
-					go.localScale = new Vector3(1,1,1);
+					item.localPosition = new Vector3(x,item.localPosition.y,item.localPosition.z);
+					item.localScale = new Vector3(1,1,1);
 				}
 				else if (grid.arrangement == UIGrid.Arrangement.Vertical && i < mCurrentNum-1)
 				{
-					Transform go = childrens[i];
+					Transform item = childrens[i];
 					float y = -grid.cellHeight*i - (-grid.cellHeight*movedelat *2);
-					go.localPosition = new Vector3(go.localPosition.x,y,go.localPosition.z);
+					item.localPosition = new Vector3(item.localPosition.x,y,item.localPosition.z);
 					
 					// Items further before the current one shrink by graded per step; e.g. graded
 					// 0.1 three steps back gives 0.8.
-					float d = ((mCurrentNum - i - 1 )*graded);
+					float shrink = ((mCurrentNum - i - 1 )*graded);
 					
-					float scale = 1-d;
+					float scale = 1-shrink;
 					
 					if(scale <= 0)
 					scale = 0.1f;
-					go.localScale = new Vector3(scale,scale,1);
+					item.localScale = new Vector3(scale,scale,1);
 				}
 				else
 				{
-					Transform go = childrens[i];
+					Transform item = childrens[i];
 					
 					if(grid.arrangement == UIGrid.Arrangement.Horizontal)
 					{
 						float x = grid.cellWidth*i;
-						go.localPosition = new Vector3(x,go.localPosition.y,go.localPosition.z);
+						item.localPosition = new Vector3(x,item.localPosition.y,item.localPosition.z);
 					}
 					else
 					{
 						float y = -grid.cellHeight*i;
-						go.localPosition = new Vector3(go.localPosition.x,y,go.localPosition.z);
+						item.localPosition = new Vector3(item.localPosition.x,y,item.localPosition.z);
 					}
 					
-					float d = ((i - mCurrentNum -1)*graded);
+					float shrink = ((i - mCurrentNum -1)*graded);
 					
-					float scale = 1 - d;
+					float scale = 1 - shrink;
 					
 					if(scale <= 0)
 					scale = 0.1f;
 					
-					go.localScale = new Vector3(scale,scale,1);
+					item.localScale = new Vector3(scale,scale,1);
 				}
 			}
 		}
