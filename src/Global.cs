@@ -259,39 +259,39 @@ public class Global
     public static string NumEx(SmartInt num)
     {
         string data = num.ToString();
-        int flag = 3;
+        int nextComma = 3;
         // Only values under three characters return early; a three-digit value still passes
         // through the loops and comes back unchanged, because a comma goes in only once i reaches
         // 3.
-        if (data.Length < flag)
+        if (data.Length < nextComma)
         {
             return data;
         }
-        string strTemp = string.Empty, data1 = string.Empty, data2 = string.Empty;
+        string reversed = string.Empty, grouped = string.Empty, result = string.Empty;
 
         // Reverses the digits so commas can be placed every three characters from the least
         // significant end, then reversed back. Example: 1234567 becomes "7654321", then
         // "765,432,1", then "1,234,567".
         for (int i = data.Length - 1; i >= 0; i--)
         {
-            strTemp += data[i];
+            reversed += data[i];
         }
 
-        for (int i = 0; i < strTemp.Length; i++)
+        for (int i = 0; i < reversed.Length; i++)
         {
-            if (i >= flag)
+            if (i >= nextComma)
             {
-                data1 += ",";
-                flag += 3;
+                grouped += ",";
+                nextComma += 3;
             }
-            data1 += strTemp[i];
+            grouped += reversed[i];
         }
 
-        for (int i = data1.Length - 1; i >= 0; i--)
+        for (int i = grouped.Length - 1; i >= 0; i--)
         {
-            data2 += data1[i];
+            result += grouped[i];
         }
-        return data2;
+        return result;
     }
     #endregion
 }
