@@ -100,7 +100,7 @@ public class HeaderLoader : Window<HeaderLoader>
             Loader loader = new Loader();
             loader.name = fileUpdate.file;
             loader.url = downloadPath + fileUpdate.file;
-            loader.v = fileUpdate.version;
+            loader.version = fileUpdate.version;
             loader.LoadWWW();
             LoaderManager.Set(loader.name, loader);
             loaders.Add(loader);
@@ -165,9 +165,9 @@ public class HeaderLoader : Window<HeaderLoader>
 
 		// Progress is the mean over all loaders; with two loaders at 1.0 and 0.5 the slider shows
 		// 0.75, labelled "75%".
-		float v = total / count;
-		slider.sliderValue = v;
-		label_progress.text = v * 100 + "%";
+		float progress = total / count;
+		slider.sliderValue = progress;
+		label_progress.text = progress * 100 + "%";
 
 		if (allLoaded)
 		{

@@ -4,7 +4,7 @@ public class Loader
 {
     private string m_name;
     private string m_url;
-    private int m_v;
+    private int m_version;
 
     private WWW m_www;
     private bool m_load;
@@ -24,17 +24,17 @@ public class Loader
         set { m_url = value; }
     }
 
-    public int v
+    public int version
     {
-        get { return m_v; }
-        set { m_v = value; }
+        get { return m_version; }
+        set { m_version = value; }
     }
 
     public void LoadWWW()
     {
         // The version is the cache key, so raising it forces a fresh download instead of the
         // cached copy.
-        m_www = WWW.LoadFromCacheOrDownload(m_url, m_v);
+        m_www = WWW.LoadFromCacheOrDownload(m_url, m_version);
     }
 
     protected virtual void OnLoaded()
