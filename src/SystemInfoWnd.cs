@@ -49,17 +49,17 @@ public class SystemInfoWnd : Window<SystemInfoWnd>
         ShowAndOpen(str);
     }
 
-    public void Open(string str, SureDelegate vo)
+    public void Open(string str, SureDelegate onSure)
     {
-        delegateSure = vo;
+        delegateSure = onSure;
         delegateCannel = null;
         ShowAndOpen(str);
     }
 
-    public void Open(string str, SureDelegate vo, CannelDelegate cd)
+    public void Open(string str, SureDelegate onSure, CannelDelegate onCancel)
     {
-        delegateSure = vo;
-        delegateCannel = cd;
+        delegateSure = onSure;
+        delegateCannel = onCancel;
         ShowAndOpen(str);
     }
 
