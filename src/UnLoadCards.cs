@@ -35,19 +35,19 @@ public class UnLoadCards : MonoBehaviour
 
 	public void Remove (CardData cd)
 	{
-		int id = cards.FindIndex (delegate(UnLoadCard obj) {
-			return obj.cardData.ID == cd.ID;
+		int index = cards.FindIndex (delegate(UnLoadCard card) {
+			return card.cardData.ID == cd.ID;
 		});
-		if (id >= 0) {
-			Destroy (cards [id].gameObject);
-			cards.RemoveAt (id);
+		if (index >= 0) {
+			Destroy (cards [index].gameObject);
+			cards.RemoveAt (index);
 			UpdateAllCards ();
 		}
 	}
 
 	private void UpdateAllCards ()
 	{
-		float tmpdelay = 0;
+		float shrink = 0;
 		// The pile spreads over about xdelayvalue in total, for example 50 / 5 cards = 10 per step
 		// plus the scale gap; with no cards the division is never used.
 		float xadd = xdelayvalue / cards.Count;
@@ -60,14 +60,14 @@ public class UnLoadCards : MonoBehaviour
 			} else {
 				cards [i].sprite_selected.enabled = true;
 			}
-			cards [i].transform.localScale = new Vector3 (1f - tmpdelay, 1f - tmpdelay, 1);
+			cards [i].transform.localScale = new Vector3 (1f - shrink, 1f - shrink, 1);
 			cards [i].transform.localPosition = new Vector3 (xpos, 0, zadd);
-			xpos += xadd + tmpdelay * 2;
-			tmpdelay += delay;
+			xpos += xadd + shrink * 2;
+			shrink += delay;
 			zadd++;
 			// Caps the shrink so that deep cards reach a scale of 0 and never go negative.
-			if (tmpdelay > 1) {
-				tmpdelay = 1;
+			if (shrink > 1) {
+				shrink = 1;
 			}
 		}
 		if (cards.Count > 0) {
