@@ -596,12 +596,12 @@ public class MainMonoBehavior : Window<MainMonoBehavior>
 	/// Logs in again by user ID, then fetches user info. With no login data it goes back to Login.
 	/// The callback runs only after a successful refresh, and is dropped if either request fails.
 	/// </summary>
-	public void UpdateUserInfo (UpdateInfoDelegate uid)
+	public void UpdateUserInfo (UpdateInfoDelegate onUpdated)
 	{
 		if (Singleton<UserInfoManager>.instance.loginData == null) {
 			Global.OnLoadLogin ();
 		} else {
-            mUpdateInfoDelegate = uid;
+            mUpdateInfoDelegate = onUpdated;
 			Window<DataLoadingWnd>.instance.Show ();
 			Client.ExecuteEx (new IDLoginRequest (Singleton<UserInfoManager>.instance.loginData.user), (err, response) => {
 				if (!string.IsNullOrEmpty (response.error)) {
@@ -617,14 +617,14 @@ public class MainMonoBehavior : Window<MainMonoBehavior>
 
 						} else {
 							Debug.Log (response1.data);
-							UserInfo ui = response1 != null ? response1.Parse<UserInfo> () : null;
+							UserInfo user = response1 != null ? response1.Parse<UserInfo> () : null;
 
-							if (ui == null) {
+							if (user == null) {
 								Global.OnLoadLogin ();
 							} else {
 								Global.loginSuccess = true;
 
-								Singleton<UserInfoManager>.instance.userInfo = ui;
+								Singleton<UserInfoManager>.instance.userInfo = user;
 
                                 if (mUpdateInfoDelegate != null)
                                 {
@@ -762,8 +762,8 @@ public class MainMonoBehavior : Window<MainMonoBehavior>
         {
             if (valueLength > showsize)
             {
-                int heigth = number / 100000000;
-                if (heigth > 0)
+                int hundredMillions = number / 100000000;
+                if (hundredMillions > 0)
                 {
                     return (number / 100000000.0f).ToString("f" + displayLength) + Word_Hundred_million;
                 }
