@@ -311,11 +311,11 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         // The listener on the selection mark is switched off during this step. The
                         // guide's own click handler then calls OnClickSelect exactly once, and the
                         // listener is switched back on afterwards.
-                        UIEventListener uel = GameObject.Find("CardGroupWnd/panels/AllCardPanel/panel/grid/8007/sprite_selected").GetComponent<UIEventListener>();
-                        uel.enabled = false;
+                        UIEventListener selectListener = GameObject.Find("CardGroupWnd/panels/AllCardPanel/panel/grid/8007/sprite_selected").GetComponent<UIEventListener>();
+                        selectListener.enabled = false;
                         StartCoroutine(Button_Guid("CardGroupWnd/panels/AllCardPanel/panel/grid/8007/sprite_selected", 0.3f, button_selectcard_tips, new Vector3(39, -43, 0), new Vector3(180, 9, 0), new Vector3(0, 180, 180), false, delegate () {
-                        Window<AllCardPanel>.instance.OnClickSelect(uel.gameObject);
-                        uel.enabled = true;
+                        Window<AllCardPanel>.instance.OnClickSelect(selectListener.gameObject);
+                        selectListener.enabled = true;
                         Close(); IntoGuid(); }));
                         break;
                     case 4:
@@ -497,9 +497,9 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                         StartCoroutine(Button_Guid("CardGroupWnd/panels/CardGroupPanel/panel/grid/0011", 2, button_selectcard_tips, new Vector3(134, -125, 0), new Vector3(10, 9, 0), new Vector3(0, 180, 180), delegate () { Close(); }));
                         break;
                     case 3:
-                        UIEventListener uel = GameObject.Find("CardGroupWnd/panels/AllCardPanel/panel/grid/9018/sprite_selected").GetComponent<UIEventListener>();
-                        uel.enabled = false;
-                        StartCoroutine(Button_Guid("CardGroupWnd/panels/AllCardPanel/panel/grid/9018/sprite_selected", 0.3f, button_selectcard_tips, new Vector3(248, -200, 0), new Vector3(-21, 9, 0), new Vector3(0, 180, 180), false, delegate () { Window<AllCardPanel>.instance.OnClickSelect(uel.gameObject); uel.enabled = true; Close(); IntoGuid(); }));
+                        UIEventListener selectListener = GameObject.Find("CardGroupWnd/panels/AllCardPanel/panel/grid/9018/sprite_selected").GetComponent<UIEventListener>();
+                        selectListener.enabled = false;
+                        StartCoroutine(Button_Guid("CardGroupWnd/panels/AllCardPanel/panel/grid/9018/sprite_selected", 0.3f, button_selectcard_tips, new Vector3(248, -200, 0), new Vector3(-21, 9, 0), new Vector3(0, 180, 180), false, delegate () { Window<AllCardPanel>.instance.OnClickSelect(selectListener.gameObject); selectListener.enabled = true; Close(); IntoGuid(); }));
                         break;
                     case 4:
                         StartCoroutine(Button_Guid("CardGroupWnd/panels/AllCardPanel/button_queren", 0.3f, button_cardgroupsure_tips, new Vector3(281, -307, 0), new Vector3(110, 10, 0), new Vector3(0, 180, 180), null));
@@ -666,7 +666,6 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 else
                 {
                     print(response.data);
-                    string str = response.data;
                     var data = response.Parse<List<SmartInt>>();
                     Window<CardPackageWnd>.instance.carIDsList = data;
                     // If SayWnd still has second-stage lines queued, the merchant's dialogue waits
