@@ -146,7 +146,7 @@ public class LoginWnd : Window<LoginWnd>
 		// SetSex.
 		int.TryParse(Singleton<UserInfoManager>.instance.loginData.sex, out sex);
 		label_user.text = Singleton<UserInfoManager>.instance.loginData.nickname;
-		Window<RoleSelectWnd>.instance.SetSex(sex == 0 ? true : false);
+		Window<RoleSelectWnd>.instance.SetSex(sex == 0);
 		Window<RoleSelectWnd>.instance.SetDisable(false);
 		
 		Window<DataLoadingWnd>.instance.Hide();

@@ -98,13 +98,13 @@ public class SoundManager
             musicOn = true;
         }
 
-        musicOn = PlayerPrefs.GetInt("musicOn") == 0 ? true : false;
+        musicOn = PlayerPrefs.GetInt("musicOn") == 0;
         
         if(!PlayerPrefs.HasKey("sourceOn"))
         {
             sourceOn = true;
         }
-        sourceOn = PlayerPrefs.GetInt("sourceOn") == 0 ? true : false;
+        sourceOn = PlayerPrefs.GetInt("sourceOn") == 0;
     }
     
 	//随机播放声音
