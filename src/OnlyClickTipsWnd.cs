@@ -871,7 +871,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                     // background, and a 160x160 effect at the centre. Later Button_Guid steps
                     // expect the effect at this size unless they set their own.
                     label_tips.lineWidth = 440;
-                    tipsbg.localScale = new Vector3(500, 200, 1); ;
+                    tipsbg.localScale = new Vector3(500, 200, 1);
                     guide_effect.localScale = new Vector3(160, 160, 1);
                     guide_effect.localPosition = Vector3.zero;
                     // As with buttons, the handler is removed so it fires only once per step.
@@ -882,7 +882,7 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 UIHelper.GuideRegister(guide_effect.gameObject).onClick = delegate (GameObject go)
                 {
                     label_tips.lineWidth = 440;
-                    tipsbg.localScale = new Vector3(500, 200, 1); ;
+                    tipsbg.localScale = new Vector3(500, 200, 1);
                     guide_effect.localScale = new Vector3(160, 160, 1);
                     guide_effect.localPosition = Vector3.zero;
                     Destroy(guide_effect.GetComponent<UIGuideEvent>());
