@@ -18,9 +18,9 @@ public class TCWnd : Window<TCWnd>
 		UIHelper.TweenPlay(gameObject, AnimationOrTween.Direction.Reverse);
     }
 
-	public void Open(OnCloseDelegate closeDelegate,string s)
+	public void Open(OnCloseDelegate closeDelegate,string text)
 	{
-		txtLabel.text = s;
+		txtLabel.text = text;
 		mCloseDelegate = closeDelegate;
 		UIHelper.TweenPlay(gameObject, AnimationOrTween.Direction.Reverse);
 	}
