@@ -145,10 +145,10 @@ public class MainMonoBehavior : Window<MainMonoBehavior>
 
         mClient.SetServerPort(ServerPort);
 
-        System.Net.IPAddress[] address = System.Net.Dns.GetHostAddresses(ServerIP);
-        if (address.Length > 0)
+        System.Net.IPAddress[] addresses = System.Net.Dns.GetHostAddresses(ServerIP);
+        if (addresses.Length > 0)
         {
-            mClient.SetServerIP(address[0].ToString());
+            mClient.SetServerIP(addresses[0].ToString());
         }
         
         Global.Initialize();

@@ -666,8 +666,8 @@ public class OnlyClickTipsWnd : Window<OnlyClickTipsWnd>
                 else
                 {
                     print(response.data);
-                    var data = response.Parse<List<SmartInt>>();
-                    Window<CardPackageWnd>.instance.carIDsList = data;
+                    var cardIds = response.Parse<List<SmartInt>>();
+                    Window<CardPackageWnd>.instance.carIDsList = cardIds;
                     // If SayWnd still has second-stage lines queued, the merchant's dialogue waits
                     // until those finish and then starts after 0.5 s.
                     if (SayWnd.mSayInfo != null && SayWnd.mSayInfo.say2 != null && SayWnd.mSayInfo.say2.Count > 0)
