@@ -35,9 +35,8 @@ public class SystemInfoWnd : Window<SystemInfoWnd>
         Debug.Log(str);
         label_info.text = str;
         transform.localPosition = new Vector3(0, 0, transform.localPosition.z);
-        // Hides the climbing-tower dice while the notice shows. The cast tests the Unity object
-        // itself, so a destroyed instance counts as null.
-        if ((MonoBehaviour)Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
+        // Hides the climbing-tower dice while the notice shows.
+        if (Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
         {
             Window<ClimbingTowerWnd>.instance.DiceVisable(false);
         }
@@ -50,17 +49,17 @@ public class SystemInfoWnd : Window<SystemInfoWnd>
         ShowAndOpen(str);
     }
 
-    public void Open(string str, SureDelegate vo)
+    public void Open(string str, SureDelegate onSure)
     {
-        delegateSure = vo;
+        delegateSure = onSure;
         delegateCannel = null;
         ShowAndOpen(str);
     }
 
-    public void Open(string str, SureDelegate vo, CannelDelegate cd)
+    public void Open(string str, SureDelegate onSure, CannelDelegate onCancel)
     {
-        delegateSure = vo;
-        delegateCannel = cd;
+        delegateSure = onSure;
+        delegateCannel = onCancel;
         ShowAndOpen(str);
     }
 
@@ -70,7 +69,7 @@ public class SystemInfoWnd : Window<SystemInfoWnd>
         // Shows the dice again only when the store window is not open.
         if (!SteryStoreWindow.isOpen)
         {
-            if ((MonoBehaviour)Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
+            if (Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
             {
                 Window<ClimbingTowerWnd>.instance.DiceVisable(true);
             }
