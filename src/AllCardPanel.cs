@@ -219,7 +219,7 @@ public class AllCardPanel : Window<AllCardPanel>
             cgs.transform.localScale = Vector3.one;
             cgs.transform.localPosition = new Vector3(0, 0, 0);
             cgs.mCardData = mCardDatas[i];
-            int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == (int)cardId);
+            int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
             if (r >= 0)
             {
                 tempList.RemoveAt(r);
@@ -234,7 +234,7 @@ public class AllCardPanel : Window<AllCardPanel>
             }
             else
             {
-                int r2 = NewCards.FindIndex(0, (SmartInt obj) => (int)obj == (int)cardId);
+                int r2 = NewCards.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
                 if (r2 >= 0)
                 {
                     // With deck-first ordering off, the scroll target becomes the last new card
@@ -297,9 +297,9 @@ public class AllCardPanel : Window<AllCardPanel>
         if (cgs.mSelected)
         {
             // Removes only the first matching id, so one copy leaves the deck per click.
-            int index = Window<CardGroupWnd>.instance.mGroup.FindIndex((SmartInt obj) => (int)obj == (int)cgs.mCardData.ID);
+            int index = Window<CardGroupWnd>.instance.mGroup.FindIndex((SmartInt obj) => (int)obj == cgs.mCardData.ID);
             Window<CardGroupWnd>.instance.mGroup.RemoveAt(index);
-            Window<CardGroupWnd>.instance.AddCost(-(int)cgs.mCardData.Cost);
+            Window<CardGroupWnd>.instance.AddCost(-cgs.mCardData.Cost);
             cgs.OnSetSelected(false);
             Debug.Log(cgs.name);
         }
@@ -337,7 +337,7 @@ public class AllCardPanel : Window<AllCardPanel>
                 {
                     cgs.mNew = false;
                     cgs.sprite_new.enabled = false;
-                    var index = Window<CardGroupWnd>.instance.mCardGroupData.NewCards.FindIndex((SmartInt obj) => (int)obj == (int)cgs.mCardData.ID);
+                    var index = Window<CardGroupWnd>.instance.mCardGroupData.NewCards.FindIndex((SmartInt obj) => (int)obj == cgs.mCardData.ID);
                     if (index >= 0)
                     {
                         Window<CardGroupWnd>.instance.mCardGroupData.NewCards.RemoveAt(index);
@@ -393,14 +393,14 @@ public class AllCardPanel : Window<AllCardPanel>
         }
         else
         {
-            mSelectorCardType = (SmartInt)index;
+            mSelectorCardType = index;
         }
         ShowBySelector();
     }
 
     public void SetSelectorStar(int index)
     {
-        mSelectorStar = (SmartInt)index;
+        mSelectorStar = index;
         ShowBySelector();
     }
 
@@ -426,30 +426,30 @@ public class AllCardPanel : Window<AllCardPanel>
             // traps (22 to 31); any other type matches exactly.
             if (mSelectorCardType == (SmartInt)11)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
             else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Type > mSelectorCardType - 10);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10);
             }
             else
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == (SmartInt)mSelectorCardType);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == mSelectorCardType);
             }
         }
         else
         {
             if (mSelectorCardType == (SmartInt)11)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Star == mSelectorStar);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
             else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
             else
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == (SmartInt)mSelectorCardType && obj.Star == mSelectorStar);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == mSelectorCardType && obj.Star == mSelectorStar);
             }
         }
 
@@ -497,7 +497,7 @@ public class AllCardPanel : Window<AllCardPanel>
             List<CardData> list2 = new List<CardData>();
             foreach (var item in mCardDatas)
             {
-                int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == (int)item.ID);
+                int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == item.ID);
                 if (r >= 0)
                 {
                     list1.Add(item);

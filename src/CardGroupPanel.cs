@@ -311,7 +311,7 @@ public class CardGroupPanel : Window<CardGroupPanel>
         //没有种族
         else if (mSelectorCardType == (int)SelectorType.All)
         {
-            mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return (int)obj.Star == mSelectorStar; });
+            mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Star == mSelectorStar; });
         }
         //没有星级
         else if (mSelectorStar == (int)SelectorType.All)
@@ -329,22 +329,22 @@ public class CardGroupPanel : Window<CardGroupPanel>
             }
             else
             {
-                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return (int)obj.Type == mSelectorCardType; });
+                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type == mSelectorCardType; });
             }
         }
         else
         {
             if (mSelectorCardType == (int)CardDataType.Monster)
             {
-                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && (int)obj.Star == mSelectorStar; });
+                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && obj.Star == mSelectorStar; });
             }
             else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
-                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && (int)obj.Star == mSelectorStar; });
+                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar; });
             }
             else
             {
-                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return (int)obj.Type == mSelectorCardType && (int)obj.Star == mSelectorStar; });
+                mCardDatas = mCardDatasCache.FindAll((CardData obj) => { return obj.Type == mSelectorCardType && obj.Star == mSelectorStar; });
             }
         }
 
@@ -358,13 +358,13 @@ public class CardGroupPanel : Window<CardGroupPanel>
             case (int)SelectorType.ATKHigh:
                 mCardDatas.Sort((CardData x, CardData y) =>
                 {
-                    return ((int)y.Atk).CompareTo((int)x.Atk);
+                    return y.Atk.CompareTo(x.Atk);
                 });
                 break;
             case (int)SelectorType.ATKLow:
                 mCardDatas.Sort((CardData x, CardData y) =>
                 {
-                    return ((int)x.Atk).CompareTo((int)y.Atk);
+                    return x.Atk.CompareTo(y.Atk);
                 });
                 // After an ascending sort, non-monsters have no attack and would lead the list;
                 // this moves them after the monsters while keeping the sorted order of both parts.
@@ -382,25 +382,25 @@ public class CardGroupPanel : Window<CardGroupPanel>
             case (int)SelectorType.CostHigh:
                 mCardDatas.Sort((CardData x, CardData y) =>
                 {
-                    return ((int)y.Cost).CompareTo((int)x.Cost);
+                    return y.Cost.CompareTo(x.Cost);
                 });
                 break;
             case (int)SelectorType.CostLow:
                 mCardDatas.Sort((CardData x, CardData y) =>
                 {
-                    return ((int)x.Cost).CompareTo((int)y.Cost);
+                    return x.Cost.CompareTo(y.Cost);
                 });
                 break;
             case (int)SelectorType.DEFHigh:
                 mCardDatas.Sort((CardData x, CardData y) =>
                 {
-                    return ((int)y.Def).CompareTo((int)x.Def);
+                    return y.Def.CompareTo(x.Def);
                 });
                 break;
             case (int)SelectorType.DEFLow:
                 mCardDatas.Sort((CardData x, CardData y) =>
                 {
-                    return ((int)x.Def).CompareTo((int)y.Def);
+                    return x.Def.CompareTo(y.Def);
                 });
                 List<CardData> mCardHaveDefDatas = new List<CardData>();
                 mCardHaveDefDatas = new List<CardData>(mCardDatas.FindAll((CardData obj) =>

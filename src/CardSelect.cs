@@ -49,7 +49,7 @@ public class CardSelect : CardShow
         label_atk.gameObject.SetActive(true);
         label_def.gameObject.SetActive(true);
         // The row shifts 5 per star beyond the first. For example, 3 stars gives x = 17 - 10 = 7.
-        grid.transform.localPosition = new Vector3(17 + ((int)cardData.Star - 1) * -5, 71, 0);
+        grid.transform.localPosition = new Vector3(17 + (cardData.Star - 1) * -5, 71, 0);
         sprite_type.gameObject.SetActive(true);
         sprite_card.transform.localPosition = new Vector3(1f, -15f, 1f);
     }
@@ -58,7 +58,7 @@ public class CardSelect : CardShow
     {
         label_atk.gameObject.SetActive(false);
         label_def.gameObject.SetActive(false);
-        grid.transform.localPosition = new Vector3((((int)cardData.Star - 1) * -5), 71, 0);
+        grid.transform.localPosition = new Vector3(((cardData.Star - 1) * -5), 71, 0);
         sprite_type.gameObject.SetActive(false);
         sprite_card.transform.localPosition = new Vector3(0, -2, 1);
     }

@@ -216,13 +216,13 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
         }
         else if (mSelectorStar == 0)
         {
-            if (mSelectorCardType == (int)CardType.Spell)
+            if (mSelectorCardType == CardType.Spell)
             {
                 // With the Spell filter, every type whose value is at or below Spell is kept, so
                 // the Spell filter covers more than one type.
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
-            else if (mSelectorCardType == (int)CardType.Building || mSelectorCardType == (int)CardType.Trap)
+            else if (mSelectorCardType == CardType.Building || mSelectorCardType == CardType.Trap)
             {
                 // Building and Trap keep their whole group: 12 to 21 and 22 to 31.
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10);
@@ -234,11 +234,11 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
         }
         else
         {
-            if (mSelectorCardType == (int)CardType.Spell)
+            if (mSelectorCardType == CardType.Spell)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
-            else if (mSelectorCardType == (int)CardType.Building || mSelectorCardType == (int)CardType.Trap)
+            else if (mSelectorCardType == CardType.Building || mSelectorCardType == CardType.Trap)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
@@ -256,30 +256,30 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
                 mCardDatas.Reverse();
                 break;
             case (int)SortType.AtkDown:
-                mCardDatas.Sort((x, y) => ((int)y.Atk).CompareTo((int)x.Atk));
+                mCardDatas.Sort((x, y) => y.Atk.CompareTo(x.Atk));
                 break;
             case (int)SortType.AtkUp:
-                mCardDatas.Sort((x, y) => ((int)x.Atk).CompareTo((int)y.Atk));
+                mCardDatas.Sort((x, y) => x.Atk.CompareTo(y.Atk));
                 // After sorting by attack, types at or below Spell stay first and higher types are
                 // moved to the end; FindAll keeps the sorted order inside each group.
-                List<CardData> list = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardType.Spell));
-                list.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardType.Spell));  //放法在最后
+                List<CardData> list = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= CardType.Spell));
+                list.AddRange(mCardDatas.FindAll(obj => obj.Type > CardType.Spell));  //放法在最后
                 mCardDatas = list;
                 break;
             case (int)SortType.CostDown:
-                mCardDatas.Sort((x, y) => ((int)y.Cost).CompareTo((int)x.Cost));
+                mCardDatas.Sort((x, y) => y.Cost.CompareTo(x.Cost));
                 break;
             case (int)SortType.CostUp:
-                mCardDatas.Sort((x, y) => ((int)x.Cost).CompareTo((int)y.Cost));
+                mCardDatas.Sort((x, y) => x.Cost.CompareTo(y.Cost));
                 break;
             case (int)SortType.DefDown:
-                mCardDatas.Sort((x, y) => ((int)y.Def).CompareTo((int)x.Def));
+                mCardDatas.Sort((x, y) => y.Def.CompareTo(x.Def));
                 break;
             case (int)SortType.DefUp:
-                mCardDatas.Sort((x, y) => ((int)x.Def).CompareTo((int)y.Def));
+                mCardDatas.Sort((x, y) => x.Def.CompareTo(y.Def));
                 // Same regrouping as the AtkUp case, applied after sorting by defence.
-                List<CardData> list2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardType.Spell));
-                list2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardType.Spell));  //放法在最后
+                List<CardData> list2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= CardType.Spell));
+                list2.AddRange(mCardDatas.FindAll(obj => obj.Type > CardType.Spell));  //放法在最后
                 mCardDatas = list2;
                 break;
             default:
@@ -400,15 +400,15 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
             }
             else if (index == 1)
             {
-                mSelectorCardType = (int)CardType.Spell;
+                mSelectorCardType = CardType.Spell;
             }
             else if (index == 2)
             {
-                mSelectorCardType = (int)CardType.Building;
+                mSelectorCardType = CardType.Building;
             }
             else if (index == 3)
             {
-                mSelectorCardType = (int)CardType.Trap;
+                mSelectorCardType = CardType.Trap;
             }
             ShowBySelector();
         });
@@ -460,35 +460,35 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
             // other.
             if (index == 1)
             {
-                mSelectorCardType = (int)CardType.Spell;
+                mSelectorCardType = CardType.Spell;
             }
             else if (index == 2)
             {
-                mSelectorCardType = (int)CardType.Building;
+                mSelectorCardType = CardType.Building;
             }
             else if (index == 3)
             {
-                mSelectorCardType = (int)CardType.Trap;
+                mSelectorCardType = CardType.Trap;
             }
             else if (index == 4)
             {
-                mSelectorCardType = (int)CardType.Barbarian;
+                mSelectorCardType = CardType.Barbarian;
             }
             else if (index == 5)
             {
-                mSelectorCardType = (int)CardType.Archer;
+                mSelectorCardType = CardType.Archer;
             }
             else if (index == 6)
             {
-                mSelectorCardType = (int)CardType.Giant;
+                mSelectorCardType = CardType.Giant;
             }
             else if (index == 7)
             {
-                mSelectorCardType = (int)CardType.Magician;
+                mSelectorCardType = CardType.Magician;
             }
             else if (index == 8)
             {
-                mSelectorCardType = (int)CardType.Mountaineer;
+                mSelectorCardType = CardType.Mountaineer;
             }
             else
             {

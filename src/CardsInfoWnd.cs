@@ -228,14 +228,14 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
 
         // Type values up to 11 are monsters, 12 to 21 use the magic frame, anything higher uses
         // the trap frame.
-        if ((int)mCardData.Type <= 11)
+        if (mCardData.Type <= 11)
         {
             SetMonsterCardDisplay();
             label_atk.text = string.Format(label_atk.cacheText, mCardData.Atk);
             label_def.text = string.Format(label_def.cacheText, mCardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if ((int)mCardData.Type <= 21)
+        else if (mCardData.Type <= 21)
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";
@@ -280,7 +280,7 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
         sprite_type.gameObject.SetActive(true);
 
         // Shifts the star row left by 8 per star to keep it centred, e.g. 4 stars gives x = 3.
-        grid.transform.localPosition = new Vector3(35 + (int)mCardData.Star * -8, 138, 0);
+        grid.transform.localPosition = new Vector3(35 + mCardData.Star * -8, 138, 0);
         sprite_card.transform.localPosition = new Vector3(4, -32, 1);
     }
 
@@ -294,7 +294,7 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
         sprite_type.gameObject.SetActive(false);
 
         // Same centring as monsters but without the 35 offset, e.g. 4 stars gives x = -32.
-        grid.transform.localPosition = new Vector3((int)mCardData.Star * -8, 138, 0);
+        grid.transform.localPosition = new Vector3(mCardData.Star * -8, 138, 0);
         sprite_card.transform.localPosition = new Vector3(0, 0, 1);
     }
 }

@@ -513,7 +513,7 @@ public class GoldExchangePanel : MonoBehaviour
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star beyond one, so it stays centred: 4 stars
             // gives x = 10 - 15 = -5 for a monster card.
-            cardGrid.transform.localPosition = new Vector3(10 + ((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3(10 + (cd.Star - 1) * -5, 69, 0);
             label_atk.text = string.Format(label_atk.cacheText, cd.Atk);
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
@@ -521,13 +521,13 @@ public class GoldExchangePanel : MonoBehaviour
         else if (cd.Type <= 21)
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "magic_kuang";
         }
         else
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "xianjing_kuang";
         }
 
@@ -535,7 +535,7 @@ public class GoldExchangePanel : MonoBehaviour
         // them all.
         for (int i = 0; i < cardGrid.childCount; i++)
         {
-            if ((int)cd.Star > i)
+            if (cd.Star > i)
             {
                 cardGrid.GetChild(i).gameObject.SetActive(true);
             }

@@ -55,7 +55,7 @@ public class ScoreItem : MonoBehaviour
 
         // Card types up to SpriteY are monsters and show attack and defence; other types hide
         // them.
-        if (mCardData.Type <= (SmartInt)CardType.SpriteY)//monster
+        if (mCardData.Type <= CardType.SpriteY)//monster
         {
             label_atk.gameObject.SetActive(true);
             label_def.gameObject.SetActive(true);

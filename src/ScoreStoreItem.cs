@@ -90,14 +90,14 @@ public class ScoreStoreItem : MonoBehaviour
             label_name1.text = mCardData.Name;
         }
 
-        if (mCardData.Type <= (SmartInt)CardType.SpriteY)//monster
+        if (mCardData.Type <= CardType.SpriteY)//monster
         {
             SetMonsterCardDisplay();
             label_atk.text = string.Format(label_atk.cacheText, mCardData.Atk);
             label_def.text = string.Format(label_def.cacheText, mCardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (mCardData.Type <= (SmartInt)CardType.Juxianshu)
+        else if (mCardData.Type <= CardType.Juxianshu)
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";
@@ -134,7 +134,7 @@ public class ScoreStoreItem : MonoBehaviour
         label_name1.transform.localPosition = new Vector3(0f, 104f, -1f);
         // Moves the star row left by 5 per extra star to keep it centred, e.g. Star 4 gives x = 15
         // - 15 = 0.
-        grid.transform.localPosition = new Vector3(15 + ((int)mCardData.Star - 1) * -5, 85f, 0f);
+        grid.transform.localPosition = new Vector3(15 + (mCardData.Star - 1) * -5, 85f, 0f);
         sprite_type.gameObject.SetActive(true);
         sprite_card.transform.localPosition = new Vector3(1f, -15f, 1f);
     }
@@ -146,7 +146,7 @@ public class ScoreStoreItem : MonoBehaviour
         sprite_type.gameObject.SetActive(false);
         label_name1.transform.localPosition = new Vector3(0f, 97f, -1f);
         // Same centring without the monster offset, e.g. Star 3 gives x = -10.
-        grid.transform.localPosition = new Vector3((((int)mCardData.Star - 1) * -5), 77f, 0f);
+        grid.transform.localPosition = new Vector3(((mCardData.Star - 1) * -5), 77f, 0f);
         sprite_card.transform.localPosition = new Vector3(0f, -2f, 1f);
     }
 }

@@ -256,7 +256,7 @@ public class ScoreStoreWnd : Window<ScoreStoreWnd>
     public void SetSelectorCardDan(int index)
     {
         // Selector indices start at 0 and tiers at 1, so index 0 is tier 1.
-        curDan = (SmartInt)(index + 1);
+        curDan = index + 1;
     }
 
     void ChangeDan()

@@ -59,7 +59,7 @@ public class SteryStoreItem : MonoBehaviour
 			SetMonsterCardDisplay();
 			// Moves the star row left 4 units for each star past the first, e.g. 3 stars gives x =
 			// 15 - 8 = 7.
-			grid.transform.localPosition = new Vector3(15+((int)cardData.Star - 1)*-4, 66, 0);
+			grid.transform.localPosition = new Vector3(15+(cardData.Star - 1)*-4, 66, 0);
 			label_atk.text = string.Format(label_atk.cacheText, cardData.Atk);
 			label_def.text = string.Format(label_def.cacheText, cardData.Def);
 			sprite_kuang.spriteName = "Monster_kuang";
@@ -67,13 +67,13 @@ public class SteryStoreItem : MonoBehaviour
 		else if (cardData.Type <= 21)
 		{
 			SetMagicTrapCardDisplay();
-			grid.transform.localPosition = new Vector3(((int)cardData.Star - 1)*-4, 66, 0);
+			grid.transform.localPosition = new Vector3((cardData.Star - 1)*-4, 66, 0);
 			sprite_kuang.spriteName = "magic_kuang";
 		}
 		else
 		{
 			SetMagicTrapCardDisplay();
-			grid.transform.localPosition = new Vector3(((int)cardData.Star - 1)*-4, 66, 0);
+			grid.transform.localPosition = new Vector3((cardData.Star - 1)*-4, 66, 0);
 			sprite_kuang.spriteName = "xianjing_kuang";
 		}
 		
@@ -83,7 +83,7 @@ public class SteryStoreItem : MonoBehaviour
 	    {
 		    for (int i = 0; i < grid.childCount; i++)
 		    {
-			    if ((int)cardData.Star > i)
+			    if (cardData.Star > i)
 				    grid.GetChild(i).gameObject.SetActive(true);
 			    else
 				    grid.GetChild(i).gameObject.SetActive(false);

@@ -28,7 +28,7 @@ using UnityEngine;
         public void Open(OnCloseDelegate closeDelegate) {
             Debug.Log("==================open  up lv  win==============");
             mCloseDelegate = closeDelegate;
-            if ((MonoBehaviour)Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
+            if (Window<ClimbingTowerWnd>.instance != null && Window<ClimbingTowerWnd>.instance.isopen)
             {
                 Window<ClimbingTowerWnd>.instance.DiceVisable(false);
             }
