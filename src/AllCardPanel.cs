@@ -108,7 +108,7 @@ public class AllCardPanel : Window<AllCardPanel>
         label_race.text = cd.GetRaceInfo();
         // Type ranges decide the frame: up to 11 is a monster, 12 to 21 a magic card, above 21 a
         // trap.
-        if (cd.Type <= (SmartInt)11)
+        if (cd.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star past the first, e.g. 3 stars gives x = 10
@@ -118,7 +118,7 @@ public class AllCardPanel : Window<AllCardPanel>
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cd.Type <= (SmartInt)21)
+        else if (cd.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             cardGrid.transform.localPosition = new Vector3(0 + (cd.Star - 1) * -5, 70, 0);
@@ -361,35 +361,35 @@ public class AllCardPanel : Window<AllCardPanel>
     {
         if (index == 1)
         {
-            mSelectorCardType = (SmartInt)11;
+            mSelectorCardType = (int)CardDataType.Monster;
         }
         else if (index == 2)
         {
-            mSelectorCardType = (SmartInt)21;
+            mSelectorCardType = (int)CardDataType.MagicSpell;
         }
         else if (index == 3)
         {
-            mSelectorCardType = (SmartInt)31;
+            mSelectorCardType = (int)CardDataType.MagicTrap;
         }
         else if (index == 4)
         {
-            mSelectorCardType = (SmartInt)1;
+            mSelectorCardType = (int)CardDataType.CMonsterWater;
         }
         else if (index == 5)
         {
-            mSelectorCardType = (SmartInt)2;
+            mSelectorCardType = (int)CardDataType.CMonsterFire;
         }
         else if (index == 6)
         {
-            mSelectorCardType = (SmartInt)3;
+            mSelectorCardType = (int)CardDataType.CMonsterWood;
         }
         else if (index == 7)
         {
-            mSelectorCardType = (SmartInt)4;
+            mSelectorCardType = (int)CardDataType.CMonsterEarth;
         }
         else if (index == 8)
         {
-            mSelectorCardType = (SmartInt)5;
+            mSelectorCardType = (int)CardDataType.CMonsterGold;
         }
         else
         {
@@ -424,11 +424,11 @@ public class AllCardPanel : Window<AllCardPanel>
         {
             // 11 selects all monsters (type 11 and below), 21 all magic (12 to 21) and 31 all
             // traps (22 to 31); any other type matches exactly.
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
-            else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10);
             }
@@ -439,11 +439,11 @@ public class AllCardPanel : Window<AllCardPanel>
         }
         else
         {
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
-            else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
@@ -465,8 +465,8 @@ public class AllCardPanel : Window<AllCardPanel>
                 break;
             case 2:
                 mCardDatas.Sort((x, y) => x.Atk.CompareTo(y.Atk));
-                List<CardData> cds = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (SmartInt)11));
-                cds.AddRange(mCardDatas.FindAll(obj => obj.Type > (SmartInt)11));
+                List<CardData> cds = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                cds.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = cds;
                 break;
             case 3:
@@ -480,8 +480,8 @@ public class AllCardPanel : Window<AllCardPanel>
                 break;
             case 6:
                 mCardDatas.Sort((x, y) => x.Def.CompareTo(y.Def));
-                List<CardData> cds2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (SmartInt)11));
-                cds2.AddRange(mCardDatas.FindAll(obj => obj.Type > (SmartInt)11));
+                List<CardData> cds2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                cds2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = cds2;
                 break;
             default:

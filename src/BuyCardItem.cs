@@ -27,7 +27,7 @@ public class BuyCardItem : MonoBehaviour {
 			label_name.text = carddata.Name;
 			label_race.text = carddata.GetTypeInfo();
 			// Types above 11 have no attack or defence, so those labels are hidden.
-			if(carddata.Type > 11)
+			if(carddata.Type > (int)CardDataType.Monster)
 			{
                 label_atk.enabled = false;
                 label_def.enabled = false;

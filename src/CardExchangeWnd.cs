@@ -229,7 +229,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         }
         else if (mSelectorStar == 0)
         {
-            if(mSelectorCardType == 11)
+            if(mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
@@ -240,7 +240,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         }
         else
         {
-            if(mSelectorCardType == 11)
+            if(mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
@@ -267,8 +267,8 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
                     mCardDatas.Sort((x, y) => x.Atk.CompareTo(y.Atk));
                     // Cards of type 11 or lower stay ahead of the rest, each group keeping its
                     // ascending order; this runs only for ascending attack and defence sorts.
-                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                     mCardDatas = tempList;
                     break;
                 }
@@ -290,8 +290,8 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             case 6:
                 {
                     mCardDatas.Sort((x, y) => x.Def.CompareTo(y.Def));
-                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                     mCardDatas = tempList;
                     break;
                 }
@@ -563,35 +563,35 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             // means no filter.
             if (index == 1)
             {
-                mSelectorCardType = 11;
+                mSelectorCardType = (int)CardDataType.Monster;
             }
             else if (index == 2)
             {
-                mSelectorCardType = 21;
+                mSelectorCardType = (int)CardDataType.MagicSpell;
             }
             else if (index == 3)
             {
-                mSelectorCardType = 31;
+                mSelectorCardType = (int)CardDataType.MagicTrap;
             }
             else if (index == 4)
             {
-                mSelectorCardType = 1;
+                mSelectorCardType = (int)CardDataType.CMonsterWater;
             }
             else if(index == 5)
             {
-                mSelectorCardType = 2;
+                mSelectorCardType = (int)CardDataType.CMonsterFire;
             }
             else if (index == 6)
             {
-                mSelectorCardType = 3;
+                mSelectorCardType = (int)CardDataType.CMonsterWood;
             }
             else if (index == 7)
             {
-                mSelectorCardType = 4;
+                mSelectorCardType = (int)CardDataType.CMonsterEarth;
             }
             else if (index == 8)
             {
-                mSelectorCardType = 5;
+                mSelectorCardType = (int)CardDataType.CMonsterGold;
             }
             else
             {

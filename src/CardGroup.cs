@@ -88,14 +88,14 @@ public class CardGroup : MonoBehaviour
         }
         // Type bands: 11 or lower is a monster with attack and defence, 12 to 21 is magic, and
         // above that is trap.
-        if (mCardData.Type <= 11)
+        if (mCardData.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             label_atk.text = string.Format(label_atk.cacheText, mCardData.Atk);
             label_def.text = string.Format(label_def.cacheText, mCardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if(mCardData.Type <= 21)
+        else if(mCardData.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";

@@ -75,7 +75,7 @@ public class CardGroupInfoWnd : Window<CardGroupInfoWnd>
         label_name1.text = mCardData.Name;
         label_name2.text = mCardData.Name;
         // Only monster types, 11 or lower, show attack and defence.
-        if (mCardData.Type <= 11)
+        if (mCardData.Type <= (int)CardDataType.Monster)
         {
             label_atk.gameObject.SetActive(true);
             label_def.gameObject.SetActive(true);

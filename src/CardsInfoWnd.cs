@@ -228,14 +228,14 @@ public class CardsInfoWnd : Window<CardsInfoWnd>
 
         // Type values up to 11 are monsters, 12 to 21 use the magic frame, anything higher uses
         // the trap frame.
-        if (mCardData.Type <= 11)
+        if (mCardData.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             label_atk.text = string.Format(label_atk.cacheText, mCardData.Atk);
             label_def.text = string.Format(label_def.cacheText, mCardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (mCardData.Type <= 21)
+        else if (mCardData.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";

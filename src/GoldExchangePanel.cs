@@ -204,35 +204,35 @@ public class GoldExchangePanel : MonoBehaviour
         // become 1 to 5, and any other index is used unchanged, so 0 means no type filter.
         if (index == 1)
         {
-            mSelectorCardType = 11;
+            mSelectorCardType = (int)CardDataType.Monster;
         }
         else if (index == 2)
         {
-            mSelectorCardType = 21;
+            mSelectorCardType = (int)CardDataType.MagicSpell;
         }
         else if (index == 3)
         {
-            mSelectorCardType = 31;
+            mSelectorCardType = (int)CardDataType.MagicTrap;
         }
         else if (index == 4)
         {
-            mSelectorCardType = 1;
+            mSelectorCardType = (int)CardDataType.CMonsterWater;
         }
         else if (index == 5)
         {
-            mSelectorCardType = 2;
+            mSelectorCardType = (int)CardDataType.CMonsterFire;
         }
         else if (index == 6)
         {
-            mSelectorCardType = 3;
+            mSelectorCardType = (int)CardDataType.CMonsterWood;
         }
         else if (index == 7)
         {
-            mSelectorCardType = 4;
+            mSelectorCardType = (int)CardDataType.CMonsterEarth;
         }
         else if (index == 8)
         {
-            mSelectorCardType = 5;
+            mSelectorCardType = (int)CardDataType.CMonsterGold;
         }
         else
         {
@@ -274,7 +274,7 @@ public class GoldExchangePanel : MonoBehaviour
         {
             // Type 11 acts as the bucket for every type up to 11, the range ShowCardInfo draws as
             // a monster card.
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
@@ -285,7 +285,7 @@ public class GoldExchangePanel : MonoBehaviour
         }
         else
         {
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
@@ -315,8 +315,8 @@ public class GoldExchangePanel : MonoBehaviour
                     {
                         return x.Atk.CompareTo(y.Atk);
                     });
-                List<CardData> temps = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                temps.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                List<CardData> temps = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                temps.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = temps;
                 break;
             case 3:
@@ -346,8 +346,8 @@ public class GoldExchangePanel : MonoBehaviour
                     {
                         return x.Def.CompareTo(y.Def);
                     });
-                List<CardData> temps2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                temps2.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                List<CardData> temps2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                temps2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = temps2;
                 break;
             default:
@@ -508,7 +508,7 @@ public class GoldExchangePanel : MonoBehaviour
 
 
         // Types up to 11 are drawn as monsters, up to 21 as magic, and higher ones as traps.
-        if (cd.Type <= 11)
+        if (cd.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star beyond one, so it stays centred: 4 stars
@@ -518,7 +518,7 @@ public class GoldExchangePanel : MonoBehaviour
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cd.Type <= 21)
+        else if (cd.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);

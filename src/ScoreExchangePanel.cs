@@ -179,21 +179,21 @@ public class ScoreExchangePanel : MonoBehaviour
 		// Maps the swipe position to a type code: 1..3 become 11, 21, 31 and 4..8 become 1..5; 0
 		// and any other index pass through unchanged.
 		if (index == 1)
-			mSelectorCardType = 11;
+			mSelectorCardType = (int)CardDataType.Monster;
 		else if (index == 2)
-			mSelectorCardType = 21;
+			mSelectorCardType = (int)CardDataType.MagicSpell;
 		else if (index == 3)
-			mSelectorCardType = 31;
+			mSelectorCardType = (int)CardDataType.MagicTrap;
 		else if (index == 4)
-			mSelectorCardType = 1;
+			mSelectorCardType = (int)CardDataType.CMonsterWater;
 		else if (index == 5)
-			mSelectorCardType = 2;
+			mSelectorCardType = (int)CardDataType.CMonsterFire;
 		else if (index == 6)
-			mSelectorCardType = 3;
+			mSelectorCardType = (int)CardDataType.CMonsterWood;
 		else if (index == 7)
-			mSelectorCardType = 4;
+			mSelectorCardType = (int)CardDataType.CMonsterEarth;
 		else if (index == 8)
-			mSelectorCardType = 5;
+			mSelectorCardType = (int)CardDataType.CMonsterGold;
 		else
 			mSelectorCardType = index;
 		ShowBySelector ();
@@ -222,7 +222,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			});
 		} else if (mSelectorStar == 0) {
 			// Type 11 matches every type code up to 11, so for example 1..5 are included as well.
-			if (mSelectorCardType == 11) {
+			if (mSelectorCardType == (int)CardDataType.Monster) {
 				mCardDatas = mCardDatasCache.FindAll (delegate(CardData obj) {
 					return obj.Type <= mSelectorCardType;
 				});
@@ -232,7 +232,7 @@ public class ScoreExchangePanel : MonoBehaviour
 				});
 			}
 		} else {
-			if (mSelectorCardType == 11) {
+			if (mSelectorCardType == (int)CardDataType.Monster) {
 				mCardDatas = mCardDatasCache.FindAll (delegate(CardData obj) {
 					return obj.Type <= mSelectorCardType && obj.Star == mSelectorStar;
 				});

@@ -16,7 +16,7 @@ public class ShowRewardItem : MonoBehaviour {
 	void Start () {
         if (reward != null)
         {
-            if (reward.I != 6)
+            if (reward.I != (int)PropsType.Card)
             {
                 label_text.text = reward.V + RewardMail.GetPropsName(reward.I);
                 sprite_icon.spriteName = RewardMail.GetPropsIcon(reward.I);

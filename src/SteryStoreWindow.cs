@@ -54,7 +54,7 @@ public class SteryStoreItem : MonoBehaviour
 		label_name.text = cardData.Name;
 		label_consoum.text = mMsd.masonry.ToString();
 		// Types up to 11 are monster cards; 12 to 21 and above 21 get the magic and trap frames.
-		if (cardData.Type <= 11)
+		if (cardData.Type <= (int)CardDataType.Monster)
 		{
 			SetMonsterCardDisplay();
 			// Moves the star row left 4 units for each star past the first, e.g. 3 stars gives x =
@@ -64,7 +64,7 @@ public class SteryStoreItem : MonoBehaviour
 			label_def.text = string.Format(label_def.cacheText, cardData.Def);
 			sprite_kuang.spriteName = "Monster_kuang";
 		}
-		else if (cardData.Type <= 21)
+		else if (cardData.Type <= (int)CardDataType.MagicSpell)
 		{
 			SetMagicTrapCardDisplay();
 			grid.transform.localPosition = new Vector3((cardData.Star - 1)*-4, 66, 0);

@@ -42,14 +42,14 @@ public class UpgradeRewardCard : CardShow
         }
         // Type 11 or below is a monster; up to 21 uses the magic frame; higher uses the trap
         // frame.
-        if (cardData.Type <= 11)
+        if (cardData.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             label_atk.text = string.Format(label_atk.cacheText, cardData.Atk);
             label_def.text = string.Format(label_def.cacheText, cardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cardData.Type <= 21)
+        else if (cardData.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";
