@@ -368,8 +368,7 @@ public class CardGroupPanel : Window<CardGroupPanel>
                 });
                 // After an ascending sort, non-monsters have no attack and would lead the list;
                 // this moves them after the monsters while keeping the sorted order of both parts.
-                List<CardData> mCardHaveAtkDatas = new List<CardData>();
-                mCardHaveAtkDatas = new List<CardData>(mCardDatas.FindAll((CardData obj) =>
+                List<CardData> mCardHaveAtkDatas = new List<CardData>(mCardDatas.FindAll((CardData obj) =>
                 {
                     return obj.Type <= (int)CardDataType.Monster;
                 }));
@@ -402,8 +401,7 @@ public class CardGroupPanel : Window<CardGroupPanel>
                 {
                     return x.Def.CompareTo(y.Def);
                 });
-                List<CardData> mCardHaveDefDatas = new List<CardData>();
-                mCardHaveDefDatas = new List<CardData>(mCardDatas.FindAll((CardData obj) =>
+                List<CardData> mCardHaveDefDatas = new List<CardData>(mCardDatas.FindAll((CardData obj) =>
                 {
                     return obj.Type <= (int)CardDataType.Monster;
                 }));

@@ -23,8 +23,7 @@ public class CardGroupSelect : MonoBehaviour
     public static CardGroupSelect Create()
     {
         GameObject go = Instantiate(Resources.Load("CardGroupSelect")) as GameObject;
-        CardGroupSelect cgs = go.GetComponent<CardGroupSelect>();
-        return cgs;
+        return go.GetComponent<CardGroupSelect>();
     }
 
     // Use this for initialization

@@ -323,8 +323,7 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
                 return;
             }
 
-            SmartInt cardid = selectCard.cardData.ID;
-            onClickSure(cardid);
+            onClickSure(selectCard.cardData.ID);
             // The callback is cleared after one use, so a second click cannot confirm twice.
             onClickSure = null;
         }
