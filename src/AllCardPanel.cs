@@ -219,10 +219,10 @@ public class AllCardPanel : Window<AllCardPanel>
             cgs.transform.localScale = Vector3.one;
             cgs.transform.localPosition = new Vector3(0, 0, 0);
             cgs.mCardData = mCardDatas[i];
-            int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
-            if (r >= 0)
+            int deckIndex = tempList.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
+            if (deckIndex >= 0)
             {
-                tempList.RemoveAt(r);
+                tempList.RemoveAt(deckIndex);
                 cgs.OnSetSelected(true);
                 // ChangeID is consumed once: the matching deck card is deselected (removed)
                 // automatically after a rebuild.
@@ -234,8 +234,8 @@ public class AllCardPanel : Window<AllCardPanel>
             }
             else
             {
-                int r2 = NewCards.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
-                if (r2 >= 0)
+                int newIndex = NewCards.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
+                if (newIndex >= 0)
                 {
                     // With deck-first ordering off, the scroll target becomes the last new card
                     // found.
@@ -243,7 +243,7 @@ public class AllCardPanel : Window<AllCardPanel>
                     {
                         index = i;
                     }
-                    NewCards.RemoveAt(r2);
+                    NewCards.RemoveAt(newIndex);
                     cgs.mNew = true;
                 }
                 cgs.OnSetSelected(false);
@@ -493,23 +493,23 @@ public class AllCardPanel : Window<AllCardPanel>
         if (isFornt)
         {
             List<SmartInt> tempList = new List<SmartInt>(Window<CardGroupWnd>.instance.mGroup);
-            List<CardData> list1 = new List<CardData>();
-            List<CardData> list2 = new List<CardData>();
+            List<CardData> deckCards = new List<CardData>();
+            List<CardData> otherCards = new List<CardData>();
             foreach (var item in mCardDatas)
             {
-                int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == item.ID);
-                if (r >= 0)
+                int deckIndex = tempList.FindIndex(0, (SmartInt obj) => (int)obj == item.ID);
+                if (deckIndex >= 0)
                 {
-                    list1.Add(item);
-                    tempList.RemoveAt(r);
+                    deckCards.Add(item);
+                    tempList.RemoveAt(deckIndex);
                 }
                 else
                 {
-                    list2.Add(item);
+                    otherCards.Add(item);
                 }
             }
-            list1.AddRange(list2);
-            mCardDatas = list1;
+            deckCards.AddRange(otherCards);
+            mCardDatas = deckCards;
         }
 
         CancelInvoke("Show");

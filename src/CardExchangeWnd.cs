@@ -135,11 +135,11 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
 
         // Removes one copy per deck entry, so with two copies owned and one in the deck, one copy
         // is still offered for trade.
-        List<SmartInt> temp1 = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Group);
+        List<SmartInt> deckIds = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Group);
         List<SmartInt> cards = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Cards);
-        for(int i =0; i < temp1.Count; i++)
+        for(int i =0; i < deckIds.Count; i++)
         {
-            int index = cards.FindIndex(obj => obj == temp1[i]);
+            int index = cards.FindIndex(obj => obj == deckIds[i]);
             if(index != -1)
                 cards.RemoveAt(index);
         }
@@ -358,18 +358,18 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     {
         // Totals are built from the selection at confirm time, not from the running shellgold or
         // shellscore shown in the labels.
-        SmartInt goldtatal = 0;
-        SmartInt scoretatal = 0;
+        SmartInt goldTotal = 0;
+        SmartInt scoreTotal = 0;
         List<SmartInt> ids = new List<SmartInt>();
         foreach (var item in mSelectedIds)
         {
             if (mIsGold)
             {
-                goldtatal = goldtatal + item.cardData.Gold;
+                goldTotal = goldTotal + item.cardData.Gold;
             }
             else
             {
-                scoretatal = scoretatal + item.cardData.Score;
+                scoreTotal = scoreTotal + item.cardData.Score;
             }
             ids.Add(item.cardData.ID);
         }
@@ -386,7 +386,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
                     // itself, not reloaded from the server.
                     shellgold = 0;
                     var ui = Singleton<UserInfoManager>.instance.userInfo;
-                    ui.Gold = ui.Gold + goldtatal;
+                    ui.Gold = ui.Gold + goldTotal;
                     foreach (var item in ids)
                     {
                         Singleton<UserInfoManager>.instance.cardGroupData.Cards.Remove(item);
@@ -411,7 +411,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
                 {
                     if (mRankInfo != null)
                     {
-                        mRankInfo.Score = mRankInfo.Score + scoretatal;
+                        mRankInfo.Score = mRankInfo.Score + scoreTotal;
                     }
                     shellscore = 0;
                     foreach (var item in ids)

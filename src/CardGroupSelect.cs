@@ -87,12 +87,12 @@ public class CardGroupSelect : MonoBehaviour
         }
     }
 
-    IEnumerator LaterDisable(UISprite spr, bool b)
+    IEnumerator LaterDisable(UISprite spr, bool visible)
     {
         // Waits slightly longer than the 0.5 s tween, then hides the sprite and resets its scale
         // to 67 for the next use.
         yield return new WaitForSeconds(0.6f);
-        spr.enabled = b;
+        spr.enabled = visible;
         spr.transform.localScale = new Vector3(67, 67, 1);
     }
 

@@ -151,14 +151,14 @@ public class CardGroupWnd : Window<CardGroupWnd>
 	public bool Check()
 	{
 		// Each card id may appear at most three times. For example, a group {7,7,7,7} gives
-		// s.Count 4 for id 7 and is rejected.
-		foreach (var mId in mGroup)
+		// copies.Count 4 for id 7 and is rejected.
+		foreach (var id in mGroup)
 		{
-			List<SmartInt> s = mGroup.FindAll((SmartInt obj) => 
+			List<SmartInt> copies = mGroup.FindAll((SmartInt obj) => 
 			{
-				return obj == mId;
+				return obj == id;
 			});
-			if (s.Count > 3)
+			if (copies.Count > 3)
 			{
 				Window<TipsWnd>.instance.Open(Window<MainMonoBehavior>.instance.xiangtongchaoguosange);
 				return false;

@@ -6,9 +6,9 @@ public class CardListShowWnd : Window<CardListShowWnd>
     public delegate void OnCloseDelegate();
     private OnCloseDelegate mOnCloseDelegate;
 
-    public void Open(List<SmartInt> cards, OnCloseDelegate nCloseDelegate)
+    public void Open(List<SmartInt> cards, OnCloseDelegate closeDelegate)
     {
-        mOnCloseDelegate = nCloseDelegate;
+        mOnCloseDelegate = closeDelegate;
         // The loading window stays up until the last card has been added.
         Window<DataLoadingWnd>.instance.Show();
         LoadCards(cards, 0);
@@ -38,12 +38,12 @@ public class CardListShowWnd : Window<CardListShowWnd>
 
     void AddCard(CardData carddata)
     {
-        CTCard go = Card.Create<CTCard>(carddata);
-        go.transform.parent = grid.transform;
+        CTCard card = Card.Create<CTCard>(carddata);
+        card.transform.parent = grid.transform;
         // Each card object is named by its card ID.
-        go.name = carddata.ID.ToString();
-        go.transform.localScale = Vector3.one;
-        go.transform.localPosition = Vector3.zero;
+        card.name = carddata.ID.ToString();
+        card.transform.localScale = Vector3.one;
+        card.transform.localPosition = Vector3.zero;
     }
 
     void Close()

@@ -43,9 +43,9 @@ public class CardListWnd : Window<CardListWnd>
 		UIHelper.TweenPlay(gameObject, Direction.Reverse);
 		Window<DataLoadingWnd>.instance.Show();
 
-        foreach (Transform chid in grid.transform)
+        foreach (Transform child in grid.transform)
         {
-            Destroy(chid.gameObject);
+            Destroy(child.gameObject);
         }
         setBtn();
 		Invoke("InitAll",0.5f);
@@ -66,9 +66,9 @@ public class CardListWnd : Window<CardListWnd>
 	
 	private void OnClickBack()
 	{
-		foreach (Transform chid in grid.transform)
+		foreach (Transform child in grid.transform)
         {
-            Destroy(chid.gameObject , 0.5f);
+            Destroy(child.gameObject , 0.5f);
         }
         Close();
 	}
@@ -115,13 +115,13 @@ public class CardListWnd : Window<CardListWnd>
 				    else
 				    {
 					    Debug.Log("============zuanshi    success==========");
-					    MyData my = response.Parse<MyData>();
+					    MyData reply = response.Parse<MyData>();
                         UserInfo userInfo = Singleton<UserInfoManager>.instance.userInfo;
                         // The server reply gives the currency gained (num) and the energy cards
                         // used up (nengliang).
-                        userInfo.Masonry = userInfo.Masonry + my.num;
+                        userInfo.Masonry = userInfo.Masonry + reply.num;
 					    CardGroupData cardGroupData = Singleton<UserInfoManager>.instance.cardGroupData;
-					    cardGroupData.NengliangCard = cardGroupData.NengliangCard - my.nengliang ;
+					    cardGroupData.NengliangCard = cardGroupData.NengliangCard - reply.nengliang ;
 					    StoreItem.nengLiangCards = 0;
 					
                         Close();
@@ -153,10 +153,10 @@ public class CardListWnd : Window<CardListWnd>
 		}
 		SmartInt id = cards[index];
 		
-		CardData m = CardDataManager.Instance.GetNewItem((int)id);
-		if (m != null)
+		CardData cardData = CardDataManager.Instance.GetNewItem((int)id);
+		if (cardData != null)
 		{
-			AddCard(m);
+			AddCard(cardData);
 			LoadCards(cards,++index);
 		}
 	}

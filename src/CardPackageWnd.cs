@@ -67,29 +67,29 @@ public class CardPackageWnd : Window<CardPackageWnd>
 		cardsList.Clear();
 		for (int i = 0; i < 20; i++)
 		{
-			Transform temp = (Instantiate(cardPrefab) as GameObject).transform;
-			temp.parent = transform;
-			temp.localPosition = Vector3.zero;
-			temp.localScale = Vector3.one*1.5f;
-			temp.name = i.ToString();
-			cardsList.Add(temp);
+			Transform card = (Instantiate(cardPrefab) as GameObject).transform;
+			card.parent = transform;
+			card.localPosition = Vector3.zero;
+			card.localScale = Vector3.one*1.5f;
+			card.name = i.ToString();
+			cardsList.Add(card);
 		}
 		for (int i = 0; i < 20; i++)
 		{
 			// Start times are spaced 0.1 s apart: card 0 starts at 0.1 s and card 19 at 2.0 s.
-			float d = 0.1f+i*0.1f;
+			float delay = 0.1f+i*0.1f;
 			Vector3[] path = new Vector3[3];
 			path[0] = cardsList[i].position;
 			// Each card is offset by -0.002 in z, so no two cards share a depth.
 			path[1] = new Vector3(0.55f,0.25f,transform.position.z-i*0.002f);
 			path[2] = new Vector3(1.11f,0.241f,transform.position.z-i*0.002f);
 			
-			iTween.MoveTo(cardsList[i].gameObject,iTween.Hash("path",path,"time",0.8f,"delay", d,"easetype",iTween.EaseType.linear));
-			iTween.ScaleTo(cardsList[i].gameObject,iTween.Hash("scale",Vector3.one*0.2f,"time",1f,"delay", d,"easetype",iTween.EaseType.easeOutCirc));
+			iTween.MoveTo(cardsList[i].gameObject,iTween.Hash("path",path,"time",0.8f,"delay", delay,"easetype",iTween.EaseType.linear));
+			iTween.ScaleTo(cardsList[i].gameObject,iTween.Hash("scale",Vector3.one*0.2f,"time",1f,"delay", delay,"easetype",iTween.EaseType.easeOutCirc));
 			cardsList[i].GetChild(0).GetComponent<TweenAlpha>().to = 0.3f;
-			cardsList[i].GetChild(0).GetComponent<TweenAlpha>().delay = d;
+			cardsList[i].GetChild(0).GetComponent<TweenAlpha>().delay = delay;
 			// Each card's lifetime is 0.7 s after its own delay, so card 19 is destroyed at 2.7 s.
-			Destroy(cardsList[i].gameObject, 0.7f+d);
+			Destroy(cardsList[i].gameObject, 0.7f+delay);
 		}
 		StartCoroutine(IntoGrid());
 		Window<CardsInfoWnd>.instance.closeDelegate -= CardAnimation;

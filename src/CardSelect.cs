@@ -88,11 +88,11 @@ public class CardSelect : CardShow
         }
     }
 
-    IEnumerator LaterDisable(UISprite spr, bool b)
+    IEnumerator LaterDisable(UISprite spr, bool visible)
     {
         yield return new WaitForSeconds(0.4f);
-        spr.enabled = b;
-        spr.gameObject.SetActive(b);
+        spr.enabled = visible;
+        spr.gameObject.SetActive(visible);
         spr.transform.localScale = new Vector3(67f, 67f, 1f);
     }
 

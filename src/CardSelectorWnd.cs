@@ -302,11 +302,11 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
     }
     void DestroyGridChildren()
     {
-        foreach (Transform childs in grid.children)
+        foreach (Transform child in grid.children)
         {
             // Children are destroyed after 0.5 seconds rather than at once, giving the closing
             // tween time to play.
-            Destroy(childs.gameObject, 0.5f);
+            Destroy(child.gameObject, 0.5f);
         }
     }
     #endregion
@@ -355,21 +355,21 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
 
     void OnClickCardSelect(GameObject go)
     {
-        CardSelect cardFlip = go.GetComponent<CardSelect>();
+        CardSelect clicked = go.GetComponent<CardSelect>();
         // Only one card is selected at a time: selecting a new card first toggles the old one off.
-        if (!cardFlip.IsSelected())
+        if (!clicked.IsSelected())
         {
             if (selectCard != null)
             {
                 selectCard.OnSelected();
             }
-            selectCard = cardFlip;
-            cardFlip.OnSelected();
+            selectCard = clicked;
+            clicked.OnSelected();
         }
         else
         {
             // Clicking the selected card again toggles it off and clears the selection.
-            cardFlip.OnSelected();
+            clicked.OnSelected();
             selectCard = null;
         }
 
@@ -378,7 +378,7 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
         {
             // Called on both select and deselect; the callee gets the card and the cost label to
             // update.
-            onClickSelect(cardFlip, label_cost);
+            onClickSelect(clicked, label_cost);
         }
     }
     #endregion

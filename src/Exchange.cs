@@ -16,11 +16,11 @@ public class Exchange
             string[] strs = groupstr.Split(';');
             foreach (string str in strs)
             {
-                string[] dstr = str.Split('*');
-                Exchange weight = new Exchange();
-                weight.I = int.Parse(dstr[0]);
-                weight.N = int.Parse(dstr[1]);
-                es.Add(weight);
+                string[] parts = str.Split('*');
+                Exchange exchange = new Exchange();
+                exchange.I = int.Parse(parts[0]);
+                exchange.N = int.Parse(parts[1]);
+                es.Add(exchange);
             }
         }
         return es;

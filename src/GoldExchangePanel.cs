@@ -74,19 +74,19 @@ public class GoldExchangePanel : MonoBehaviour
         // Copies of the deck list and the owned-card list; only the local copy of Cards is
         // trimmed, so the shared data is untouched until an exchange succeeds.
         List<SmartInt> inDeck = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Group);
-        List<SmartInt> temp = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Cards);
+        List<SmartInt> sellable = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Cards);
         for (int i = 0; i < inDeck.Count; i++)
         {
             // Removes one matching entry per deck slot, so with three copies owned and two in the
             // deck, exactly one copy stays sellable.
-            int index = temp.FindIndex(obj => obj == inDeck[i]);
+            int index = sellable.FindIndex(obj => obj == inDeck[i]);
             if(index >= 0)
             {
-                temp.RemoveAt(index);
+                sellable.RemoveAt(index);
             }
         }
 
-        LoadCardData(temp, 0);
+        LoadCardData(sellable, 0);
         UIHelper.TweenPlay(gameObject, AnimationOrTween.Direction.Reverse);
     }
 
@@ -138,10 +138,10 @@ public class GoldExchangePanel : MonoBehaviour
         SmartInt id = cards[index];
         // One call per card, recursing once per card, so stack depth grows with the number of
         // spare cards.
-        CardData child = CardDataManager.Instance.GetNewItem(id);
-        if (child != null)
+        CardData cardData = CardDataManager.Instance.GetNewItem(id);
+        if (cardData != null)
         {
-            mCardDatasCache.Add(child);
+            mCardDatasCache.Add(cardData);
         }
         // The pre-increment passes the next position; index is not read again after this call.
         LoadCardData(cards, ++index);
@@ -397,12 +397,12 @@ public class GoldExchangePanel : MonoBehaviour
     {
         // Total and ids are taken before the wait, so picks made during the delay are left out of
         // the request.
-        SmartInt goldtatal = 0;
+        SmartInt goldTotal = 0;
         List<SmartInt> ids = new List<SmartInt>();
-        foreach (CardGroupSelect user in mSelectedIds)
+        foreach (CardGroupSelect selected in mSelectedIds)
         {
-            goldtatal += user.mCardData.Gold;
-            ids.Add(user.mCardData.ID);
+            goldTotal += selected.mCardData.Gold;
+            ids.Add(selected.mCardData.ID);
         }
         yield return new WaitForSeconds(0.3f);
         Client.ExecuteEx(new ExchangeGoldRequest(ids), (err, response) =>
@@ -411,7 +411,7 @@ public class GoldExchangePanel : MonoBehaviour
             {
                 UserInfo user = Singleton<UserInfoManager>.instance.userInfo;
                 // The gold is credited locally from the summed card values, not from the response.
-                user.Gold += goldtatal;
+                user.Gold += goldTotal;
                 shellgold = 0;
                 foreach (SmartInt id in ids)
                 {
@@ -449,8 +449,8 @@ public class GoldExchangePanel : MonoBehaviour
         {
             // Removes the first cached card with the same ID, so duplicate ids remove one cache
             // entry per selected cell.
-            int j = mCardDatasCache.FindIndex(obj => obj.ID == cgs.mCardData.ID);
-            mCardDatasCache.RemoveAt(j);
+            int index = mCardDatasCache.FindIndex(obj => obj.ID == cgs.mCardData.ID);
+            mCardDatasCache.RemoveAt(index);
         }
 
         // The sold cards are gone, so the rebuilt cells start unselected.

@@ -23,17 +23,17 @@ public class Package
     /// </summary>
     public Item Add(Item item)
     {
-        var i = Find(item.id);
-        if (i != null)
+        var existing = Find(item.id);
+        if (existing != null)
         {
-            i.num++;
+            existing.num++;
         }
         else
         {
             m_list.Add(item);
             return item;
         }
-        return i;
+        return existing;
     }
 
     public bool DelItem(int id)

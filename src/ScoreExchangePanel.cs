@@ -335,10 +335,10 @@ public class ScoreExchangePanel : MonoBehaviour
 	{
 		// The total and ids are copied before the yield, so the request sends exactly what was
 		// selected at the time of the tap.
-		SmartInt scoretatal = 0;
+		SmartInt scoreTotal = 0;
 		List<SmartInt> ids = new List<SmartInt> ();
 		foreach (var item in mSelectedIds) {
-			scoretatal += item.mCardData.Score;
+			scoreTotal += item.mCardData.Score;
 			ids.Add (item.mCardData.ID);
 		}
 		yield return new WaitForSeconds (0.3f);
@@ -348,15 +348,15 @@ public class ScoreExchangePanel : MonoBehaviour
 				// The points are added locally on success with no rank refresh, so the shown rank
 				// reflects the trade at once; with no rank info loaded there is none to add to.
 				if (rank != null) {
-					rank.Score += scoretatal;
+					rank.Score += scoreTotal;
 				}
 				shellscore = 0;
 				// Removes one matching copy for each traded id, so duplicate copies that were not
 				// selected stay owned.
-				foreach (var item2 in ids) {
+				foreach (var soldId in ids) {
 					Singleton<UserInfoManager>.instance.cardGroupData.Cards.RemoveAt (
 						Singleton<UserInfoManager>.instance.cardGroupData.Cards.FindIndex (delegate(SmartInt obj) {
-							return obj == item2;
+							return obj == soldId;
 						}));
 				}
 				RemoveAllSelectedCard ();
@@ -384,10 +384,10 @@ public class ScoreExchangePanel : MonoBehaviour
 		// Waiting 0.1 s lets Destroy finish before ShowBySelector rebuilds the grid.
 		yield return new WaitForSeconds (0.1f);
 		foreach (var item in mSelectedIds) {
-			int id = mCardDatasCache.FindIndex (delegate(CardData obj) {
+			int index = mCardDatasCache.FindIndex (delegate(CardData obj) {
 				return obj.ID == item.mCardData.ID;
 			});
-			mCardDatasCache.RemoveAt (id);
+			mCardDatasCache.RemoveAt (index);
 		}
 		// The traded cards are gone, so the rebuilt cells start unselected.
 		mSelectedAll = false;
