@@ -39,11 +39,11 @@ public class SelectorDrag : MonoBehaviour
 	/// </summary>
 	void OnSelected ()
 	{
-		SelectorByIndex sbg = uicenter.centeredObject.GetComponent<SelectorByIndex> ();
-		if (index == sbg.index) {
+		SelectorByIndex selector = uicenter.centeredObject.GetComponent<SelectorByIndex> ();
+		if (index == selector.index) {
 			return;
 		}
-		index = sbg.index;
+		index = selector.index;
 		if (mOnDelegateSelected != null) {
 			mOnDelegateSelected (index);
 		}

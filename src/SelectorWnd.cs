@@ -38,16 +38,16 @@ public class SelectorWnd : Window<SelectorWnd>
 		SpringPanel.Begin (mPanel.gameObject, new Vector3 (0, 0, mPanel.transform.localPosition.z), 8);
 		mSelectDelegate = selectDelegate;
 		for (int i = 0; i < strs.Length; ++i) {
-			SelectorByIndex obj = SelectorByIndex.Create ();
-			obj.label_text.text = strs [i];
-			obj.index = i;
+			SelectorByIndex item = SelectorByIndex.Create ();
+			item.label_text.text = strs [i];
+			item.index = i;
 			// "000"-style names keep the items in index order when the grid sorts its children by
 			// name.
-			obj.transform.name = i.ToString ("D3");
-			obj.transform.parent = uicenter.transform;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			UIHelper.Register (obj.gameObject).onClick = OnClickCenterSelect;
+			item.transform.name = i.ToString ("D3");
+			item.transform.parent = uicenter.transform;
+			item.transform.localPosition = Vector3.zero;
+			item.transform.localScale = Vector3.one;
+			UIHelper.Register (item.gameObject).onClick = OnClickCenterSelect;
 		}
 		grid.repositionNow = true;
 	}
@@ -65,10 +65,10 @@ public class SelectorWnd : Window<SelectorWnd>
 		// A click on an item that is not centred does nothing; only the centred item confirms the
 		// choice.
 		if (go == uicenter.centeredObject) {
-			SelectorByIndex sbg = go.GetComponent<SelectorByIndex> ();
-			SmartInt index = sbg.index;
+			SelectorByIndex selector = go.GetComponent<SelectorByIndex> ();
+			SmartInt index = selector.index;
 			Close ();
-			if (sbg != null && mSelectDelegate != null) {
+			if (selector != null && mSelectDelegate != null) {
 				mSelectDelegate (index);
 				// The delegate is cleared so one open delivers at most one selection.
 				mSelectDelegate = null;

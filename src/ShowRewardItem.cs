@@ -7,9 +7,9 @@ public class ShowRewardItem : MonoBehaviour {
 	
 	public static ShowRewardItem Create(PropsReward r){
 		GameObject go=Instantiate(Resources.Load("ShowRewardItem")) as GameObject;
-		ShowRewardItem mail=go.GetComponent<ShowRewardItem>();
-		mail.reward=r;
-		return mail;
+		ShowRewardItem item=go.GetComponent<ShowRewardItem>();
+		item.reward=r;
+		return item;
 	}
 	
 	// Use this for initialization

@@ -299,19 +299,19 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
 	}
 	public void ShowSay()
 	{
-		SayInfo say1 = new SayInfo();
-		say1.say1 = new List<SayData>();
+		SayInfo sayInfo = new SayInfo();
+		sayInfo.say1 = new List<SayData>();
 		
-		SayData userSay1 = new SayData();
-		userSay1.Icon = new SpriteInfoBase();
-		userSay1.Icon.Atlas = "60001";
-		userSay1.Icon.Name = "6004";
-		userSay1.Pos = 0;
-		userSay1.Name =npcname1;
-		userSay1.Say = say;
-		say1.say1.Add(userSay1);
+		SayData npcSay = new SayData();
+		npcSay.Icon = new SpriteInfoBase();
+		npcSay.Icon.Atlas = "60001";
+		npcSay.Icon.Name = "6004";
+		npcSay.Pos = 0;
+		npcSay.Name =npcname1;
+		npcSay.Say = say;
+		sayInfo.say1.Add(npcSay);
 		
-		Window<SayWnd>.instance.Open(say1, delegate()
+		Window<SayWnd>.instance.Open(sayInfo, delegate()
         {
             Open();
 		});
@@ -326,11 +326,11 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
 	{
 		for(int i = 0; i < mysteryData.Count; i++)
 		{
-			GameObject obj = SteryStoreItem.Create(mysteryData[i]);
-			obj.transform.parent = grid.transform;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			obj.name = mysteryData[i].id.ToString();
+			GameObject item = SteryStoreItem.Create(mysteryData[i]);
+			item.transform.parent = grid.transform;
+			item.transform.localPosition = Vector3.zero;
+			item.transform.localScale = Vector3.one;
+			item.name = mysteryData[i].id.ToString();
 		}
 		
         grid.repositionNow = true;

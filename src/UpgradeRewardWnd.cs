@@ -398,10 +398,10 @@ public class UpgradeRewardWnd : Window<UpgradeRewardWnd>
 	    }
 		SmartInt id = cards[index];
 		
-		CardData m = CardDataManager.Instance.GetNewItem((int)id);
-		if(m != null)
+		CardData cardData = CardDataManager.Instance.GetNewItem((int)id);
+		if(cardData != null)
 		{
-			AddCard(m,index);
+			AddCard(cardData,index);
 			LoadCards(cards,++index);
 	    }
 								 
