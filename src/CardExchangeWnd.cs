@@ -30,7 +30,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     /// </summary>
     List<CardData> mCardDatasCache = new List<CardData>();
     List<CardData> mCardDatas = new List<CardData>();
-    List<CardSelect> mSelectedIds = new List<CardSelect>();
+    List<CardSelect> mSelectedCards = new List<CardSelect>();
     RankInfo mRankInfo;
     SmartInt mSelectorCardSort;
     SmartInt mSelectorCardType;
@@ -115,7 +115,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     {
         shellgold = 0;
         shellscore = 0;
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         Window<DataLoadingWnd>.instance.Show();
         this.mIsGold = isGold;
         if (mIsGold)
@@ -215,7 +215,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     void ShowBySelector()
     {
         // The tiles are rebuilt unselected, so the selection and its totals start again.
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         shellgold = 0;
         shellscore = 0;
         UpdateInfo(0);
@@ -325,7 +325,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     /// </summary>
     void OnClickAllSelect()
     {
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         mSelectedAll = !mSelectedAll;
         shellgold = 0;
         shellscore = 0;
@@ -335,7 +335,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             cs.OnSetSelected(mSelectedAll);
             if (mSelectedAll)
             {
-                mSelectedIds.Add(cs);
+                mSelectedCards.Add(cs);
                 shellgold = shellgold + cs.cardData.Gold;
                 shellscore = shellscore + cs.cardData.Score;
             }            
@@ -361,7 +361,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         SmartInt goldTotal = 0;
         SmartInt scoreTotal = 0;
         List<SmartInt> ids = new List<SmartInt>();
-        foreach (var item in mSelectedIds)
+        foreach (var item in mSelectedCards)
         {
             if (mIsGold)
             {
@@ -440,14 +440,14 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         {
             Destroy(item.gameObject);
         }
-        foreach (var item in mSelectedIds)
+        foreach (var item in mSelectedCards)
         {
             int index = mCardDatasCache.FindIndex(obj => obj.ID == item.cardData.ID);
             mCardDatasCache.RemoveAt(index);
         }
         ShowBySelector();
 
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         // The total is already zeroed by the callback, and adding 0 only refreshes the labels and
         // count.
         UpdateInfo(0);
@@ -481,7 +481,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         if (!cs.IsSelected())
         {
             cs.OnSelected();
-            mSelectedIds.Add(cs);
+            mSelectedCards.Add(cs);
 
             if (mIsGold)
             {
@@ -495,7 +495,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         else
         {
             cs.OnSelected();
-            mSelectedIds.Remove(cs);
+            mSelectedCards.Remove(cs);
 
             if (mIsGold)
             {
@@ -520,7 +520,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             shellscore = shellscore + val;
             label_shellscore.text = string.Format(label_shellscore.cacheText, shellscore.ToString());
         }
-        label_count.text = string.Format(label_count.cacheText, mSelectedIds.Count.ToString());
+        label_count.text = string.Format(label_count.cacheText, mSelectedCards.Count.ToString());
     }
 
     void OnClickSelectCardSort()

@@ -40,7 +40,7 @@ public class GoldExchangePanel : MonoBehaviour
     List<CardData> mCardDatasCache = new List<CardData>();
     List<CardData> mCardDatas = new List<CardData>();
 
-    List<CardGroupSelect> mSelectedIds = new List<CardGroupSelect>();
+    List<CardGroupSelect> mSelectedCards = new List<CardGroupSelect>();
 
     public void Close()
     {
@@ -67,7 +67,7 @@ public class GoldExchangePanel : MonoBehaviour
         isOpen = true;
         shellgold = 0;
         mSelectedAll = false;
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
 
         Window<DataLoadingWnd>.instance.Show();
         
@@ -167,7 +167,7 @@ public class GoldExchangePanel : MonoBehaviour
             cgs.OnSetSelected(mSelectedAll);
             if (mSelectedAll)
             {
-                mSelectedIds.Add(cgs);
+                mSelectedCards.Add(cgs);
                 shellgold += cgs.mCardData.Gold;
             }
             UIHelper.Register(cgs.gameObject).onSelect = OnClickLook;
@@ -258,7 +258,7 @@ public class GoldExchangePanel : MonoBehaviour
             Destroy(child.gameObject);
         }
         // The destroyed cells leave the selection; Show selects the new ones again under select-all.
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         shellgold = 0;
 
         // A zero type or zero star means that filter is off.
@@ -358,7 +358,7 @@ public class GoldExchangePanel : MonoBehaviour
     }
     void OnClickAllSelect()
     {
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         // The toggle applies only to cells now in the grid; the list and the total are rebuilt, so
         // cards picked one by one are not counted twice.
         mSelectedAll = !mSelectedAll;
@@ -369,7 +369,7 @@ public class GoldExchangePanel : MonoBehaviour
             select.OnSetSelected(mSelectedAll);
             if (mSelectedAll)
             {
-                mSelectedIds.Add(select);
+                mSelectedCards.Add(select);
                 UpdateInfo(select.mCardData.Gold);
             }
             else
@@ -399,7 +399,7 @@ public class GoldExchangePanel : MonoBehaviour
         // the request.
         SmartInt goldTotal = 0;
         List<SmartInt> ids = new List<SmartInt>();
-        foreach (CardGroupSelect selected in mSelectedIds)
+        foreach (CardGroupSelect selected in mSelectedCards)
         {
             goldTotal += selected.mCardData.Gold;
             ids.Add(selected.mCardData.ID);
@@ -445,7 +445,7 @@ public class GoldExchangePanel : MonoBehaviour
     {
         // The short wait lets the destroyed cells be removed before the grid is rebuilt.
         yield return new WaitForSeconds(.1f);
-        foreach (CardGroupSelect cgs in mSelectedIds)
+        foreach (CardGroupSelect cgs in mSelectedCards)
         {
             // Removes the first cached card with the same ID, so duplicate ids remove one cache
             // entry per selected cell.
@@ -456,7 +456,7 @@ public class GoldExchangePanel : MonoBehaviour
         // The sold cards are gone, so the rebuilt cells start unselected.
         mSelectedAll = false;
         ShowBySelector();
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         UpdateInfo(0);
         onClickSure = false;
     }
@@ -468,13 +468,13 @@ public class GoldExchangePanel : MonoBehaviour
         if (!sel.mSelected)
         {
             sel.OnSetSelected(true);
-            mSelectedIds.Add(sel);
+            mSelectedCards.Add(sel);
             UpdateInfo(sel.mCardData.Gold);
         }
         else
         {
             sel.OnSetSelected(false);
-            mSelectedIds.Remove(sel);
+            mSelectedCards.Remove(sel);
             UpdateInfo(-sel.mCardData.Gold);
         }
     }
@@ -495,7 +495,7 @@ public class GoldExchangePanel : MonoBehaviour
         shellgold += val;
         label_shellgold.text = shellgold.ToString();
         label_count.text = mCardDatas.Count.ToString();
-        label_selectCount.text = mSelectedIds.Count.ToString();
+        label_selectCount.text = mSelectedCards.Count.ToString();
     }
     public void ShowCardInfo(CardData cd)
     {

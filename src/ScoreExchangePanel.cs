@@ -42,7 +42,7 @@ public class ScoreExchangePanel : MonoBehaviour
 	/// </summary>
 	List<CardData> mCardDatasCache = new List<CardData>();
 	List<CardData> mCardDatas = new List<CardData>();
-	List<CardGroupSelect> mSelectedIds = new List<CardGroupSelect>();
+	List<CardGroupSelect> mSelectedCards = new List<CardGroupSelect>();
 
 	public void Close ()
 	{
@@ -67,7 +67,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		shellscore = 0;
 
 		mSelectedAll = false;
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 
 		Window<DataLoadingWnd>.instance.Show ();
 
@@ -150,7 +150,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			card.mCardData = mCardDatas [i];
 			card.OnSetSelected (mSelectedAll);
 			if (mSelectedAll) {
-				mSelectedIds.Add (card);
+				mSelectedCards.Add (card);
 				shellscore += card.mCardData.Score;
 			}
 			UIHelper.Register (card.gameObject).onSelect = OnClickLook;
@@ -211,7 +211,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			Destroy (item.gameObject);
 		}
 		// The destroyed cells leave the selection; Show selects the new ones again under select-all.
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 		shellscore = 0;
 		// Star 0 and type 0 each mean "any", giving four filter combinations.
 		if (mSelectorCardType == 0 && mSelectorStar == 0) {
@@ -302,7 +302,7 @@ public class ScoreExchangePanel : MonoBehaviour
 
 	void OnClickAllSelect ()
 	{
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 		mSelectedAll = !mSelectedAll;
 		shellscore = 0;
 
@@ -312,7 +312,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			CardGroupSelect card = item.GetComponent<CardGroupSelect> ();
 			card.OnSetSelected (mSelectedAll);
 			if (mSelectedAll) {
-				mSelectedIds.Add (card);
+				mSelectedCards.Add (card);
 				UpdateInfo (card.mCardData.Score);
 			} else {
 				UpdateInfo (0);
@@ -337,7 +337,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		// selected at the time of the tap.
 		SmartInt scoreTotal = 0;
 		List<SmartInt> ids = new List<SmartInt> ();
-		foreach (var item in mSelectedIds) {
+		foreach (var item in mSelectedCards) {
 			scoreTotal += item.mCardData.Score;
 			ids.Add (item.mCardData.ID);
 		}
@@ -371,7 +371,7 @@ public class ScoreExchangePanel : MonoBehaviour
 
 	private void RemoveAllSelectedCard ()
 	{
-		// The cells are destroyed here, but the CardGroupSelect references in mSelectedIds stay
+		// The cells are destroyed here, but the CardGroupSelect references in mSelectedCards stay
 		// readable until the delayed coroutine has used their card data.
 		foreach (var card in grid.children) {
 			Destroy (card.gameObject);
@@ -383,7 +383,7 @@ public class ScoreExchangePanel : MonoBehaviour
 	{
 		// Waiting 0.1 s lets Destroy finish before ShowBySelector rebuilds the grid.
 		yield return new WaitForSeconds (0.1f);
-		foreach (var item in mSelectedIds) {
+		foreach (var item in mSelectedCards) {
 			int index = mCardDatasCache.FindIndex (delegate(CardData obj) {
 				return obj.ID == item.mCardData.ID;
 			});
@@ -392,7 +392,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		// The traded cards are gone, so the rebuilt cells start unselected.
 		mSelectedAll = false;
 		ShowBySelector ();
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 		UpdateInfo (0);
 		onClickSure = false;
 	}
@@ -403,11 +403,11 @@ public class ScoreExchangePanel : MonoBehaviour
 		CardGroupSelect card = go.transform.parent.GetComponent<CardGroupSelect> ();
 		if (!card.mSelected) {
 			card.OnSetSelected (true);
-			mSelectedIds.Add (card);
+			mSelectedCards.Add (card);
 			UpdateInfo (card.mCardData.Score);
 		} else {
 			card.OnSetSelected (false);
-			mSelectedIds.Remove (card);
+			mSelectedCards.Remove (card);
 			// Deselecting subtracts the card's own score, which keeps the total equal to the sum
 			// of the selected cards.
 			UpdateInfo (-card.mCardData.Score);
@@ -428,7 +428,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		shellscore += val;
 		label_shellscore.text = shellscore.ToString ();
 		label_count.text = mCardDatas.Count.ToString ();
-		label_selectCount.text = mSelectedIds.Count.ToString ();
+		label_selectCount.text = mSelectedCards.Count.ToString ();
 	}
 	
 	public void ShowCardInfo (CardData cd)
