@@ -64,7 +64,7 @@ public class CardSelectWnd : Window<CardSelectWnd> {
 
 	private SmartInt selectedCount;
 
-	private bool isMushNeedCount;
+	private bool isMustNeedCount;
 
 	private Trigger trigger;
 
@@ -176,7 +176,7 @@ public class CardSelectWnd : Window<CardSelectWnd> {
 	{
 		// A negative needcount means the player must pick exactly that many before Sure is
 		// accepted. The magnitude becomes the needed count, so -2 requires 2 and 2 allows fewer.
-		isMushNeedCount = needcount < 0;
+		isMustNeedCount = needcount < 0;
 		NoneShow ();
 
 		if(trigger==Trigger.Summon){
@@ -286,7 +286,7 @@ public class CardSelectWnd : Window<CardSelectWnd> {
             return;
         }
         // Sure is ignored until enough cards are picked, but only in must-pick mode.
-        if (isMushNeedCount && (int)mNeedCount > 0 && mSelectCards.Count < mNeedCount)
+        if (isMustNeedCount && (int)mNeedCount > 0 && mSelectCards.Count < mNeedCount)
         {
             return;
         }
