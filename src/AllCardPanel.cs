@@ -108,7 +108,7 @@ public class AllCardPanel : Window<AllCardPanel>
         label_race.text = cd.GetRaceInfo();
         // Type ranges decide the frame: up to 11 is a monster, 12 to 21 a magic card, above 21 a
         // trap.
-        if (cd.Type <= (SmartInt)11)
+        if (cd.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star past the first, e.g. 3 stars gives x = 10
@@ -118,7 +118,7 @@ public class AllCardPanel : Window<AllCardPanel>
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cd.Type <= (SmartInt)21)
+        else if (cd.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             cardGrid.transform.localPosition = new Vector3(0 + (cd.Star - 1) * -5, 70, 0);
@@ -219,10 +219,10 @@ public class AllCardPanel : Window<AllCardPanel>
             cgs.transform.localScale = Vector3.one;
             cgs.transform.localPosition = new Vector3(0, 0, 0);
             cgs.mCardData = mCardDatas[i];
-            int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == (int)cardId);
-            if (r >= 0)
+            int deckIndex = tempList.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
+            if (deckIndex >= 0)
             {
-                tempList.RemoveAt(r);
+                tempList.RemoveAt(deckIndex);
                 cgs.OnSetSelected(true);
                 // ChangeID is consumed once: the matching deck card is deselected (removed)
                 // automatically after a rebuild.
@@ -234,8 +234,8 @@ public class AllCardPanel : Window<AllCardPanel>
             }
             else
             {
-                int r2 = NewCards.FindIndex(0, (SmartInt obj) => (int)obj == (int)cardId);
-                if (r2 >= 0)
+                int newIndex = NewCards.FindIndex(0, (SmartInt obj) => (int)obj == cardId);
+                if (newIndex >= 0)
                 {
                     // With deck-first ordering off, the scroll target becomes the last new card
                     // found.
@@ -243,7 +243,7 @@ public class AllCardPanel : Window<AllCardPanel>
                     {
                         index = i;
                     }
-                    NewCards.RemoveAt(r2);
+                    NewCards.RemoveAt(newIndex);
                     cgs.mNew = true;
                 }
                 cgs.OnSetSelected(false);
@@ -297,9 +297,9 @@ public class AllCardPanel : Window<AllCardPanel>
         if (cgs.mSelected)
         {
             // Removes only the first matching id, so one copy leaves the deck per click.
-            int index = Window<CardGroupWnd>.instance.mGroup.FindIndex((SmartInt obj) => (int)obj == (int)cgs.mCardData.ID);
+            int index = Window<CardGroupWnd>.instance.mGroup.FindIndex((SmartInt obj) => (int)obj == cgs.mCardData.ID);
             Window<CardGroupWnd>.instance.mGroup.RemoveAt(index);
-            Window<CardGroupWnd>.instance.AddCost(-(int)cgs.mCardData.Cost);
+            Window<CardGroupWnd>.instance.AddCost(-cgs.mCardData.Cost);
             cgs.OnSetSelected(false);
             Debug.Log(cgs.name);
         }
@@ -337,7 +337,7 @@ public class AllCardPanel : Window<AllCardPanel>
                 {
                     cgs.mNew = false;
                     cgs.sprite_new.enabled = false;
-                    var index = Window<CardGroupWnd>.instance.mCardGroupData.NewCards.FindIndex((SmartInt obj) => (int)obj == (int)cgs.mCardData.ID);
+                    var index = Window<CardGroupWnd>.instance.mCardGroupData.NewCards.FindIndex((SmartInt obj) => (int)obj == cgs.mCardData.ID);
                     if (index >= 0)
                     {
                         Window<CardGroupWnd>.instance.mCardGroupData.NewCards.RemoveAt(index);
@@ -361,46 +361,46 @@ public class AllCardPanel : Window<AllCardPanel>
     {
         if (index == 1)
         {
-            mSelectorCardType = (SmartInt)11;
+            mSelectorCardType = (int)CardDataType.Monster;
         }
         else if (index == 2)
         {
-            mSelectorCardType = (SmartInt)21;
+            mSelectorCardType = (int)CardDataType.MagicSpell;
         }
         else if (index == 3)
         {
-            mSelectorCardType = (SmartInt)31;
+            mSelectorCardType = (int)CardDataType.MagicTrap;
         }
         else if (index == 4)
         {
-            mSelectorCardType = (SmartInt)1;
+            mSelectorCardType = (int)CardDataType.CMonsterWater;
         }
         else if (index == 5)
         {
-            mSelectorCardType = (SmartInt)2;
+            mSelectorCardType = (int)CardDataType.CMonsterFire;
         }
         else if (index == 6)
         {
-            mSelectorCardType = (SmartInt)3;
+            mSelectorCardType = (int)CardDataType.CMonsterWood;
         }
         else if (index == 7)
         {
-            mSelectorCardType = (SmartInt)4;
+            mSelectorCardType = (int)CardDataType.CMonsterEarth;
         }
         else if (index == 8)
         {
-            mSelectorCardType = (SmartInt)5;
+            mSelectorCardType = (int)CardDataType.CMonsterGold;
         }
         else
         {
-            mSelectorCardType = (SmartInt)index;
+            mSelectorCardType = index;
         }
         ShowBySelector();
     }
 
     public void SetSelectorStar(int index)
     {
-        mSelectorStar = (SmartInt)index;
+        mSelectorStar = index;
         ShowBySelector();
     }
 
@@ -424,32 +424,32 @@ public class AllCardPanel : Window<AllCardPanel>
         {
             // 11 selects all monsters (type 11 and below), 21 all magic (12 to 21) and 31 all
             // traps (22 to 31); any other type matches exactly.
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
-            else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Type > mSelectorCardType - 10);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10);
             }
             else
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == (SmartInt)mSelectorCardType);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == mSelectorCardType);
             }
         }
         else
         {
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Star == mSelectorStar);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
-            else if (mSelectorCardType == (SmartInt)21 || mSelectorCardType == (SmartInt)31)
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= (SmartInt)mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
             else
             {
-                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == (SmartInt)mSelectorCardType && obj.Star == mSelectorStar);
+                mCardDatas = mCardDatasCache.FindAll(obj => obj.Type == mSelectorCardType && obj.Star == mSelectorStar);
             }
         }
 
@@ -465,8 +465,8 @@ public class AllCardPanel : Window<AllCardPanel>
                 break;
             case 2:
                 mCardDatas.Sort((x, y) => x.Atk.CompareTo(y.Atk));
-                List<CardData> cds = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (SmartInt)11));
-                cds.AddRange(mCardDatas.FindAll(obj => obj.Type > (SmartInt)11));
+                List<CardData> cds = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                cds.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = cds;
                 break;
             case 3:
@@ -480,8 +480,8 @@ public class AllCardPanel : Window<AllCardPanel>
                 break;
             case 6:
                 mCardDatas.Sort((x, y) => x.Def.CompareTo(y.Def));
-                List<CardData> cds2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (SmartInt)11));
-                cds2.AddRange(mCardDatas.FindAll(obj => obj.Type > (SmartInt)11));
+                List<CardData> cds2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                cds2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = cds2;
                 break;
             default:
@@ -493,23 +493,23 @@ public class AllCardPanel : Window<AllCardPanel>
         if (isFornt)
         {
             List<SmartInt> tempList = new List<SmartInt>(Window<CardGroupWnd>.instance.mGroup);
-            List<CardData> list1 = new List<CardData>();
-            List<CardData> list2 = new List<CardData>();
+            List<CardData> deckCards = new List<CardData>();
+            List<CardData> otherCards = new List<CardData>();
             foreach (var item in mCardDatas)
             {
-                int r = tempList.FindIndex(0, (SmartInt obj) => (int)obj == (int)item.ID);
-                if (r >= 0)
+                int deckIndex = tempList.FindIndex(0, (SmartInt obj) => (int)obj == item.ID);
+                if (deckIndex >= 0)
                 {
-                    list1.Add(item);
-                    tempList.RemoveAt(r);
+                    deckCards.Add(item);
+                    tempList.RemoveAt(deckIndex);
                 }
                 else
                 {
-                    list2.Add(item);
+                    otherCards.Add(item);
                 }
             }
-            list1.AddRange(list2);
-            mCardDatas = list1;
+            deckCards.AddRange(otherCards);
+            mCardDatas = deckCards;
         }
 
         CancelInvoke("Show");

@@ -30,7 +30,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     /// </summary>
     List<CardData> mCardDatasCache = new List<CardData>();
     List<CardData> mCardDatas = new List<CardData>();
-    List<CardSelect> mSelectedIds = new List<CardSelect>();
+    List<CardSelect> mSelectedCards = new List<CardSelect>();
     RankInfo mRankInfo;
     SmartInt mSelectorCardSort;
     SmartInt mSelectorCardType;
@@ -115,7 +115,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     {
         shellgold = 0;
         shellscore = 0;
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         Window<DataLoadingWnd>.instance.Show();
         this.mIsGold = isGold;
         if (mIsGold)
@@ -135,11 +135,11 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
 
         // Removes one copy per deck entry, so with two copies owned and one in the deck, one copy
         // is still offered for trade.
-        List<SmartInt> temp1 = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Group);
+        List<SmartInt> deckIds = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Group);
         List<SmartInt> cards = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Cards);
-        for(int i =0; i < temp1.Count; i++)
+        for(int i =0; i < deckIds.Count; i++)
         {
-            int index = cards.FindIndex(obj => obj == temp1[i]);
+            int index = cards.FindIndex(obj => obj == deckIds[i]);
             if(index != -1)
                 cards.RemoveAt(index);
         }
@@ -215,7 +215,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     void ShowBySelector()
     {
         // The tiles are rebuilt unselected, so the selection and its totals start again.
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         shellgold = 0;
         shellscore = 0;
         UpdateInfo(0);
@@ -229,7 +229,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         }
         else if (mSelectorStar == 0)
         {
-            if(mSelectorCardType == 11)
+            if(mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
@@ -240,7 +240,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         }
         else
         {
-            if(mSelectorCardType == 11)
+            if(mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
@@ -267,8 +267,8 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
                     mCardDatas.Sort((x, y) => x.Atk.CompareTo(y.Atk));
                     // Cards of type 11 or lower stay ahead of the rest, each group keeping its
                     // ascending order; this runs only for ascending attack and defence sorts.
-                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                     mCardDatas = tempList;
                     break;
                 }
@@ -290,8 +290,8 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             case 6:
                 {
                     mCardDatas.Sort((x, y) => x.Def.CompareTo(y.Def));
-                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                    var tempList = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                    tempList.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                     mCardDatas = tempList;
                     break;
                 }
@@ -325,7 +325,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     /// </summary>
     void OnClickAllSelect()
     {
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         mSelectedAll = !mSelectedAll;
         shellgold = 0;
         shellscore = 0;
@@ -335,7 +335,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             cs.OnSetSelected(mSelectedAll);
             if (mSelectedAll)
             {
-                mSelectedIds.Add(cs);
+                mSelectedCards.Add(cs);
                 shellgold = shellgold + cs.cardData.Gold;
                 shellscore = shellscore + cs.cardData.Score;
             }            
@@ -358,18 +358,18 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
     {
         // Totals are built from the selection at confirm time, not from the running shellgold or
         // shellscore shown in the labels.
-        SmartInt goldtatal = 0;
-        SmartInt scoretatal = 0;
+        SmartInt goldTotal = 0;
+        SmartInt scoreTotal = 0;
         List<SmartInt> ids = new List<SmartInt>();
-        foreach (var item in mSelectedIds)
+        foreach (var item in mSelectedCards)
         {
             if (mIsGold)
             {
-                goldtatal = goldtatal + item.cardData.Gold;
+                goldTotal = goldTotal + item.cardData.Gold;
             }
             else
             {
-                scoretatal = scoretatal + item.cardData.Score;
+                scoreTotal = scoreTotal + item.cardData.Score;
             }
             ids.Add(item.cardData.ID);
         }
@@ -386,7 +386,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
                     // itself, not reloaded from the server.
                     shellgold = 0;
                     var ui = Singleton<UserInfoManager>.instance.userInfo;
-                    ui.Gold = ui.Gold + goldtatal;
+                    ui.Gold = ui.Gold + goldTotal;
                     foreach (var item in ids)
                     {
                         Singleton<UserInfoManager>.instance.cardGroupData.Cards.Remove(item);
@@ -411,7 +411,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
                 {
                     if (mRankInfo != null)
                     {
-                        mRankInfo.Score = mRankInfo.Score + scoretatal;
+                        mRankInfo.Score = mRankInfo.Score + scoreTotal;
                     }
                     shellscore = 0;
                     foreach (var item in ids)
@@ -440,14 +440,14 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         {
             Destroy(item.gameObject);
         }
-        foreach (var item in mSelectedIds)
+        foreach (var item in mSelectedCards)
         {
             int index = mCardDatasCache.FindIndex(obj => obj.ID == item.cardData.ID);
             mCardDatasCache.RemoveAt(index);
         }
         ShowBySelector();
 
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         // The total is already zeroed by the callback, and adding 0 only refreshes the labels and
         // count.
         UpdateInfo(0);
@@ -481,7 +481,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         if (!cs.IsSelected())
         {
             cs.OnSelected();
-            mSelectedIds.Add(cs);
+            mSelectedCards.Add(cs);
 
             if (mIsGold)
             {
@@ -495,7 +495,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
         else
         {
             cs.OnSelected();
-            mSelectedIds.Remove(cs);
+            mSelectedCards.Remove(cs);
 
             if (mIsGold)
             {
@@ -520,7 +520,7 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             shellscore = shellscore + val;
             label_shellscore.text = string.Format(label_shellscore.cacheText, shellscore.ToString());
         }
-        label_count.text = string.Format(label_count.cacheText, mSelectedIds.Count.ToString());
+        label_count.text = string.Format(label_count.cacheText, mSelectedCards.Count.ToString());
     }
 
     void OnClickSelectCardSort()
@@ -563,35 +563,35 @@ public class CardExchangeWnd : Window<CardExchangeWnd>
             // means no filter.
             if (index == 1)
             {
-                mSelectorCardType = 11;
+                mSelectorCardType = (int)CardDataType.Monster;
             }
             else if (index == 2)
             {
-                mSelectorCardType = 21;
+                mSelectorCardType = (int)CardDataType.MagicSpell;
             }
             else if (index == 3)
             {
-                mSelectorCardType = 31;
+                mSelectorCardType = (int)CardDataType.MagicTrap;
             }
             else if (index == 4)
             {
-                mSelectorCardType = 1;
+                mSelectorCardType = (int)CardDataType.CMonsterWater;
             }
             else if(index == 5)
             {
-                mSelectorCardType = 2;
+                mSelectorCardType = (int)CardDataType.CMonsterFire;
             }
             else if (index == 6)
             {
-                mSelectorCardType = 3;
+                mSelectorCardType = (int)CardDataType.CMonsterWood;
             }
             else if (index == 7)
             {
-                mSelectorCardType = 4;
+                mSelectorCardType = (int)CardDataType.CMonsterEarth;
             }
             else if (index == 8)
             {
-                mSelectorCardType = 5;
+                mSelectorCardType = (int)CardDataType.CMonsterGold;
             }
             else
             {

@@ -49,7 +49,7 @@ public class CardSelect : CardShow
         label_atk.gameObject.SetActive(true);
         label_def.gameObject.SetActive(true);
         // The row shifts 5 per star beyond the first. For example, 3 stars gives x = 17 - 10 = 7.
-        grid.transform.localPosition = new Vector3(17 + ((int)cardData.Star - 1) * -5, 71, 0);
+        grid.transform.localPosition = new Vector3(17 + (cardData.Star - 1) * -5, 71, 0);
         sprite_type.gameObject.SetActive(true);
         sprite_card.transform.localPosition = new Vector3(1f, -15f, 1f);
     }
@@ -58,7 +58,7 @@ public class CardSelect : CardShow
     {
         label_atk.gameObject.SetActive(false);
         label_def.gameObject.SetActive(false);
-        grid.transform.localPosition = new Vector3((((int)cardData.Star - 1) * -5), 71, 0);
+        grid.transform.localPosition = new Vector3(((cardData.Star - 1) * -5), 71, 0);
         sprite_type.gameObject.SetActive(false);
         sprite_card.transform.localPosition = new Vector3(0, -2, 1);
     }
@@ -88,11 +88,11 @@ public class CardSelect : CardShow
         }
     }
 
-    IEnumerator LaterDisable(UISprite spr, bool b)
+    IEnumerator LaterDisable(UISprite spr, bool visible)
     {
         yield return new WaitForSeconds(0.4f);
-        spr.enabled = b;
-        spr.gameObject.SetActive(b);
+        spr.enabled = visible;
+        spr.gameObject.SetActive(visible);
         spr.transform.localScale = new Vector3(67f, 67f, 1f);
     }
 

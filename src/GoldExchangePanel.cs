@@ -40,7 +40,7 @@ public class GoldExchangePanel : MonoBehaviour
     List<CardData> mCardDatasCache = new List<CardData>();
     List<CardData> mCardDatas = new List<CardData>();
 
-    List<CardGroupSelect> mSelectedIds = new List<CardGroupSelect>();
+    List<CardGroupSelect> mSelectedCards = new List<CardGroupSelect>();
 
     public void Close()
     {
@@ -67,26 +67,26 @@ public class GoldExchangePanel : MonoBehaviour
         isOpen = true;
         shellgold = 0;
         mSelectedAll = false;
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
 
         Window<DataLoadingWnd>.instance.Show();
         
         // Copies of the deck list and the owned-card list; only the local copy of Cards is
         // trimmed, so the shared data is untouched until an exchange succeeds.
         List<SmartInt> inDeck = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Group);
-        List<SmartInt> temp = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Cards);
+        List<SmartInt> sellable = new List<SmartInt>(Singleton<UserInfoManager>.instance.cardGroupData.Cards);
         for (int i = 0; i < inDeck.Count; i++)
         {
             // Removes one matching entry per deck slot, so with three copies owned and two in the
             // deck, exactly one copy stays sellable.
-            int index = temp.FindIndex(obj => obj == inDeck[i]);
+            int index = sellable.FindIndex(obj => obj == inDeck[i]);
             if(index >= 0)
             {
-                temp.RemoveAt(index);
+                sellable.RemoveAt(index);
             }
         }
 
-        LoadCardData(temp, 0);
+        LoadCardData(sellable, 0);
         UIHelper.TweenPlay(gameObject, AnimationOrTween.Direction.Reverse);
     }
 
@@ -138,10 +138,10 @@ public class GoldExchangePanel : MonoBehaviour
         SmartInt id = cards[index];
         // One call per card, recursing once per card, so stack depth grows with the number of
         // spare cards.
-        CardData child = CardDataManager.Instance.GetNewItem(id);
-        if (child != null)
+        CardData cardData = CardDataManager.Instance.GetNewItem(id);
+        if (cardData != null)
         {
-            mCardDatasCache.Add(child);
+            mCardDatasCache.Add(cardData);
         }
         // The pre-increment passes the next position; index is not read again after this call.
         LoadCardData(cards, ++index);
@@ -167,7 +167,7 @@ public class GoldExchangePanel : MonoBehaviour
             cgs.OnSetSelected(mSelectedAll);
             if (mSelectedAll)
             {
-                mSelectedIds.Add(cgs);
+                mSelectedCards.Add(cgs);
                 shellgold += cgs.mCardData.Gold;
             }
             UIHelper.Register(cgs.gameObject).onSelect = OnClickLook;
@@ -204,35 +204,35 @@ public class GoldExchangePanel : MonoBehaviour
         // become 1 to 5, and any other index is used unchanged, so 0 means no type filter.
         if (index == 1)
         {
-            mSelectorCardType = 11;
+            mSelectorCardType = (int)CardDataType.Monster;
         }
         else if (index == 2)
         {
-            mSelectorCardType = 21;
+            mSelectorCardType = (int)CardDataType.MagicSpell;
         }
         else if (index == 3)
         {
-            mSelectorCardType = 31;
+            mSelectorCardType = (int)CardDataType.MagicTrap;
         }
         else if (index == 4)
         {
-            mSelectorCardType = 1;
+            mSelectorCardType = (int)CardDataType.CMonsterWater;
         }
         else if (index == 5)
         {
-            mSelectorCardType = 2;
+            mSelectorCardType = (int)CardDataType.CMonsterFire;
         }
         else if (index == 6)
         {
-            mSelectorCardType = 3;
+            mSelectorCardType = (int)CardDataType.CMonsterWood;
         }
         else if (index == 7)
         {
-            mSelectorCardType = 4;
+            mSelectorCardType = (int)CardDataType.CMonsterEarth;
         }
         else if (index == 8)
         {
-            mSelectorCardType = 5;
+            mSelectorCardType = (int)CardDataType.CMonsterGold;
         }
         else
         {
@@ -258,7 +258,7 @@ public class GoldExchangePanel : MonoBehaviour
             Destroy(child.gameObject);
         }
         // The destroyed cells leave the selection; Show selects the new ones again under select-all.
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         shellgold = 0;
 
         // A zero type or zero star means that filter is off.
@@ -274,7 +274,7 @@ public class GoldExchangePanel : MonoBehaviour
         {
             // Type 11 acts as the bucket for every type up to 11, the range ShowCardInfo draws as
             // a monster card.
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
@@ -285,7 +285,7 @@ public class GoldExchangePanel : MonoBehaviour
         }
         else
         {
-            if (mSelectorCardType == (SmartInt)11)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
@@ -315,8 +315,8 @@ public class GoldExchangePanel : MonoBehaviour
                     {
                         return x.Atk.CompareTo(y.Atk);
                     });
-                List<CardData> temps = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                temps.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                List<CardData> temps = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                temps.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = temps;
                 break;
             case 3:
@@ -346,8 +346,8 @@ public class GoldExchangePanel : MonoBehaviour
                     {
                         return x.Def.CompareTo(y.Def);
                     });
-                List<CardData> temps2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= 11));
-                temps2.AddRange(mCardDatas.FindAll(obj => obj.Type > 11));
+                List<CardData> temps2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                temps2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));
                 mCardDatas = temps2;
                 break;
             default:
@@ -358,7 +358,7 @@ public class GoldExchangePanel : MonoBehaviour
     }
     void OnClickAllSelect()
     {
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         // The toggle applies only to cells now in the grid; the list and the total are rebuilt, so
         // cards picked one by one are not counted twice.
         mSelectedAll = !mSelectedAll;
@@ -369,7 +369,7 @@ public class GoldExchangePanel : MonoBehaviour
             select.OnSetSelected(mSelectedAll);
             if (mSelectedAll)
             {
-                mSelectedIds.Add(select);
+                mSelectedCards.Add(select);
                 UpdateInfo(select.mCardData.Gold);
             }
             else
@@ -397,12 +397,12 @@ public class GoldExchangePanel : MonoBehaviour
     {
         // Total and ids are taken before the wait, so picks made during the delay are left out of
         // the request.
-        SmartInt goldtatal = 0;
+        SmartInt goldTotal = 0;
         List<SmartInt> ids = new List<SmartInt>();
-        foreach (CardGroupSelect user in mSelectedIds)
+        foreach (CardGroupSelect selected in mSelectedCards)
         {
-            goldtatal += user.mCardData.Gold;
-            ids.Add(user.mCardData.ID);
+            goldTotal += selected.mCardData.Gold;
+            ids.Add(selected.mCardData.ID);
         }
         yield return new WaitForSeconds(0.3f);
         Client.ExecuteEx(new ExchangeGoldRequest(ids), (err, response) =>
@@ -411,7 +411,7 @@ public class GoldExchangePanel : MonoBehaviour
             {
                 UserInfo user = Singleton<UserInfoManager>.instance.userInfo;
                 // The gold is credited locally from the summed card values, not from the response.
-                user.Gold += goldtatal;
+                user.Gold += goldTotal;
                 shellgold = 0;
                 foreach (SmartInt id in ids)
                 {
@@ -445,18 +445,18 @@ public class GoldExchangePanel : MonoBehaviour
     {
         // The short wait lets the destroyed cells be removed before the grid is rebuilt.
         yield return new WaitForSeconds(.1f);
-        foreach (CardGroupSelect cgs in mSelectedIds)
+        foreach (CardGroupSelect cgs in mSelectedCards)
         {
             // Removes the first cached card with the same ID, so duplicate ids remove one cache
             // entry per selected cell.
-            int j = mCardDatasCache.FindIndex(obj => obj.ID == cgs.mCardData.ID);
-            mCardDatasCache.RemoveAt(j);
+            int index = mCardDatasCache.FindIndex(obj => obj.ID == cgs.mCardData.ID);
+            mCardDatasCache.RemoveAt(index);
         }
 
         // The sold cards are gone, so the rebuilt cells start unselected.
         mSelectedAll = false;
         ShowBySelector();
-        mSelectedIds.Clear();
+        mSelectedCards.Clear();
         UpdateInfo(0);
         onClickSure = false;
     }
@@ -468,13 +468,13 @@ public class GoldExchangePanel : MonoBehaviour
         if (!sel.mSelected)
         {
             sel.OnSetSelected(true);
-            mSelectedIds.Add(sel);
+            mSelectedCards.Add(sel);
             UpdateInfo(sel.mCardData.Gold);
         }
         else
         {
             sel.OnSetSelected(false);
-            mSelectedIds.Remove(sel);
+            mSelectedCards.Remove(sel);
             UpdateInfo(-sel.mCardData.Gold);
         }
     }
@@ -495,7 +495,7 @@ public class GoldExchangePanel : MonoBehaviour
         shellgold += val;
         label_shellgold.text = shellgold.ToString();
         label_count.text = mCardDatas.Count.ToString();
-        label_selectCount.text = mSelectedIds.Count.ToString();
+        label_selectCount.text = mSelectedCards.Count.ToString();
     }
     public void ShowCardInfo(CardData cd)
     {
@@ -508,26 +508,26 @@ public class GoldExchangePanel : MonoBehaviour
 
 
         // Types up to 11 are drawn as monsters, up to 21 as magic, and higher ones as traps.
-        if (cd.Type <= 11)
+        if (cd.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star beyond one, so it stays centred: 4 stars
             // gives x = 10 - 15 = -5 for a monster card.
-            cardGrid.transform.localPosition = new Vector3(10 + ((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3(10 + (cd.Star - 1) * -5, 69, 0);
             label_atk.text = string.Format(label_atk.cacheText, cd.Atk);
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cd.Type <= 21)
+        else if (cd.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "magic_kuang";
         }
         else
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "xianjing_kuang";
         }
 
@@ -535,7 +535,7 @@ public class GoldExchangePanel : MonoBehaviour
         // them all.
         for (int i = 0; i < cardGrid.childCount; i++)
         {
-            if ((int)cd.Star > i)
+            if (cd.Star > i)
             {
                 cardGrid.GetChild(i).gameObject.SetActive(true);
             }

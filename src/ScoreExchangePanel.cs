@@ -42,7 +42,7 @@ public class ScoreExchangePanel : MonoBehaviour
 	/// </summary>
 	List<CardData> mCardDatasCache = new List<CardData>();
 	List<CardData> mCardDatas = new List<CardData>();
-	List<CardGroupSelect> mSelectedIds = new List<CardGroupSelect>();
+	List<CardGroupSelect> mSelectedCards = new List<CardGroupSelect>();
 
 	public void Close ()
 	{
@@ -67,7 +67,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		shellscore = 0;
 
 		mSelectedAll = false;
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 
 		Window<DataLoadingWnd>.instance.Show ();
 
@@ -150,7 +150,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			card.mCardData = mCardDatas [i];
 			card.OnSetSelected (mSelectedAll);
 			if (mSelectedAll) {
-				mSelectedIds.Add (card);
+				mSelectedCards.Add (card);
 				shellscore += card.mCardData.Score;
 			}
 			UIHelper.Register (card.gameObject).onSelect = OnClickLook;
@@ -179,21 +179,21 @@ public class ScoreExchangePanel : MonoBehaviour
 		// Maps the swipe position to a type code: 1..3 become 11, 21, 31 and 4..8 become 1..5; 0
 		// and any other index pass through unchanged.
 		if (index == 1)
-			mSelectorCardType = 11;
+			mSelectorCardType = (int)CardDataType.Monster;
 		else if (index == 2)
-			mSelectorCardType = 21;
+			mSelectorCardType = (int)CardDataType.MagicSpell;
 		else if (index == 3)
-			mSelectorCardType = 31;
+			mSelectorCardType = (int)CardDataType.MagicTrap;
 		else if (index == 4)
-			mSelectorCardType = 1;
+			mSelectorCardType = (int)CardDataType.CMonsterWater;
 		else if (index == 5)
-			mSelectorCardType = 2;
+			mSelectorCardType = (int)CardDataType.CMonsterFire;
 		else if (index == 6)
-			mSelectorCardType = 3;
+			mSelectorCardType = (int)CardDataType.CMonsterWood;
 		else if (index == 7)
-			mSelectorCardType = 4;
+			mSelectorCardType = (int)CardDataType.CMonsterEarth;
 		else if (index == 8)
-			mSelectorCardType = 5;
+			mSelectorCardType = (int)CardDataType.CMonsterGold;
 		else
 			mSelectorCardType = index;
 		ShowBySelector ();
@@ -211,7 +211,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			Destroy (item.gameObject);
 		}
 		// The destroyed cells leave the selection; Show selects the new ones again under select-all.
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 		shellscore = 0;
 		// Star 0 and type 0 each mean "any", giving four filter combinations.
 		if (mSelectorCardType == 0 && mSelectorStar == 0) {
@@ -222,7 +222,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			});
 		} else if (mSelectorStar == 0) {
 			// Type 11 matches every type code up to 11, so for example 1..5 are included as well.
-			if (mSelectorCardType == 11) {
+			if (mSelectorCardType == (int)CardDataType.Monster) {
 				mCardDatas = mCardDatasCache.FindAll (delegate(CardData obj) {
 					return obj.Type <= mSelectorCardType;
 				});
@@ -232,7 +232,7 @@ public class ScoreExchangePanel : MonoBehaviour
 				});
 			}
 		} else {
-			if (mSelectorCardType == 11) {
+			if (mSelectorCardType == (int)CardDataType.Monster) {
 				mCardDatas = mCardDatasCache.FindAll (delegate(CardData obj) {
 					return obj.Type <= mSelectorCardType && obj.Star == mSelectorStar;
 				});
@@ -302,7 +302,7 @@ public class ScoreExchangePanel : MonoBehaviour
 
 	void OnClickAllSelect ()
 	{
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 		mSelectedAll = !mSelectedAll;
 		shellscore = 0;
 
@@ -312,7 +312,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			CardGroupSelect card = item.GetComponent<CardGroupSelect> ();
 			card.OnSetSelected (mSelectedAll);
 			if (mSelectedAll) {
-				mSelectedIds.Add (card);
+				mSelectedCards.Add (card);
 				UpdateInfo (card.mCardData.Score);
 			} else {
 				UpdateInfo (0);
@@ -335,10 +335,10 @@ public class ScoreExchangePanel : MonoBehaviour
 	{
 		// The total and ids are copied before the yield, so the request sends exactly what was
 		// selected at the time of the tap.
-		SmartInt scoretatal = 0;
+		SmartInt scoreTotal = 0;
 		List<SmartInt> ids = new List<SmartInt> ();
-		foreach (var item in mSelectedIds) {
-			scoretatal += item.mCardData.Score;
+		foreach (var item in mSelectedCards) {
+			scoreTotal += item.mCardData.Score;
 			ids.Add (item.mCardData.ID);
 		}
 		yield return new WaitForSeconds (0.3f);
@@ -348,15 +348,15 @@ public class ScoreExchangePanel : MonoBehaviour
 				// The points are added locally on success with no rank refresh, so the shown rank
 				// reflects the trade at once; with no rank info loaded there is none to add to.
 				if (rank != null) {
-					rank.Score += scoretatal;
+					rank.Score += scoreTotal;
 				}
 				shellscore = 0;
 				// Removes one matching copy for each traded id, so duplicate copies that were not
 				// selected stay owned.
-				foreach (var item2 in ids) {
+				foreach (var soldId in ids) {
 					Singleton<UserInfoManager>.instance.cardGroupData.Cards.RemoveAt (
 						Singleton<UserInfoManager>.instance.cardGroupData.Cards.FindIndex (delegate(SmartInt obj) {
-							return obj == item2;
+							return obj == soldId;
 						}));
 				}
 				RemoveAllSelectedCard ();
@@ -371,7 +371,7 @@ public class ScoreExchangePanel : MonoBehaviour
 
 	private void RemoveAllSelectedCard ()
 	{
-		// The cells are destroyed here, but the CardGroupSelect references in mSelectedIds stay
+		// The cells are destroyed here, but the CardGroupSelect references in mSelectedCards stay
 		// readable until the delayed coroutine has used their card data.
 		foreach (var card in grid.children) {
 			Destroy (card.gameObject);
@@ -383,16 +383,16 @@ public class ScoreExchangePanel : MonoBehaviour
 	{
 		// Waiting 0.1 s lets Destroy finish before ShowBySelector rebuilds the grid.
 		yield return new WaitForSeconds (0.1f);
-		foreach (var item in mSelectedIds) {
-			int id = mCardDatasCache.FindIndex (delegate(CardData obj) {
+		foreach (var item in mSelectedCards) {
+			int index = mCardDatasCache.FindIndex (delegate(CardData obj) {
 				return obj.ID == item.mCardData.ID;
 			});
-			mCardDatasCache.RemoveAt (id);
+			mCardDatasCache.RemoveAt (index);
 		}
 		// The traded cards are gone, so the rebuilt cells start unselected.
 		mSelectedAll = false;
 		ShowBySelector ();
-		mSelectedIds.Clear ();
+		mSelectedCards.Clear ();
 		UpdateInfo (0);
 		onClickSure = false;
 	}
@@ -403,11 +403,11 @@ public class ScoreExchangePanel : MonoBehaviour
 		CardGroupSelect card = go.transform.parent.GetComponent<CardGroupSelect> ();
 		if (!card.mSelected) {
 			card.OnSetSelected (true);
-			mSelectedIds.Add (card);
+			mSelectedCards.Add (card);
 			UpdateInfo (card.mCardData.Score);
 		} else {
 			card.OnSetSelected (false);
-			mSelectedIds.Remove (card);
+			mSelectedCards.Remove (card);
 			// Deselecting subtracts the card's own score, which keeps the total equal to the sum
 			// of the selected cards.
 			UpdateInfo (-card.mCardData.Score);
@@ -428,7 +428,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		shellscore += val;
 		label_shellscore.text = shellscore.ToString ();
 		label_count.text = mCardDatas.Count.ToString ();
-		label_selectCount.text = mSelectedIds.Count.ToString ();
+		label_selectCount.text = mSelectedCards.Count.ToString ();
 	}
 	
 	public void ShowCardInfo (CardData cd)

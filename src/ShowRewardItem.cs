@@ -7,16 +7,16 @@ public class ShowRewardItem : MonoBehaviour {
 	
 	public static ShowRewardItem Create(PropsReward r){
 		GameObject go=Instantiate(Resources.Load("ShowRewardItem")) as GameObject;
-		ShowRewardItem mail=go.GetComponent<ShowRewardItem>();
-		mail.reward=r;
-		return mail;
+		ShowRewardItem item=go.GetComponent<ShowRewardItem>();
+		item.reward=r;
+		return item;
 	}
 	
 	// Use this for initialization
 	void Start () {
         if (reward != null)
         {
-            if (reward.I != 6)
+            if (reward.I != (int)PropsType.Card)
             {
                 label_text.text = reward.V + RewardMail.GetPropsName(reward.I);
                 sprite_icon.spriteName = RewardMail.GetPropsIcon(reward.I);

@@ -54,26 +54,26 @@ public class SteryStoreItem : MonoBehaviour
 		label_name.text = cardData.Name;
 		label_consoum.text = mMsd.masonry.ToString();
 		// Types up to 11 are monster cards; 12 to 21 and above 21 get the magic and trap frames.
-		if (cardData.Type <= 11)
+		if (cardData.Type <= (int)CardDataType.Monster)
 		{
 			SetMonsterCardDisplay();
 			// Moves the star row left 4 units for each star past the first, e.g. 3 stars gives x =
 			// 15 - 8 = 7.
-			grid.transform.localPosition = new Vector3(15+((int)cardData.Star - 1)*-4, 66, 0);
+			grid.transform.localPosition = new Vector3(15+(cardData.Star - 1)*-4, 66, 0);
 			label_atk.text = string.Format(label_atk.cacheText, cardData.Atk);
 			label_def.text = string.Format(label_def.cacheText, cardData.Def);
 			sprite_kuang.spriteName = "Monster_kuang";
 		}
-		else if (cardData.Type <= 21)
+		else if (cardData.Type <= (int)CardDataType.MagicSpell)
 		{
 			SetMagicTrapCardDisplay();
-			grid.transform.localPosition = new Vector3(((int)cardData.Star - 1)*-4, 66, 0);
+			grid.transform.localPosition = new Vector3((cardData.Star - 1)*-4, 66, 0);
 			sprite_kuang.spriteName = "magic_kuang";
 		}
 		else
 		{
 			SetMagicTrapCardDisplay();
-			grid.transform.localPosition = new Vector3(((int)cardData.Star - 1)*-4, 66, 0);
+			grid.transform.localPosition = new Vector3((cardData.Star - 1)*-4, 66, 0);
 			sprite_kuang.spriteName = "xianjing_kuang";
 		}
 		
@@ -83,7 +83,7 @@ public class SteryStoreItem : MonoBehaviour
 	    {
 		    for (int i = 0; i < grid.childCount; i++)
 		    {
-			    if ((int)cardData.Star > i)
+			    if (cardData.Star > i)
 				    grid.GetChild(i).gameObject.SetActive(true);
 			    else
 				    grid.GetChild(i).gameObject.SetActive(false);
@@ -299,19 +299,19 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
 	}
 	public void ShowSay()
 	{
-		SayInfo say1 = new SayInfo();
-		say1.say1 = new List<SayData>();
+		SayInfo sayInfo = new SayInfo();
+		sayInfo.say1 = new List<SayData>();
 		
-		SayData userSay1 = new SayData();
-		userSay1.Icon = new SpriteInfoBase();
-		userSay1.Icon.Atlas = "60001";
-		userSay1.Icon.Name = "6004";
-		userSay1.Pos = 0;
-		userSay1.Name =npcname1;
-		userSay1.Say = say;
-		say1.say1.Add(userSay1);
+		SayData npcSay = new SayData();
+		npcSay.Icon = new SpriteInfoBase();
+		npcSay.Icon.Atlas = "60001";
+		npcSay.Icon.Name = "6004";
+		npcSay.Pos = 0;
+		npcSay.Name =npcname1;
+		npcSay.Say = say;
+		sayInfo.say1.Add(npcSay);
 		
-		Window<SayWnd>.instance.Open(say1, delegate()
+		Window<SayWnd>.instance.Open(sayInfo, delegate()
         {
             Open();
 		});
@@ -326,11 +326,11 @@ public class SteryStoreWindow : Window<SteryStoreWindow>
 	{
 		for(int i = 0; i < mysteryData.Count; i++)
 		{
-			GameObject obj = SteryStoreItem.Create(mysteryData[i]);
-			obj.transform.parent = grid.transform;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			obj.name = mysteryData[i].id.ToString();
+			GameObject item = SteryStoreItem.Create(mysteryData[i]);
+			item.transform.parent = grid.transform;
+			item.transform.localPosition = Vector3.zero;
+			item.transform.localScale = Vector3.one;
+			item.name = mysteryData[i].id.ToString();
 		}
 		
         grid.repositionNow = true;
