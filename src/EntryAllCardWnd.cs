@@ -248,7 +248,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
         int cost = 0;
         foreach (CardData cd in mCardDatasCache)
         {
-            cost += (int)cd.Cost;
+            cost += cd.Cost;
         }
         label_costtotal.text = cost.ToString();
     }
@@ -264,33 +264,33 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
         label_useinfo.text = cd.GetEffectInfo();
         label_race.text = cd.GetRaceInfo();
 
-        if ((int)cd.Type <= 11)
+        if (cd.Type <= 11)
         {
             SetMonsterCardDisplay();
             // Centres the star row by shifting left 5 per star beyond the first, e.g. 3 stars
             // gives x = -5.
-            cardGrid.transform.localPosition = new Vector3(5 + ((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3(5 + (cd.Star - 1) * -5, 69, 0);
             label_atk.text = string.Format(label_atk.cacheText, cd.Atk);
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if ((int)cd.Type <= 21)
+        else if (cd.Type <= 21)
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "magic_kuang";
         }
         else
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "xianjing_kuang";
         }
 
 
         for (int i = 0; i < cardGrid.childCount; i++)
         {
-            if ((int)cd.Star > i)
+            if (cd.Star > i)
             {
                 UIHelper.SetActive(cardGrid.GetChild(i).gameObject, true);
             }

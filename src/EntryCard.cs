@@ -72,7 +72,7 @@ public class EntryCard : MonoBehaviour {
     void ShowCard()
     {
         // Only monster types, 11 or below, show the attack/defence box; every other type hides it.
-        if ((int)mCardData.Type <= 11)
+        if (mCardData.Type <= 11)
         {
             sprite_info_kuang.enabled = true;
             label_atk.gameObject.SetActive(true);
@@ -90,7 +90,7 @@ public class EntryCard : MonoBehaviour {
         for (int i = 0; i < grid.childCount; i++)
         {
             // Lights one star child per star; any extra children stay hidden.
-            if ((int)mCardData.Star > i)
+            if (mCardData.Star > i)
             {
                 grid.GetChild(i).gameObject.SetActive(true);
             }

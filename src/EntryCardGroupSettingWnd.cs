@@ -133,13 +133,13 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
             // The list is matched by card ID rather than by reference, because after a regrid the
             // stored component may be a different instance for the same card.
             int index = mEntryCards.FindIndex(delegate(EntryCard obj) {
-                return (int)obj.mCardData.ID == (int)ec.mCardData.ID;
+                return obj.mCardData.ID == ec.mCardData.ID;
             });
             // If no entry matches, FindIndex returns -1 and RemoveAt throws.
             mEntryCards.RemoveAt(index);
             ec.OnSetSelected(false);
             mSelectedCardID.Remove(ec.mCardData.ID);
-            mTotalCost -= (int)ec.mCardData.Cost;
+            mTotalCost -= ec.mCardData.Cost;
         } else {
             // A new card is refused once the count reaches CardMax; deselecting is always allowed.
             if(mSelectedCardID.Count >= Singleton<MeleeManager>.instance.meleePlayer.CardMax) {
@@ -147,7 +147,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
             }
             mEntryCards.Add(ec);
             mSelectedCardID.Add(ec.mCardData.ID);
-            mTotalCost += (int)ec.mCardData.Cost;
+            mTotalCost += ec.mCardData.Cost;
             ec.OnSetSelected(true);
         }
         UpdateInfo();
@@ -302,28 +302,28 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
             mCardDatas = new List<CardData>(mCardDatasCache);
         } else if (mSelectorCardType == 0) {
             mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
-                return (int)obj.Star == mSelectorStar;
+                return obj.Star == mSelectorStar;
             });
         } else if (mSelectorStar == 0) {
             // Type 11 is a range filter covering every type up to 11; all other codes must match
             // exactly.
             if (mSelectorCardType == (SmartInt)11) {
                 mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type <= mSelectorCardType;
+                    return obj.Type <= mSelectorCardType;
                 });
             } else {
                 mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type == mSelectorCardType;
+                    return obj.Type == mSelectorCardType;
                 });
             }
         } else {
             if (mSelectorCardType == (SmartInt)11) {
                 mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type <= mSelectorCardType && (int)obj.Star == mSelectorStar;
+                    return obj.Type <= mSelectorCardType && obj.Star == mSelectorStar;
                 });
             } else {
                 mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type == mSelectorCardType && (int)obj.Star == mSelectorStar;
+                    return obj.Type == mSelectorCardType && obj.Star == mSelectorStar;
                 });
             }
         }
@@ -336,48 +336,48 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
                 break;
             case 1:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
-                    return ((int)y.Atk).CompareTo((int)x.Atk);
+                    return y.Atk.CompareTo(x.Atk);
                 });
                 break;
             case 2:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
-                    return ((int)x.Atk).CompareTo((int)y.Atk);
+                    return x.Atk.CompareTo(y.Atk);
                 });
                 // After an ascending Atk sort, cards with type 11 or below come first, then the
                 // rest, each group keeping its sorted order.
                 List<CardData> newList = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type <= (SmartInt)11;
+                    return obj.Type <= (SmartInt)11;
                 }));
                 newList.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type > (SmartInt)11;
+                    return obj.Type > (SmartInt)11;
                 }));
                 mCardDatas = newList;
                 break;
             case 3:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
-                    return ((int)y.Cost).CompareTo((int)x.Cost);
+                    return y.Cost.CompareTo(x.Cost);
                 });
                 break;
             case 4:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
-                    return ((int)x.Cost).CompareTo((int)y.Cost);
+                    return x.Cost.CompareTo(y.Cost);
                 });
                 break;
             case 5:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
-                    return ((int)y.Def).CompareTo((int)x.Def);
+                    return y.Def.CompareTo(x.Def);
                 });
                 break;
             case 6:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
-                    return ((int)x.Def).CompareTo((int)y.Def);
+                    return x.Def.CompareTo(y.Def);
                 });
                 // Same two-group split as case 2, applied after the ascending Def sort.
                 List<CardData> newList1 = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type <= (SmartInt)11;
+                    return obj.Type <= (SmartInt)11;
                 }));
                 newList1.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
-                    return (int)obj.Type > (SmartInt)11;
+                    return obj.Type > (SmartInt)11;
                 }));
                 mCardDatas = newList1;
                 break;
@@ -400,7 +400,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star to centre it, plus 5 for monsters; for
             // example, 3 stars on a monster gives x = 5 − 10 = −5.
-            cardGrid.transform.localPosition = new Vector3((5 + ((int)cd.Star - 1) * -5), 69f, 0f);
+            cardGrid.transform.localPosition = new Vector3((5 + (cd.Star - 1) * -5), 69f, 0f);
             label_atk.text = string.Format(label_atk.cacheText, cd.Atk);
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
@@ -408,17 +408,17 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
         } else if(cd.Type <= (SmartInt)21) {
             
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3((((int)cd.Star - 1) * -5), 69f, 0f);
+            cardGrid.transform.localPosition = new Vector3(((cd.Star - 1) * -5), 69f, 0f);
             sprite_kuang.spriteName = "magic_kuang";
         } else {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3((((int)cd.Star - 1) * -5), 69f, 0f);
+            cardGrid.transform.localPosition = new Vector3(((cd.Star - 1) * -5), 69f, 0f);
             sprite_kuang.spriteName = "xianjing_kuang";
         }
         // Shows one star child per star and hides the rest; stars beyond the number of children
         // are not shown.
         for (int i = 0; i < cardGrid.childCount; i++) {
-            if ((int)cd.Star > i) {
+            if (cd.Star > i) {
                 UIHelper.SetActive(cardGrid.GetChild(i).gameObject, true);
             } else {
                 UIHelper.SetActive(cardGrid.GetChild(i).gameObject, false);

@@ -76,20 +76,20 @@ public class InviteItem : MonoBehaviour {
 	private void ShowCardIcon(int id){
 		CardData card=CardDataManager.Instance.GetNewItem(id);
 		if(card!=null){
-			if((int)card.Type<=11){
+			if(card.Type<=11){
 				SetMonsterCardDisplay();
 				// Each star moves the star row 4 left: 1 star gives x 15 and 3 stars give 7.
-				grid.transform.localPosition=new Vector3(15+((int)card.Star-1)*-4f,66,0);
+				grid.transform.localPosition=new Vector3(15+(card.Star-1)*-4f,66,0);
 				label_atk.text=string.Format(label_atk.cacheText,card.Atk);
 				label_def.text=string.Format(label_def.cacheText,card.Def);
 				sprite_kuang.spriteName="Monster_kuang";
-			}else if((int)card.Type<=21){
+			}else if(card.Type<=21){
 				SetMagicTrapCardDisplay();
-				grid.transform.localPosition=new Vector3(((int)card.Star-1)*-4f,66,0);
+				grid.transform.localPosition=new Vector3((card.Star-1)*-4f,66,0);
 				sprite_kuang.spriteName="magic_kuang";
 			}else{
 				SetMagicTrapCardDisplay();
-				grid.transform.localPosition=new Vector3(((int)card.Star-1)*-4f,66,0);
+				grid.transform.localPosition=new Vector3((card.Star-1)*-4f,66,0);
 				sprite_kuang.spriteName="xianjing_kuang";
 			}
 		}
@@ -100,7 +100,7 @@ public class InviteItem : MonoBehaviour {
 		// three.
 		if(grid!=null){
 			for(int i=0;i<grid.childCount;i++){
-				if((int)card.Star>i){
+				if(card.Star>i){
 					grid.GetChild(i).gameObject.SetActive(true);
 				}else{
 					grid.GetChild(i).gameObject.SetActive(false);

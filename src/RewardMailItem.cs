@@ -53,28 +53,28 @@ public class RewardMailItem : MonoBehaviour {
 			// Prefabs without label_atk skip the frame and star-row placement, but they still get
 			// stars, name, cost and card sprites.
 			if(label_atk!=null){
-				if((int)card.Type<=11){
+				if(card.Type<=11){
 					SetMonsterCardDisplay();
 					// The monster star row x is Star+10, so 13 for three stars. Other cards use
 					// (Star-1)*-5, so -10 for three stars.
-					grid.transform.localPosition=new Vector3(5+(int)card.Star-(-5),66,0);
+					grid.transform.localPosition=new Vector3(5+card.Star-(-5),66,0);
 					label_atk.text=string.Format(label_atk.cacheText,card.Atk);
 					label_def.text=string.Format(label_def.cacheText,card.Def);
 					sprite_kuang.spriteName="Monster_kuang";
-				}else if((int)card.Type<=21){
+				}else if(card.Type<=21){
 					SetMagicTrapCardDisplay();
-					grid.transform.localPosition=new Vector3(((int)card.Star-1)*-5,66,0);
+					grid.transform.localPosition=new Vector3((card.Star-1)*-5,66,0);
 					sprite_kuang.spriteName="magic_kuang";
 				}else{
 					SetMagicTrapCardDisplay();
-					grid.transform.localPosition=new Vector3(((int)card.Star-1)*-5,66,0);
+					grid.transform.localPosition=new Vector3((card.Star-1)*-5,66,0);
 					sprite_kuang.spriteName="xianjing_kuang";
 				}
 			}
 			// The first Star children are shown and the rest hidden.
 			if(grid!=null){
 				for(int i=0;i<grid.childCount;i++){
-					if((int)card.Star>i){
+					if(card.Star>i){
 						grid.GetChild(i).gameObject.SetActive(true);
 					}else{
 						grid.GetChild(i).gameObject.SetActive(false);

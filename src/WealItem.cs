@@ -105,26 +105,26 @@ public class WealItem : MonoBehaviour {
             // still set.
             if (label_atk != null)
             {
-                if ((int)card.Type <= 11)
+                if (card.Type <= 11)
                 {
                     SetMonsterCardDisplay();
                     // Each star moves the row 4 left: 1 star gives x 15 and 3 stars give 7. y here
                     // is 65 rather than 66.
-                    grid.transform.localPosition = new Vector3(15 + ((int)card.Star-1) * -4f,65, 0);
+                    grid.transform.localPosition = new Vector3(15 + (card.Star-1) * -4f,65, 0);
                     label_atk.text = string.Format(label_atk.cacheText, card.Atk);
                     label_def.text = string.Format(label_def.cacheText, card.Def);
                     sprite_kuang.spriteName = "Monster_kuang";
                 }
-                else if ((int)card.Type <= 21)
+                else if (card.Type <= 21)
                 {
                     SetMagicTrapCardDisplay();
-                    grid.transform.localPosition = new Vector3(((int)card.Star-1) * -4f, 65, 0);
+                    grid.transform.localPosition = new Vector3((card.Star-1) * -4f, 65, 0);
                     sprite_kuang.spriteName = "magic_kuang";
                 }
                 else
                 {
                     SetMagicTrapCardDisplay();
-                    grid.transform.localPosition = new Vector3(((int)card.Star-1) * -4f, 65, 0);
+                    grid.transform.localPosition = new Vector3((card.Star-1) * -4f, 65, 0);
                     sprite_kuang.spriteName = "xianjing_kuang";
                 }
             }
@@ -132,7 +132,7 @@ public class WealItem : MonoBehaviour {
             {
 				// The first Star children are shown and the rest hidden.
 				for(int i=0;i<grid.childCount;i++){
-					if((int)card.Star>i){
+					if(card.Star>i){
 						grid.GetChild(i).gameObject.SetActive(true);
 					}else{
 						grid.GetChild(i).gameObject.SetActive(false);
