@@ -264,7 +264,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
         label_useinfo.text = cd.GetEffectInfo();
         label_race.text = cd.GetRaceInfo();
 
-        if (cd.Type <= 11)
+        if (cd.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             // Centres the star row by shifting left 5 per star beyond the first, e.g. 3 stars
@@ -274,7 +274,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cd.Type <= 21)
+        else if (cd.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
             cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);

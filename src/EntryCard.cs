@@ -72,7 +72,7 @@ public class EntryCard : MonoBehaviour {
     void ShowCard()
     {
         // Only monster types, 11 or below, show the attack/defence box; every other type hides it.
-        if (mCardData.Type <= 11)
+        if (mCardData.Type <= (int)CardDataType.Monster)
         {
             sprite_info_kuang.enabled = true;
             label_atk.gameObject.SetActive(true);

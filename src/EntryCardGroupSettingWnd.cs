@@ -263,21 +263,21 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
     /// </summary>
     void SetSelectorCardType(int index) {
         if(index == 1) {
-            mSelectorCardType = (SmartInt)11;
+            mSelectorCardType = (int)CardDataType.Monster;
         } else if(index == 2) {
-            mSelectorCardType = (SmartInt)21;
+            mSelectorCardType = (int)CardDataType.MagicSpell;
         } else if(index == 3) {
-            mSelectorCardType = (SmartInt)31;
+            mSelectorCardType = (int)CardDataType.MagicTrap;
         } else if(index == 4) {
-            mSelectorCardType = (SmartInt)1;
+            mSelectorCardType = (int)CardDataType.CMonsterWater;
         } else if(index == 5) {
-            mSelectorCardType = (SmartInt)2;
+            mSelectorCardType = (int)CardDataType.CMonsterFire;
         } else if(index == 6) {
-            mSelectorCardType = (SmartInt)3;
+            mSelectorCardType = (int)CardDataType.CMonsterWood;
         } else if(index == 7) {
-            mSelectorCardType = (SmartInt)4;
+            mSelectorCardType = (int)CardDataType.CMonsterEarth;
         } else if(index == 8) {
-            mSelectorCardType = (SmartInt)5;
+            mSelectorCardType = (int)CardDataType.CMonsterGold;
         } else {
             mSelectorCardType = index;
         }
@@ -307,7 +307,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
         } else if (mSelectorStar == 0) {
             // Type 11 is a range filter covering every type up to 11; all other codes must match
             // exactly.
-            if (mSelectorCardType == (SmartInt)11) {
+            if (mSelectorCardType == (int)CardDataType.Monster) {
                 mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
                     return obj.Type <= mSelectorCardType;
                 });
@@ -317,7 +317,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
                 });
             }
         } else {
-            if (mSelectorCardType == (SmartInt)11) {
+            if (mSelectorCardType == (int)CardDataType.Monster) {
                 mCardDatas = mCardDatasCache.FindAll(delegate(CardData obj) {
                     return obj.Type <= mSelectorCardType && obj.Star == mSelectorStar;
                 });
@@ -346,10 +346,10 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
                 // After an ascending Atk sort, cards with type 11 or below come first, then the
                 // rest, each group keeping its sorted order.
                 List<CardData> newList = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
-                    return obj.Type <= (SmartInt)11;
+                    return obj.Type <= (int)CardDataType.Monster;
                 }));
                 newList.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
-                    return obj.Type > (SmartInt)11;
+                    return obj.Type > (int)CardDataType.Monster;
                 }));
                 mCardDatas = newList;
                 break;
@@ -374,10 +374,10 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
                 });
                 // Same two-group split as case 2, applied after the ascending Def sort.
                 List<CardData> newList1 = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
-                    return obj.Type <= (SmartInt)11;
+                    return obj.Type <= (int)CardDataType.Monster;
                 }));
                 newList1.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
-                    return obj.Type > (SmartInt)11;
+                    return obj.Type > (int)CardDataType.Monster;
                 }));
                 mCardDatas = newList1;
                 break;
@@ -396,7 +396,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
 
         // Types up to 11 use the monster layout with attack and defence, up to 21 the magic frame,
         // and everything above the trap frame.
-        if (cd.Type <= (SmartInt)11) {
+        if (cd.Type <= (int)CardDataType.Monster) {
             SetMonsterCardDisplay();
             // Shifts the star row left 5 units per star to centre it, plus 5 for monsters; for
             // example, 3 stars on a monster gives x = 5 − 10 = −5.
@@ -405,7 +405,7 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
             
-        } else if(cd.Type <= (SmartInt)21) {
+        } else if(cd.Type <= (int)CardDataType.MagicSpell) {
             
             SetMagicTrapCardDisplay();
             cardGrid.transform.localPosition = new Vector3(((cd.Star - 1) * -5), 69f, 0f);

@@ -76,14 +76,14 @@ public class InviteItem : MonoBehaviour {
 	private void ShowCardIcon(int id){
 		CardData card=CardDataManager.Instance.GetNewItem(id);
 		if(card!=null){
-			if(card.Type<=11){
+			if(card.Type<=(int)CardDataType.Monster){
 				SetMonsterCardDisplay();
 				// Each star moves the star row 4 left: 1 star gives x 15 and 3 stars give 7.
 				grid.transform.localPosition=new Vector3(15+(card.Star-1)*-4f,66,0);
 				label_atk.text=string.Format(label_atk.cacheText,card.Atk);
 				label_def.text=string.Format(label_def.cacheText,card.Def);
 				sprite_kuang.spriteName="Monster_kuang";
-			}else if(card.Type<=21){
+			}else if(card.Type<=(int)CardDataType.MagicSpell){
 				SetMagicTrapCardDisplay();
 				grid.transform.localPosition=new Vector3((card.Star-1)*-4f,66,0);
 				sprite_kuang.spriteName="magic_kuang";

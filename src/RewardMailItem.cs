@@ -53,7 +53,7 @@ public class RewardMailItem : MonoBehaviour {
 			// Prefabs without label_atk skip the frame and star-row placement, but they still get
 			// stars, name, cost and card sprites.
 			if(label_atk!=null){
-				if(card.Type<=11){
+				if(card.Type<=(int)CardDataType.Monster){
 					SetMonsterCardDisplay();
 					// The monster star row x is Star+10, so 13 for three stars. Other cards use
 					// (Star-1)*-5, so -10 for three stars.
@@ -61,7 +61,7 @@ public class RewardMailItem : MonoBehaviour {
 					label_atk.text=string.Format(label_atk.cacheText,card.Atk);
 					label_def.text=string.Format(label_def.cacheText,card.Def);
 					sprite_kuang.spriteName="Monster_kuang";
-				}else if(card.Type<=21){
+				}else if(card.Type<=(int)CardDataType.MagicSpell){
 					SetMagicTrapCardDisplay();
 					grid.transform.localPosition=new Vector3((card.Star-1)*-5,66,0);
 					sprite_kuang.spriteName="magic_kuang";

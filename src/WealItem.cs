@@ -105,7 +105,7 @@ public class WealItem : MonoBehaviour {
             // still set.
             if (label_atk != null)
             {
-                if (card.Type <= 11)
+                if (card.Type <= (int)CardDataType.Monster)
                 {
                     SetMonsterCardDisplay();
                     // Each star moves the row 4 left: 1 star gives x 15 and 3 stars give 7. y here
@@ -115,7 +115,7 @@ public class WealItem : MonoBehaviour {
                     label_def.text = string.Format(label_def.cacheText, card.Def);
                     sprite_kuang.spriteName = "Monster_kuang";
                 }
-                else if (card.Type <= 21)
+                else if (card.Type <= (int)CardDataType.MagicSpell)
                 {
                     SetMagicTrapCardDisplay();
                     grid.transform.localPosition = new Vector3((card.Star-1) * -4f, 65, 0);
