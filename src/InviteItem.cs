@@ -26,7 +26,7 @@ public class InviteItem : MonoBehaviour {
 	/// </summary>
 	public static InviteItem Create(InviteData data){
 		string path="InviteItem";
-		if(data.Reward.I==6){
+		if(data.Reward.I==(int)PropsType.Card){
 			path="InviteItem2";
 		}
 		GameObject go=Instantiate(Resources.Load(path)) as GameObject;
@@ -48,7 +48,7 @@ public class InviteItem : MonoBehaviour {
         }
         // The label's cached text is the template: {0} is the required count and {1} the level.
         label_descript.text = string.Format(label_descript.cacheText, invitedata.Count, invitedata.Level);
-		if(invitedata.Reward.I!=6){
+		if(invitedata.Reward.I!=(int)PropsType.Card){
 			label_name.text=invitedata.Reward.V+RewardMail.GetPropsName(invitedata.Reward.I);
 			sprite_icon.spriteName=RewardMail.GetPropsIcon(invitedata.Reward.I);
 		}else{
@@ -125,17 +125,17 @@ public class InviteItem : MonoBehaviour {
 						// NewCards.
 						if(invitedata.Reward!=null){
 	                        inviteinfo.Over = true;
-							if(invitedata.Reward.I==1){
+							if(invitedata.Reward.I==(int)PropsType.Exp){
 								Singleton<UserInfoManager>.instance.userInfo.Exp+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==2){
+							}else if(invitedata.Reward.I==(int)PropsType.Gold){
 								Singleton<UserInfoManager>.instance.userInfo.Gold+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==3){
+							}else if(invitedata.Reward.I==(int)PropsType.Masonry){
 								Singleton<UserInfoManager>.instance.userInfo.Masonry+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==4){
+							}else if(invitedata.Reward.I==(int)PropsType.Strength){
 								Singleton<UserInfoManager>.instance.strengthInfo.Strength+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==5){
+							}else if(invitedata.Reward.I==(int)PropsType.Magic){
 								Singleton<UserInfoManager>.instance.userInfo.Magic+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==6){
+							}else if(invitedata.Reward.I==(int)PropsType.Card){
 								Singleton<UserInfoManager>.instance.cardGroupData.Cards.Add(invitedata.Reward.V);
 							    Singleton<UserInfoManager>.instance.cardGroupData.NewCards.Add(invitedata.Reward.V);
 							}

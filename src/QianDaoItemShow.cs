@@ -15,7 +15,7 @@ public class QianDaoItemShow : MonoBehaviour {
 	public void Init(PropsReward pr){
         mPropsReward = pr;
         if (mPropsReward != null) {
-            if (mPropsReward.I == 6) {
+            if (mPropsReward.I == (int)PropsType.Card) {
                 collider.enabled = true;
             } else {
                 collider.enabled = false;
@@ -28,7 +28,7 @@ public class QianDaoItemShow : MonoBehaviour {
             collider.enabled = false;
         }
 		// Card rewards show no count text.
-		if(pr!=null&&pr.I!=6){
+		if(pr!=null&&pr.I!=(int)PropsType.Card){
 			label_count.text=string.Format(label_count.cacheText,pr.V);
 		}else{
 			label_count.text=string.Empty;
@@ -39,7 +39,7 @@ public class QianDaoItemShow : MonoBehaviour {
         if (mPropsReward == null) {
             return;
         }
-        if (mPropsReward.I == 6) {
+        if (mPropsReward.I == (int)PropsType.Card) {
             Window<CardsInfoWnd>.instance.Open(mPropsReward.V);
         }
     }

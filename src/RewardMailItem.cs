@@ -18,7 +18,7 @@ public class RewardMailItem : MonoBehaviour {
 
 	public static RewardMailItem Create(RewardMail rm){
 		string path="RewardMailItem";
-		if(rm.I==6){
+		if(rm.I==(int)PropsType.Card){
 			path="RewardMailItem2";
 		}
 		GameObject go=Instantiate(Resources.Load(path)) as GameObject;
@@ -30,7 +30,7 @@ public class RewardMailItem : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		label_descript.text=rewarMail.Str;
-		if(rewarMail.I!=6){
+		if(rewarMail.I!=(int)PropsType.Card){
 			label_name.text=rewarMail.V+RewardMail.GetPropsName(rewarMail.I);
 			sprite_icon.spriteName=RewardMail.GetPropsIcon(rewarMail.I);
 		}else{
@@ -42,7 +42,7 @@ public class RewardMailItem : MonoBehaviour {
     /// Only card rewards open the card info window on click.
     /// </summary>
     private void OnClick() {
-        if (rewarMail.I == 6) {
+        if (rewarMail.I == (int)PropsType.Card) {
             Window<CardsInfoWnd>.instance.Open(rewarMail.V);
         }
     }

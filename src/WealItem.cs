@@ -25,7 +25,7 @@ public class WealItem : MonoBehaviour {
     public static WealItem Create(WealData wd)
     {
 		string path="WealItem";
-		if(wd.Reward.I==6){
+		if(wd.Reward.I==(int)PropsType.Card){
 			path="WealItem2";
 		}
         GameObject go = Instantiate(Resources.Load(path)) as GameObject;
@@ -39,7 +39,7 @@ public class WealItem : MonoBehaviour {
     {
         label_name.text = wealdata.Name;
         label_descript.text = wealdata.Info;
-        if (wealdata.Reward.I != 6)
+        if (wealdata.Reward.I != (int)PropsType.Card)
         {
             sprite_icon.spriteName = RewardMail.GetPropsIcon(wealdata.Reward.I);
             sprite_icon.MakePixelPerfect();
@@ -90,7 +90,7 @@ public class WealItem : MonoBehaviour {
 
     void OnClick()
     {
-        if (wealdata.Reward.I == 6)
+        if (wealdata.Reward.I == (int)PropsType.Card)
         {
 			Window<CardsInfoWnd>.instance.Open(wealdata.Reward.V);
         }
@@ -188,27 +188,27 @@ public class WealItem : MonoBehaviour {
                         Singleton<UserInfoManager>.instance.wealInfo.Pass.Add(wealdata.ID);
                         // Totals are credited locally only after the server accepts. A card id
                         // goes into both Cards and NewCards.
-                        if (wealdata.Reward.I == 1)
+                        if (wealdata.Reward.I == (int)PropsType.Exp)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Exp += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 2)
+                        else if (wealdata.Reward.I == (int)PropsType.Gold)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Gold += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 3)
+                        else if (wealdata.Reward.I == (int)PropsType.Masonry)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Masonry += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 4)
+                        else if (wealdata.Reward.I == (int)PropsType.Strength)
                         {
                             Singleton<UserInfoManager>.instance.strengthInfo.Strength += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 5)
+                        else if (wealdata.Reward.I == (int)PropsType.Magic)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Magic += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 6)
+                        else if (wealdata.Reward.I == (int)PropsType.Card)
                         {
                             Singleton<UserInfoManager>.instance.cardGroupData.Cards.Add(wealdata.Reward.V);
                             Singleton<UserInfoManager>.instance.cardGroupData.NewCards.Add(wealdata.Reward.V);
