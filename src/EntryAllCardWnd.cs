@@ -106,7 +106,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
 
         // DayOfWeek counts Sunday as 0, so Thursday to Saturday show the Saturday text, and Sunday
         // to Wednesday show the Wednesday text.
-        if ((int)System.DateTime.Now.DayOfWeek > 3)
+        if (System.DateTime.Now.DayOfWeek > DayOfWeek.Wednesday)
         {
             label_playtime.text = Saturdayinfo;
         }
