@@ -62,9 +62,7 @@ public class ActivityItem : MonoBehaviour {
 
         // This assumes about 28 units per character of description. For example, a 10-character
         // description puts the icon panel at x = 280 - 20 = 260.
-        int nums = info.Desc.Length * 28;
-
-        pos.x = nums - 20;
+        pos.x = info.Desc.Length * 28 - 20;
        
         iconPanel.transform.localPosition = pos;
 
@@ -73,8 +71,7 @@ public class ActivityItem : MonoBehaviour {
             cdlab.GetComponent<UILabel>().alpha = 1;
             // For type 1, Limit[0] must be an integer string, because int.Parse throws on anything
             // else.
-            float CD = 1f * int.Parse(info.Limit[0]);
-            cdlab.SetTime(CD);
+            cdlab.SetTime(int.Parse(info.Limit[0]));
         }
         else if(info.Type ==2)
         {
@@ -147,8 +144,7 @@ public class ActivityItem : MonoBehaviour {
 
                 type1_info = response.Parse<Type1Info>();
                 Window<SystemInfoWnd>.instance.Open(type1_info.str);
-                float CD = 1f * type1_info.CD;
-                cdlab.SetTime(CD);
+                cdlab.SetTime(type1_info.CD);
 
                 UserInfo user = Singleton<UserInfoManager>.instance.userInfo;
 

@@ -37,8 +37,7 @@ public class AutoActivityShow : MonoBehaviour {
             lab.text = info.Name;
             // The background is 20 units wide per character plus 50. For example, 4 characters
             // give a width of 130.
-            float nums = 20f * info.Name.Length;
-            labbg.transform.localScale = new Vector3(50 + nums, 40, 1);
+            labbg.transform.localScale = new Vector3(50 + 20f * info.Name.Length, 40, 1);
 
             icon.spriteName = info.Icon.Name;
             icon.atlas = Singleton<AtlasPool>.instance.GetAtlas(info.Icon.Atlas);

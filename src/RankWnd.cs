@@ -258,8 +258,7 @@ public class RankWnd : Window<RankWnd>
             }
             else
             {
-                string numbt = response.data;
-                Window<SystemInfoWnd>.instance.Open(string.Format(myrankTest, numbt));
+                Window<SystemInfoWnd>.instance.Open(string.Format(myrankTest, response.data));
             }
         });
     }
