@@ -101,11 +101,11 @@ public class ChatExWnd : Window<ChatExWnd>
 
     void AddText(Messages message)
     {
-        ChatItem go = ChatItem.Create(message);
-        go.transform.parent = grid.transform;
+        ChatItem item = ChatItem.Create(message);
+        item.transform.parent = grid.transform;
         // Rows are stacked downward by hand, one cellHeight apart. chatindex only grows.
-        go.transform.localPosition = new Vector3(0, -grid.cellHeight * chatindex, 0);
-        go.transform.localScale = Vector3.one;
+        item.transform.localPosition = new Vector3(0, -grid.cellHeight * chatindex, 0);
+        item.transform.localScale = Vector3.one;
         chatindex += 1;
         // Once the rows pass 180 units, the parent panel springs up by the excess. For example, 7
         // rows at 30 units make 210, so it moves to y 30.

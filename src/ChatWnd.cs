@@ -85,15 +85,15 @@ public class ChatWnd : Window<ChatWnd> {
 				if (mDraged)
 				{
 					float dis = 10000;
-					int num = 0;
+					int nearest = 0;
 					for(int i = 0; i < points.Length; i ++) {
 						float d = Vector3.Distance(mTrans.localPosition, points[i]);
 						if (d < dis) {
-							num = i;
+							nearest = i;
 							dis = d;
 						}
 					}
-					SpringPosition.Begin (gameObject, points[num], 10f);
+					SpringPosition.Begin (gameObject, points[nearest], 10f);
 				}
 			}
 		}

@@ -351,9 +351,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
             entryCard.transform.name = i.ToString("D4");
             entryCard.transform.localScale = Vector3.one;
             entryCard.transform.localPosition = new Vector3(0f, 0f, -1.0f);
-            // Despite the name, this holds the card id, which is compared with the reward card
-            // below.
-            SmartInt card_stars = mCardDatasCache[i].ID;
+            SmartInt cardId = mCardDatasCache[i].ID;
             entryCard.mCardData = mCardDatasCache[i];
             UIHelper.Register(entryCard.gameObject).onSelect = OnClickLook;
             UIHelper.SetActive(entryCard.sprite_selected.gameObject, false);
@@ -366,7 +364,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
             }
             // If the deck holds the reward card more than once, the marker ends up on the last
             // copy.
-            if((int)card_stars == (int)mRewardCard)
+            if((int)cardId == (int)mRewardCard)
             {
                 UIHelper.SetActive(go_reward.gameObject, true);
                 go_reward.parent = entryCard.transform;

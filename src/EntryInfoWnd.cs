@@ -72,12 +72,11 @@ public class EntryInfoWnd : Window<EntryInfoWnd> {
 
     void InitAll() {
         label_masonry.text = Singleton<MeleeManager>.instance.meleePlayer == null ? "0" : Singleton<MeleeManager>.instance.meleePlayer.RewardMasonry.ToString();
-        // This local shadows the field of the same name. It ends true when a round with entrants
-        // is found and the player is not in it; because the rounds are checked in order, the last
-        // filled round decides.
-        bool weicanjia = false;
+        // Ends true when a round with entrants is found and the player is not in it; because the
+        // rounds are checked in order, the last filled round decides.
+        bool knockedOut = false;
         if (mEntryInfo.eight != null && mEntryInfo.eight.Count > 0) {
-            weicanjia = true;
+            knockedOut = true;
             // Eight slots are always walked; missing entries leave the slot as it was, and a round
             // with no entrants clears every slot with sn 0.
             for (int i = 0; i < 8; i++) {
@@ -85,7 +84,7 @@ public class EntryInfoWnd : Window<EntryInfoWnd> {
                     int sn = mEntryInfo.eight[i];
                     eightUnits[i].Show(sn);
                     if (sn == Singleton<UserInfoManager>.instance.loginData.sn) {
-                        weicanjia = false;
+                        knockedOut = false;
                     }
                 }
             }
@@ -95,13 +94,13 @@ public class EntryInfoWnd : Window<EntryInfoWnd> {
             }
         }
         if (mEntryInfo.four != null && mEntryInfo.four.Count > 0) {
-            weicanjia = true;
+            knockedOut = true;
             for (int i = 0; i < 4; i++) {
                 if (mEntryInfo.four.Count > i) {
                     int sn = mEntryInfo.four[i];
                     fourUnits[i].Show(sn);
                     if (sn == Singleton<UserInfoManager>.instance.loginData.sn) {
-                        weicanjia = false;
+                        knockedOut = false;
                     }
                 }
             }
@@ -111,13 +110,13 @@ public class EntryInfoWnd : Window<EntryInfoWnd> {
             }
         }
         if (mEntryInfo.two != null && mEntryInfo.two.Count > 0) {
-            weicanjia = true;
+            knockedOut = true;
             for (int i = 0; i < 2; i++) {
                 if (mEntryInfo.two.Count > i) {
                     int sn = mEntryInfo.two[i];
                     twoUnits[i].Show(sn);
                     if(sn == Singleton<UserInfoManager>.instance.loginData.sn) {
-                        weicanjia = false;
+                        knockedOut = false;
                     }
                 }
             }
@@ -131,7 +130,7 @@ public class EntryInfoWnd : Window<EntryInfoWnd> {
         // round is shown as knocked out.
         if(!Window<MeleeMainWnd>.instance.meleeinfo.Join) {
             label_state.text = this.weicanjia;
-        } else if(weicanjia){
+        } else if(knockedOut){
             label_state.text = this.yitaotai;
         } else {
             label_state.text = this.jinjizhong;

@@ -62,7 +62,7 @@ public class PvpRoomWnd : Window<PvpRoomWnd>
 
     private bool findplayer = false;
     private bool finded = false;
-    private int sex;
+    private int searchSprite;
 
     /// <summary>
     /// Resets to the idle state with only the local player shown. A null opponent makes
@@ -150,17 +150,17 @@ public class PvpRoomWnd : Window<PvpRoomWnd>
     /// </summary>
     void GetPlayerInfo(int user1, int user2)
     {
-        int user = 0;
+        int rival = 0;
         if (user1 == Singleton<UserInfoManager>.instance.loginData.sn)
         {
-            user = user2;
+            rival = user2;
         }
         else
         {
-            user = user1;
+            rival = user1;
         }
 
-        Client.ExecuteEx(new GetPvpPlayerInfo(user), delegate(string err, Response response)
+        Client.ExecuteEx(new GetPvpPlayerInfo(rival), delegate(string err, Response response)
         {
             if (string.IsNullOrEmpty(response.error))
             {
@@ -251,16 +251,16 @@ public class PvpRoomWnd : Window<PvpRoomWnd>
         if (!Global.loginSuccess || !isPVPRoomIntoCombat) return;
         if (findplayer && !finded)
         {
-            // Every 15 frames the opponent slot cycles through three placeholder sprites, with sex
-            // as the index from 0 to 2, as a searching animation.
+            // Every 15 frames the opponent slot cycles through three placeholder sprites, with
+            // searchSprite as the index from 0 to 2, as a searching animation.
             if (Time.frameCount % 15 == 0)
             {
-                if (sex == 0)
+                if (searchSprite == 0)
                 {
                     sprite_playerRole2.spriteName = "Y-27";
                     sprite_playerRole2.transform.localScale = new Vector3(172, 471, 1);
                 }
-                else if (sex == 1)
+                else if (searchSprite == 1)
                 {
                     sprite_playerRole2.spriteName = "Y-35";
                     sprite_playerRole2.transform.localScale = new Vector3(228, 480, 1);
@@ -270,10 +270,10 @@ public class PvpRoomWnd : Window<PvpRoomWnd>
                     sprite_playerRole2.spriteName = "M_5";
                     sprite_playerRole2.transform.localScale = new Vector3(350, 471, 1);
                 }
-                sex++;
-                if (sex > 2)
+                searchSprite++;
+                if (searchSprite > 2)
                 {
-                    sex = 0;
+                    searchSprite = 0;
                 }
             }
             // Every 120 frames a find request is sent again while still searching.
