@@ -36,12 +36,12 @@ public class ActivityItem : MonoBehaviour {
     /// Create loads the "ActivityItem" prefab from Resources and attaches the data. The labels are
     /// filled later, in Start, not here.
     /// </summary>
-    public static GameObject Create(ActivityListInfo msd)
+    public static GameObject Create(ActivityListInfo data)
     {
         
         GameObject obj = Instantiate(Resources.Load("ActivityItem")) as GameObject;
         ActivityItem item = obj.GetComponent<ActivityItem>();
-        item.info = msd;
+        item.info = data;
 
         return obj;
     }

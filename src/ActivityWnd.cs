@@ -5,7 +5,7 @@ public class ActivityWnd : Window<ActivityWnd>
 {
 	public UIGrid grid;
 	public UILabel label_title;
-	List<ActivityListInfo> Rlist;
+	List<ActivityListInfo> activities;
 	public void Open()
 	{
 		InitAll();
@@ -30,21 +30,21 @@ public class ActivityWnd : Window<ActivityWnd>
 				return;
 			}
 			Debug.Log ("===========is have  activity============="+response.data);
-			Rlist = response.Parse<List<ActivityListInfo>>();
+			activities = response.Parse<List<ActivityListInfo>>();
 			setItem();	//open UI
 		});
 	}
 
 	public void setItem(){
 	    // The first entry only supplies the window title. Rows are built from index 1 on.
-	    label_title.text=Rlist[0].Desc;
+	    label_title.text=activities[0].Desc;
 
-	    for(var i=1;i<Rlist.Count;i++){
-		    GameObject  ActivityItemPrefab= ActivityItem.Create(Rlist[i]);
-		    Debug.Log("============clone=========== "+ ActivityItemPrefab);
-			ActivityItemPrefab.transform.parent = grid.transform;
-			ActivityItemPrefab.transform.localPosition=Vector3.zero;
-			ActivityItemPrefab.transform.localScale= Vector3.one;
+	    for(var i=1;i<activities.Count;i++){
+		    GameObject  item= ActivityItem.Create(activities[i]);
+		    Debug.Log("============clone=========== "+ item);
+			item.transform.parent = grid.transform;
+			item.transform.localPosition=Vector3.zero;
+			item.transform.localScale= Vector3.one;
 	     }
 	    // Rows are all placed at zero, so the grid must lay them out again.
 	    grid.repositionNow = true;

@@ -25,9 +25,9 @@ public class AddFriendItem : MonoBehaviour
     public static AddFriendItem Create(int sn)
     {
         GameObject go = GameObject.Instantiate(Resources.Load("AddFriendItem")) as GameObject;
-        AddFriendItem afi = go.GetComponent<AddFriendItem>();
-        afi.SN = sn;
-        return afi;
+        AddFriendItem item = go.GetComponent<AddFriendItem>();
+        item.SN = sn;
+        return item;
     }
 
     void Start()

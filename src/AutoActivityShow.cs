@@ -14,11 +14,11 @@ public class AutoActivityShow : MonoBehaviour {
     public static ActivityInfo info = null;
 
     public static bool isDo = false;
-    Vector3 vec;
+    Vector3 shownPosition;
 
     void Awake()
     {
-        vec = gameObject.transform.localPosition;
+        shownPosition = gameObject.transform.localPosition;
         // Awake keeps the real position, then parks the object off screen until isDo is set.
         gameObject.transform.localPosition = new Vector3(2000, 100, 10);
 
@@ -33,7 +33,7 @@ public class AutoActivityShow : MonoBehaviour {
 
         if (isDo)
         {
-            gameObject.transform.localPosition = vec;
+            gameObject.transform.localPosition = shownPosition;
             lab.text = info.Name;
             // The background is 20 units wide per character plus 50. For example, 4 characters
             // give a width of 130.

@@ -43,12 +43,12 @@ public class FriendItem : MonoBehaviour {
     {
         label_name.text = mFiie.Name;
         label_lv.text = string.Format(label_lv.cacheText, mFiie.Lv.ToString());
-        bool t = false;
+        bool giftToCollect = false;
         if(Window<FriendWnd>.instance.friendInfo.mygifts.IndexOf(mSN)>=0)
         {
-            t = true;
+            giftToCollect = true;
         }
-        sprite_str.enabled = t;
+        sprite_str.enabled = giftToCollect;
 		
 		// isnew follows the list for the friend shown; it is cleared after the server confirms on click.
 		isnew = Window<FriendWnd>.instance.friendInfo.newfriends.IndexOf(mSN) >= 0;

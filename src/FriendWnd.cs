@@ -277,10 +277,10 @@ public class FriendWnd : Window<FriendWnd>
 							
 							friendInfo.mygifts.Remove(curSelectFriendItem.mSN);
 							
-							var user = Singleton<UserInfoManager>.instance.strengthInfo;
+							var strength = Singleton<UserInfoManager>.instance.strengthInfo;
 							// Mirrors the strength the server grants, one point per collected
 							// gift, so the display updates before any refresh.
-							user.Strength = (SmartInt)((int)user.Strength + 1);
+							strength.Strength = (SmartInt)((int)strength.Strength + 1);
 							
 							curSelectFriendItem = null;
 							

@@ -19,13 +19,13 @@ public class FriendZengLiWnd : Window<FriendZengLiWnd>
 	/// The flags switch the buttons on when true, which is the reverse of the caller's "disable"
 	/// names.
 	/// </summary>
-	public void Open(bool zenglidisable, bool lingqudisable, ZengliDelegate vo, LingquDelegate cd)
+	public void Open(bool zenglidisable, bool lingqudisable, ZengliDelegate onZengli, LingquDelegate onLingqu)
 	{
 		button_zeng.SetActive(zenglidisable);
 		button_ling.SetActive(lingqudisable);
 		
-		this.delegateZengli = vo;
-		this.delegateLingqu = cd;
+		this.delegateZengli = onZengli;
+		this.delegateLingqu = onLingqu;
 		
 		
 		UIHelper.TweenPlay(gameObject, AnimationOrTween.Direction.Reverse);

@@ -30,9 +30,9 @@ public class InviteItem : MonoBehaviour {
 			path="InviteItem2";
 		}
 		GameObject go=Instantiate(Resources.Load(path)) as GameObject;
-		InviteItem mail=go.GetComponent<InviteItem>();
-		mail.invitedata=data;
-		return mail;
+		InviteItem item=go.GetComponent<InviteItem>();
+		item.invitedata=data;
+		return item;
 	}
 
 	// Use this for initialization

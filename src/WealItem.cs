@@ -29,9 +29,9 @@ public class WealItem : MonoBehaviour {
 			path="WealItem2";
 		}
         GameObject go = Instantiate(Resources.Load(path)) as GameObject;
-        WealItem mail = go.GetComponent<WealItem>();
-        mail.wealdata = wd;
-        return mail;
+        WealItem item = go.GetComponent<WealItem>();
+        item.wealdata = wd;
+        return item;
     }
 
     // Use this for initialization
