@@ -345,13 +345,13 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
                 });
                 // After an ascending Atk sort, cards with type 11 or below come first, then the
                 // rest, each group keeping its sorted order.
-                List<CardData> newList = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
+                List<CardData> monstersFirstByAtk = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
                     return obj.Type <= (int)CardDataType.Monster;
                 }));
-                newList.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
+                monstersFirstByAtk.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
                     return obj.Type > (int)CardDataType.Monster;
                 }));
-                mCardDatas = newList;
+                mCardDatas = monstersFirstByAtk;
                 break;
             case 3:
                 mCardDatas.Sort(delegate(CardData x, CardData y) {
@@ -373,13 +373,13 @@ public class EntryCardGroupSettingWnd : Window<EntryCardGroupSettingWnd> {
                     return x.Def.CompareTo(y.Def);
                 });
                 // Same two-group split as case 2, applied after the ascending Def sort.
-                List<CardData> newList1 = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
+                List<CardData> monstersFirstByDef = new List<CardData>(mCardDatas.FindAll(delegate(CardData obj) {
                     return obj.Type <= (int)CardDataType.Monster;
                 }));
-                newList1.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
+                monstersFirstByDef.AddRange(mCardDatas.FindAll(delegate(CardData obj) {
                     return obj.Type > (int)CardDataType.Monster;
                 }));
-                mCardDatas = newList1;
+                mCardDatas = monstersFirstByDef;
                 break;
             default:
                 break;
