@@ -106,7 +106,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
 
         // DayOfWeek counts Sunday as 0, so Thursday to Saturday show the Saturday text, and Sunday
         // to Wednesday show the Wednesday text.
-        if ((int)System.DateTime.Now.DayOfWeek > 3)
+        if (System.DateTime.Now.DayOfWeek > DayOfWeek.Wednesday)
         {
             label_playtime.text = Saturdayinfo;
         }
@@ -248,7 +248,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
         int cost = 0;
         foreach (CardData cd in mCardDatasCache)
         {
-            cost += (int)cd.Cost;
+            cost += cd.Cost;
         }
         label_costtotal.text = cost.ToString();
     }
@@ -264,33 +264,33 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
         label_useinfo.text = cd.GetEffectInfo();
         label_race.text = cd.GetRaceInfo();
 
-        if ((int)cd.Type <= 11)
+        if (cd.Type <= (int)CardDataType.Monster)
         {
             SetMonsterCardDisplay();
             // Centres the star row by shifting left 5 per star beyond the first, e.g. 3 stars
             // gives x = -5.
-            cardGrid.transform.localPosition = new Vector3(5 + ((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3(5 + (cd.Star - 1) * -5, 69, 0);
             label_atk.text = string.Format(label_atk.cacheText, cd.Atk);
             label_def.text = string.Format(label_def.cacheText, cd.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if ((int)cd.Type <= 21)
+        else if (cd.Type <= (int)CardDataType.MagicSpell)
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "magic_kuang";
         }
         else
         {
             SetMagicTrapCardDisplay();
-            cardGrid.transform.localPosition = new Vector3(((int)cd.Star - 1) * -5, 69, 0);
+            cardGrid.transform.localPosition = new Vector3((cd.Star - 1) * -5, 69, 0);
             sprite_kuang.spriteName = "xianjing_kuang";
         }
 
 
         for (int i = 0; i < cardGrid.childCount; i++)
         {
-            if ((int)cd.Star > i)
+            if (cd.Star > i)
             {
                 UIHelper.SetActive(cardGrid.GetChild(i).gameObject, true);
             }
@@ -351,9 +351,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
             entryCard.transform.name = i.ToString("D4");
             entryCard.transform.localScale = Vector3.one;
             entryCard.transform.localPosition = new Vector3(0f, 0f, -1.0f);
-            // Despite the name, this holds the card id, which is compared with the reward card
-            // below.
-            SmartInt card_stars = mCardDatasCache[i].ID;
+            SmartInt cardId = mCardDatasCache[i].ID;
             entryCard.mCardData = mCardDatasCache[i];
             UIHelper.Register(entryCard.gameObject).onSelect = OnClickLook;
             UIHelper.SetActive(entryCard.sprite_selected.gameObject, false);
@@ -366,7 +364,7 @@ public class EntryAllCardWnd : Window< EntryAllCardWnd>
             }
             // If the deck holds the reward card more than once, the marker ends up on the last
             // copy.
-            if((int)card_stars == (int)mRewardCard)
+            if((int)cardId == (int)mRewardCard)
             {
                 UIHelper.SetActive(go_reward.gameObject, true);
                 go_reward.parent = entryCard.transform;

@@ -26,13 +26,13 @@ public class InviteItem : MonoBehaviour {
 	/// </summary>
 	public static InviteItem Create(InviteData data){
 		string path="InviteItem";
-		if(data.Reward.I==6){
+		if(data.Reward.I==(int)PropsType.Card){
 			path="InviteItem2";
 		}
 		GameObject go=Instantiate(Resources.Load(path)) as GameObject;
-		InviteItem mail=go.GetComponent<InviteItem>();
-		mail.invitedata=data;
-		return mail;
+		InviteItem item=go.GetComponent<InviteItem>();
+		item.invitedata=data;
+		return item;
 	}
 
 	// Use this for initialization
@@ -48,7 +48,7 @@ public class InviteItem : MonoBehaviour {
         }
         // The label's cached text is the template: {0} is the required count and {1} the level.
         label_descript.text = string.Format(label_descript.cacheText, invitedata.Count, invitedata.Level);
-		if(invitedata.Reward.I!=6){
+		if(invitedata.Reward.I!=(int)PropsType.Card){
 			label_name.text=invitedata.Reward.V+RewardMail.GetPropsName(invitedata.Reward.I);
 			sprite_icon.spriteName=RewardMail.GetPropsIcon(invitedata.Reward.I);
 		}else{
@@ -76,20 +76,20 @@ public class InviteItem : MonoBehaviour {
 	private void ShowCardIcon(int id){
 		CardData card=CardDataManager.Instance.GetNewItem(id);
 		if(card!=null){
-			if((int)card.Type<=11){
+			if(card.Type<=(int)CardDataType.Monster){
 				SetMonsterCardDisplay();
 				// Each star moves the star row 4 left: 1 star gives x 15 and 3 stars give 7.
-				grid.transform.localPosition=new Vector3(15+((int)card.Star-1)*-4f,66,0);
+				grid.transform.localPosition=new Vector3(15+(card.Star-1)*-4f,66,0);
 				label_atk.text=string.Format(label_atk.cacheText,card.Atk);
 				label_def.text=string.Format(label_def.cacheText,card.Def);
 				sprite_kuang.spriteName="Monster_kuang";
-			}else if((int)card.Type<=21){
+			}else if(card.Type<=(int)CardDataType.MagicSpell){
 				SetMagicTrapCardDisplay();
-				grid.transform.localPosition=new Vector3(((int)card.Star-1)*-4f,66,0);
+				grid.transform.localPosition=new Vector3((card.Star-1)*-4f,66,0);
 				sprite_kuang.spriteName="magic_kuang";
 			}else{
 				SetMagicTrapCardDisplay();
-				grid.transform.localPosition=new Vector3(((int)card.Star-1)*-4f,66,0);
+				grid.transform.localPosition=new Vector3((card.Star-1)*-4f,66,0);
 				sprite_kuang.spriteName="xianjing_kuang";
 			}
 		}
@@ -100,7 +100,7 @@ public class InviteItem : MonoBehaviour {
 		// three.
 		if(grid!=null){
 			for(int i=0;i<grid.childCount;i++){
-				if((int)card.Star>i){
+				if(card.Star>i){
 					grid.GetChild(i).gameObject.SetActive(true);
 				}else{
 					grid.GetChild(i).gameObject.SetActive(false);
@@ -125,17 +125,17 @@ public class InviteItem : MonoBehaviour {
 						// NewCards.
 						if(invitedata.Reward!=null){
 	                        inviteinfo.Over = true;
-							if(invitedata.Reward.I==1){
+							if(invitedata.Reward.I==(int)PropsType.Exp){
 								Singleton<UserInfoManager>.instance.userInfo.Exp+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==2){
+							}else if(invitedata.Reward.I==(int)PropsType.Gold){
 								Singleton<UserInfoManager>.instance.userInfo.Gold+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==3){
+							}else if(invitedata.Reward.I==(int)PropsType.Masonry){
 								Singleton<UserInfoManager>.instance.userInfo.Masonry+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==4){
+							}else if(invitedata.Reward.I==(int)PropsType.Strength){
 								Singleton<UserInfoManager>.instance.strengthInfo.Strength+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==5){
+							}else if(invitedata.Reward.I==(int)PropsType.Magic){
 								Singleton<UserInfoManager>.instance.userInfo.Magic+=invitedata.Reward.V;
-							}else if(invitedata.Reward.I==6){
+							}else if(invitedata.Reward.I==(int)PropsType.Card){
 								Singleton<UserInfoManager>.instance.cardGroupData.Cards.Add(invitedata.Reward.V);
 							    Singleton<UserInfoManager>.instance.cardGroupData.NewCards.Add(invitedata.Reward.V);
 							}

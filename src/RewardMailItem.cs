@@ -18,7 +18,7 @@ public class RewardMailItem : MonoBehaviour {
 
 	public static RewardMailItem Create(RewardMail rm){
 		string path="RewardMailItem";
-		if(rm.I==6){
+		if(rm.I==(int)PropsType.Card){
 			path="RewardMailItem2";
 		}
 		GameObject go=Instantiate(Resources.Load(path)) as GameObject;
@@ -30,7 +30,7 @@ public class RewardMailItem : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		label_descript.text=rewarMail.Str;
-		if(rewarMail.I!=6){
+		if(rewarMail.I!=(int)PropsType.Card){
 			label_name.text=rewarMail.V+RewardMail.GetPropsName(rewarMail.I);
 			sprite_icon.spriteName=RewardMail.GetPropsIcon(rewarMail.I);
 		}else{
@@ -42,7 +42,7 @@ public class RewardMailItem : MonoBehaviour {
     /// Only card rewards open the card info window on click.
     /// </summary>
     private void OnClick() {
-        if (rewarMail.I == 6) {
+        if (rewarMail.I == (int)PropsType.Card) {
             Window<CardsInfoWnd>.instance.Open(rewarMail.V);
         }
     }
@@ -53,28 +53,28 @@ public class RewardMailItem : MonoBehaviour {
 			// Prefabs without label_atk skip the frame and star-row placement, but they still get
 			// stars, name, cost and card sprites.
 			if(label_atk!=null){
-				if((int)card.Type<=11){
+				if(card.Type<=(int)CardDataType.Monster){
 					SetMonsterCardDisplay();
 					// The monster star row x is Star+10, so 13 for three stars. Other cards use
 					// (Star-1)*-5, so -10 for three stars.
-					grid.transform.localPosition=new Vector3(5+(int)card.Star-(-5),66,0);
+					grid.transform.localPosition=new Vector3(5+card.Star-(-5),66,0);
 					label_atk.text=string.Format(label_atk.cacheText,card.Atk);
 					label_def.text=string.Format(label_def.cacheText,card.Def);
 					sprite_kuang.spriteName="Monster_kuang";
-				}else if((int)card.Type<=21){
+				}else if(card.Type<=(int)CardDataType.MagicSpell){
 					SetMagicTrapCardDisplay();
-					grid.transform.localPosition=new Vector3(((int)card.Star-1)*-5,66,0);
+					grid.transform.localPosition=new Vector3((card.Star-1)*-5,66,0);
 					sprite_kuang.spriteName="magic_kuang";
 				}else{
 					SetMagicTrapCardDisplay();
-					grid.transform.localPosition=new Vector3(((int)card.Star-1)*-5,66,0);
+					grid.transform.localPosition=new Vector3((card.Star-1)*-5,66,0);
 					sprite_kuang.spriteName="xianjing_kuang";
 				}
 			}
 			// The first Star children are shown and the rest hidden.
 			if(grid!=null){
 				for(int i=0;i<grid.childCount;i++){
-					if((int)card.Star>i){
+					if(card.Star>i){
 						grid.GetChild(i).gameObject.SetActive(true);
 					}else{
 						grid.GetChild(i).gameObject.SetActive(false);

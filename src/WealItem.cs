@@ -25,13 +25,13 @@ public class WealItem : MonoBehaviour {
     public static WealItem Create(WealData wd)
     {
 		string path="WealItem";
-		if(wd.Reward.I==6){
+		if(wd.Reward.I==(int)PropsType.Card){
 			path="WealItem2";
 		}
         GameObject go = Instantiate(Resources.Load(path)) as GameObject;
-        WealItem mail = go.GetComponent<WealItem>();
-        mail.wealdata = wd;
-        return mail;
+        WealItem item = go.GetComponent<WealItem>();
+        item.wealdata = wd;
+        return item;
     }
 
     // Use this for initialization
@@ -39,7 +39,7 @@ public class WealItem : MonoBehaviour {
     {
         label_name.text = wealdata.Name;
         label_descript.text = wealdata.Info;
-        if (wealdata.Reward.I != 6)
+        if (wealdata.Reward.I != (int)PropsType.Card)
         {
             sprite_icon.spriteName = RewardMail.GetPropsIcon(wealdata.Reward.I);
             sprite_icon.MakePixelPerfect();
@@ -90,7 +90,7 @@ public class WealItem : MonoBehaviour {
 
     void OnClick()
     {
-        if (wealdata.Reward.I == 6)
+        if (wealdata.Reward.I == (int)PropsType.Card)
         {
 			Window<CardsInfoWnd>.instance.Open(wealdata.Reward.V);
         }
@@ -105,26 +105,26 @@ public class WealItem : MonoBehaviour {
             // still set.
             if (label_atk != null)
             {
-                if ((int)card.Type <= 11)
+                if (card.Type <= (int)CardDataType.Monster)
                 {
                     SetMonsterCardDisplay();
                     // Each star moves the row 4 left: 1 star gives x 15 and 3 stars give 7. y here
                     // is 65 rather than 66.
-                    grid.transform.localPosition = new Vector3(15 + ((int)card.Star-1) * -4f,65, 0);
+                    grid.transform.localPosition = new Vector3(15 + (card.Star-1) * -4f,65, 0);
                     label_atk.text = string.Format(label_atk.cacheText, card.Atk);
                     label_def.text = string.Format(label_def.cacheText, card.Def);
                     sprite_kuang.spriteName = "Monster_kuang";
                 }
-                else if ((int)card.Type <= 21)
+                else if (card.Type <= (int)CardDataType.MagicSpell)
                 {
                     SetMagicTrapCardDisplay();
-                    grid.transform.localPosition = new Vector3(((int)card.Star-1) * -4f, 65, 0);
+                    grid.transform.localPosition = new Vector3((card.Star-1) * -4f, 65, 0);
                     sprite_kuang.spriteName = "magic_kuang";
                 }
                 else
                 {
                     SetMagicTrapCardDisplay();
-                    grid.transform.localPosition = new Vector3(((int)card.Star-1) * -4f, 65, 0);
+                    grid.transform.localPosition = new Vector3((card.Star-1) * -4f, 65, 0);
                     sprite_kuang.spriteName = "xianjing_kuang";
                 }
             }
@@ -132,7 +132,7 @@ public class WealItem : MonoBehaviour {
             {
 				// The first Star children are shown and the rest hidden.
 				for(int i=0;i<grid.childCount;i++){
-					if((int)card.Star>i){
+					if(card.Star>i){
 						grid.GetChild(i).gameObject.SetActive(true);
 					}else{
 						grid.GetChild(i).gameObject.SetActive(false);
@@ -188,27 +188,27 @@ public class WealItem : MonoBehaviour {
                         Singleton<UserInfoManager>.instance.wealInfo.Pass.Add(wealdata.ID);
                         // Totals are credited locally only after the server accepts. A card id
                         // goes into both Cards and NewCards.
-                        if (wealdata.Reward.I == 1)
+                        if (wealdata.Reward.I == (int)PropsType.Exp)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Exp += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 2)
+                        else if (wealdata.Reward.I == (int)PropsType.Gold)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Gold += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 3)
+                        else if (wealdata.Reward.I == (int)PropsType.Masonry)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Masonry += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 4)
+                        else if (wealdata.Reward.I == (int)PropsType.Strength)
                         {
                             Singleton<UserInfoManager>.instance.strengthInfo.Strength += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 5)
+                        else if (wealdata.Reward.I == (int)PropsType.Magic)
                         {
                             Singleton<UserInfoManager>.instance.userInfo.Magic += wealdata.Reward.V;
                         }
-                        else if (wealdata.Reward.I == 6)
+                        else if (wealdata.Reward.I == (int)PropsType.Card)
                         {
                             Singleton<UserInfoManager>.instance.cardGroupData.Cards.Add(wealdata.Reward.V);
                             Singleton<UserInfoManager>.instance.cardGroupData.NewCards.Add(wealdata.Reward.V);
