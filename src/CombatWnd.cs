@@ -63,14 +63,14 @@ public class CombatWnd : Window<CombatWnd>
     Card defCard;
 
     SmartInt DiceValue = 0;
-    SmartInt CosinValue = 0;
+    SmartInt CoinValue = 0;
 
     List<Card> IntoCemeteryCards = new List<Card>();
 
     void ResetValue()
     {
         DiceValue = 0;
-        CosinValue = 0;
+        CoinValue = 0;
     }
 
     public void UpdateAttackHandPosition()
@@ -2135,11 +2135,11 @@ public class CombatWnd : Window<CombatWnd>
         {
             // A coin result of 1 runs only rs and a result of 2 runs only rs2; with no toss both
             // lists run.
-            if (CosinValue == 1)
+            if (CoinValue == 1)
             {
                 yield return StartCoroutine(ActionExecute(card, card.cardData.rs, run, our, true, true));
             }
-            else if (CosinValue == 2)
+            else if (CoinValue == 2)
             {
                 yield return StartCoroutine(ActionExecute(card, card.cardData.rs2, run, our, true, true));
             }
@@ -2213,11 +2213,11 @@ public class CombatWnd : Window<CombatWnd>
 
         if (issuccess)
         {
-            if (CosinValue == 1)
+            if (CoinValue == 1)
             {
                 yield return StartCoroutine(ActionExecute(card, card.cardData.rs, run, our, false, false));
             }
-            else if (CosinValue == 2)
+            else if (CoinValue == 2)
             {
                 yield return StartCoroutine(ActionExecute(card, card.cardData.rs2, run, our, false, false));
             }
@@ -2636,12 +2636,12 @@ public class CombatWnd : Window<CombatWnd>
 
         yield return StartCoroutine(Window<CoinsWnd>.instance.Open(val =>
         {
-            CosinValue = val;
+            CoinValue = val;
         }));
 
-        // The toss result is stored in CosinValue for rs/rs2 branching and also sent so the peer
+        // The toss result is stored in CoinValue for rs/rs2 branching and also sent so the peer
         // replays the same face.
-        run.vs.Add(CosinValue);
+        run.vs.Add(CoinValue);
 
         OnPvpCombatSend(run);
         CombatManager.instance.AddActionRunDto(run);
@@ -3978,11 +3978,11 @@ public class CombatWnd : Window<CombatWnd>
 
                     if (issuccess)
                     {
-                        if (CosinValue == 1)
+                        if (CoinValue == 1)
                         {
                             yield return StartCoroutine(ActionExecute(card, card.cardData.rs, run, our, false, true));
                         }
-                        else if (CosinValue == 2)
+                        else if (CoinValue == 2)
                         {
                             yield return StartCoroutine(ActionExecute(card, card.cardData.rs2, run, our, false, true));
                         }
