@@ -262,7 +262,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
         sprite_type.gameObject.SetActive(true);
         // Shifts the star row left by 8 per star so a longer row stays centred. For example, 5
         // stars gives x = 35 - 40 = -5.
-        grid.transform.localPosition = new Vector3(35 + (int)mCardData.Star * -8, 98, 0);
+        grid.transform.localPosition = new Vector3(35 + mCardData.Star * -8, 98, 0);
         sprite_card.transform.localPosition = new Vector3(4f, -75f, 0f);
     }
 
@@ -272,7 +272,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
         label_def.gameObject.SetActive(false);
         sprite_type.gameObject.SetActive(false);
         // Same 8-per-star shift, but without the 35 offset used for monsters.
-        grid.transform.localPosition = new Vector3((int)mCardData.Star * -8, 98, 0);
+        grid.transform.localPosition = new Vector3(mCardData.Star * -8, 98, 0);
         sprite_card.transform.localPosition = new Vector3(0f, -48f, 0f);
     }
 

@@ -533,7 +533,7 @@ public class CombatWnd : Window<CombatWnd>
             int total = vs.Count - 2;
             for (int i = 0; i < total; i++)
             {
-                cards.Add((SmartInt)vs[2 + i]);
+                cards.Add(vs[2 + i]);
             }
             StartCoroutine(GetController(ourp).IDrawCards(cards));
         }
@@ -557,7 +557,7 @@ public class CombatWnd : Window<CombatWnd>
 
             // Sorts the live hand list in place by Atk, highest first, so the Find calls below
             // take the strongest card of each tier.
-            hands.Sort((CardHand x, CardHand y) => ((int)y.cardData.Atk).CompareTo((int)x.cardData.Atk));
+            hands.Sort((CardHand x, CardHand y) => y.cardData.Atk.CompareTo(x.cardData.Atk));
 
             if ((hands != null && hands.Count > 0) && currentController.GetNoneCambatCard() >= 0)
             {
@@ -637,7 +637,7 @@ public class CombatWnd : Window<CombatWnd>
                     {
                         // Keeps the lowest-star tributes: with stars [6,2,4] and a need of 2, the
                         // monsters with stars 2 and 4 are used.
-                        obs.Sort((Card x, Card y) => ((int)x.cardData.Star).CompareTo((int)y.cardData.Star));
+                        obs.Sort((Card x, Card y) => x.cardData.Star.CompareTo(y.cardData.Star));
                         obs.RemoveRange(needOblationCount, obs.Count - needOblationCount);
                     }
                     else
@@ -647,7 +647,7 @@ public class CombatWnd : Window<CombatWnd>
 
                     // Summons in attack mode when Atk is greater than Def or when the opponent has
                     // no monsters; otherwise it summons in defence mode.
-                    bool combatstate = ((int)cardhand.cardData.Def < (int)cardhand.cardData.Atk) || !(defCombatCardCount > 0);
+                    bool combatstate = (cardhand.cardData.Def < cardhand.cardData.Atk) || !(defCombatCardCount > 0);
 
                     if (UserInfoManager.instance.userInfo.Guide == 1 && UserInfoManager.instance.Guide_Index == 8)
                     {
@@ -3009,12 +3009,12 @@ public class CombatWnd : Window<CombatWnd>
             {
                 if (selectcards != null && selectcards.Count > 0)
                 {
-                    selectcards.Sort((Card x, Card y) => ((int)y.cardData.Star).CompareTo((int)x.cardData.Star));
+                    selectcards.Sort((Card x, Card y) => y.cardData.Star.CompareTo(x.cardData.Star));
                     selectcards = selectcards.GetRange(0, (int)targetNum <= selectcards.Count ? (int)targetNum : selectcards.Count);
                 }
                 if (selectcards2 != null && selectcards2.Count > 0)
                 {
-                    selectcards2.Sort((Card x, Card y) => ((int)y.cardData.Star).CompareTo((int)x.cardData.Star));
+                    selectcards2.Sort((Card x, Card y) => y.cardData.Star.CompareTo(x.cardData.Star));
                     selectcards2 = selectcards2.GetRange(0, (int)targetNum <= selectcards2.Count ? (int)targetNum : selectcards2.Count);
                 }
                 callback(true, selectcards, selectcards2);
@@ -3214,7 +3214,7 @@ public class CombatWnd : Window<CombatWnd>
                 // opponent's; otherwise vs[1]==1 chooses the user's side for cards1.
                 if ((int)vs[1] == 3)
                 {
-                    if ((int)card.cardData.Show > 0)
+                    if (card.cardData.Show > 0)
                     {
                         foreach (var item in cards1)
                         {
@@ -3239,7 +3239,7 @@ public class CombatWnd : Window<CombatWnd>
                 }
                 else
                 {
-                    if ((int)card.cardData.Show > 0)
+                    if (card.cardData.Show > 0)
                     {
                         foreach (var item in cards1)
                         {
@@ -3751,18 +3751,18 @@ public class CombatWnd : Window<CombatWnd>
                         {
                             // A later star rule overwrites "sure" instead of combining with it, so
                             // it can also re-enable a trap that an earlier check turned off.
-                            sure = (int)item.cardData.Star == cs6;
+                            sure = item.cardData.Star == cs6;
                         }
                         else
                         {
                             // A negative value means "star at most"; for example -4 accepts stars
                             // 1 to 4.
-                            sure = ((int)item.cardData.Star <= Mathf.Abs(cs6));
+                            sure = (item.cardData.Star <= Mathf.Abs(cs6));
                         }
                     }
                     else if (cs5 == 22)
                     {
-                        if (targetCard != null && cs6 != (int)targetCard.cardData.Type)
+                        if (targetCard != null && cs6 != targetCard.cardData.Type)
                         {
                             sure = false;
                         }
@@ -3776,16 +3776,16 @@ public class CombatWnd : Window<CombatWnd>
                     {
                         if (cs8 >= 0)
                         {
-                            sure = (int)item.cardData.Star == cs8;
+                            sure = item.cardData.Star == cs8;
                         }
                         else
                         {
-                            sure = ((int)item.cardData.Star <= Mathf.Abs(cs8));
+                            sure = (item.cardData.Star <= Mathf.Abs(cs8));
                         }
                     }
                     else if (cs7 == 22)
                     {
-                        if (targetCard != null && cs8 != (int)targetCard.cardData.Type)
+                        if (targetCard != null && cs8 != targetCard.cardData.Type)
                         {
                             sure = false;
                         }
@@ -3909,18 +3909,18 @@ public class CombatWnd : Window<CombatWnd>
                 {
                     if (cs6 >= 0)
                     {
-                        sure = (int)item.cardData.Star == cs6;
+                        sure = item.cardData.Star == cs6;
                     }
                     else
                     {
-                        sure = ((int)item.cardData.Star <= Mathf.Abs(cs6));
+                        sure = (item.cardData.Star <= Mathf.Abs(cs6));
                     }
                 }
                 else if (cs5 == 22)
                 {
                     // Here the type filter compares against the monster itself, not against the
                     // card being targeted.
-                    if (item != null && cs6 != (int)item.cardData.Type)
+                    if (item != null && cs6 != item.cardData.Type)
                     {
                         sure = false;
                     }
@@ -3935,16 +3935,16 @@ public class CombatWnd : Window<CombatWnd>
                 {
                     if (cs8 >= 0)
                     {
-                        sure = (int)item.cardData.Star == cs8;
+                        sure = item.cardData.Star == cs8;
                     }
                     else
                     {
-                        sure = ((int)item.cardData.Star <= Mathf.Abs(cs8));
+                        sure = (item.cardData.Star <= Mathf.Abs(cs8));
                     }
                 }
                 else if (cs7 == 22)
                 {
-                    if (item != null && cs8 != (int)item.cardData.Type)
+                    if (item != null && cs8 != item.cardData.Type)
                     {
                         sure = false;
                     }
