@@ -102,7 +102,7 @@ public class CombatWnd : Window<CombatWnd>
     {
         // Target codes of 11 and above belong to the local player's side; anything lower maps to
         // the opponent's controller.
-        return target >= 11 ? selfHandController : otherHandController;
+        return target >= Global.SelfPlayer ? selfHandController : otherHandController;
     }
 
     public HandController CurController
@@ -3095,7 +3095,7 @@ public class CombatWnd : Window<CombatWnd>
                 if (vs.Count >= 5)
                 {
                     // Target 15 in vs[4] hits the card user; any other value hits the opponent.
-                    who = (int)vs[4] == 15 ? self : !self;
+                    who = (int)vs[4] == (int)Target.OurPlayer ? self : !self;
                 }
                 Debug.Log("target : " + who);
 
@@ -3723,14 +3723,14 @@ public class CombatWnd : Window<CombatWnd>
                     // any other value must match the target exactly.
                     if ((int)item.cardData.cs[4] == 16)
                     {
-                        if (target < 11)
+                        if (target < Global.SelfPlayer)
                         {
                             sure = false;
                         }
                     }
                     else if ((int)item.cardData.cs[4] == 6)
                     {
-                        if (target >= 11)
+                        if (target >= Global.SelfPlayer)
                         {
                             sure = false;
                         }
@@ -3745,7 +3745,7 @@ public class CombatWnd : Window<CombatWnd>
                 {
                     int cs5 = (int)item.cardData.cs[5];
                     int cs6 = (int)item.cardData.cs[6];
-                    if (cs5 == 21)
+                    if (cs5 == (int)Target.SelfStar)
                     {
                         if (cs6 >= 0)
                         {
@@ -3760,7 +3760,7 @@ public class CombatWnd : Window<CombatWnd>
                             sure = (item.cardData.Star <= Mathf.Abs(cs6));
                         }
                     }
-                    else if (cs5 == 22)
+                    else if (cs5 == (int)Target.SelfType)
                     {
                         if (targetCard != null && cs6 != targetCard.cardData.Type)
                         {
@@ -3772,7 +3772,7 @@ public class CombatWnd : Window<CombatWnd>
                 {
                     int cs7 = (int)item.cardData.cs[7];
                     int cs8 = (int)item.cardData.cs[8];
-                    if (cs7 == 21)
+                    if (cs7 == (int)Target.SelfStar)
                     {
                         if (cs8 >= 0)
                         {
@@ -3783,7 +3783,7 @@ public class CombatWnd : Window<CombatWnd>
                             sure = (item.cardData.Star <= Mathf.Abs(cs8));
                         }
                     }
-                    else if (cs7 == 22)
+                    else if (cs7 == (int)Target.SelfType)
                     {
                         if (targetCard != null && cs8 != targetCard.cardData.Type)
                         {
@@ -3883,14 +3883,14 @@ public class CombatWnd : Window<CombatWnd>
             {
                 if ((int)item.cardData.cs[4] == 16)
                 {
-                    if (target < 11)
+                    if (target < Global.SelfPlayer)
                     {
                         sure = false;
                     }
                 }
                 else if ((int)item.cardData.cs[4] == 6)
                 {
-                    if (target >= 11)
+                    if (target >= Global.SelfPlayer)
                     {
                         sure = false;
                     }
@@ -3905,7 +3905,7 @@ public class CombatWnd : Window<CombatWnd>
             {
                 int cs5 = (int)item.cardData.cs[5];
                 int cs6 = (int)item.cardData.cs[6];
-                if (cs5 == 21)
+                if (cs5 == (int)Target.SelfStar)
                 {
                     if (cs6 >= 0)
                     {
@@ -3916,7 +3916,7 @@ public class CombatWnd : Window<CombatWnd>
                         sure = (item.cardData.Star <= Mathf.Abs(cs6));
                     }
                 }
-                else if (cs5 == 22)
+                else if (cs5 == (int)Target.SelfType)
                 {
                     // Here the type filter compares against the monster itself, not against the
                     // card being targeted.
@@ -3931,7 +3931,7 @@ public class CombatWnd : Window<CombatWnd>
             {
                 int cs7 = (int)item.cardData.cs[7];
                 int cs8 = (int)item.cardData.cs[8];
-                if (cs7 == 21)
+                if (cs7 == (int)Target.SelfStar)
                 {
                     if (cs8 >= 0)
                     {
@@ -3942,7 +3942,7 @@ public class CombatWnd : Window<CombatWnd>
                         sure = (item.cardData.Star <= Mathf.Abs(cs8));
                     }
                 }
-                else if (cs7 == 22)
+                else if (cs7 == (int)Target.SelfType)
                 {
                     if (item != null && cs8 != item.cardData.Type)
                     {
