@@ -256,7 +256,7 @@ public class Card : MonoBehaviour {
             // All live buffers with ID 4 stack additively; ID 5 does the same for defence.
             mBuffers.ForEach((buffer) =>
             {
-                if (buffer.ID == 004)
+                if (buffer.ID == (int)ActionID.ChangeAtk)
                 {
                     atk += buffer.ToValue;
                 }
@@ -274,7 +274,7 @@ public class Card : MonoBehaviour {
 
             mBuffers.ForEach((buffer) =>
             {
-                if (buffer.ID == 005)
+                if (buffer.ID == (int)ActionID.ChangeDef)
                 {
                     def += buffer.ToValue;
                 }
@@ -380,7 +380,7 @@ public class Card : MonoBehaviour {
     {
         get 
         { 
-            CardBuffer buffer = FindBuffer(31);
+            CardBuffer buffer = FindBuffer((int)ActionID.JinGu);
 
             return buffer != null ? true : false;
         }
@@ -390,7 +390,7 @@ public class Card : MonoBehaviour {
     {
         get
         {
-            CardBuffer buffer = FindBuffer(35);
+            CardBuffer buffer = FindBuffer((int)ActionID.HunLuan);
 
             return buffer != null ? true : false;
         }
@@ -400,7 +400,7 @@ public class Card : MonoBehaviour {
     {
         get 
         {
-            CardBuffer buffer = FindBuffer(36);
+            CardBuffer buffer = FindBuffer((int)ActionID.GongFangZhuanHuan);
 
             return buffer != null ? true : false;
         }
@@ -436,7 +436,7 @@ public class Card : MonoBehaviour {
     /// </summary>
     public void ChangeAtk(SmartInt v, SmartInt r)
     {
-        SmartInt id = 004;
+        SmartInt id = (int)ActionID.ChangeAtk;
 
         CardBuffer data = new CardBuffer();
         data.ID = id;
@@ -448,7 +448,7 @@ public class Card : MonoBehaviour {
 
     public void ChangeDef(SmartInt v, SmartInt r)
     {
-        SmartInt id = 005;
+        SmartInt id = (int)ActionID.ChangeDef;
 
         CardBuffer data = new CardBuffer();
         data.ID = id;
@@ -460,7 +460,7 @@ public class Card : MonoBehaviour {
 
     public void TransformAtkAndDef(SmartInt r)
     {
-        SmartInt id = 036;
+        SmartInt id = (int)ActionID.GongFangZhuanHuan;
 
         CardBuffer data = new CardBuffer();
         data.ID = id;
@@ -471,7 +471,7 @@ public class Card : MonoBehaviour {
 
     public void JinGu(SmartInt r)
     {
-        SmartInt id = 031;
+        SmartInt id = (int)ActionID.JinGu;
 
         // Reapplying an active status only moves its end round; the visual effect is created once.
         CardBuffer buffer = FindBuffer(id);
@@ -502,7 +502,7 @@ public class Card : MonoBehaviour {
 
     public void HunLuan(SmartInt r)
     {
-        SmartInt id = 035;
+        SmartInt id = (int)ActionID.HunLuan;
 
         CardBuffer buffer = FindBuffer(id);
 
@@ -528,7 +528,7 @@ public class Card : MonoBehaviour {
 
     public void XiXue(SmartInt r)
     {
-        SmartInt id = 041;
+        SmartInt id = (int)ActionID.XiQuShengMing;
 
         CardBuffer buffer = FindBuffer(id);
 

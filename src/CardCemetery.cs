@@ -28,7 +28,7 @@ public class CardCemetery : CardShow {
         label_def.gameObject.SetActive(false);
 
         // Types up to 11 enable the frame info sprite; higher types disable it.
-        if ((int)cardData.Type <= 11)
+        if (cardData.Type <= Global.CardMonsterType)
         {
             sprite_kuang_info.enabled = true;
         }

@@ -128,7 +128,7 @@ public class CardCombat : CardShow {
             {
                 // Controller buffer 42 with values 6 and 5 blocks switching out of and into attack
                 // respectively; a face-down card always flips to attack with a shake.
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000006) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Def) == false)
                 {
                     changeStateing = true;
                     StartCoroutine(Window<CombatWnd>.instance.OnChangeCardState(this, false));
@@ -136,7 +136,7 @@ public class CardCombat : CardShow {
             }
             else
             {
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000005) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Attack) == false)
                 {
                     changeStateing = true;
                     StartCoroutine(Window<CombatWnd>.instance.OnChangeCardState(this, true));

@@ -16,7 +16,7 @@ public class CardHand : CardShow {
 
         // Types up to 11 are summonable creature cards; 21 and 31 are handled as magic and trap in
         // OnClick.
-        if ((int)cardData.Type <= 11)
+        if (cardData.Type <= Global.CardMonsterType)
         {
             sprite_kuang_info.enabled = true;
         }
@@ -33,7 +33,7 @@ public class CardHand : CardShow {
             {
                 int c = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
 
-                if ((int)cardData.Type <= 11)
+                if (cardData.Type <= Global.CardMonsterType)
                 {
                     if (cardData.CheckSummon(c) >= 0)
                     {
@@ -70,13 +70,13 @@ public class CardHand : CardShow {
                 return;
             }
 
-            if ((int)cardData.Type <= 11)
+            if (cardData.Type <= Global.CardMonsterType)
             {
                 if (Window<CombatWnd>.instance.Summoned == false)
                 {
                     // Controller buffer 42 with values 1, 2 and 3 blocks summon, magic and trap
                     // respectively; when blocked or while combat runs, only the info view opens.
-                    if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000001) == false)
+                    if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Summon) == false)
                     {
                         if (Window<CombatWnd>.instance.CombatIng == false)
                         {
@@ -97,9 +97,9 @@ public class CardHand : CardShow {
                     Window<CardInfoWnd>.instance.OtherLock(this);
                 }
             }
-            else if ((int)cardData.Type == 21)
+            else if (cardData.Type == Global.CardMagicType)
             {
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000002) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Magic) == false)
                 {
                     if (Window<CombatWnd>.instance.CombatIng == false)
                     {
@@ -115,9 +115,9 @@ public class CardHand : CardShow {
                     Window<CardInfoWnd>.instance.OtherLock(this);
                 }
             }
-            else if ((int)cardData.Type == 31)
+            else if (cardData.Type == Global.CardTrapType)
             {
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000003) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Trap) == false)
                 {
                     if (Window<CombatWnd>.instance.CombatIng == false)
                     {

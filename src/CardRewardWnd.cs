@@ -71,7 +71,7 @@ public class CardRewardWnd : Window<CardRewardWnd>
     IEnumerator INextCard(CardData mCardData)
     {
         label_name.text = mCardData.Name;
-        if (mCardData.Type <= 11)
+        if (mCardData.Type <= Global.CardMonsterType)
         {
             SetMonsterCardDisplay();
             // Monster star row: x = 5 - 5*(Star-1), e.g. 4 stars gives -10.
@@ -80,7 +80,7 @@ public class CardRewardWnd : Window<CardRewardWnd>
             label_def.text = string.Format(label_def.cacheText, mCardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (mCardData.Type <= 21)
+        else if (mCardData.Type <= Global.CardMagicType)
         {
             SetMagicTrapCardDisplay();
             // Magic and trap star row: x = -32 - 8*Star, e.g. 2 stars gives -48.
