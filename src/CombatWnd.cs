@@ -528,14 +528,14 @@ public class CombatWnd : Window<CombatWnd>
     {
         if (vs.Count > 2)
         {
-            bool ourp = GetPvpParseOur(vs[1]);
+            bool our = GetPvpParseOur(vs[1]);
             List<SmartInt> cards = new List<SmartInt>();
             int total = vs.Count - 2;
             for (int i = 0; i < total; i++)
             {
                 cards.Add(vs[2 + i]);
             }
-            StartCoroutine(GetController(ourp).IDrawCards(cards));
+            StartCoroutine(GetController(our).IDrawCards(cards));
         }
     }
 
@@ -565,7 +565,7 @@ public class CombatWnd : Window<CombatWnd>
                 int defCombatCardCount = defController.GetCombatCardCount();
 
                 List<Card> allCardCombat = currentController.GetAllCardCombat();
-                List<Card> obs = new List<Card>();
+                List<Card> oblations = new List<Card>();
 
                 // Tribute tiers: star 9+ needs 3 lower-star monsters on the field, stars 7 to 8
                 // need 2, stars 5 to 6 need 1, star 4 or less needs none. A tier without enough
@@ -577,8 +577,8 @@ public class CombatWnd : Window<CombatWnd>
                     cardhand = hands.Find((obj) => { return obj.cardData.Star >= 9 && obj.cardData.Type <= Global.CardMonsterType; });
                     if (cardhand != null)
                     {
-                        obs = allCardCombat.FindAll((obj) => { return obj.cardData.Star < cardhand.cardData.Star; });
-                        if (obs.Count < 3)
+                        oblations = allCardCombat.FindAll((obj) => { return obj.cardData.Star < cardhand.cardData.Star; });
+                        if (oblations.Count < 3)
                         {
                             cardhand = null;
                         }
@@ -593,8 +593,8 @@ public class CombatWnd : Window<CombatWnd>
                     cardhand = hands.Find((obj) => { return obj.cardData.Star >= 7 && obj.cardData.Star <= 8 && obj.cardData.Type <= Global.CardMonsterType; });
                     if (cardhand != null)
                     {
-                        obs = allCardCombat.FindAll((obj) => { return obj.cardData.Star < cardhand.cardData.Star; });
-                        if (obs.Count < 2)
+                        oblations = allCardCombat.FindAll((obj) => { return obj.cardData.Star < cardhand.cardData.Star; });
+                        if (oblations.Count < 2)
                         {
                             cardhand = null;
                         }
@@ -610,8 +610,8 @@ public class CombatWnd : Window<CombatWnd>
                     cardhand = hands.Find((obj) => { return obj.cardData.Star >= 5 && obj.cardData.Star <= 6 && obj.cardData.Type <= Global.CardMonsterType; });
                     if (cardhand != null)
                     {
-                        obs = allCardCombat.FindAll((obj) => { return obj.cardData.Star < cardhand.cardData.Star; });
-                        if (obs.Count < 1)
+                        oblations = allCardCombat.FindAll((obj) => { return obj.cardData.Star < cardhand.cardData.Star; });
+                        if (oblations.Count < 1)
                         {
                             cardhand = null;
                         }
@@ -637,12 +637,12 @@ public class CombatWnd : Window<CombatWnd>
                     {
                         // Keeps the lowest-star tributes: with stars [6,2,4] and a need of 2, the
                         // monsters with stars 2 and 4 are used.
-                        obs.Sort((Card x, Card y) => x.cardData.Star.CompareTo(y.cardData.Star));
-                        obs.RemoveRange(needOblationCount, obs.Count - needOblationCount);
+                        oblations.Sort((Card x, Card y) => x.cardData.Star.CompareTo(y.cardData.Star));
+                        oblations.RemoveRange(needOblationCount, oblations.Count - needOblationCount);
                     }
                     else
                     {
-                        obs = null;
+                        oblations = null;
                     }
 
                     // Summons in attack mode when Atk is greater than Def or when the opponent has
@@ -654,7 +654,7 @@ public class CombatWnd : Window<CombatWnd>
                         combatstate = false;
                     }
 
-                    yield return StartCoroutine(OnSummom(cardhand, cardhand.GetOur(), combatstate, obs));
+                    yield return StartCoroutine(OnSummom(cardhand, cardhand.GetOur(), combatstate, oblations));
                 }
             }
         }
@@ -675,8 +675,7 @@ public class CombatWnd : Window<CombatWnd>
 
             foreach (var item in cards)
             {
-                var cd = item.cardData;
-                if (cd.Type == Global.CardTrapType)
+                if (item.cardData.Type == Global.CardTrapType)
                 {
                     yield return StartCoroutine(OnIntoTrap(item, Self));
                 }
@@ -697,8 +696,8 @@ public class CombatWnd : Window<CombatWnd>
                 yield break;
             }
 
-            bool isDone = true;
-            while (isDone)
+            bool keepLooking = true;
+            while (keepLooking)
             {
                 CardHand magiccard = null;
                 // Copied because using a magic card removes it from the hand while the list is
@@ -719,7 +718,7 @@ public class CombatWnd : Window<CombatWnd>
                 }
                 else
                 {
-                    isDone = false;
+                    keepLooking = false;
                 }
             }
         }
@@ -761,19 +760,19 @@ public class CombatWnd : Window<CombatWnd>
                         }
                         else
                         {
-                            CardCombat tempcc = null;
+                            CardCombat pairedDefender = null;
                             foreach (CardCombat defcc in defCCList)
                             {
                                 if ((int)atkcc.Atk > (int)defcc.Atk || !defcc.isShow)
                                 {
-                                    tempcc = defcc;
+                                    pairedDefender = defcc;
                                     break;
                                 }
                             }
 
-                            if (tempcc != null)
+                            if (pairedDefender != null)
                             {
-                                defCCList.Remove(tempcc);
+                                defCCList.Remove(pairedDefender);
                                 yield return StartCoroutine(OnChangeCardState(atkcc, true));
                             }
                             else
@@ -849,33 +848,33 @@ public class CombatWnd : Window<CombatWnd>
                         // Pool of HunLuan targets: every other friendly monster plus every enemy
                         // monster. With 3 allies and 2 enemies that is 4 slots.
                         int max = atkCount + defCount - 1;
-                        CardCombat[] tempccs = new CardCombat[max];
+                        CardCombat[] candidates = new CardCombat[max];
 
                         foreach (var item in atkHandController.AllCardCombat)
                         {
                             if (item != atkCC)
                             {
-                                tempccs[index] = item;
+                                candidates[index] = item;
                                 index++;
                             }
                         }
                         foreach (var item in defHandController.AllCardCombat)
                         {
-                            tempccs[index] = item;
+                            candidates[index] = item;
                             index++;
                         }
-                        if (tempccs != null && tempccs.Length > 0)
+                        if (candidates != null && candidates.Length > 0)
                         {
-                            int rand = UnityEngine.Random.Range(0, tempccs.Length);
-                            target = tempccs[rand];
+                            int rand = UnityEngine.Random.Range(0, candidates.Length);
+                            target = candidates[rand];
                         }
                     }
                     else if (atkCount <= 1 && defCount > 0)
                     {
                         // With no other ally, a confused monster has a 50% chance of hitting a
                         // player directly, and otherwise hits a random enemy monster.
-                        float harf = UnityEngine.Random.value;
-                        if (harf >= 0.5f)
+                        float roll = UnityEngine.Random.value;
+                        if (roll >= 0.5f)
                         {
                             yield return StartCoroutine(OnCardAttack(atkCC, null, !atkCC.GetOur()));
                             continue;
@@ -883,26 +882,26 @@ public class CombatWnd : Window<CombatWnd>
 
                         int index = 0;
                         int max = defCount;
-                        CardCombat[] tempccs = new CardCombat[max];
+                        CardCombat[] candidates = new CardCombat[max];
 
                         foreach (var item in defHandController.AllCardCombat)
                         {
                             if (item != atkCC)
                             {
-                                tempccs[index] = item;
+                                candidates[index] = item;
                                 index++;
                             }
                         }
-                        if (tempccs != null && tempccs.Length > 0)
+                        if (candidates != null && candidates.Length > 0)
                         {
                             int rand = UnityEngine.Random.Range(0, max);
-                            target = tempccs[rand];
+                            target = candidates[rand];
                         }
                     }
                     else if (atkCount > 1 && defCount <= 0)
                     {
-                        float harf = UnityEngine.Random.value;
-                        if (harf >= 0.5f)
+                        float roll = UnityEngine.Random.value;
+                        if (roll >= 0.5f)
                         {
                             yield return StartCoroutine(OnCardAttack(atkCC, null, atkCC.GetOur()));
                             continue;
@@ -910,26 +909,26 @@ public class CombatWnd : Window<CombatWnd>
 
                         int index = 0;
                         int max = atkCount - 1;
-                        CardCombat[] tempccs = new CardCombat[max];
+                        CardCombat[] candidates = new CardCombat[max];
 
                         foreach (var item in atkHandController.AllCardCombat)
                         {
                             if (item != atkCC)
                             {
-                                tempccs[index] = item;
+                                candidates[index] = item;
                                 index++;
                             }
                         }
-                        if (tempccs != null && tempccs.Length > 0)
+                        if (candidates != null && candidates.Length > 0)
                         {
                             int rand = UnityEngine.Random.Range(0, max);
-                            target = tempccs[rand];
+                            target = candidates[rand];
                         }
                     }
                     else
                     {
-                        float harf = UnityEngine.Random.value;
-                        if (harf >= 0.5f)
+                        float roll = UnityEngine.Random.value;
+                        if (roll >= 0.5f)
                         {
                             yield return StartCoroutine(OnCardAttack(atkCC, null, atkCC.GetOur()));
                         }
@@ -961,16 +960,16 @@ public class CombatWnd : Window<CombatWnd>
 
                     // Chooses the attack-mode defender with the smallest positive Atk margin: with
                     // Atk 2000 against 1800 and 1500, it picks 1800 (margin 200).
-                    int atk = 1000000;
+                    int smallestAtkMargin = 1000000;
                     foreach (CardCombat defCC in defCCS)
                     {
                         if (defCC != null && defCC.CombatState && defCC.isShow)
                         {
-                            int atktemp = atkCC.Atk - defCC.Atk;
-                            if (atktemp > 0 && atktemp < atk)
+                            int atkMargin = atkCC.Atk - defCC.Atk;
+                            if (atkMargin > 0 && atkMargin < smallestAtkMargin)
                             {
-                                atk = atktemp;
-                                damage = atktemp;
+                                smallestAtkMargin = atkMargin;
+                                damage = atkMargin;
                                 target = defCC;
                             }
                         }
@@ -981,15 +980,15 @@ public class CombatWnd : Window<CombatWnd>
                         // If none, it picks the face-up defence monster with the smallest margin
                         // over Def. As a last choice it attacks a face-down card; otherwise the
                         // attacker skips.
-                        int def = 1000000;
+                        int smallestDefMargin = 1000000;
                         foreach (CardCombat defCC in defCCS)
                         {
                             if (defCC != null && !defCC.CombatState && defCC.isShow)
                             {
-                                int deftemp = atkCC.Atk - defCC.Def;
-                                if (deftemp > 0 && deftemp < def)
+                                int defMargin = atkCC.Atk - defCC.Def;
+                                if (defMargin > 0 && defMargin < smallestDefMargin)
                                 {
-                                    def = deftemp;
+                                    smallestDefMargin = defMargin;
                                     target = defCC;
                                 }
                             }
@@ -1038,36 +1037,36 @@ public class CombatWnd : Window<CombatWnd>
 
     Card FindCard(HandController controller, SmartInt target, SmartInt sn)
     {
-        Card temp = null;
-        SmartInt temptarget = target;
+        Card found = null;
+        SmartInt sideTarget = target;
         // Codes below Global.SelfPlayer are shifted by Global.SelfPlayerOffset so that both sides'
         // codes fall on the same Target.*Self cases; the controller argument already decides which
         // side is searched.
-        if (temptarget < Global.SelfPlayer)
+        if (sideTarget < Global.SelfPlayer)
         {
-            temptarget += Global.SelfPlayerOffset;
+            sideTarget += Global.SelfPlayerOffset;
         }
-        switch ((int)temptarget)
+        switch ((int)sideTarget)
         {
             case (int)Target.GroupSelf:
-                temp = controller.cardGroupPoint.Cards.Find((obj) => { return obj.cardDto.s == sn; });
+                found = controller.cardGroupPoint.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             case (int)Target.HandCardSelf:
-                temp = controller.CardHandList.Find((obj) => { return obj.cardDto.s == sn; });
+                found = controller.CardHandList.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             case (int)Target.CombatCardSelf:
-                temp = controller.AllCardCombat.Find((obj) => { return obj.cardDto.s == sn; });
+                found = controller.AllCardCombat.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             case (int)Target.OurCemetery:
-                temp = controller.cemetery.Cards.Find((obj) => { return obj.cardDto.s == sn; });
+                found = controller.cemetery.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             case (int)Target.TrapArea:
-                temp = controller.trap.Cards.Find((obj) => { return obj.cardDto.s == sn; });
+                found = controller.trap.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             default:
                 break;
         }
-        return temp;
+        return found;
     }
 
     Card FindCardByTarget(SmartInt target, SmartInt sn, bool reverse)
@@ -1082,18 +1081,18 @@ public class CombatWnd : Window<CombatWnd>
     {
         HandController controller = GetController(our);
 
-        Card temp = null;
+        Card found = null;
         foreach (Card item in controller.trap.Cards)
         {
-            int trapv = item.cardData.rs[0];
-            if (item.cardData.Type == Global.CardTrapType && item.cardData.rs.Count > 0 && trapv == v)
+            int trapValue = item.cardData.rs[0];
+            if (item.cardData.Type == Global.CardTrapType && item.cardData.rs.Count > 0 && trapValue == v)
             {
-                temp = item;
+                found = item;
                 break;
             }
         }
 
-        return temp;
+        return found;
     }
 
     bool GetOurByTarget(Target target)
@@ -1283,15 +1282,15 @@ public class CombatWnd : Window<CombatWnd>
         }
 
 
-        ActionRunDto temprun = new ActionRunDto();
-        temprun.vs.Add((int)Global.Action_ChangeLife);
+        ActionRunDto run = new ActionRunDto();
+        run.vs.Add((int)Global.Action_ChangeLife);
 
-        temprun.vs.Add(our ? Global.Action_Our : Global.Action_Enemy);
-        temprun.vs.Add(life);
+        run.vs.Add(our ? Global.Action_Our : Global.Action_Enemy);
+        run.vs.Add(life);
         if (card != null)
         {
-            temprun.vs.Add((int)card.MyTarget);
-            temprun.vs.Add(card.cardDto.s);
+            run.vs.Add((int)card.MyTarget);
+            run.vs.Add(card.cardDto.s);
         }
 
         // The CheckTrap flow: a trap with priority=false fires before the action, the action runs
@@ -1300,7 +1299,7 @@ public class CombatWnd : Window<CombatWnd>
         bool trap_pass = true;
         bool trap_priority = true;
         Card trap_card = null;
-        yield return StartCoroutine(CheckTrap(temprun.vs, card, (pass, priority, trapcard) =>
+        yield return StartCoroutine(CheckTrap(run.vs, card, (pass, priority, trapcard) =>
         {
             trap_pass = pass;
             trap_priority = priority;
@@ -1352,10 +1351,10 @@ public class CombatWnd : Window<CombatWnd>
 
             // The change is sent to the peer and recorded before it is applied locally, so the
             // peer sees the same order, with the side and amount that the buffers left.
-            temprun.vs[1] = our ? Global.Action_Our : Global.Action_Enemy;
-            temprun.vs[2] = life;
-            OnPvpCombatSend(temprun);
-            CombatManager.instance.AddActionRunDto(temprun);
+            run.vs[1] = our ? Global.Action_Our : Global.Action_Enemy;
+            run.vs[2] = life;
+            OnPvpCombatSend(run);
+            CombatManager.instance.AddActionRunDto(run);
             yield return StartCoroutine(OnChangeLifeDo(card, life, our));
         }
 
@@ -1684,19 +1683,19 @@ public class CombatWnd : Window<CombatWnd>
 
         SummonIng = true;
 
-        HandController controll = GetController(our);
+        HandController controller = GetController(our);
         bool noattack = false, nodef = false;
         // The last matching CantUse buffer in the list wins, so attack and defence bans are never
         // both set.
-        for (int i = 0; i < controll.buffers.Count; i++)
+        for (int i = 0; i < controller.buffers.Count; i++)
         {
-            var cb = controll.buffers[i];
-            if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Attack)
+            var buffer = controller.buffers[i];
+            if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Attack)
             {
                 noattack = true;
                 nodef = false;
             }
-            else if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Def)
+            else if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Def)
             {
                 noattack = false;
                 nodef = true;
@@ -1712,7 +1711,7 @@ public class CombatWnd : Window<CombatWnd>
             combatState = true;
         }
 
-        bool ifBycemeterySummom = false;
+        bool fromCemetery = false;
         if (card.MyTarget == Target.DoubleCemetery || card.MyTarget == Target.EnemyCemetery || card.MyTarget == Target.OurCemetery)
         {
             if (card.transform != null && card.transform.parent != null)
@@ -1720,13 +1719,13 @@ public class CombatWnd : Window<CombatWnd>
                 Cemetery cemetery = card.transform.parent.GetComponent<Cemetery>();
                 if (cemetery != null)
                 {
-                    ifBycemeterySummom = true;
+                    fromCemetery = true;
                     cemetery.ShowEffect();
                 }
             }
         }
 
-        if (ifBycemeterySummom)
+        if (fromCemetery)
         {
             // Waits for the cemetery effect before the card leaves the cemetery.
             yield return new WaitForSeconds(1.5f);
@@ -1828,33 +1827,33 @@ public class CombatWnd : Window<CombatWnd>
         StartCoroutine(OnAddHandDo(card, our));
     }
 
-    IEnumerator OnCardAttack(CardCombat acc, CardCombat dcc, bool our)
+    IEnumerator OnCardAttack(CardCombat attacker, CardCombat defender, bool our)
     {
-        bool dccShow = false;
+        bool defenderShown = false;
 
         ActionRunDto run = new ActionRunDto();
         run.vs.Add((int)Global.Action_CardAttack);
-        run.vs.Add((int)acc.MyTarget);
-        run.vs.Add(acc.cardDto.s);
+        run.vs.Add((int)attacker.MyTarget);
+        run.vs.Add(attacker.cardDto.s);
         run.vs.Add(our ? Global.Action_Our : Global.Action_Enemy);
-        if (dcc != null)
+        if (defender != null)
         {
-            dccShow = dcc.isShow;
+            defenderShown = defender.isShow;
 
-            run.vs.Add((int)dcc.MyTarget);
-            run.vs.Add(dcc.cardDto.s);
+            run.vs.Add((int)defender.MyTarget);
+            run.vs.Add(defender.cardDto.s);
         }
 
         // The attack is sent and animated before CheckTrap runs, so a cancelling trap only plays
         // an effect and stops the damage.
         CombatManager.instance.AddActionRunDto(run);
         OnPvpCombatSend(run);
-        yield return StartCoroutine(OnCardAttackDo(acc, dcc, our));
+        yield return StartCoroutine(OnCardAttackDo(attacker, defender, our));
 
         bool trap_pass = true;
         bool trap_priority = true;
         Card trap_card = null;
-        yield return StartCoroutine(CheckTrap(run.vs, acc, (pass, priority, trapcard) =>
+        yield return StartCoroutine(CheckTrap(run.vs, attacker, (pass, priority, trapcard) =>
         {
             trap_pass = pass;
             trap_priority = priority;
@@ -1863,9 +1862,9 @@ public class CombatWnd : Window<CombatWnd>
 
         if (!trap_pass)
         {
-            if (dcc != null)
+            if (defender != null)
             {
-                TexturePlay.Play(5, dcc.transform.position);
+                TexturePlay.Play(5, defender.transform.position);
             }
             else
             {
@@ -1894,22 +1893,22 @@ public class CombatWnd : Window<CombatWnd>
             SmartInt damage = 0;
             bool intoCemetery = true;
             bool ourIntoCemetery = false;
-            if (acc != null && dcc != null && !acc.IsJinGu)
+            if (attacker != null && defender != null && !attacker.IsJinGu)
             {
-                if (dccShow)
+                if (defenderShown)
                 {
-                    if (dcc.CombatState)
+                    if (defender.CombatState)
                     {
                         // Attack against attack: the lower Atk goes to the cemetery and its owner
                         // loses the difference; with equal Atk nobody is hurt and the defender
                         // goes to the cemetery.
-                        if (acc.Atk > dcc.Atk)
+                        if (attacker.Atk > defender.Atk)
                         {
-                            damage = acc.Atk - dcc.Atk;
+                            damage = attacker.Atk - defender.Atk;
                         }
-                        else if (acc.Atk < dcc.Atk)
+                        else if (attacker.Atk < defender.Atk)
                         {
-                            damage = dcc.Atk - acc.Atk;
+                            damage = defender.Atk - attacker.Atk;
                             ourIntoCemetery = true;
                             our = !our;
                         }
@@ -1917,9 +1916,9 @@ public class CombatWnd : Window<CombatWnd>
                     else
                     {
                         //include attack > def
-                        if (acc.Atk < dcc.Def)
+                        if (attacker.Atk < defender.Def)
                         {
-                            damage = dcc.Def - acc.Atk;
+                            damage = defender.Def - attacker.Atk;
                             our = !our;
                             intoCemetery = false;
                         }
@@ -1932,10 +1931,10 @@ public class CombatWnd : Window<CombatWnd>
                     // Against a face-down card with Atk at or below Def, the attacker's side loses
                     // Def - Atk and nothing goes to the cemetery; otherwise the card goes to the
                     // cemetery with no life loss.
-                    if (acc.Atk <= dcc.Def)
+                    if (attacker.Atk <= defender.Def)
                     {
                         our = !our;
-                        damage = dcc.Def - acc.Atk;
+                        damage = defender.Def - attacker.Atk;
                         intoCemetery = false;
                     }
                 }
@@ -1944,26 +1943,26 @@ public class CombatWnd : Window<CombatWnd>
                 {
                     if (ourIntoCemetery)
                     {
-                        yield return StartCoroutine(OnIntoCemetery(acc));
+                        yield return StartCoroutine(OnIntoCemetery(attacker));
                     }
                     else
                     {
-                        yield return StartCoroutine(OnIntoCemetery(dcc));
+                        yield return StartCoroutine(OnIntoCemetery(defender));
                     }
                 }
             }
             else
             {
                 // A direct attack deals the attacker's full Atk to the other player.
-                damage = acc.Atk;
+                damage = attacker.Atk;
                 intoCemetery = false;
             }
 
             // A plain reference check: an attacker sent to the cemetery above is destroyed, and
             // Unity's != null would then spare its owner the loss.
-            if (damage > 0 && !acc.IsJinGu && (object)acc != null)
+            if (damage > 0 && !attacker.IsJinGu && (object)attacker != null)
             {
-                yield return StartCoroutine(OnChangeLife(acc, -damage, !our));
+                yield return StartCoroutine(OnChangeLife(attacker, -damage, !our));
             }
         }
 
@@ -1973,12 +1972,12 @@ public class CombatWnd : Window<CombatWnd>
         }
     }
 
-    IEnumerator OnCardAttackDo(CardCombat acc, CardCombat dcc, bool our)
+    IEnumerator OnCardAttackDo(CardCombat attacker, CardCombat defender, bool our)
     {
-        attackCard = acc;
-        defCard = dcc;
+        attackCard = attacker;
+        defCard = defender;
 
-        Vector3 pos = acc.transform.position;
+        Vector3 pos = attacker.transform.position;
 
         if (our)
         {
@@ -1991,9 +1990,9 @@ public class CombatWnd : Window<CombatWnd>
         }
 
         Vector3 targetPosition = Vector3.zero;
-        if (dcc != null)
+        if (defender != null)
         {
-            targetPosition = dcc.transform.position;
+            targetPosition = defender.transform.position;
         }
         else
         {
@@ -2007,12 +2006,12 @@ public class CombatWnd : Window<CombatWnd>
             }
         }
 
-        Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_2, acc.transform.position, 2);
+        Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_2, attacker.transform.position, 2);
 
         yield return new WaitForSeconds(0.3f);
 
-        acc.AttackDo(targetPosition, our);
-        if (dcc != null && !dcc.CombatState && dcc.Def > acc.Atk)
+        attacker.AttackDo(targetPosition, our);
+        if (defender != null && !defender.CombatState && defender.Def > attacker.Atk)
         {
             GameObject fx = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.shield_1, targetPosition - new Vector3(0, 0, 0.1f), 2);
             fx.transform.localScale = Vector3.zero;
@@ -2022,18 +2021,18 @@ public class CombatWnd : Window<CombatWnd>
 
         yield return new WaitForSeconds(0.92f);
 
-        if (dcc != null)
+        if (defender != null)
         {
-            if (!dcc.CombatState && dcc.Def > acc.Atk)
+            if (!defender.CombatState && defender.Def > attacker.Atk)
             {
                 Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.defenceHit, targetPosition - new Vector3(0, 0, 0.1f), 1);
                 CameraShaker.Instantiate.Shaker(0.05f);
 
-                dcc.DefenceHit();
+                defender.DefenceHit();
             }
             else
             {
-                dcc.Hurt(dcc.transform.position - new Vector3(0, 0, 0.1f), our);
+                defender.Hurt(defender.transform.position - new Vector3(0, 0, 0.1f), our);
             }
         }
         else
@@ -2053,7 +2052,7 @@ public class CombatWnd : Window<CombatWnd>
 
         float valueShake = 0;
         // Stronger monsters shake the camera harder; star 3 or below gives no shake.
-        switch (acc.cardData.Star)
+        switch (attacker.cardData.Star)
         {
             case 4:
                 valueShake = 0.02f;
@@ -2068,14 +2067,14 @@ public class CombatWnd : Window<CombatWnd>
                 valueShake = 0.08f;
                 break;
             default:
-                if (acc.cardData.Star > 4)
+                if (attacker.cardData.Star > 4)
                 {
                     valueShake = 0.1f;
                 }
                 break;
         }
 
-        if (acc.cardData.Star > 3)
+        if (attacker.cardData.Star > 3)
         {
             CameraShaker.Instantiate.Shaker(valueShake);
         }
@@ -2088,16 +2087,16 @@ public class CombatWnd : Window<CombatWnd>
     {
         SmartInt targetTypeA = vs[1];
         SmartInt snA = vs[2];
-        bool ourp = GetPvpParseOur(vs[3]);
-        CardCombat acc = (CardCombat)FindCardByTarget(targetTypeA, snA, true);
-        CardCombat dcc = null;
+        bool our = GetPvpParseOur(vs[3]);
+        CardCombat attacker = (CardCombat)FindCardByTarget(targetTypeA, snA, true);
+        CardCombat defender = null;
         if (vs.Count > 4)
         {
             SmartInt targetTypeD = vs[4];
             SmartInt snD = vs[5];
-            dcc = (CardCombat)FindCardByTarget(targetTypeD, snD, true);
+            defender = (CardCombat)FindCardByTarget(targetTypeD, snD, true);
         }
-        StartCoroutine(OnCardAttackDo(acc, dcc, ourp));
+        StartCoroutine(OnCardAttackDo(attacker, defender, our));
     }
 
     public IEnumerator OnUseMagic(Card card)
@@ -2169,14 +2168,14 @@ public class CombatWnd : Window<CombatWnd>
     public IEnumerator OnUseMagicDo(Card card, bool our)
     {
         SmartInt sn = card.cardDto.s;
-        HandController controll = GetController(our);
-        yield return StartCoroutine(controll.UseMagic(card));
+        HandController controller = GetController(our);
+        yield return StartCoroutine(controller.UseMagic(card));
         autoEffectShowMagic.Play();
         yield return new WaitForSeconds(1);
 
         // The used card is taken from drawCardPoint by serial and sent to the cemetery.
-        yield return StartCoroutine(controll.IntoCemetery(controll.drawCardPoint.PopCard(sn)));
-        controll.UpdateHandPosition();
+        yield return StartCoroutine(controller.IntoCemetery(controller.drawCardPoint.PopCard(sn)));
+        controller.UpdateHandPosition();
     }
 
     void OnUseMagicParse(List<SmartInt> vs)
@@ -2245,13 +2244,13 @@ public class CombatWnd : Window<CombatWnd>
         MonoBehaviour.print("OnUseTrapDo" + card.name);
 
         SmartInt sn = card.cardDto.s;
-        HandController controll = GetController(our);
-        yield return StartCoroutine(controll.UseTarp(card));
+        HandController controller = GetController(our);
+        yield return StartCoroutine(controller.UseTarp(card));
 
         autoEffectShowTrap.Play();
         yield return new WaitForSeconds(1);
 
-        yield return StartCoroutine(controll.IntoCemetery(controll.drawCardPoint.PopCard(sn)));
+        yield return StartCoroutine(controller.IntoCemetery(controller.drawCardPoint.PopCard(sn)));
         GetController(our).UpdateHandPosition();
     }
 
@@ -2343,18 +2342,18 @@ public class CombatWnd : Window<CombatWnd>
 
     public IEnumerator OnChangeCardState(CardCombat card, bool isAttack)
     {
-        HandController controll = GetControllerByTarget((int)card.MyTarget);
+        HandController controller = GetControllerByTarget((int)card.MyTarget);
         bool noattack = false, nodef = false;
-        for (int i = 0; i < controll.buffers.Count; i++)
+        for (int i = 0; i < controller.buffers.Count; i++)
         {
-            var cb = controll.buffers[i];
+            var buffer = controller.buffers[i];
 
-            if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Attack)
+            if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Attack)
             {
                 noattack = true;
                 nodef = false;
             }
-            else if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Def)
+            else if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Def)
             {
                 noattack = false;
                 nodef = true;
@@ -2388,9 +2387,9 @@ public class CombatWnd : Window<CombatWnd>
 
     void OnChangeCardStateParse(List<SmartInt> vs)
     {
-        bool CombatState = (int)vs[3] == 1 ? true : false;
+        bool isAttack = (int)vs[3] == 1 ? true : false;
         CardCombat card = (CardCombat)FindCardByTarget(vs[1], vs[2], true);
-        StartCoroutine(OnChangeCardStateDo(card, CombatState));
+        StartCoroutine(OnChangeCardStateDo(card, isAttack));
     }
 
     public IEnumerator OnIntoTrap(Card card, bool our)
@@ -2925,10 +2924,10 @@ public class CombatWnd : Window<CombatWnd>
             targetNum = vs[7];
         }
 
-        CardsByTargetClass cbtc = GetCardsByTarget(target, card, self);
+        CardsByTargetClass cardsByTarget = GetCardsByTarget(target, card, self);
 
-        List<Card> selectcards = cbtc.cards1;
-        List<Card> selectcards2 = cbtc.cards2;
+        List<Card> selectcards = cardsByTarget.cards1;
+        List<Card> selectcards2 = cardsByTarget.cards2;
 
         if (vs.Count >= 10)
         {
@@ -3491,8 +3490,8 @@ public class CombatWnd : Window<CombatWnd>
             {
                 if (vs.Count > 5)
                 {
-                    CardsByTargetClass cbtc = GetCardsByTarget(vs[4], card, self);
-                    List<Card> selectcards = cbtc.cards1;
+                    CardsByTargetClass cardsByTarget = GetCardsByTarget(vs[4], card, self);
+                    List<Card> selectcards = cardsByTarget.cards1;
                     if (vs.Count > 9)
                     {
                         selectcards = CardsFilter(card, selectcards, vs[8], vs[9]);
@@ -3571,8 +3570,8 @@ public class CombatWnd : Window<CombatWnd>
             {
                 if (vs.Count > 5)
                 {
-                    CardsByTargetClass cbtc = GetCardsByTarget(vs[4], card, our);
-                    List<Card> selectcards = cbtc.cards1;
+                    CardsByTargetClass cardsByTarget = GetCardsByTarget(vs[4], card, our);
+                    List<Card> selectcards = cardsByTarget.cards1;
                     if (vs.Count > 9)
                     {
                         selectcards = CardsFilter(card, selectcards, vs[8], vs[9]);
@@ -3653,8 +3652,8 @@ public class CombatWnd : Window<CombatWnd>
                     return true;
                 }
 
-                CardsByTargetClass cbtc = GetCardsByTarget(vs[4], card, false);
-                List<Card> selectcards = cbtc.cards1;
+                CardsByTargetClass cardsByTarget = GetCardsByTarget(vs[4], card, false);
+                List<Card> selectcards = cardsByTarget.cards1;
                 if (vs.Count > 9)
                 {
                     selectcards = CardsFilter(card, selectcards, vs[8], vs[9]);
@@ -3696,7 +3695,7 @@ public class CombatWnd : Window<CombatWnd>
 
         SmartInt target = controller.GetThisCardTarget(vs[1]);
 
-        int v = (int)vs[0];
+        int action = (int)vs[0];
 
         Debug.Log("CheckTrap target:" + target);
 
@@ -3713,8 +3712,8 @@ public class CombatWnd : Window<CombatWnd>
 
             // cs[0] must equal the action code in vs[0]; cs[4] narrows the target, cs[5..6] and
             // cs[7..8] add star or type filters.
-            int trapv = (int)item.cardData.cs[0];
-            if (item.cardData.Type == Global.CardTrapType && item.cardData.cs.Count > 0 && trapv == v)
+            int trapAction = (int)item.cardData.cs[0];
+            if (item.cardData.Type == Global.CardTrapType && item.cardData.cs.Count > 0 && trapAction == action)
             {
                 bool sure = true;
                 if (item.cardData.cs.Count >= 5)
@@ -3794,7 +3793,7 @@ public class CombatWnd : Window<CombatWnd>
                 if (!sure)
                     continue;
 
-                Debug.Log("find success trapv:" + trapv + " vs[0]:" + v);
+                Debug.Log("find success trapv:" + trapAction + " vs[0]:" + action);
                 card = item;
                 break;
             }
@@ -3804,8 +3803,8 @@ public class CombatWnd : Window<CombatWnd>
         {
             // A matching trap is dropped when any of its vs, rs or rs2 lists could not be carried
             // out right now.
-            bool vscan = CheckTrapCanUse(card, card.cardData.vs) && CheckTrapCanUse(card, card.cardData.rs) && CheckTrapCanUse(card, card.cardData.rs2);
-            if (!vscan)
+            bool canUse = CheckTrapCanUse(card, card.cardData.vs) && CheckTrapCanUse(card, card.cardData.rs) && CheckTrapCanUse(card, card.cardData.rs2);
+            if (!canUse)
             {
                 card = null;
             }
@@ -3815,12 +3814,12 @@ public class CombatWnd : Window<CombatWnd>
         // action, true fires it after.
         bool trap_pass = true;
         bool trap_priority = true;
-        if (card != null && v == Global.Action_IntoTrap)
+        if (card != null && action == Global.Action_IntoTrap)
         {
             // For IntoTrap, cs[1] decides the order; for ChangeLife traps it is cs[2]. A value of
             // 1 means the trap fires first.
-            int pd = (int)card.cardData.cs[1];
-            if (pd == 1)
+            int order = (int)card.cardData.cs[1];
+            if (order == 1)
             {
                 trap_priority = false;
             }
@@ -3840,8 +3839,8 @@ public class CombatWnd : Window<CombatWnd>
         }
         else if (card != null && (int)card.cardData.rs[0] == Global.Action_ChangeLife)
         {
-            int pd = (int)card.cardData.cs[2];
-            if (pd == 1)
+            int order = (int)card.cardData.cs[2];
+            if (order == 1)
             {
                 trap_priority = false;
             }
@@ -3868,15 +3867,15 @@ public class CombatWnd : Window<CombatWnd>
 
         SmartInt target = control.GetThisCardTarget(run.vs[1]);
 
-        int v = (int)run.vs[0];
+        int action = (int)run.vs[0];
 
         Debug.Log("CheckTrap target:" + target);
 
         Card card = null;
 
-        int trapv = (int)item.cardData.cs[0];
+        int trapAction = (int)item.cardData.cs[0];
 
-        if (trapv == v)
+        if (trapAction == action)
         {
             bool sure = true;
             if (item.cardData.cs.Count >= 5)
@@ -3954,12 +3953,12 @@ public class CombatWnd : Window<CombatWnd>
             if (!sure)
                 yield break;
 
-            Debug.Log("find success trapv:" + trapv + " vs[0]:" + v);
+            Debug.Log("find success trapv:" + trapAction + " vs[0]:" + action);
             card = item;
             if (card != null)
             {
-                bool vscan = CheckTargetCanUse(card, card.cardData.vs, our) && CheckTargetCanUse(card, card.cardData.rs, our) && CheckTargetCanUse(card, card.cardData.rs2, our);
-                if (vscan)
+                bool canUse = CheckTargetCanUse(card, card.cardData.vs, our) && CheckTargetCanUse(card, card.cardData.rs, our) && CheckTargetCanUse(card, card.cardData.rs2, our);
+                if (canUse)
                 {
                     if (card != null && card.transform != null)
                     {
@@ -4003,151 +4002,150 @@ public class CombatWnd : Window<CombatWnd>
 
     int GetTargeCount(SmartInt target, Card exceptCard, bool our)
     {
-        CardsByTargetClass cbtc = GetCardsByTarget(target, exceptCard, our);
-        List<Card> selectcards = cbtc.cards1;
-        return cbtc.cards1.Count;
+        CardsByTargetClass cardsByTarget = GetCardsByTarget(target, exceptCard, our);
+        return cardsByTarget.cards1.Count;
     }
 
     CardsByTargetClass GetCardsByTarget(SmartInt target, Card exceptCard, bool our)
     {
-        CardsByTargetClass temp = new CardsByTargetClass();
-        temp.cards1 = new List<Card>();
-        temp.cards2 = new List<Card>();
+        CardsByTargetClass result = new CardsByTargetClass();
+        result.cards1 = new List<Card>();
+        result.cards2 = new List<Card>();
 
         switch ((int)target)
         {
             case (int)Target.EnemyGroup:
                 foreach (Card item in GetController(!our).cardGroupPoint.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.OurGroup:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.EnemyHand:
                 foreach (CardHand item in GetController(!our).CardHandList)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.OurHand:
                 foreach (CardHand item in GetController(our).CardHandList)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.EnemyCombat:
                 foreach (CardCombat item in GetController(!our).AllCardCombat)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.OurCombat:
                 foreach (CardCombat item in GetController(our).AllCardCombat)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.EnemyCemetery:
                 foreach (Card item in GetController(!our).cemetery.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.OurCemetery:
                 foreach (Card item in GetController(our).cemetery.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.DoubleGroup:
                 foreach (Card item in GetController(!our).cardGroupPoint.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (CardHand item in GetController(!our).CardHandList)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (CardCombat item in GetController(!our).AllCardCombat)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (Card item in GetController(!our).cemetery.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.DoubleOur:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (CardHand item in GetController(our).CardHandList)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (CardCombat item in GetController(our).AllCardCombat)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (Card item in GetController(our).cemetery.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             case (int)Target.DoubleGroupIn:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (Card item in GetController(!our).cardGroupPoint.Cards)
                 {
-                    temp.cards2.Add(item);
+                    result.cards2.Add(item);
                 }
                 break;
             case (int)Target.DoubleHandIn:
                 foreach (CardHand item in GetController(our).CardHandList)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (CardHand item in GetController(!our).CardHandList)
                 {
-                    temp.cards2.Add(item);
+                    result.cards2.Add(item);
                 }
                 break;
             case (int)Target.DoubleCombatIn:
                 foreach (CardCombat item in GetController(our).AllCardCombat)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (CardCombat item in GetController(!our).AllCardCombat)
                 {
-                    temp.cards2.Add(item);
+                    result.cards2.Add(item);
                 }
                 break;
             case (int)Target.DoubleCemetery:
                 foreach (Card item in GetController(our).cemetery.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 foreach (Card item in GetController(!our).cemetery.Cards)
                 {
-                    temp.cards2.Add(item);
+                    result.cards2.Add(item);
                 }
                 break;
 
@@ -4155,37 +4153,37 @@ public class CombatWnd : Window<CombatWnd>
                 // ThisCard returns before the removal step below, so the card itself stays
                 // selectable; every other area excludes the card using the effect. Unknown codes
                 // return empty lists.
-                temp.cards1.Add(exceptCard);
-                return temp;
+                result.cards1.Add(exceptCard);
+                return result;
 
             case (int)Target.LookOurCard:
                 if (attackCard != null && attackCard.gameObject != null)
                 {
-                    temp.cards1.Add(attackCard);
+                    result.cards1.Add(attackCard);
                 }
                 break;
 
             case (int)Target.LookEnemyCard:
                 if (defCard != null && defCard.gameObject != null)
                 {
-                    temp.cards1.Add(defCard);
+                    result.cards1.Add(defCard);
                 }
                 break;
 
             case (int)Target.EnemyTrap:
                 foreach (Card item in GetController(!our).trap.Cards)
                 {
-                    temp.cards1.Add(item);
+                    result.cards1.Add(item);
                 }
                 break;
 
             default:
-                return temp;
+                return result;
         }
 
-        temp.cards1.RemoveAll(obj => obj.cardDto.s == exceptCard.cardDto.s);
+        result.cards1.RemoveAll(obj => obj.cardDto.s == exceptCard.cardDto.s);
 
-        return temp;
+        return result;
     }
 
     List<Card> CardsFilter(Card card, List<Card> cards, SmartInt target, SmartInt filter)
@@ -4229,41 +4227,41 @@ public class CombatWnd : Window<CombatWnd>
         tips.animation.Play(Global.CombatTipsAnimationClipName_Drawcard);
     }
 
-    void ButtonTween(GameObject trans, bool direction)
+    void ButtonTween(GameObject overlay, bool direction)
     {
-        // trans is an overlay on the button. Passing true shrinks and hides it and re-enables the
+        // overlay sits on the button. Passing true shrinks and hides it and re-enables the
         // parent collider; passing false grows it back and disables the collider once the tween
         // ends.
         direction = !direction;
 
         if (direction)
         {
-            trans.SetActive(direction);
-            trans.transform.localScale = new Vector3(0.01f, 0.01f, 1);
-            iTween.ScaleTo(trans, Vector3.one, 0.5f);
+            overlay.SetActive(direction);
+            overlay.transform.localScale = new Vector3(0.01f, 0.01f, 1);
+            iTween.ScaleTo(overlay, Vector3.one, 0.5f);
         }
         else
         {
-            trans.transform.parent.collider.enabled = !direction;
-            trans.transform.localScale = Vector3.one;
-            iTween.ScaleTo(trans, new Vector3(0.01f, 0.01f, 1), 0.5f);
+            overlay.transform.parent.collider.enabled = !direction;
+            overlay.transform.localScale = Vector3.one;
+            iTween.ScaleTo(overlay, new Vector3(0.01f, 0.01f, 1), 0.5f);
         }
 
-        StartCoroutine(LaterButtonTween(trans, direction));
+        StartCoroutine(LaterButtonTween(overlay, direction));
     }
 
-    IEnumerator LaterButtonTween(GameObject trans, bool direction)
+    IEnumerator LaterButtonTween(GameObject overlay, bool direction)
     {
         yield return new WaitForSeconds(0.5f);
         // Completes the tween after its 0.5 s, so the overlay is switched off only after it has
         // shrunk away.
         if (direction)
         {
-            trans.transform.parent.collider.enabled = !direction;
+            overlay.transform.parent.collider.enabled = !direction;
         }
         else
         {
-            trans.SetActive(direction);
+            overlay.SetActive(direction);
         }
     }
 
