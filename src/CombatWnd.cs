@@ -3442,8 +3442,8 @@ public class CombatWnd : Window<CombatWnd>
                 break;
             case Global.Action_CannalBufferByPlayer:
                 {
-                    SmartInt target2 = vs[4];
-                    if ((int)target2 == (int)Target.OurPlayer)
+                    SmartInt playerTarget = vs[4];
+                    if ((int)playerTarget == (int)Target.OurPlayer)
                     {
                         yield return StartCoroutine(OnCannalBufferByPlayer(card, vs[1], self));
                     }
@@ -4000,7 +4000,7 @@ public class CombatWnd : Window<CombatWnd>
         yield break;
     }
 
-    int GetTargeCount(SmartInt target, Card exceptCard, bool our)
+    int GetTargetCount(SmartInt target, Card exceptCard, bool our)
     {
         CardsByTargetClass cardsByTarget = GetCardsByTarget(target, exceptCard, our);
         return cardsByTarget.cards1.Count;
