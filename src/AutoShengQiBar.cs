@@ -71,14 +71,14 @@ public class AutoShengQiBar : MonoBehaviour
 
         // The width is full width times count / 7, the count kept within 0 to 7. For example, a width
         // of 210 with a count of 3 gives 90. At zero the sprite is hidden instead of scaled.
-        float scal = initbarScale.x * Mathf.Clamp(nengliang_exp, 0, allNengLiang) / allNengLiang;
+        float width = initbarScale.x * Mathf.Clamp(nengliang_exp, 0, allNengLiang) / allNengLiang;
 
-        Debug.Log("======bar==========scal==" + scal);
+        Debug.Log("======bar==========scal==" + width);
 
-        if (scal > 0)
+        if (width > 0)
         {
             bar_spr.enabled = true;
-            bar_spr.transform.localScale = new Vector3(scal, initbarScale.y, initbarScale.z);
+            bar_spr.transform.localScale = new Vector3(width, initbarScale.y, initbarScale.z);
         }
         else
         {

@@ -5,11 +5,11 @@ public class BufferIcon : MonoBehaviour {
 	public UISprite sprite_icon;
 	public CardBuffer buffer;
 
-	public static BufferIcon Create(CardBuffer b){
+	public static BufferIcon Create(CardBuffer cardBuffer){
 		GameObject go=Instantiate(Resources.Load("BufferIcon")) as GameObject;
-		BufferIcon combatantItem=go.GetComponent<BufferIcon>();
-		combatantItem.buffer=b;
-		return combatantItem;
+		BufferIcon icon=go.GetComponent<BufferIcon>();
+		icon.buffer=cardBuffer;
+		return icon;
 	}
 	
 	// Use this for initialization

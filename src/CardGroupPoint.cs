@@ -99,24 +99,24 @@ public class CardGroupPoint : MonoBehaviour {
 
     public IEnumerator Set(Card card)
     {
-        CardShow cs = Card.Create<CardShow>(card.cardDto, target);
+        CardShow shownCard = Card.Create<CardShow>(card.cardDto, target);
 
-        cs.transform.parent = transform;
-        cs.transform.localScale = card.transform.localScale;
-        cs.transform.position = card.transform.position;
+        shownCard.transform.parent = transform;
+        shownCard.transform.localScale = card.transform.localScale;
+        shownCard.transform.position = card.transform.position;
 
         // The returned card goes back into the pile as a fresh CardShow with a cloned dto, tweened
         // to the pile centre and hidden after 0.5 s.
         mCardGroup.Add(card.cardDto.Clone());
-        mCards.Add(cs);
+        mCards.Add(shownCard);
 
         Destroy(card.gameObject);
 
-        TweenPosition.Begin(cs.gameObject, 0.5f, Vector3.zero);
+        TweenPosition.Begin(shownCard.gameObject, 0.5f, Vector3.zero);
 
         yield return new WaitForSeconds(0.5f);
 
-        cs.gameObject.SetActive(false);
+        shownCard.gameObject.SetActive(false);
     }
 
 }

@@ -31,11 +31,11 @@ public class CardHand : CardShow {
         {
             if (Window<CombatWnd>.instance.Summoned == false)
             {
-                int c = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
+                int combatCardCount = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
 
                 if (cardData.Type <= Global.CardMonsterType)
                 {
-                    if (cardData.CheckSummon(c) >= 0)
+                    if (cardData.CheckSummon(combatCardCount) >= 0)
                     {
                         CanSummonEffect(true);
                     }else{

@@ -153,14 +153,14 @@ public class CardInfoWnd : Window<CardInfoWnd>
                 {
                     label_needOblation.enabled = false;
                     label_needOblationNot.enabled = true;
-                    int max = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
+                    int combatCardCount = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
                     // When the owning hand has fewer combat cards than needed, the shortage label
                     // shows "have/need", for example max 1 and need 2. needShow then stays false,
                     // so the count label stays hidden.
-                    if (max < needOblation)
+                    if (combatCardCount < needOblation)
                     {
                         needShow = false;
-                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, max.ToString(), needOblation.ToString());
+                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, combatCardCount.ToString(), needOblation.ToString());
                     }
 
                 } else if (mCard.MyTarget == Target.EnemyHand)
@@ -168,11 +168,11 @@ public class CardInfoWnd : Window<CardInfoWnd>
                     //  可以 选择卡牌 并使用
                     label_needOblation.enabled = false;
                     label_needOblationNot.enabled = true;
-                    int max = Window<CombatWnd>.instance.otherHandController.GetCombatCardCount();
-                    if (max < needOblation)
+                    int combatCardCount = Window<CombatWnd>.instance.otherHandController.GetCombatCardCount();
+                    if (combatCardCount < needOblation)
                     {
                         needShow = false;
-                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, max.ToString(), needOblation.ToString());
+                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, combatCardCount.ToString(), needOblation.ToString());
 
                     }
                 }
@@ -210,18 +210,18 @@ public class CardInfoWnd : Window<CardInfoWnd>
         //  星 
         for (int i = 0; i < grid.GetChildCount(); i++)
         {
-            var temp = grid.GetChild(i);
+            var star = grid.GetChild(i);
             // Each star is switched off first, and only the first Star children are switched back
             // on. With Star 3 and 12 children, children 0 to 2 show.
-            UIHelper.SetActive(temp.gameObject, false, false);
+            UIHelper.SetActive(star.gameObject, false, false);
 
             if (i < mCardData.Star)
             {
-                UIHelper.SetActive(temp.gameObject, true, false);
+                UIHelper.SetActive(star.gameObject, true, false);
             }
             else
             {
-                UIHelper.SetActive(temp.gameObject, false, false);
+                UIHelper.SetActive(star.gameObject, false, false);
             }
         }
 

@@ -32,9 +32,9 @@ public class CardRewardWnd : Window<CardRewardWnd>
 
     bool lookCard;
 
-    public void Open(List<SmartInt> cs, FinishDelegate finishDelegate)
+    public void Open(List<SmartInt> cardIds, FinishDelegate finishDelegate)
     {
-        cards = cs;
+        cards = cardIds;
         mFinishDelegate = finishDelegate;
         index = 0;
         // Assumes cs has at least one entry; the result windows only open this window when Count >
@@ -60,53 +60,53 @@ public class CardRewardWnd : Window<CardRewardWnd>
         sprite_card.gameObject.SetActive(false);
         // index is advanced before loading, so it always points at the next card to show.
         index++;
-        CardData mCardData = CardDataManager.Instance.GetNewItem(id);
+        CardData cardData = CardDataManager.Instance.GetNewItem(id);
         // A missing card never sets nextCard, so clicks do nothing for it.
-        if (mCardData != null)
+        if (cardData != null)
         {
-            StartCoroutine(INextCard(mCardData));
+            StartCoroutine(INextCard(cardData));
         }
     }
 
-    IEnumerator INextCard(CardData mCardData)
+    IEnumerator INextCard(CardData cardData)
     {
-        label_name.text = mCardData.Name;
-        if (mCardData.Type <= Global.CardMonsterType)
+        label_name.text = cardData.Name;
+        if (cardData.Type <= Global.CardMonsterType)
         {
             SetMonsterCardDisplay();
             // Monster star row: x = 5 - 5*(Star-1), e.g. 4 stars gives -10.
-            grid.transform.localPosition = new Vector3(5 + (mCardData.Star - 1) * -5, 140, 0);
-            label_atk.text = string.Format(label_atk.cacheText, mCardData.Atk);
-            label_def.text = string.Format(label_def.cacheText, mCardData.Def);
+            grid.transform.localPosition = new Vector3(5 + (cardData.Star - 1) * -5, 140, 0);
+            label_atk.text = string.Format(label_atk.cacheText, cardData.Atk);
+            label_def.text = string.Format(label_def.cacheText, cardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (mCardData.Type <= Global.CardMagicType)
+        else if (cardData.Type <= Global.CardMagicType)
         {
             SetMagicTrapCardDisplay();
             // Magic and trap star row: x = -32 - 8*Star, e.g. 2 stars gives -48.
-            grid.transform.localPosition = new Vector3(-32 + mCardData.Star * -8, 140, 0);
+            grid.transform.localPosition = new Vector3(-32 + cardData.Star * -8, 140, 0);
             sprite_kuang.spriteName = "magic_kuang";
         }
         else
         {
             SetMagicTrapCardDisplay();
-            grid.transform.localPosition = new Vector3(-32 + mCardData.Star * -8, 140, 0);
+            grid.transform.localPosition = new Vector3(-32 + cardData.Star * -8, 140, 0);
             sprite_kuang.spriteName = "xianjing_kuang";
         }
         for (int i = 0; i < grid.GetChildCount(); i++)
         {
-            Transform t = grid.GetChild(i);
-            t.gameObject.SetActive(false);
-            if (i < mCardData.Star)
+            Transform star = grid.GetChild(i);
+            star.gameObject.SetActive(false);
+            if (i < cardData.Star)
             {
-                t.gameObject.SetActive(true);
+                star.gameObject.SetActive(true);
             }
             else
             {
-                t.gameObject.SetActive(false);
+                star.gameObject.SetActive(false);
             }
         }
-        label_cost.text = string.Format(label_cost.cacheText, mCardData.Cost);
+        label_cost.text = string.Format(label_cost.cacheText, cardData.Cost);
 
         // Text stays hidden until LookCard flips the card face up.
         label_name.enabled = false;
@@ -114,7 +114,7 @@ public class CardRewardWnd : Window<CardRewardWnd>
         label_def.enabled = false;
         label_cost.enabled = false;
 
-        mCardData.SettingBig(sprite_card, sprite_kuang, sprite_type);
+        cardData.SettingBig(sprite_card, sprite_kuang, sprite_type);
 
         // Every card after the first slides out left and a new one slides in from the right before
         // it can be flipped.

@@ -49,15 +49,15 @@ public class Cemetery : MonoBehaviour {
 	/// </summary>
 	public IEnumerator IntoCemetery (Card card)
 	{
-		CardCemetery ch = Card.Create<CardCemetery> (card.cardDto, target);
-		Singleton<CombatManager>.instance.currentCemeteryCard = ch;
-		ch.transform.parent = transform;
-		ch.transform.localScale = Vector3.one;
-		ch.transform.position = transform.position;
+		CardCemetery cemeteryCard = Card.Create<CardCemetery> (card.cardDto, target);
+		Singleton<CombatManager>.instance.currentCemeteryCard = cemeteryCard;
+		cemeteryCard.transform.parent = transform;
+		cemeteryCard.transform.localScale = Vector3.one;
+		cemeteryCard.transform.position = transform.position;
 		// The copy stays hidden until the animation for its type ends. Its collider is removed so
 		// clicks reach the graveyard itself.
-		ch.gameObject.SetActive (false);
-		Destroy (ch.collider);
+		cemeteryCard.gameObject.SetActive (false);
+		Destroy (cemeteryCard.collider);
 		if (card.cardData.Type <= CardType.Type_SpecialCard && (card.MyTarget == Target.OurCombat || card.MyTarget == Target.EnemyCombat)) {
 			if (card.groupGO != null) {
 				card.groupGO.animation.Play ("Shake1");
@@ -68,13 +68,13 @@ public class Cemetery : MonoBehaviour {
 			Destroy (card.gameObject);
 			Transform suiPians = fx.transform.FindChild ("KaPaiSui");
 			for (int i = 0; i < suiPians.childCount; i++) {
-				Vector3 rVec = new Vector3 (UnityEngine.Random.Range (-10, 10), UnityEngine.Random.Range (-10, 10), UnityEngine.Random.Range (-10, 10)) * 0.06f;
-				Vector3 rRot = new Vector3 (UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100));
+				Vector3 moveAmount = new Vector3 (UnityEngine.Random.Range (-10, 10), UnityEngine.Random.Range (-10, 10), UnityEngine.Random.Range (-10, 10)) * 0.06f;
+				Vector3 turnAmount = new Vector3 (UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100));
 				iTween.MoveAdd (suiPians.GetChild (i).gameObject, iTween.Hash (
-					"amount", rVec, "time", 2, "easetype", iTween.EaseType.easeOutCubic
+					"amount", moveAmount, "time", 2, "easetype", iTween.EaseType.easeOutCubic
 				));
 				iTween.RotateAdd (suiPians.GetChild (i).gameObject, iTween.Hash (
-					"amount", rRot, "time", 2, "easetype", iTween.EaseType.easeOutCubic
+					"amount", turnAmount, "time", 2, "easetype", iTween.EaseType.easeOutCubic
 				));
 			}
 				// Fragments are launched one at a time, 0.06 s apart, each flying into the
@@ -88,15 +88,15 @@ public class Cemetery : MonoBehaviour {
 				Window<CombatFXManager>.instance.SpwanFX (Window<CombatFXManager>.instance.chuPai_3, 
 			                                          card.transform.position, 2f);
 				yield return new WaitForSeconds (0.5f);
-				ch.transform.position = transform.position;
+				cemeteryCard.transform.position = transform.position;
 				Destroy (card.gameObject);
 				yield return new WaitForSeconds (0.8f);
 			} else {
-				ch.transform.position = card.transform.position;
+				cemeteryCard.transform.position = card.transform.position;
 				Destroy (card.gameObject);
-				ch.gameObject.SetActive (true);
-				ch.AddDepth (10);
-				iTween.MoveTo (ch.gameObject, iTween.Hash (
+				cemeteryCard.gameObject.SetActive (true);
+				cemeteryCard.AddDepth (10);
+				iTween.MoveTo (cemeteryCard.gameObject, iTween.Hash (
 					"position", 
 					transform.position,
 					"time", 
@@ -104,22 +104,22 @@ public class Cemetery : MonoBehaviour {
 					"easetype",
 					iTween.EaseType.easeInOutCubic));
 				yield return new WaitForSeconds (1);
-				ch.AddDepth (-10);
+				cemeteryCard.AddDepth (-10);
 			}
-			ch.transform.localScale = Vector3.one * 0.1f;
-			ch.gameObject.SetActive (true);
-			iTween.ScaleTo (ch.gameObject, iTween.Hash (
+			cemeteryCard.transform.localScale = Vector3.one * 0.1f;
+			cemeteryCard.gameObject.SetActive (true);
+			iTween.ScaleTo (cemeteryCard.gameObject, iTween.Hash (
 			"scale", 
 			Vector3.one,
 			"time", 
 			0.3f,
 			"easetype",
 			iTween.EaseType.easeInOutExpo));
-			mCards.Add (ch);
+			mCards.Add (cemeteryCard);
 		if(lastCard!=null){
 			lastCard.gameObject.SetActive(false);
 		}
-		lastCard = ch;
+		lastCard = cemeteryCard;
 		if(mCards.Count>0){
 			block.SetActive(true);
 		}
@@ -127,17 +127,17 @@ public class Cemetery : MonoBehaviour {
 
 	private void SpwanLine (GameObject go)
 	{
-		float t = 0.6f;
+		float flyTime = 0.6f;
 		iTween.MoveTo (go, iTween.Hash (
 			"position", 
 			transform.position + new Vector3 (UnityEngine.Random.Range (-10, 10) * 0.01f, UnityEngine.Random.Range (-10, 10) * 0.01f, 0),
 			"time", 
-			t,
+			flyTime,
 			"easetype",
 			iTween.EaseType.easeInCubic));
-		Vector3 rRot = new Vector3 (UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100)) * 5;
+		Vector3 turnAmount = new Vector3 (UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100), UnityEngine.Random.Range (-100, 100)) * 5;
 		iTween.RotateAdd (go, iTween.Hash (
-			"amount", rRot, 
+			"amount", turnAmount, 
 			"time", 1,
 			"easetype", iTween.EaseType.easeOutCubic
 		));
@@ -145,10 +145,10 @@ public class Cemetery : MonoBehaviour {
 			"scale",
 			Vector3.one * 0.3f,
 			"time",
-			t,
+			flyTime,
 			"easetype",
 			iTween.EaseType.easeInCubic));
-		StartCoroutine (HideSuipian (go, t));
+		StartCoroutine (HideSuipian (go, flyTime));
 	}
 
 	/// <summary>

@@ -30,22 +30,22 @@ public class CombatFXManager : Window<CombatFXManager> {
 	/// The position is set as localPosition on an unparented object, so it equals the world
 	/// position. The effect destroys itself after destroyTime seconds.
 	/// </summary>
-	public GameObject SpwanFX(GameObject fx, Vector3 p , float destroyTime){
+	public GameObject SpwanFX(GameObject fx, Vector3 position , float destroyTime){
 		GameObject go = Instantiate(fx) as GameObject;
-		go.transform.localPosition = p;
+		go.transform.localPosition = position;
 		Destroy(go,destroyTime);
 		return go;
 	}
-	public GameObject SpwanFX(string name, Vector3 p , float destroyTime){
-		Object obj = Resources.Load(name);
-		if(obj==null){
+	public GameObject SpwanFX(string name, Vector3 position , float destroyTime){
+		Object prefab = Resources.Load(name);
+		if(prefab==null){
 			Debug.Log("SpwanFX is node,"+name);
 			// On a failed load, an empty object is returned instead of null so callers can still
 			// use its transform. It is never destroyed.
 			return new GameObject();
 		}
-		GameObject go = Instantiate(obj) as GameObject;
-		go.transform.localPosition = p;
+		GameObject go = Instantiate(prefab) as GameObject;
+		go.transform.localPosition = position;
 		Destroy(go,destroyTime);
 		return go;
 	}

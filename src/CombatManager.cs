@@ -5,10 +5,10 @@ using System.Collections.Generic;
 
 public class CombatManager : Singleton<CombatManager>
 {
-	CombatInitDto mCruuent;
-	string mCachaInitDto;
+	CombatInitDto mCurrent;
+	string mCachedInitDto;
 	CombatType mCombatType;
-	OneRoundActionRunDto mOrard = new OneRoundActionRunDto ();
+	OneRoundActionRunDto mCurrentRound = new OneRoundActionRunDto ();
 	List<OneRoundActionRunDto> mRounds = new List<OneRoundActionRunDto> ();
 	/**
 	 * 当前卡牌
@@ -25,7 +25,7 @@ public class CombatManager : Singleton<CombatManager>
 	 * */
 	public CombatInitDto current {
 		get {
-			return mCruuent;
+			return mCurrent;
 		}
 	}
 
@@ -51,11 +51,11 @@ public class CombatManager : Singleton<CombatManager>
 	/// <summary>
 	/// Caches the raw JSON and combat type before Reset, which reads both.
 	/// </summary>
-	public void Init(string initDto, CombatType mt)
+	public void Init(string initDto, CombatType type)
     {
-		mCombatType = mt;
+		mCombatType = type;
 		Debug.Log(initDto);
-		mCachaInitDto = initDto;
+		mCachedInitDto = initDto;
 		Reset ();
 	}
 
@@ -66,44 +66,44 @@ public class CombatManager : Singleton<CombatManager>
 	{
 		// Rebuilds state from the cached JSON, so Reset can replay a fight from its initial data
 		// without a new Init.
-		mCruuent = JsonMapper.ToObject<CombatInitDto> (mCachaInitDto);
+		mCurrent = JsonMapper.ToObject<CombatInitDto> (mCachedInitDto);
 		// In PVP the JSON may name either side as attacker; the sides are swapped so AttackerDto
 		// is always the local player, and Self records whether the local player really attacked.
 		if(mCombatType == CombatType.PVP)
 		{
-			if(mCruuent.AttackerDto.UserName == Singleton<UserInfoManager>.instance.userInfo.NickName)
+			if(mCurrent.AttackerDto.UserName == Singleton<UserInfoManager>.instance.userInfo.NickName)
 			{
-				mCruuent.Self = true;
+				mCurrent.Self = true;
 			}else
 			{
-				var temp = mCruuent.AttackerDto;
-				mCruuent.AttackerDto = mCruuent.DefenderDto;
-				mCruuent.DefenderDto = temp;
-				mCruuent.Self = false;
+				var attacker = mCurrent.AttackerDto;
+				mCurrent.AttackerDto = mCurrent.DefenderDto;
+				mCurrent.DefenderDto = attacker;
+				mCurrent.Self = false;
 			}
 		}else
 		{ 
-			mCruuent.Self = true;
+			mCurrent.Self = true;
 
 		}
 	    currentCardCombat = null;
 		// A fresh round object is needed because the previous one may still be held by mRounds or
 		// a pending request.
-		mOrard = new OneRoundActionRunDto ();
+		mCurrentRound = new OneRoundActionRunDto ();
 		mRounds.Clear ();
 	}
     public OneRoundActionRunDto GetCurrentRoundActionRunDto()
     {
-		return mOrard;
+		return mCurrentRound;
 	}
 
 	public void AddActionRunDto (ActionRunDto ard)
 	{
 		// ars starts null, so the first action of each round creates the list.
-		if (mOrard.ars == null) {
-			mOrard.ars = new List<ActionRunDto> ();
+		if (mCurrentRound.ars == null) {
+			mCurrentRound.ars = new List<ActionRunDto> ();
 		}
-		mOrard.ars.Add (ard);
+		mCurrentRound.ars.Add (ard);
 	}
 
 	public List<OneRoundActionRunDto> rounds {
@@ -115,7 +115,7 @@ public class CombatManager : Singleton<CombatManager>
 	/// </summary>
 	public void AddRound ()
     {
-		mRounds.Add (mOrard);
-		mOrard = new OneRoundActionRunDto ();
+		mRounds.Add (mCurrentRound);
+		mCurrentRound = new OneRoundActionRunDto ();
 	}
 }

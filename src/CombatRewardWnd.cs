@@ -46,33 +46,33 @@ public class CombatRewardWnd : Window<CombatRewardWnd>
 			sprite_star1.enabled = false;
 			sprite_star2.enabled = false;
 			sprite_star3.enabled = false;
-			int num = 0;
+			int passNum = 0;
 			// The first star is always lit here, even when info.Num is below Pass1.
 			sprite_star1.enabled = true;
 			if (info.Num >= level.Pass1)
 			{
-				num = level.Pass1;
+				passNum = level.Pass1;
 			}
 			// Thresholds are checked in order so num ends at the highest one reached, e.g.
 			// Pass1=3, Pass2=6, Pass3=9 with Num=7 gives num=6 and two stars.
 			if (info.Num >= level.Pass2)
 			{
-				num = level.Pass2;
+				passNum = level.Pass2;
 				sprite_star2.enabled = true;
 			}
 			if (info.Num >= level.Pass3)
 			{
-				num = level.Pass3;
+				passNum = level.Pass3;
 				sprite_star3.enabled = true;
 			}
 			if (reward.win)
 			{
 				// On a win the label shows one more than the threshold reached, e.g. 6 becomes 7.
-				label_pass.text = string.Format(label_pass.cacheText, (num + 1).ToString());
+				label_pass.text = string.Format(label_pass.cacheText, (passNum + 1).ToString());
 			}
 			else
 			{
-				label_pass.text = string.Format(label_pass.cacheText, num.ToString());
+				label_pass.text = string.Format(label_pass.cacheText, passNum.ToString());
 			}
 		}
 		else

@@ -24,8 +24,8 @@ public class FX_JianXue : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		GameObject clone2 = Window<CombatFXManager>.instance.SpwanFX("JianXue_2", fromPos, 1.0f);
-		iTween.MoveTo(clone2, iTween.Hash("position", targetPos, "easetype", iTween.EaseType.linear, "time", 0.5f));
+		GameObject projectile = Window<CombatFXManager>.instance.SpwanFX("JianXue_2", fromPos, 1.0f);
+		iTween.MoveTo(projectile, iTween.Hash("position", targetPos, "easetype", iTween.EaseType.linear, "time", 0.5f));
 		
 		
 		yield return new WaitForSeconds(0.5f);

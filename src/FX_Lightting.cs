@@ -37,10 +37,10 @@ public class FX_Lightting : MonoBehaviour
 		yield return new WaitForSeconds(1.2f);
 		
 		// The bolt is a line renderer with both ends set, so its spawn position does not matter.
-		GameObject l2 = Window<CombatFXManager>.instance.SpwanFX("Lightning_2", new Vector3(0,0,0), 0.2f);
-		LineRenderer l2_lr = l2.GetComponent<LineRenderer>();
-		l2_lr.SetPosition(0, targetPos);
-		l2_lr.SetPosition(1, fromPos);
+		GameObject bolt = Window<CombatFXManager>.instance.SpwanFX("Lightning_2", new Vector3(0,0,0), 0.2f);
+		LineRenderer boltLine = bolt.GetComponent<LineRenderer>();
+		boltLine.SetPosition(0, targetPos);
+		boltLine.SetPosition(1, fromPos);
 		
 		yield return new WaitForSeconds(0.1f);
 		

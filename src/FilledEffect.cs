@@ -11,7 +11,7 @@ public class FilledEffect : MonoBehaviour
     private float mNum = 0;
     private float mNumMax = 0;
     private int diffNum = 0;
-    private int temp;
+    private int step;
     #endregion
 	
 	private List<int> damagelist = new List<int>();
@@ -27,44 +27,44 @@ public class FilledEffect : MonoBehaviour
 		// Releases one queued damage pop-up every 15 frames so rapid hits do not overlap.
 		if(damagelist.Count > 0 && Time.frameCount%15 == 0)
 		{
-			int v = damagelist[0];
+			int damage = damagelist[0];
 			damagelist.RemoveAt(0);
-			DamageShow.Show(transform,new Vector3(20,-30,0),v);
+			DamageShow.Show(transform,new Vector3(20,-30,0),damage);
 		}
         if (diffNum != 0)
         {
             // Step size grows with the remaining gap, so large totals finish in a bounded number
             // of frames; above 10000 the rest lands in one step.
-            int v = Mathf.Abs(diffNum);
-            if (v <= 10)
+            int gap = Mathf.Abs(diffNum);
+            if (gap <= 10)
             {
-                temp = 1;
+                step = 1;
             }
-            else if (v <= 100)
+            else if (gap <= 100)
             {
-                temp = 5;
+                step = 5;
             }
-            else if (v <= 1000)
+            else if (gap <= 1000)
             {
-                temp = 10;
+                step = 10;
             }
-            else if (v <= 2000)
+            else if (gap <= 2000)
             {
-                temp = 50;
-            }else if(v <= 10000)
+                step = 50;
+            }else if(gap <= 10000)
             {
-				temp = 200;
+				step = 200;
 			}
             else
             {
-                temp = v;
+                step = gap;
             }
             if (diffNum < 0)
             {
-                temp = -temp;
+                step = -step;
             }
-            diffNum = diffNum - temp;
-            mNum += temp;
+            diffNum = diffNum - step;
+            mNum += step;
             label_text.text = string.Format(label_text.cacheText, mNum);
             // mNumMax of zero, from Add before Init, gives an infinite or NaN fill.
             sprite.fillAmount = mNum / mNumMax;

@@ -205,13 +205,13 @@ public class HandController : MonoBehaviour
         {
             yield break;
         }
-        CardCombat cc = Card.Create<CardCombat>(card.cardDto, IsUser ? Target.OurCombat : Target.EnemyCombat);
-        MoveTo(cc, card, cardSlots[index]);
-        mCardCambats[index] = cc;
-        cc.InitCombatState(combatState);
-        CombatManager.instance.currentCardCombat = cc;
+        CardCombat combatCard = Card.Create<CardCombat>(card.cardDto, IsUser ? Target.OurCombat : Target.EnemyCombat);
+        MoveTo(combatCard, card, cardSlots[index]);
+        mCardCambats[index] = combatCard;
+        combatCard.InitCombatState(combatState);
+        CombatManager.instance.currentCardCombat = combatCard;
         UpdateHandPosition();
-        TweenPosition.Begin(cc.gameObject, 0.5f, Vector3.zero);
+        TweenPosition.Begin(combatCard.gameObject, 0.5f, Vector3.zero);
         yield return new WaitForSeconds(0.5f);
     }
 
@@ -220,11 +220,11 @@ public class HandController : MonoBehaviour
     /// </summary>
     public IEnumerator IntoTrap(Card card)
     {
-        CardTrap ct = Card.Create<CardTrap>(card.cardDto, IsUser ? Target.OurTrap : Target.EnemyTrap);
-        MoveTo(ct, card, trap.transform);
-        trap.Cards.Add(ct);
+        CardTrap trapCard = Card.Create<CardTrap>(card.cardDto, IsUser ? Target.OurTrap : Target.EnemyTrap);
+        MoveTo(trapCard, card, trap.transform);
+        trap.Cards.Add(trapCard);
         UpdateHandPosition();
-        TweenPosition.Begin(ct.gameObject, 0.5f, Vector3.zero);
+        TweenPosition.Begin(trapCard.gameObject, 0.5f, Vector3.zero);
         yield return new WaitForSeconds(0.5f);
     }
 
@@ -233,11 +233,11 @@ public class HandController : MonoBehaviour
     /// </summary>
     public IEnumerator UseMagic(Card card)
     {
-        CardShow cs = Card.Create<CardShow>(card.cardDto, card.MyTarget);
-        MoveTo(cs, card, drawCardPoint.transform);
-        drawCardPoint.Cards.Add(cs);
+        CardShow shownCard = Card.Create<CardShow>(card.cardDto, card.MyTarget);
+        MoveTo(shownCard, card, drawCardPoint.transform);
+        drawCardPoint.Cards.Add(shownCard);
         UpdateHandPosition();
-        TweenPosition.Begin(cs.gameObject, 0.5f, Vector3.zero);
+        TweenPosition.Begin(shownCard.gameObject, 0.5f, Vector3.zero);
         yield return new WaitForSeconds(0.5f);
     }
 

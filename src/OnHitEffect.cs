@@ -17,12 +17,12 @@ public class OnHitEffect : MonoBehaviour
     /// </summary>
     void Start()
     {
-        Renderer[] rrs = this.gameObject.GetComponentsInChildren<Renderer>();
-        foreach (Renderer rr in rrs)
+        Renderer[] renderers = this.gameObject.GetComponentsInChildren<Renderer>();
+        foreach (Renderer childRenderer in renderers)
         {
-            foreach (Material m in rr.materials)
+            foreach (Material material in childRenderer.materials)
             {
-                m.color = EffectColor;
+                material.color = EffectColor;
             }
         }
         Invoke("Finished", EffectTime);
@@ -30,12 +30,12 @@ public class OnHitEffect : MonoBehaviour
 
     void Finished()
     {
-        Renderer[] rrs = this.gameObject.GetComponentsInChildren<Renderer>();
-        foreach (Renderer rr in rrs)
+        Renderer[] renderers = this.gameObject.GetComponentsInChildren<Renderer>();
+        foreach (Renderer childRenderer in renderers)
         {
-            foreach (Material m in rr.materials)
+            foreach (Material material in childRenderer.materials)
             {
-                m.color = BaseColor;
+                material.color = BaseColor;
             }
         }
         // Removes only this component; the object stays.
@@ -55,10 +55,10 @@ public class OnHitEffect : MonoBehaviour
     {
         if (!obj)
             return;
-        OnHitEffect ohe = obj.GetComponent<OnHitEffect>();
-        if (ohe)
+        OnHitEffect effect = obj.GetComponent<OnHitEffect>();
+        if (effect)
         {
-            ohe.Reset();
+            effect.Reset();
         }
         else
         {

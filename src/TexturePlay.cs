@@ -29,19 +29,19 @@ public class TexturePlay : MonoBehaviour
     /// </summary>
     public static void Play(int id, Vector3 pos, bool loop)
     {
-        TexturePlay tp = Create(ParticleDataManager.Instance.GetNewItem(id).Name, pos, Vector3.one, PlayTime);
-        if (tp != null)
+        TexturePlay effect = Create(ParticleDataManager.Instance.GetNewItem(id).Name, pos, Vector3.one, PlayTime);
+        if (effect != null)
         {
-            tp.mLoop = loop;
+            effect.mLoop = loop;
         }
     }
 
     public static void Play(int id, Vector3 pos, OnFinished onFinished)
     {
-        TexturePlay tp = Create(ParticleDataManager.Instance.GetNewItem(id).Name, pos, Vector3.one, PlayTime);
-        if (tp != null)
+        TexturePlay effect = Create(ParticleDataManager.Instance.GetNewItem(id).Name, pos, Vector3.one, PlayTime);
+        if (effect != null)
         {
-            tp.mOnFinished = onFinished;
+            effect.mOnFinished = onFinished;
         }
         else if (onFinished != null)
         {
@@ -70,18 +70,18 @@ public class TexturePlay : MonoBehaviour
     /// </summary>
     static TexturePlay Create(string path, Vector3 pos, Vector3 scale, float time)
     {
-        Object obj = Resources.Load(path);
-        if (obj == null)
+        Object prefab = Resources.Load(path);
+        if (prefab == null)
         {
             Debug.Log("TexturePlay is none," + path);
             return null;
         }
-        GameObject go = Instantiate(obj) as GameObject;
+        GameObject go = Instantiate(prefab) as GameObject;
         go.transform.position = pos;
         go.transform.localScale = scale;
-        TexturePlay tp = go.AddComponent<TexturePlay>();
-        tp.mTime = time;
-        return tp;
+        TexturePlay effect = go.AddComponent<TexturePlay>();
+        effect.mTime = time;
+        return effect;
     }
 
     IEnumerator Start()
