@@ -6,20 +6,20 @@ using UnityEngine;
 public class CameraShaker : MonoBehaviour
 {
 
-    private static CameraShaker instan;
-    public static CameraShaker Instantiate {
+    private static CameraShaker instance;
+    public static CameraShaker Instance {
         get {
-            if (instan == null) {
-                // Used when no Awake has set instan yet; the object must sit at this path in the
+            if (instance == null) {
+                // Used when no Awake has set instance yet; the object must sit at this path in the
                 // scene.
-                instan = GameObject.Find("UI Root (2D)/CamParent").GetComponent<CameraShaker>();
+                instance = GameObject.Find("UI Root (2D)/CamParent").GetComponent<CameraShaker>();
             }
-            return instan;
+            return instance;
         }
     }
 	public void Awake(){
 		// The most recently woken shaker replaces any earlier one.
-		instan = this;
+		instance = this;
 	}
 
     void Start()

@@ -2026,7 +2026,7 @@ public class CombatWnd : Window<CombatWnd>
             if (!defender.CombatState && defender.Def > attacker.Atk)
             {
                 Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.defenceHit, targetPosition - new Vector3(0, 0, 0.1f), 1);
-                CameraShaker.Instantiate.Shaker(0.05f);
+                CameraShaker.Instance.Shaker(0.05f);
 
                 defender.DefenceHit();
             }
@@ -2076,7 +2076,7 @@ public class CombatWnd : Window<CombatWnd>
 
         if (attacker.cardData.Star > 3)
         {
-            CameraShaker.Instantiate.Shaker(valueShake);
+            CameraShaker.Instance.Shaker(valueShake);
         }
 
 

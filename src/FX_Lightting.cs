@@ -45,6 +45,6 @@ public class FX_Lightting : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		
 		Window<CombatFXManager>.instance.SpwanFX("Lightning_3", targetPos, 2.0f);
-		CameraShaker.Instantiate.Shaker(0.04f);
+		CameraShaker.Instance.Shaker(0.04f);
 	}
 }

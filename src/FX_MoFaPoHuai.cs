@@ -23,10 +23,10 @@ public class FX_MoFaPoHuai : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.1f);
 		
-		CameraShaker.Instantiate.Shaker(0.02f);
+		CameraShaker.Instance.Shaker(0.02f);
 		
 		yield return new WaitForSeconds(0.4f);
 		
-		CameraShaker.Instantiate.Shaker(0.06f);
+		CameraShaker.Instance.Shaker(0.06f);
 	}
 }
