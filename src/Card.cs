@@ -380,9 +380,7 @@ public class Card : MonoBehaviour {
     {
         get 
         { 
-            CardBuffer buffer = FindBuffer((int)ActionID.JinGu);
-
-            return buffer != null ? true : false;
+            return FindBuffer((int)ActionID.JinGu) != null;
         }
     }
 
@@ -390,9 +388,7 @@ public class Card : MonoBehaviour {
     {
         get
         {
-            CardBuffer buffer = FindBuffer((int)ActionID.HunLuan);
-
-            return buffer != null ? true : false;
+            return FindBuffer((int)ActionID.HunLuan) != null;
         }
     }
 
@@ -400,9 +396,7 @@ public class Card : MonoBehaviour {
     {
         get 
         {
-            CardBuffer buffer = FindBuffer((int)ActionID.GongFangZhuanHuan);
-
-            return buffer != null ? true : false;
+            return FindBuffer((int)ActionID.GongFangZhuanHuan) != null;
         }
     }
 
