@@ -31,7 +31,7 @@ public class RewardWnd : Window<RewardWnd>
     SmartInt mCardRewardIndex;
     bool showing = false;
     bool over = false;
-    GameObject curGo;
+    GameObject currentPanel;
 
     public override void vOnDestroy()
     {
@@ -110,7 +110,7 @@ public class RewardWnd : Window<RewardWnd>
         if (mReward.cs != null && mReward.cs.Count > 0 && mCardRewardIndex < mReward.cs.Count)
         {
             CardData data = CardDataManager.Instance.GetNewItem(mReward.cs[mCardRewardIndex]);
-            // A card id with no data is skipped without showing a panel, leaving curGo on the
+            // A card id with no data is skipped without showing a panel, leaving currentPanel on the
             // previous panel.
             if (data != null)
             {
@@ -142,11 +142,11 @@ public class RewardWnd : Window<RewardWnd>
     /// <summary>
     /// showing blocks clicks during the one second slide-in.
     /// </summary>
-    IEnumerator IShowReward(GameObject go)
+    IEnumerator IShowReward(GameObject panel)
     {
-        curGo = go;
+        currentPanel = panel;
         showing = true;
-        iTween.MoveTo(go, iTween.Hash("position", Vector3.zero, "time", 1f, "islocal", true));
+        iTween.MoveTo(panel, iTween.Hash("position", Vector3.zero, "time", 1f, "islocal", true));
         yield return new WaitForSeconds(1);
         showing = false;
     }
@@ -155,7 +155,7 @@ public class RewardWnd : Window<RewardWnd>
     {
         Debug.Log("RewardWnd OnClick");
         // Clicks are ignored mid-slide or before any panel has been shown.
-        if (showing || curGo == null)
+        if (showing || currentPanel == null)
         {
             return;
         }
@@ -167,7 +167,7 @@ public class RewardWnd : Window<RewardWnd>
     /// </summary>
     IEnumerator IOnClick()
     {
-        iTween.MoveTo(curGo, iTween.Hash("position", new Vector3(-2000, 0, 0), "time", 0.5f, "islocal", true));
+        iTween.MoveTo(currentPanel, iTween.Hash("position", new Vector3(-2000, 0, 0), "time", 0.5f, "islocal", true));
         if (over)
         {
             // Disabling the collider stops a second click from closing twice.
