@@ -238,32 +238,32 @@ public class CardCombat : CardShow {
             Show(true);
         }
 
-        GameObject zhuajiFX_temp = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_1, transform.position, 2);
+        GameObject zhuajiFX = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_1, transform.position, 2);
 
         if (isUser)
         {
-            zhuajiFX_temp.transform.localRotation = Quaternion.identity;
+            zhuajiFX.transform.localRotation = Quaternion.identity;
         }
         else
         {
             // Enemy-side effects are rotated 180 degrees so they face the other way.
-            zhuajiFX_temp.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
+            zhuajiFX.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
         }
     }
 
     public void AttackDo(Vector3 targetPosition, bool isUser)
     {
-        GameObject zhuajiFX_temp = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_3, transform.position, 1.05f);
+        GameObject zhuajiFX = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_3, transform.position, 1.05f);
 
-        iTween.MoveTo(zhuajiFX_temp, iTween.Hash("position", targetPosition, "time", 1, "easetype", iTween.EaseType.easeInExpo));
+        iTween.MoveTo(zhuajiFX, iTween.Hash("position", targetPosition, "time", 1, "easetype", iTween.EaseType.easeInExpo));
 
         if (isUser)
         {
-            zhuajiFX_temp.transform.localRotation = Quaternion.identity;
+            zhuajiFX.transform.localRotation = Quaternion.identity;
         }
         else
         {
-            zhuajiFX_temp.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
+            zhuajiFX.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
         }
     }
 }
