@@ -19,7 +19,7 @@ public class CardCemetery : CardShow {
 
         sprite_card.MakePixelPerfect();
 
-        sprite_card.transform.transform.localPosition = Vector3.zero;
+        sprite_card.transform.localPosition = Vector3.zero;
         sprite_card.transform.localScale *= 1.06f;
 
         sprite_kuang_info.gameObject.SetActive(false);
