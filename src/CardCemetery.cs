@@ -19,7 +19,7 @@ public class CardCemetery : CardShow {
 
         sprite_card.MakePixelPerfect();
 
-        sprite_card.transform.transform.localPosition = Vector3.zero;
+        sprite_card.transform.localPosition = Vector3.zero;
         sprite_card.transform.localScale *= 1.06f;
 
         sprite_kuang_info.gameObject.SetActive(false);
@@ -28,7 +28,7 @@ public class CardCemetery : CardShow {
         label_def.gameObject.SetActive(false);
 
         // Types up to 11 enable the frame info sprite; higher types disable it.
-        if ((int)cardData.Type <= 11)
+        if (cardData.Type <= Global.CardMonsterType)
         {
             sprite_kuang_info.enabled = true;
         }

@@ -128,7 +128,7 @@ public class CardCombat : CardShow {
             {
                 // Controller buffer 42 with values 6 and 5 blocks switching out of and into attack
                 // respectively; a face-down card always flips to attack with a shake.
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000006) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Def) == false)
                 {
                     changeStateing = true;
                     StartCoroutine(Window<CombatWnd>.instance.OnChangeCardState(this, false));
@@ -136,7 +136,7 @@ public class CardCombat : CardShow {
             }
             else
             {
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer(42, 000005) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Attack) == false)
                 {
                     changeStateing = true;
                     StartCoroutine(Window<CombatWnd>.instance.OnChangeCardState(this, true));
@@ -238,32 +238,32 @@ public class CardCombat : CardShow {
             Show(true);
         }
 
-        GameObject zhuajiFX_temp = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_1, transform.position, 2);
+        GameObject zhuajiFX = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_1, transform.position, 2);
 
         if (isUser)
         {
-            zhuajiFX_temp.transform.localRotation = Quaternion.identity;
+            zhuajiFX.transform.localRotation = Quaternion.identity;
         }
         else
         {
             // Enemy-side effects are rotated 180 degrees so they face the other way.
-            zhuajiFX_temp.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
+            zhuajiFX.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
         }
     }
 
     public void AttackDo(Vector3 targetPosition, bool isUser)
     {
-        GameObject zhuajiFX_temp = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_3, transform.position, 1.05f);
+        GameObject zhuajiFX = Window<CombatFXManager>.instance.SpwanFX(Window<CombatFXManager>.instance.ZhuaJi_3, transform.position, 1.05f);
 
-        iTween.MoveTo(zhuajiFX_temp, iTween.Hash("position", targetPosition, "time", 1, "easetype", iTween.EaseType.easeInExpo));
+        iTween.MoveTo(zhuajiFX, iTween.Hash("position", targetPosition, "time", 1, "easetype", iTween.EaseType.easeInExpo));
 
         if (isUser)
         {
-            zhuajiFX_temp.transform.localRotation = Quaternion.identity;
+            zhuajiFX.transform.localRotation = Quaternion.identity;
         }
         else
         {
-            zhuajiFX_temp.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
+            zhuajiFX.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
         }
     }
 }

@@ -153,14 +153,14 @@ public class CardInfoWnd : Window<CardInfoWnd>
                 {
                     label_needOblation.enabled = false;
                     label_needOblationNot.enabled = true;
-                    int max = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
+                    int combatCardCount = Window<CombatWnd>.instance.selfHandController.GetCombatCardCount();
                     // When the owning hand has fewer combat cards than needed, the shortage label
                     // shows "have/need", for example max 1 and need 2. needShow then stays false,
                     // so the count label stays hidden.
-                    if (max < needOblation)
+                    if (combatCardCount < needOblation)
                     {
                         needShow = false;
-                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, max.ToString(), needOblation.ToString());
+                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, combatCardCount.ToString(), needOblation.ToString());
                     }
 
                 } else if (mCard.MyTarget == Target.EnemyHand)
@@ -168,11 +168,11 @@ public class CardInfoWnd : Window<CardInfoWnd>
                     //  可以 选择卡牌 并使用
                     label_needOblation.enabled = false;
                     label_needOblationNot.enabled = true;
-                    int max = Window<CombatWnd>.instance.otherHandController.GetCombatCardCount();
-                    if (max < needOblation)
+                    int combatCardCount = Window<CombatWnd>.instance.otherHandController.GetCombatCardCount();
+                    if (combatCardCount < needOblation)
                     {
                         needShow = false;
-                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, max.ToString(), needOblation.ToString());
+                        label_needOblationNot.text = string.Format(label_needOblationNot.cacheText, combatCardCount.ToString(), needOblation.ToString());
 
                     }
                 }
@@ -210,18 +210,18 @@ public class CardInfoWnd : Window<CardInfoWnd>
         //  星 
         for (int i = 0; i < grid.GetChildCount(); i++)
         {
-            var temp = grid.GetChild(i);
+            var star = grid.GetChild(i);
             // Each star is switched off first, and only the first Star children are switched back
             // on. With Star 3 and 12 children, children 0 to 2 show.
-            UIHelper.SetActive(temp.gameObject, false, false);
+            UIHelper.SetActive(star.gameObject, false, false);
 
             if (i < mCardData.Star)
             {
-                UIHelper.SetActive(temp.gameObject, true, false);
+                UIHelper.SetActive(star.gameObject, true, false);
             }
             else
             {
-                UIHelper.SetActive(temp.gameObject, false, false);
+                UIHelper.SetActive(star.gameObject, false, false);
             }
         }
 
@@ -262,7 +262,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
         sprite_type.gameObject.SetActive(true);
         // Shifts the star row left by 8 per star so a longer row stays centred. For example, 5
         // stars gives x = 35 - 40 = -5.
-        grid.transform.localPosition = new Vector3(35 + (int)mCardData.Star * -8, 98, 0);
+        grid.transform.localPosition = new Vector3(35 + mCardData.Star * -8, 98, 0);
         sprite_card.transform.localPosition = new Vector3(4f, -75f, 0f);
     }
 
@@ -272,7 +272,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
         label_def.gameObject.SetActive(false);
         sprite_type.gameObject.SetActive(false);
         // Same 8-per-star shift, but without the 35 offset used for monsters.
-        grid.transform.localPosition = new Vector3((int)mCardData.Star * -8, 98, 0);
+        grid.transform.localPosition = new Vector3(mCardData.Star * -8, 98, 0);
         sprite_card.transform.localPosition = new Vector3(0f, -48f, 0f);
     }
 
