@@ -36,13 +36,13 @@ public class TabelPanel : MonoBehaviour {
 		if(port > 0)
 			GMMainMonBehavior.instance.ServerPort = port;
 
-		string a = PlayerPrefs.GetString("TablePassWord");
-		if(!string.IsNullOrEmpty(a))
-			tablepassword = a;
+		string savedTablePassword = PlayerPrefs.GetString("TablePassWord");
+		if(!string.IsNullOrEmpty(savedTablePassword))
+			tablepassword = savedTablePassword;
 
-		string b = PlayerPrefs.GetString("RobotPassWord");
-		if(!string.IsNullOrEmpty(b))
-			robotpassword = b;
+		string savedRobotPassword = PlayerPrefs.GetString("RobotPassWord");
+		if(!string.IsNullOrEmpty(savedRobotPassword))
+			robotpassword = savedRobotPassword;
 
 		input_ip.text = GMMainMonBehavior.instance.ServerIP;
 		input_port.text = GMMainMonBehavior.instance.ServerPort.ToString();	
