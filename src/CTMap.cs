@@ -10,8 +10,8 @@ public class CTMap : MonoBehaviour {
 	public UILabel label1;
 
 	public static CTMap Create(CTData data){
-		GameObject effect = Instantiate(Resources.Load("CTMap")) as GameObject;
-		CTMap map = effect.GetComponent<CTMap>();
+		GameObject mapObject = Instantiate(Resources.Load("CTMap")) as GameObject;
+		CTMap map = mapObject.GetComponent<CTMap>();
 		map.ctData = data;
 		return map;
 	}

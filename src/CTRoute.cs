@@ -12,8 +12,8 @@ public class CTRoute
     /// </summary>
     public void Deserialize(string route)
     {
-        string[] ss = route.Split('*');
-        Num = int.Parse(ss[0]);
-        Type = int.Parse(ss[1]);
+        string[] parts = route.Split('*');
+        Num = int.Parse(parts[0]);
+        Type = int.Parse(parts[1]);
     }
 }

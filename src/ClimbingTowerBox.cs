@@ -15,8 +15,8 @@ public class ClimbingTowerBox : MonoBehaviour {
 	private SmartInt mID ;
 
 	public static ClimbingTowerBox Create(){
-		GameObject effect = Instantiate(Resources.Load("ClimbingTowerBox")) as GameObject;
-		ClimbingTowerBox box = effect.GetComponent<ClimbingTowerBox>();
+		GameObject boxObject = Instantiate(Resources.Load("ClimbingTowerBox")) as GameObject;
+		ClimbingTowerBox box = boxObject.GetComponent<ClimbingTowerBox>();
 		return box;
 
 	}

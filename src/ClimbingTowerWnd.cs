@@ -82,16 +82,16 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		//创建所有格子
 		for(int i = 0; i < mCTData.Route.Count; i++)
 		{
-			CTRoute mTowerData = mCTData.Route[i];
+			CTRoute tile = mCTData.Route[i];
 			// Column is Num / Line and row is Num % Line. With Line 8 and Num 19, x = 2 *
 			// cellHeight and y = -3 * cellWidth.
-			float x = mTowerData.Num / (int)mCTData.Line  *	grid.cellHeight ;
-			float y = mTowerData.Num % (int)mCTData.Line * -grid.cellWidth;
+			float x = tile.Num / (int)mCTData.Line  *	grid.cellHeight ;
+			float y = tile.Num % (int)mCTData.Line * -grid.cellWidth;
 
 			ClimbingTowerBox tower = ClimbingTowerBox.Create();
 			tower.name = i.ToString("D4");
 			tower.index = i;
-			tower.type = mTowerData.Type;
+			tower.type = tile.Type;
 			tower.transform.parent = grid.transform;
 			tower.transform.localPosition = new Vector3 (x,y,0);
 			tower.transform.localRotation = Quaternion.identity;
@@ -107,13 +107,13 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		//裙子格子
 		for(int i = 0; i < mCTData.Robe.Count; i++)
 		{
-			CTRoute mTowerData = mCTData.Robe[i];
-			float x = mTowerData.Num / (int)mCTData.Line  *	grid.cellHeight ;
-			float y = mTowerData.Num % (int)mCTData.Line * -grid.cellWidth;
+			CTRoute tile = mCTData.Robe[i];
+			float x = tile.Num / (int)mCTData.Line  *	grid.cellHeight ;
+			float y = tile.Num % (int)mCTData.Line * -grid.cellWidth;
 			ClimbingTowerBox robe = ClimbingTowerBox.Create();
 			robe.name = i.ToString("D4");
 			robe.index = i;
-			robe.type = mTowerData.Type;
+			robe.type = tile.Type;
 			robe.transform.parent = grid.transform;
 			robe.transform.localPosition = new Vector3 (x,y,0);
 			robe.transform.localScale = Vector3.one;
@@ -157,16 +157,16 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		masterBox.transform.parent = 	grid.transform;
 		// CurDiceCount counts from 1, so a value of 3 puts the piece on the third entry of
 		// mBossCTbs.
-		ClimbingTowerBox ctb = mBossCTbs [(int)Singleton<CTManager>.instance.ctGameInfo.CurDiceCount - 1];
+		ClimbingTowerBox startBox = mBossCTbs [(int)Singleton<CTManager>.instance.ctGameInfo.CurDiceCount - 1];
 
-		if (ctb == null || ctb.gameObject == null) {
+		if (startBox == null || startBox.gameObject == null) {
 			yield break;
 		}
-		masterBox.transform.localPosition = ctb.transform.localPosition;
-		masterBox.currentBox = ctb;
+		masterBox.transform.localPosition = startBox.transform.localPosition;
+		masterBox.currentBox = startBox;
 		masterBox.currentBox.sprite_bg.color = new Color (1,1,0.7f);
 		dice.canDice = true;
-		ScreenTo (ctb.transform.localPosition , 8);
+		ScreenTo (startBox.transform.localPosition , 8);
 	}
 
 
@@ -508,15 +508,15 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 			{
 				string data =response.data;
 				Debug.Log(data);
-				int mTips = 0;
-				if(int.TryParse (data,out mTips)) {
+				int tips = 0;
+				if(int.TryParse (data,out tips)) {
 					if(Window<MainWnd>.instance.autoTips != null){
 						// 0 hides the tip. A reply that does not parse as an integer leaves the
 						// tip as it is.
-						if (mTips == 0) {
+						if (tips == 0) {
 							Window<MainWnd>.instance.autoTips.gameObject.SetActive (false);
 						} else {
-							Window<MainWnd>.instance.autoTips.ShowTips (mTips);
+							Window<MainWnd>.instance.autoTips.ShowTips (tips);
 							Window<MainWnd>.instance.autoTips.gameObject.SetActive (true);
 						}
 					}
