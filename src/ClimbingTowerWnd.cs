@@ -668,7 +668,7 @@ public class DamageShow : MonoBehaviour
 		go.transform.parent = parent;
 		go.transform.localPosition = pos;
 		go.transform.localScale = new Vector3(20,20,1);
-		DamageShow cpt = (DamageShow)go.GetComponent<DamageShow>();
+		DamageShow cpt = go.GetComponent<DamageShow>();
 		cpt.label_subhp.text = damage.ToString();
 		// Only positive values turn green. Zero and negatives keep the prefab colour.
 		if((int)damage > 0)
