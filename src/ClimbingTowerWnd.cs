@@ -668,12 +668,12 @@ public class DamageShow : MonoBehaviour
 		go.transform.parent = parent;
 		go.transform.localPosition = pos;
 		go.transform.localScale = new Vector3(20,20,1);
-		DamageShow cpt = go.GetComponent<DamageShow>();
-		cpt.label_subhp.text = damage.ToString();
+		DamageShow damageShow = go.GetComponent<DamageShow>();
+		damageShow.label_subhp.text = damage.ToString();
 		// Only positive values turn green. Zero and negatives keep the prefab colour.
 		if((int)damage > 0)
 		{
-			cpt.label_subhp.color = Color.green;
+			damageShow.label_subhp.color = Color.green;
 		}
 	}
 
@@ -720,12 +720,12 @@ public class DragPanelEffect : MonoBehaviour
 		if (count < 1) {
 			return;
 		}
-		Vector4 mRange = drag.panel.clipRange;
+		Vector4 clipRange = drag.panel.clipRange;
 		// With a clip x of 250 and a cellWidth of 100, currentNum is 2 and currentPercent is 0.5.
-		float mCurrentNum = mRange.x / grid.cellWidth;
-		currentNum = (int)mCurrentNum;
+		float scrolledCells = clipRange.x / grid.cellWidth;
+		currentNum = (int)scrolledCells;
 		Debug.Log ("currentNum:" + currentNum);
-		currentPercent = mCurrentNum - currentNum;// 当前偏移百分比
+		currentPercent = scrolledCells - currentNum;// 当前偏移百分比
 		Debug.Log ("currentPercent:" + currentPercent);
 		// Dragged before the first item or past the last, no item is under the clip.
 		if (currentNum < 0 || currentNum >= count) {
@@ -734,8 +734,8 @@ public class DragPanelEffect : MonoBehaviour
 		if(currentPercent > 0)
 		{
 			Transform currentTransform = grid.transform.GetChild (currentNum);
-			int mNextNum = currentNum + 1;
-			Transform nextTransform = mNextNum < count ? grid.transform.GetChild (mNextNum) : null;
+			int nextNum = currentNum + 1;
+			Transform nextTransform = nextNum < count ? grid.transform.GetChild (nextNum) : null;
 			// The item being left moves from depth -maxZ toward 0 as it is scrolled past, and the
 			// next item moves the other way.
 			float z = -maxZ * (1 - currentPercent);
@@ -748,17 +748,17 @@ public class DragPanelEffect : MonoBehaviour
 
 			currentTransform.localPosition = new Vector3 ( x ,currentTransform.localPosition.y,z);
 			if (nextTransform != null) {
-				float m_Z = -maxZ * currentPercent;
-				float x2 = grid.cellWidth * mNextNum + grid.cellWidth/2 * currentPercent;
-				nextTransform.localPosition = new Vector3(x2,nextTransform.localPosition.y,m_Z);
+				float nextZ = -maxZ * currentPercent;
+				float nextX = grid.cellWidth * nextNum + grid.cellWidth/2 * currentPercent;
+				nextTransform.localPosition = new Vector3(nextX,nextTransform.localPosition.y,nextZ);
 			}
 		}
 		else
 		{
-			Transform m_currentTransform = grid.transform.GetChild (currentNum);
-			float m_z = -maxZ;
-			float m_x = grid.cellWidth * currentNum + grid.cellWidth/2;
-			m_currentTransform.localPosition = new Vector3 ( m_x,m_currentTransform.localPosition.y,m_z);
+			Transform currentTransform = grid.transform.GetChild (currentNum);
+			float z = -maxZ;
+			float x = grid.cellWidth * currentNum + grid.cellWidth/2;
+			currentTransform.localPosition = new Vector3 ( x,currentTransform.localPosition.y,z);
 		}
 
 
