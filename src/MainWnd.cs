@@ -71,9 +71,8 @@ public class MainWnd : Window<MainWnd>
 			}
 			else
 			{
-				string strVlude=response.data;
 				int tipsvalue=0;
-				if(int.TryParse(strVlude, out tipsvalue) && autoTips != null)
+				if(int.TryParse(response.data, out tipsvalue) && autoTips != null)
 				{
 					autoTips.ShowTips(tipsvalue);
 				}
@@ -83,8 +82,8 @@ public class MainWnd : Window<MainWnd>
 		});
 
 		// Option 3's level gates the melee query; below it no melee hints are shown.
-		GameOptionData go = GameOptionDataManager.Instance.GetNewItem(3);
-		if(go.Level <= Singleton<UserInfoManager>.instance.userInfo.Lv){
+		GameOptionData meleeOption = GameOptionDataManager.Instance.GetNewItem(3);
+		if(meleeOption.Level <= Singleton<UserInfoManager>.instance.userInfo.Lv){
 			Client.ExecuteEx(new GetMeleeInfoRequest(), (string err, Response response) => {
 				if(string.IsNullOrEmpty(response.error))
 				{
@@ -263,7 +262,7 @@ public class MainWnd : Window<MainWnd>
 	/// Scrolls the grid left by index times cell width, e.g. index 3 with 200-wide cells moves 600
 	/// units.
 	/// </summary>
-	private void CenterMap(int mapMax)
+	private void CenterMap(int index)
 	{
 		print("地图居中");
 		// Centering is switched off so it does not snap the panel back, then re-enabled after 3
@@ -271,7 +270,7 @@ public class MainWnd : Window<MainWnd>
 		levelGrid.GetComponent<UICenterOnChild>().enabled = false;
 
 		leveldragPanel.ResetPosition();
-		leveldragPanel.MoveRelative(new Vector3(-mapMax * levelGrid.cellWidth, 0, 0));
+		leveldragPanel.MoveRelative(new Vector3(-index * levelGrid.cellWidth, 0, 0));
 		Invoke("LaterCenterChild", 3);
 	}
 
@@ -308,10 +307,10 @@ public class MainWnd : Window<MainWnd>
 	private void InitMap(int unLock)
 	{
 		leveldragPanel.gameObject.SetActive(false);
-        List<MapData> lst = MapDataManager.Instance.GetAllNewItem();
-        for (int index = 0; index < lst.Count; index++)
+        List<MapData> maps = MapDataManager.Instance.GetAllNewItem();
+        for (int index = 0; index < maps.Count; index++)
         {
-            MapData map = lst[index];
+            MapData map = maps[index];
 			
 			GameObject go = Instantiate(levelPrefab) as GameObject;
 			go.transform.parent = levelGrid.transform;
