@@ -14,15 +14,15 @@ public class Button_map : MonoBehaviour
     public UISprite sprite_levelIcon;
     public UISprite sprite_lock;
 
-    public void Set(MapData mapdata, string leveliconName, string levelname, int levelID)
+    public void Set(MapData mapdata, string iconName, string mapName, int mapID)
     {
         mMapdata = mapdata;
-        // The levelID parameter is stored as the map number shown in the level labels (for example
+        // The map ID is stored as the map number shown in the level labels (for example
         // "3-2").
-        mMapnum = levelID;
-        label_name.text = levelname;
+        mMapnum = mapID;
+        label_name.text = mapName;
         sprite_levelIcon.atlas = Singleton<AtlasPool>.instance.GetAtlas(mapdata.Icon.Atlas);
-        sprite_levelIcon.spriteName = leveliconName;
+        sprite_levelIcon.spriteName = iconName;
         sprite_levelIcon.MakePixelPerfect();
     }
 
@@ -54,7 +54,7 @@ public class Button_map : MonoBehaviour
                 // stars into them. Buttons beyond the map's level count are hidden.
                 for (int i = 0; i < Window<MapWnd>.instance.button_levels.Length; ++i)
                 {
-                    Button_level ml = Window<MapWnd>.instance.button_levels[i];
+                    Button_level levelButton = Window<MapWnd>.instance.button_levels[i];
                     if (i < mMapdata.levels.Count)
                     {
                         MapLevel level = mMapdata.levels[i];
@@ -63,11 +63,11 @@ public class Button_map : MonoBehaviour
                         {
                             Window<MapWnd>.instance.totalGainMax += ld.Gain1 + ld.Gain2 + ld.Gain3;
                         }
-                        ml.Init(level, mMapnum);
+                        levelButton.Init(level, mMapnum);
                     }
                     else
                     {
-                        ml.Init(null,0);
+                        levelButton.Init(null,0);
                     }
 
                 }
@@ -77,8 +77,8 @@ public class Button_map : MonoBehaviour
             {
                 for (int i = 0; i < Window<MapWnd>.instance.button_levels.Length; ++i)
                 {
-                    Button_level ml = Window<MapWnd>.instance.button_levels[i];
-                    ml.Init(null, 0);
+                    Button_level levelButton = Window<MapWnd>.instance.button_levels[i];
+                    levelButton.Init(null, 0);
                 }
             }
         }

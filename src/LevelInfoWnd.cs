@@ -215,20 +215,20 @@ public class LevelInfoWnd : Window<LevelInfoWnd> {
 		}
 
 		Window<DataLoadingWnd>.instance.Show ();
-		Client.ExecuteEx(new CombatInitRequest((SmartInt)mLd.ID), delegate(string err2, Response response2) {
-			if (string.IsNullOrEmpty(response2.error)) {
+		Client.ExecuteEx(new CombatInitRequest((SmartInt)mLd.ID), delegate(string err, Response response) {
+			if (string.IsNullOrEmpty(response.error)) {
 				Window<DataLoadingWnd>.instance.Hide ();
                 Button_level.ifclick = false;
                 Singleton<UserInfoManager>.instance.combatTrigger = CombatTrigger.Level;
 				LevelInfoWnd.isLevel = true;
-				Singleton<CombatManager>.instance.Init(response2.data);
+				Singleton<CombatManager>.instance.Init(response.data);
 				Singleton<CombatManager>.instance.levelData = mLd;
 				Singleton<CombatManager>.instance.levelInfo = mLi;
 				Singleton<CombatManager>.instance.cacheLevelInfo = mLi;
 				Global.OnLoadCombat();
 			}else {
 				Window<DataLoadingWnd>.instance.Hide ();
-				Window<SystemInfoWnd>.instance.Open(response2.error);
+				Window<SystemInfoWnd>.instance.Open(response.error);
 			}
 		});
 	}

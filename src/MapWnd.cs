@@ -18,7 +18,7 @@ public class MapWnd : Window<MapWnd>
 	public UISprite sprite_complete;
 	public GameObject go_tips;
 	public int totalStar = 0;
-	private int mCurStart = 0;
+	private int mCurStar = 0;
 
 	public UITexture mapTexture = null;
 	public Texture2D[] mapsTexture2d = null;
@@ -44,12 +44,12 @@ public class MapWnd : Window<MapWnd>
 	{
 		get
 		{
-			return mCurStart;
+			return mCurStar;
 		}
 		set
 		{
-			mCurStart = value;
-			if(mCurStart >= totalStar)
+			mCurStar = value;
+			if(mCurStar >= totalStar)
 			{
                 sprite_complete.enabled = true;
 			}
