@@ -62,7 +62,7 @@ public class WordBossWnd : Window<WordBossWnd>
 	/// </summary>
 	public static bool isWordBossInto = false; 
 	
-	private WordBossInfo wbi;
+	private WordBossInfo bossInfo;
 
 	private bool isOpen;
 
@@ -115,7 +115,7 @@ public class WordBossWnd : Window<WordBossWnd>
 			if( string.IsNullOrEmpty( response.error ) )
 			{
 				Debug.Log( "GetWordBossInfoRequest " + response.data );
-				wbi = response.Parse<WordBossInfo>();
+				bossInfo = response.Parse<WordBossInfo>();
 				InitAll();
 			}
 			else
@@ -127,26 +127,26 @@ public class WordBossWnd : Window<WordBossWnd>
 
 	private void InitAll()
 	{
-		if( wbi != null )
+		if( bossInfo != null )
 		{
-			label_kill.text = string.Format( label_kill.cacheText, wbi.Kill.ToString() );
-			label_totalkill.text = string.Format( label_totalkill.cacheText, wbi.TotalKill.ToString() );
-			label_bosshp.text = string.Format( label_bosshp.cacheText, wbi.Hp + "/" + wbi.InitHp );
+			label_kill.text = string.Format( label_kill.cacheText, bossInfo.Kill.ToString() );
+			label_totalkill.text = string.Format( label_totalkill.cacheText, bossInfo.TotalKill.ToString() );
+			label_bosshp.text = string.Format( label_bosshp.cacheText, bossInfo.Hp + "/" + bossInfo.InitHp );
 
 
 			// Exactly one fee button is shown: button_zuanshi with AgainFee when it is above 0,
 			// otherwise button_tili with JoinFee. Both click handlers test the same condition.
-			if( wbi.AgainFee > 0 )
+			if( bossInfo.AgainFee > 0 )
 			{
 				UIHelper.SetActive( button_tili, false );
 				UIHelper.SetActive( button_zuanshi, true );
-				label_zuanshi.text = wbi.AgainFee.ToString();
+				label_zuanshi.text = bossInfo.AgainFee.ToString();
 			}
 			else
 			{
 				UIHelper.SetActive( button_tili, true );
 				UIHelper.SetActive( button_zuanshi, false );
-				label_tili.text = wbi.JoinFee.ToString();
+				label_tili.text = bossInfo.JoinFee.ToString();
 			}
 
 			// Rank rows are not filled here; a click is sent to checkbos_jinri so its click
@@ -160,17 +160,17 @@ public class WordBossWnd : Window<WordBossWnd>
 
 	void OnClickShowJiri()
 	{
-		if( wbi == null )
+		if( bossInfo == null )
 			return;
 
 		// Rows past the list's count are cleared; a null list leaves the rows as they were.
-		if( wbi.TopTen != null )
+		if( bossInfo.TopTen != null )
 		{
 			for( int i = 0; i < wbris.Length; i++ )
 			{
-				if( i < wbi.TopTen.Count )
+				if( i < bossInfo.TopTen.Count )
 				{
-					wbris[i].Show( wbi.TopTen[i].n, wbi.TopTen[i].k );
+					wbris[i].Show( bossInfo.TopTen[i].n, bossInfo.TopTen[i].k );
 				}
 				else
 				{
@@ -182,15 +182,15 @@ public class WordBossWnd : Window<WordBossWnd>
 
 	void OnClickShowZong()
 	{
-		if( wbi == null )
+		if( bossInfo == null )
 			return;
-		if( wbi.TotalTopTen != null )
+		if( bossInfo.TotalTopTen != null )
 		{
 			for( int i = 0; i < wbris.Length; i++ )
 			{
-				if( i < wbi.TotalTopTen.Count )
+				if( i < bossInfo.TotalTopTen.Count )
 				{
-					wbris[i].Show( wbi.TotalTopTen[i].n, wbi.TotalTopTen[i].k );
+					wbris[i].Show( bossInfo.TotalTopTen[i].n, bossInfo.TotalTopTen[i].k );
 				}
 				else
 				{
@@ -202,19 +202,19 @@ public class WordBossWnd : Window<WordBossWnd>
 
 	void OnClickShuoMing()
 	{
-		if( wbi == null )
+		if( bossInfo == null )
 			return;
-		Window<InfoWnd>.instance.Open( wbi.Description );
+		Window<InfoWnd>.instance.Open( bossInfo.Description );
 	}
 
 	void OnClickTiliTiaoZhan()
 	{
-		if( wbi == null || wbi.AgainFee > 0 )
+		if( bossInfo == null || bossInfo.AgainFee > 0 )
 			return;
 		if ( !Window<MainMonoBehavior>.instance.CheckCardGroup() ) return;
 
 		// If Strength is below JoinFee, the tip's callback runs AutoStrengthShow.OnAddStrength.
-		if( Singleton<UserInfoManager>.instance.strengthInfo.Strength < wbi.JoinFee )
+		if( Singleton<UserInfoManager>.instance.strengthInfo.Strength < bossInfo.JoinFee )
 		{
 			Window<SystemInfoWnd>.instance.Open( Window<MainMonoBehavior>.instance.nostrengthtips, delegate()
 			{
@@ -227,11 +227,11 @@ public class WordBossWnd : Window<WordBossWnd>
 
 	void OnClickZuanshiTiaoZhan()
 	{
-		if( wbi == null || wbi.AgainFee <= 0 )
+		if( bossInfo == null || bossInfo.AgainFee <= 0 )
 			return;
 
 		// Masonry below AgainFee offers the recharge store.
-		if( Singleton<UserInfoManager>.instance.userInfo.Masonry < wbi.AgainFee )
+		if( Singleton<UserInfoManager>.instance.userInfo.Masonry < bossInfo.AgainFee )
 		{
 			Window<SystemInfoWnd>.instance.Open( Window<MainMonoBehavior>.instance.nozuanshi, delegate()
 			{
@@ -245,7 +245,7 @@ public class WordBossWnd : Window<WordBossWnd>
 	void IntoCombat()
 	{
 		// Uses the last fetched Hp, which can be up to one refresh old.
-		if( wbi.Hp <= 0 )
+		if( bossInfo.Hp <= 0 )
 		{
 			Window<SystemInfoWnd>.instance.Open( bossdiesay );
 			return;
