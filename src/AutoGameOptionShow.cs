@@ -28,15 +28,15 @@ public class AutoGameOptionShow : MonoBehaviour {
 
     int cachelv = 0;
 
-    GameOption mGo;
-    GameOptionData mGod;
+    GameOption mOption;
+    GameOptionData mOptionData;
     void Awake()
     {
-        mGod = GameOptionDataManager.Instance.GetNewItem(ID);
-        if (mGod != null)
+        mOptionData = GameOptionDataManager.Instance.GetNewItem(ID);
+        if (mOptionData != null)
         {
-            tips_text = string.Format(Window<MainMonoBehavior>.instance.gameoptionstr, mGod.Tips, mGod.Level);
-            passtips = string.Format(Window<MainMonoBehavior>.instance.gameoptionpassstr, mGod.Tips);
+            tips_text = string.Format(Window<MainMonoBehavior>.instance.gameoptionstr, mOptionData.Tips, mOptionData.Level);
+            passtips = string.Format(Window<MainMonoBehavior>.instance.gameoptionpassstr, mOptionData.Tips);
         }
         label_tips.text = tips_text;
         // The real target takes no clicks until the feature is open.
@@ -67,16 +67,16 @@ public class AutoGameOptionShow : MonoBehaviour {
         {
             return;
         }
-        if (mGod != null)
+        if (mOptionData != null)
         {
             cachelv = Singleton<UserInfoManager>.instance.userInfo.Lv;
-            if (mGod.Level <= Singleton<UserInfoManager>.instance.userInfo.Lv)
+            if (mOptionData.Level <= Singleton<UserInfoManager>.instance.userInfo.Lv)
             {
                 // A feature missing from GameOptions has been reached but not opened yet, so the
                 // pass tip is shown.
-                mGo = Singleton<UserInfoManager>.instance.GameOptions.Find(obj => obj.ID == ID);
+                mOption = Singleton<UserInfoManager>.instance.GameOptions.Find(option => option.ID == ID);
                 show = true;
-                if (mGo == null)
+                if (mOption == null)
                 {
                     UIHelper.SetActive(tips, true);
                     haveNew ++;
@@ -87,7 +87,7 @@ public class AutoGameOptionShow : MonoBehaviour {
                         UIHelper.SetActive(node, true);
                     }
                 }
-                else if(mGo != null  && mGo.Open == true)
+                else if(mOption != null  && mOption.Open == true)
                 {
 
                     UIHelper.EnableCollider(transform, false, true);
@@ -114,9 +114,9 @@ public class AutoGameOptionShow : MonoBehaviour {
     {
         // Only a reached, unopened feature sends the open request. Otherwise the tip shows and
         // hides again after 3 seconds.
-        if (mGod != null && mGo == null && mGod.Level <= Singleton<UserInfoManager>.instance.userInfo.Lv)
+        if (mOptionData != null && mOption == null && mOptionData.Level <= Singleton<UserInfoManager>.instance.userInfo.Lv)
         {
-            Client.ExecuteEx(new GameOptionOpen(mGod.ID), (err, response) =>
+            Client.ExecuteEx(new GameOptionOpen(mOptionData.ID), (err, response) =>
             {
                 if (!string.IsNullOrEmpty(response.error))
                 {
@@ -127,14 +127,14 @@ public class AutoGameOptionShow : MonoBehaviour {
                     haveNew --;
                     // This local record matches what the server now holds, so later checks find it
                     // without fetching again.
-                    mGo =new GameOption();
-                    mGo.ID = mGod.ID;
-                    mGo.Open = true;
+                    mOption =new GameOption();
+                    mOption.ID = mOptionData.ID;
+                    mOption.Open = true;
                     if (Singleton<UserInfoManager>.instance.GameOptions == null)
                     {
                         Singleton<UserInfoManager>.instance.GameOptions = new List<GameOption>();
                     }
-                    Singleton<UserInfoManager>.instance.GameOptions.Add(mGo);
+                    Singleton<UserInfoManager>.instance.GameOptions.Add(mOption);
                     UIHelper.SetActive(tips, false);
                     foreach (var node in otherTargets)
                     {

@@ -61,10 +61,10 @@ public class Button_level : MonoBehaviour
             Show(false);
             return;
         }
-        mLi = Singleton<UserInfoManager>.instance.mapLevelInfo.PassLevel.Levels.Find(obj => obj.ID == mMl.ID);
+        mLi = Singleton<UserInfoManager>.instance.mapLevelInfo.PassLevel.Levels.Find(info => info.ID == mMl.ID);
         if (mLi != null)
         {
-            mLd = MapWnd.levels.Find(obj => obj.ID == mMl.ID);
+            mLd = MapWnd.levels.Find(data => data.ID == mMl.ID);
             if (mLd != null)
             {
 

@@ -84,7 +84,7 @@ public class LevelInfoWnd : Window<LevelInfoWnd> {
 	}
 	
 	void Init() {
-		mLi = Singleton<UserInfoManager>.instance.mapLevelInfo.PassLevel.Levels.Find(obj => obj.ID == mLd.ID);
+		mLi = Singleton<UserInfoManager>.instance.mapLevelInfo.PassLevel.Levels.Find(info => info.ID == mLd.ID);
 		
 		sprite_icon.spriteName = mLd.Icon.Name;
 		sprite_icon.atlas = Singleton<AtlasPool>.instance.GetAtlas(mLd.Icon.Atlas);
