@@ -81,7 +81,7 @@ public class ClimbingTowerInfoWnd : Window<ClimbingTowerInfoWnd> {
 	int showSayIndex = 0;
 	bool showSaying = false;
 
-	bool ifCLick=false;
+	bool ifClick=false;
 
 	/// <summary>
 	/// While a line is still typing, this finishes it at once. Otherwise it starts the next line,
@@ -139,15 +139,15 @@ public class ClimbingTowerInfoWnd : Window<ClimbingTowerInfoWnd> {
 	}
 
 	void OnClickChallenge(){
-		// ifCLick blocks repeat taps until the local reopen or the server reply finishes.
-		if(ifCLick)return;
-		ifCLick =true;
+		// ifClick blocks repeat taps until the local reopen or the server reply finishes.
+		if(ifClick)return;
+		ifClick =true;
 		// When the stored run is for this same tower, the board is reopened without calling the
 		// server.
 		if(Singleton<CTManager>.instance.ctGameInfo != null && Singleton<CTManager>.instance.currentCTData.ID == mCTData.ID){
 			Close();
 			Window<ClimbingTowerWnd>.instance.Open();
-			ifCLick = false;
+			ifClick = false;
 			return;
 		}else{
 		Window<DataLoadingWnd>.instance.Show();
@@ -161,7 +161,7 @@ public class ClimbingTowerInfoWnd : Window<ClimbingTowerInfoWnd> {
 					Singleton<CTManager>.instance.currentCTData = mCTData;
 					Window<ClimbingTowerWnd>.instance.Open();
 				}
-				ifCLick = false;
+				ifClick = false;
 				
 				Window<DataLoadingWnd>.instance.Hide();
 			}

@@ -23,7 +23,7 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 	private List<ClimbingTowerBox>	mBossCTbs = new List<ClimbingTowerBox>();//boss格子
 
 	public	 bool	isopen;
-	private bool adDiceing;
+	private bool addingDice;
 	
 	public override void OnAwkae()
 	{
@@ -466,10 +466,10 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		}
 		// Blocks a second purchase while a confirm dialog or request is still open. Both reply and
 		// cancel clear it.
-		if (adDiceing) {
+		if (addingDice) {
 			return;
 		}
-		adDiceing = true;
+		addingDice = true;
 		Window<DataLoadingWnd>.instance.Show ();
 		Window<SystemInfoWnd>.instance.Open (string.Format(adddiceSay,price.ToString()), () => {
          
@@ -486,12 +486,12 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 					UpdateDice();
 					UpdateTowerTips();
 				}
-				adDiceing = false;
+				addingDice = false;
 				Window<DataLoadingWnd>.instance.Hide ();
 			});
 			
 		}, () => {
-			adDiceing = false;
+			addingDice = false;
 			Window<DataLoadingWnd>.instance.Hide ();
 		});
 	}
