@@ -23,7 +23,7 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 	private List<ClimbingTowerBox>	mBossCTbs = new List<ClimbingTowerBox>();//boss格子
 
 	public	 bool	isopen;
-	private bool adDiceing;
+	private bool addingDice;
 	
 	public override void OnAwkae()
 	{
@@ -82,16 +82,16 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		//创建所有格子
 		for(int i = 0; i < mCTData.Route.Count; i++)
 		{
-			CTRoute mTowerData = mCTData.Route[i];
+			CTRoute tile = mCTData.Route[i];
 			// Column is Num / Line and row is Num % Line. With Line 8 and Num 19, x = 2 *
 			// cellHeight and y = -3 * cellWidth.
-			float x = mTowerData.Num / (int)mCTData.Line  *	grid.cellHeight ;
-			float y = mTowerData.Num % (int)mCTData.Line * -grid.cellWidth;
+			float x = tile.Num / (int)mCTData.Line  *	grid.cellHeight ;
+			float y = tile.Num % (int)mCTData.Line * -grid.cellWidth;
 
 			ClimbingTowerBox tower = ClimbingTowerBox.Create();
 			tower.name = i.ToString("D4");
 			tower.index = i;
-			tower.type = mTowerData.Type;
+			tower.type = tile.Type;
 			tower.transform.parent = grid.transform;
 			tower.transform.localPosition = new Vector3 (x,y,0);
 			tower.transform.localRotation = Quaternion.identity;
@@ -107,13 +107,13 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		//裙子格子
 		for(int i = 0; i < mCTData.Robe.Count; i++)
 		{
-			CTRoute mTowerData = mCTData.Robe[i];
-			float x = mTowerData.Num / (int)mCTData.Line  *	grid.cellHeight ;
-			float y = mTowerData.Num % (int)mCTData.Line * -grid.cellWidth;
+			CTRoute tile = mCTData.Robe[i];
+			float x = tile.Num / (int)mCTData.Line  *	grid.cellHeight ;
+			float y = tile.Num % (int)mCTData.Line * -grid.cellWidth;
 			ClimbingTowerBox robe = ClimbingTowerBox.Create();
 			robe.name = i.ToString("D4");
 			robe.index = i;
-			robe.type = mTowerData.Type;
+			robe.type = tile.Type;
 			robe.transform.parent = grid.transform;
 			robe.transform.localPosition = new Vector3 (x,y,0);
 			robe.transform.localScale = Vector3.one;
@@ -157,16 +157,16 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		masterBox.transform.parent = 	grid.transform;
 		// CurDiceCount counts from 1, so a value of 3 puts the piece on the third entry of
 		// mBossCTbs.
-		ClimbingTowerBox ctb = mBossCTbs [(int)Singleton<CTManager>.instance.ctGameInfo.CurDiceCount - 1];
+		ClimbingTowerBox startBox = mBossCTbs [(int)Singleton<CTManager>.instance.ctGameInfo.CurDiceCount - 1];
 
-		if (ctb == null || ctb.gameObject == null) {
+		if (startBox == null || startBox.gameObject == null) {
 			yield break;
 		}
-		masterBox.transform.localPosition = ctb.transform.localPosition;
-		masterBox.currentBox = ctb;
+		masterBox.transform.localPosition = startBox.transform.localPosition;
+		masterBox.currentBox = startBox;
 		masterBox.currentBox.sprite_bg.color = new Color (1,1,0.7f);
 		dice.canDice = true;
-		ScreenTo (ctb.transform.localPosition , 8);
+		ScreenTo (startBox.transform.localPosition , 8);
 	}
 
 
@@ -466,10 +466,10 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 		}
 		// Blocks a second purchase while a confirm dialog or request is still open. Both reply and
 		// cancel clear it.
-		if (adDiceing) {
+		if (addingDice) {
 			return;
 		}
-		adDiceing = true;
+		addingDice = true;
 		Window<DataLoadingWnd>.instance.Show ();
 		Window<SystemInfoWnd>.instance.Open (string.Format(adddiceSay,price.ToString()), () => {
          
@@ -486,12 +486,12 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 					UpdateDice();
 					UpdateTowerTips();
 				}
-				adDiceing = false;
+				addingDice = false;
 				Window<DataLoadingWnd>.instance.Hide ();
 			});
 			
 		}, () => {
-			adDiceing = false;
+			addingDice = false;
 			Window<DataLoadingWnd>.instance.Hide ();
 		});
 	}
@@ -508,15 +508,15 @@ public class ClimbingTowerWnd  : Window<ClimbingTowerWnd> {
 			{
 				string data =response.data;
 				Debug.Log(data);
-				int mTips = 0;
-				if(int.TryParse (data,out mTips)) {
+				int tips = 0;
+				if(int.TryParse (data,out tips)) {
 					if(Window<MainWnd>.instance.autoTips != null){
 						// 0 hides the tip. A reply that does not parse as an integer leaves the
 						// tip as it is.
-						if (mTips == 0) {
+						if (tips == 0) {
 							Window<MainWnd>.instance.autoTips.gameObject.SetActive (false);
 						} else {
-							Window<MainWnd>.instance.autoTips.ShowTips (mTips);
+							Window<MainWnd>.instance.autoTips.ShowTips (tips);
 							Window<MainWnd>.instance.autoTips.gameObject.SetActive (true);
 						}
 					}
@@ -668,12 +668,12 @@ public class DamageShow : MonoBehaviour
 		go.transform.parent = parent;
 		go.transform.localPosition = pos;
 		go.transform.localScale = new Vector3(20,20,1);
-		DamageShow cpt = (DamageShow)go.GetComponent<DamageShow>();
-		cpt.label_subhp.text = damage.ToString();
+		DamageShow damageShow = go.GetComponent<DamageShow>();
+		damageShow.label_subhp.text = damage.ToString();
 		// Only positive values turn green. Zero and negatives keep the prefab colour.
 		if((int)damage > 0)
 		{
-			cpt.label_subhp.color = Color.green;
+			damageShow.label_subhp.color = Color.green;
 		}
 	}
 
@@ -720,12 +720,12 @@ public class DragPanelEffect : MonoBehaviour
 		if (count < 1) {
 			return;
 		}
-		Vector4 mRange = drag.panel.clipRange;
+		Vector4 clipRange = drag.panel.clipRange;
 		// With a clip x of 250 and a cellWidth of 100, currentNum is 2 and currentPercent is 0.5.
-		float mCurrentNum = mRange.x / grid.cellWidth;
-		currentNum = (int)mCurrentNum;
+		float scrolledCells = clipRange.x / grid.cellWidth;
+		currentNum = (int)scrolledCells;
 		Debug.Log ("currentNum:" + currentNum);
-		currentPercent = mCurrentNum - currentNum;// 当前偏移百分比
+		currentPercent = scrolledCells - currentNum;// 当前偏移百分比
 		Debug.Log ("currentPercent:" + currentPercent);
 		// Dragged before the first item or past the last, no item is under the clip.
 		if (currentNum < 0 || currentNum >= count) {
@@ -734,8 +734,8 @@ public class DragPanelEffect : MonoBehaviour
 		if(currentPercent > 0)
 		{
 			Transform currentTransform = grid.transform.GetChild (currentNum);
-			int mNextNum = currentNum + 1;
-			Transform nextTransform = mNextNum < count ? grid.transform.GetChild (mNextNum) : null;
+			int nextNum = currentNum + 1;
+			Transform nextTransform = nextNum < count ? grid.transform.GetChild (nextNum) : null;
 			// The item being left moves from depth -maxZ toward 0 as it is scrolled past, and the
 			// next item moves the other way.
 			float z = -maxZ * (1 - currentPercent);
@@ -748,17 +748,17 @@ public class DragPanelEffect : MonoBehaviour
 
 			currentTransform.localPosition = new Vector3 ( x ,currentTransform.localPosition.y,z);
 			if (nextTransform != null) {
-				float m_Z = -maxZ * currentPercent;
-				float x2 = grid.cellWidth * mNextNum + grid.cellWidth/2 * currentPercent;
-				nextTransform.localPosition = new Vector3(x2,nextTransform.localPosition.y,m_Z);
+				float nextZ = -maxZ * currentPercent;
+				float nextX = grid.cellWidth * nextNum + grid.cellWidth/2 * currentPercent;
+				nextTransform.localPosition = new Vector3(nextX,nextTransform.localPosition.y,nextZ);
 			}
 		}
 		else
 		{
-			Transform m_currentTransform = grid.transform.GetChild (currentNum);
-			float m_z = -maxZ;
-			float m_x = grid.cellWidth * currentNum + grid.cellWidth/2;
-			m_currentTransform.localPosition = new Vector3 ( m_x,m_currentTransform.localPosition.y,m_z);
+			Transform currentTransform = grid.transform.GetChild (currentNum);
+			float z = -maxZ;
+			float x = grid.cellWidth * currentNum + grid.cellWidth/2;
+			currentTransform.localPosition = new Vector3 ( x,currentTransform.localPosition.y,z);
 		}
 
 
