@@ -116,10 +116,10 @@ public class CardsTests
         Assert.True(s.WaitFor(() => Application.loadedLevelName == "Main"));
     }
 
-    // ------------------------------------------------------------------ E1 deck edit
+    // ------------------------------------------------------------------ deck edit
 
     [Fact]
-    public void E1_DeckEdit_SwapsACardWithinTheLimitsAndSaves()
+    public void DeckEdit_SwapsACardWithinTheLimitsAndSaves()
     {
         using (Session s = Main())
         {
@@ -153,7 +153,7 @@ public class CardsTests
     /// after the save is not the saved deck: a later edit asks at Back, and leaving drops it.
     /// </summary>
     [Fact]
-    public void E1_EditsAfterASaveAreNotKept_AndThePickedCardStaysPicked()
+    public void EditsAfterASaveAreNotKept_AndThePickedCardStaysPicked()
     {
         using (Session s = Main())
         {
@@ -181,7 +181,7 @@ public class CardsTests
 
     /// <summary>A card id with no card data is skipped: both tabs list the rest of the deck and the cards.</summary>
     [Fact]
-    public void E1_ACardWithNoDataDoesNotStopTheDeckLists()
+    public void ACardWithNoDataDoesNotStopTheDeckLists()
     {
         string deck = "{\"data\": {\"Cards\": [1001, 4242, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002, 1006, 1007, 8003, 8007, 9012, 9018, 1003, 1001, 1001], \"NewCards\": [], \"Group\": [1001, 4242, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001], \"Count\": 10, \"TotalCost\": 32, \"CostPower\": 0, \"NengliangCard\": 0}}";
         using (Session s = Main(Session.Responses("get_cardgroup_data", deck)))
@@ -198,7 +198,7 @@ public class CardsTests
     [InlineData(null, new[] { "0000" }, "The deck's card count is out of range.")]
     [InlineData("{\"data\": {\"Cards\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002, 1006, 1007, 8003, 8007, 9012, 9018, 1003, 1001, 1001], \"NewCards\": [], \"Group\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"Count\": 10, \"TotalCost\": 20, \"CostPower\": 0, \"NengliangCard\": 0}}",
         new[] { "0000" }, "The deck's cost is over the limit.")]
-    public void E1_SaveIsRefusedWithItsReason(string deck, string[] picks, string tip)
+    public void SaveIsRefusedWithItsReason(string deck, string[] picks, string tip)
     {
         using (Session s = Main(deck == null ? null : Session.Responses("get_cardgroup_data", deck)))
         {
@@ -212,7 +212,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E1_SavingAnUnchangedDeckSendsNothing()
+    public void SavingAnUnchangedDeckSendsNothing()
     {
         using (Session s = Main(Session.Responses("set_cardgroup", "{\"data\": null, \"error\": \"set_cardgroup was sent.\"}")))
         {
@@ -228,7 +228,7 @@ public class CardsTests
     [Theory]
     [InlineData("0012", "The deck's card count is out of range.")]
     [InlineData("0011", "The deck's cost is over the limit.")]
-    public void E1_AddingPastTheCountOrCostIsRefused(string card, string tip)
+    public void AddingPastTheCountOrCostIsRefused(string card, string tip)
     {
         using (Session s = Main())
         {
@@ -244,7 +244,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E1_BackAsksOnlyWhenTheDeckChanged_AndLeavingDropsTheChanges()
+    public void BackAsksOnlyWhenTheDeckChanged_AndLeavingDropsTheChanges()
     {
         using (Session s = Main())
         {
@@ -266,7 +266,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E1_FiltersAndSortPickTheListedCards()
+    public void FiltersAndSortPickTheListedCards()
     {
         using (Session s = Main())
         {
@@ -291,7 +291,7 @@ public class CardsTests
     /// changes at once list each card once.
     /// </summary>
     [Fact]
-    public void E1_MagicAndTrapFiltersShowTheirWholeGroup_AndQuickChangesListEachCardOnce()
+    public void MagicAndTrapFiltersShowTheirWholeGroup_AndQuickChangesListEachCardOnce()
     {
         using (Session s = Main())
         {
@@ -315,7 +315,7 @@ public class CardsTests
     /// then refuses is not kept.
     /// </summary>
     [Fact]
-    public void E1_BoughtPowerRaisesTheLimit_AndARefusedDeckIsNotKept()
+    public void BoughtPowerRaisesTheLimit_AndARefusedDeckIsNotKept()
     {
         using (Session s = Main(Session.Responses("set_cardgroup", "{\"data\": null, \"error\": \"Deck refused.\"}")))
         {
@@ -335,7 +335,7 @@ public class CardsTests
     [Theory]
     [InlineData("\"50\"", 450, "")]
     [InlineData("\"600\"", 500, "Not enough gems.")]
-    public void E1_BuyingDeckPowerTakesTheGemsOrOffersARecharge(string price, int gems, string dialog)
+    public void BuyingDeckPowerTakesTheGemsOrOffersARecharge(string price, int gems, string dialog)
     {
         using (Session s = Main(Session.Responses("get_buyPowerNum", "{\"data\": " + price + "}")))
         {
@@ -360,10 +360,10 @@ public class CardsTests
         }
     }
 
-    // ------------------------------------------------------------------ E2, E3 selling
+    // ------------------------------------------------------------------ selling
 
     [Fact]
-    public void E2_SellingSpareCardsForGold()
+    public void SellingSpareCardsForGold()
     {
         using (Session s = Main())
         {
@@ -385,7 +385,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E2_ASaleTheServerRefusesKeepsTheCardsAndTheSelection()
+    public void ASaleTheServerRefusesKeepsTheCardsAndTheSelection()
     {
         using (Session s = Main(Session.Responses("exchange_gold", "{\"data\": null, \"error\": \"No sale today.\"}")))
         {
@@ -404,7 +404,7 @@ public class CardsTests
 
     /// <summary>Select-all after one pick totals each card once, and a sale works after a refused one.</summary>
     [Fact]
-    public void E2_SelectAllTotalsTheCards_AndASaleWorksAfterAnError()
+    public void SelectAllTotalsTheCards_AndASaleWorksAfterAnError()
     {
         using (Session s = Main(Session.Responses("exchange_gold", "[{\"data\": null, \"error\": \"No sale today.\"}, {\"data\": null}]")))
         {
@@ -445,7 +445,7 @@ public class CardsTests
     /// re-sort is counted and sold once; after a select-all sale the rebuilt cells start unpicked.
     /// </summary>
     [Fact]
-    public void E2_ARepickAfterAReSortIsSoldOnce_AndASelectAllSaleLeavesNonePicked()
+    public void ARepickAfterAReSortIsSoldOnce_AndASelectAllSaleLeavesNonePicked()
     {
         using (Session s = Main(Session.Responses("get_cardgroup_data", UnknownCard)))
         {
@@ -473,7 +473,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E3_SellingAllSpareCardsForScore()
+    public void SellingAllSpareCardsForScore()
     {
         using (Session s = Main())
         {
@@ -498,7 +498,7 @@ public class CardsTests
     /// picked again on its new cell after a re-sort is counted and traded once.
     /// </summary>
     [Fact]
-    public void E3_ARepickAfterAReSortIsTradedOnce_EvenWithoutRankInfo()
+    public void ARepickAfterAReSortIsTradedOnce_EvenWithoutRankInfo()
     {
         using (Session s = Main(Session.Responses("get_cardgroup_data", UnknownCard,
             "get_user_rankinfo", "{\"data\": null, \"error\": \"No rank today.\"}")))
@@ -515,10 +515,10 @@ public class CardsTests
         }
     }
 
-    // ------------------------------------------------------------------ E4, E5, E6
+    // ------------------------------------------------------------------ magic chips, level chest, merchant pack
 
     [Fact]
-    public void E4_MagicChipsListTheTableExchanges()
+    public void MagicChipsListTheTableExchanges()
     {
         using (Session s = Main())
         {
@@ -531,7 +531,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E5_TheLevelChestListsItsCardAndACardOpensItsDetails()
+    public void TheLevelChestListsItsCardAndACardOpensItsDetails()
     {
         using (Session s = Main())
         {
@@ -557,7 +557,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E5_ACardWithNoDataDoesNotStopTheChestList()
+    public void ACardWithNoDataDoesNotStopTheChestList()
     {
         using (Session s = Main())
         {
@@ -575,7 +575,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E6_TheMerchantsPackOpensCardByCardAndTheCardsAreAdded()
+    public void TheMerchantsPackOpensCardByCardAndTheCardsAreAdded()
     {
         // No level-up draw at the start: it would use the same tip window.
         using (Session s = Main(Session.Responses("get_upgrade_reward", "{\"data\": null}"), "merchant"))
@@ -601,7 +601,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void E6_ACardWithNoDataDoesNotBlockThePack()
+    public void ACardWithNoDataDoesNotBlockThePack()
     {
         string responses = Session.Responses("get_upgrade_reward", "{\"data\": null}", "get_shenmijiangli", "{\"data\": [1006, 4242, 1007]}");
         using (Session s = Main(responses, "merchant"))
@@ -621,10 +621,10 @@ public class CardsTests
         }
     }
 
-    // ------------------------------------------------------------------ E7, G1 store and recharge
+    // ------------------------------------------------------------------ store and recharge
 
     [Fact]
-    public void E7_G1_APackIsBoughtShownAndItsEnergyTradedForGems()
+    public void APackIsBoughtShownAndItsEnergyTradedForGems()
     {
         using (Session s = Main())
         {
@@ -655,7 +655,7 @@ public class CardsTests
     [InlineData("1", 5000, 500, "")]
     [InlineData("1", 999, 500, "Not enough gold.")]
     [InlineData("3", 5000, 249, "Not enough gems.")]
-    public void G1_APackNeedsItsPrice(string row, int gold, int gems, string dialog)
+    public void APackNeedsItsPrice(string row, int gold, int gems, string dialog)
     {
         string user = "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Sex\": \"0\", \"Head\": 6001, \"Lv\": 20, \"Exp\": 300, \"ExpMax\": 1000, \"Hp\": 5000, \"Gold\": " + gold + ", \"Masonry\": " + gems + ", \"EMasonry\": 0, \"Magic\": 10, \"Guide\": 11}}";
         using (Session s = Main(Session.Responses("get_user_info", user)))
@@ -676,7 +676,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void G1_RechargeReachesThePayRequestAndEndsUnpaid()
+    public void RechargeReachesThePayRequestAndEndsUnpaid()
     {
         using (Session s = Main())
         {
@@ -697,7 +697,7 @@ public class CardsTests
     }
 
     [Fact]
-    public void G1_ARechargePushCreditsWhatTheServersListSays()
+    public void ARechargePushCreditsWhatTheServersListSays()
     {
         using (Session s = Main(Session.Responses("get_recharge_list", "{\"data\": {\"list\": [300, 60], \"Masonry\": 860, \"EMasonry\": 360}}")))
         {
@@ -715,10 +715,10 @@ public class CardsTests
         }
     }
 
-    // ------------------------------------------------------------------ G2 mystery merchant, G3 strength
+    // ------------------------------------------------------------------ mystery merchant, strength
 
     [Fact]
-    public void G2_TheMerchantComesAfterAWonLevelFight_AndSellsWithTheGemCheck()
+    public void TheMerchantComesAfterAWonLevelFight_AndSellsWithTheGemCheck()
     {
         string responses = Session.Responses(
             "combat_check", "{\"data\": {\"reward\": {\"win\": true, \"cs\": [], \"pr\": {\"exp\": 50, \"gold\": 200}, \"mc\": 0}}}",
@@ -753,7 +753,7 @@ public class CardsTests
     [Theory]
     [InlineData(500, "60/60", 400)]
     [InlineData(99, "50/60", 99)]
-    public void G3_BuyingStrengthNeedsAHundredGems(int gems, string strength, int gemsAfter)
+    public void BuyingStrengthNeedsAHundredGems(int gems, string strength, int gemsAfter)
     {
         string user = "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Sex\": \"0\", \"Head\": 6001, \"Lv\": 20, \"Exp\": 300, \"ExpMax\": 1000, \"Hp\": 5000, \"Gold\": 5000, \"Masonry\": " + gems + ", \"EMasonry\": 0, \"Magic\": 10, \"Guide\": 11}}";
         using (Session s = Main(Session.Responses("get_user_info", user)))

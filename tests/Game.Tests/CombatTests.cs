@@ -207,7 +207,7 @@ public class CombatTests
         }));
     }
 
-    /// <summary>C3: a level fight is checked with combat_check each round; the reward ends it and Main opens the map again.</summary>
+    /// <summary>A level fight is checked with combat_check each round; the reward ends it and Main opens the map again.</summary>
     [Fact]
     public void LevelFightEndsWithTheServersRewardAndReturnsToTheMap()
     {
@@ -231,7 +231,7 @@ public class CombatTests
         }
     }
 
-    /// <summary>C3: the fight is not asked for without a full deck or 2 strength.</summary>
+    /// <summary>The fight is not asked for without a full deck or 2 strength.</summary>
     [Theory]
     [InlineData("get_cardgroup_data", "{\"data\": {\"Cards\": [1001], \"NewCards\": [], \"Group\": [1001], \"Count\": 10, \"TotalCost\": 2, \"CostPower\": 0, \"NengliangCard\": 3}}", "The deck must hold 10 cards.")]
     [InlineData("get_user_strength", "{\"data\": {\"Strength\": 1, \"StrengthMax\": 60}}", "Not enough strength.")]
@@ -247,7 +247,7 @@ public class CombatTests
         }
     }
 
-    /// <summary>C3: a lost fight shows CombatLoseWnd; its click goes back to the map.</summary>
+    /// <summary>A lost fight shows CombatLoseWnd; its click goes back to the map.</summary>
     [Fact]
     public void LostLevelFightShowsTheDefeatAndReturnsToTheMap()
     {
@@ -263,7 +263,7 @@ public class CombatTests
         }
     }
 
-    /// <summary>H5: a friend's spar (normal_combat_init with the friend's sn) opens the same battle.</summary>
+    /// <summary>A friend's spar (normal_combat_init with the friend's sn) opens the same battle.</summary>
     [Fact]
     public void SparWithAFriendStartsTheBattle()
     {
@@ -279,7 +279,7 @@ public class CombatTests
     }
 
     /// <summary>
-    /// C6: a defence summon and a trap in round 1; the enemy's attack in round 2 reveals the monster
+    /// A defence summon and a trap in round 1; the enemy's attack in round 2 reveals the monster
     /// and sets the trap off; round 3 draws the server's card, a sacrifice summon beats the enemy's
     /// monster and a magic card heals.
     /// </summary>
@@ -319,7 +319,7 @@ public class CombatTests
     }
 
     /// <summary>
-    /// C6: a card shows its cost in the hand, in the info window and on the field; a used magic
+    /// A card shows its cost in the hand, in the info window and on the field; a used magic
     /// card, a graveyard card, a set trap and the graveyard's picker show theirs too.
     /// </summary>
     [Fact]

@@ -136,17 +136,17 @@ public class CompetitiveTests
         return s;
     }
 
-    // ------------------------------------------------------------------ D1 ranked arena
+    // ------------------------------------------------------------------ ranked arena
 
     /// <summary>
-    /// D1: the rivals with their names, levels, ranks and heads, the season line and the feats
+    /// The rivals with their names, levels, ranks and heads, the season line and the feats
     /// still needed, the full ranking with its medals and the own row, then a fight with the first
     /// rival to its ranked result and, back in the arena, the tier-up notice that leads to the
     /// score store. get_user_rankinfo answers tier 2 four times (sign-in and the arena) and tier 3
     /// from then on.
     /// </summary>
     [Fact]
-    public void D1_ARankedFightEndsInTheRankedResultAndATierUp()
+    public void ARankedFightEndsInTheRankedResultAndATierUp()
     {
         using (Session s = Arena())
         {
@@ -183,7 +183,7 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D1: ending the wait costs RCDM (20) gems: with too few the recharge notice comes; else the
+    /// Ending the wait costs RCDM (20) gems: with too few the recharge notice comes; else the
     /// confirmation, and only the server's yes takes the gems and stops the countdown (a refusal
     /// shows its error and keeps the gems).
     /// </summary>
@@ -191,7 +191,7 @@ public class CompetitiveTests
     [InlineData(19, null, "Not enough gems.", 19)]
     [InlineData(20, null, "Pay 20 gems to end the wait?", 0)]
     [InlineData(500, "The wait is already over.", "Pay 20 gems to end the wait?", 500)]
-    public void D1_EndingTheWaitNeedsTheGemsAndTheServersYes(int gems, string error, string dialog, int gemsAfter)
+    public void EndingTheWaitNeedsTheGemsAndTheServersYes(int gems, string error, string dialog, int gemsAfter)
     {
         string reset = error == null ? "{\"data\": null}" : "{\"data\": null, \"error\": \"" + error + "\"}";
         using (Session s = Arena(Session.Responses("get_user_info", UserWith(gems), "get_user_rankinfo", RankInfo(2, 300), "reset_rank_cd", reset)))
@@ -218,7 +218,7 @@ public class CompetitiveTests
         }
     }
 
-    // ------------------------------------------------------------------ D2 PvP room
+    // ------------------------------------------------------------------ PvP room
 
     static Session Room(string responses = null)
     {
@@ -229,13 +229,13 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D2: the own record in the room, a search that the server's GetPvpRoom push pairs with
+    /// The own record in the room, a search that the server's GetPvpRoom push pairs with
     /// Player20001, his record, the 3-2-1 countdown into the PvP battle, whose turns go out as
     /// pvp_combat_send and come back as GetPvpCombat pushes until the server's RoundOver brings
     /// the medals; back in the hub the room opens again. (The opening push waits 2 s here, not 8.)
     /// </summary>
     [Fact]
-    public void D2_ARoomSearchPairsTwoPlayersForADuelThatEndsOnTheServersRoundOver()
+    public void ARoomSearchPairsTwoPlayersForADuelThatEndsOnTheServersRoundOver()
     {
         using (Session s = Room(Session.Responses("pvp_combat_ready",
             "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, {\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}")))
@@ -262,9 +262,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D2: once the rival is found the room cannot be left; the countdown goes on into the duel.</summary>
+    /// <summary>Once the rival is found the room cannot be left; the countdown goes on into the duel.</summary>
     [Fact]
-    public void D2_BackIsRefusedOnceMatched()
+    public void BackIsRefusedOnceMatched()
     {
         using (Session s = Room())
         {
@@ -281,9 +281,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D2: our turn left idle ends by itself when its 30 s run out, and the rival's turn begins.</summary>
+    /// <summary>Our turn left idle ends by itself when its 30 s run out, and the rival's turn begins.</summary>
     [Fact]
-    public void D2_AnIdleTurnEndsWhenItsThirtySecondsRunOut()
+    public void AnIdleTurnEndsWhenItsThirtySecondsRunOut()
     {
         using (Session s = Room(Session.Responses("pvp_combat_ready", "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, "
             + "{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}")))
@@ -297,11 +297,11 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D2: the rival's RoundOver without cards still starts our next turn: its (empty) draw goes to
+    /// The rival's RoundOver without cards still starts our next turn: its (empty) draw goes to
     /// the rival, whose server then ends the duel.
     /// </summary>
     [Fact]
-    public void D2_ARoundOverWithoutCardsStartsOurTurn()
+    public void ARoundOverWithoutCardsStartsOurTurn()
     {
         using (Session s = Room(Session.Responses("pvp_combat_ready", "{\"data\": null, \"push\": [{\"handler\": 2, \"data\": {\"vs\": [999]}, \"delay\": 0.5}, "
             + "{\"handler\": 2, \"data\": {\"s\": null, \"result\": {\"cards\": []}, \"vs\": [0]}, \"delay\": 2}]}",
@@ -321,11 +321,11 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D2: a card that turns the damage back (ShangHaiFanTan) and then hurts its player: the rival
+    /// A card that turns the damage back (ShangHaiFanTan) and then hurts its player: the rival
     /// is told of the 500 that the local side takes off the rival, whose server then ends the duel.
     /// </summary>
     [Fact]
-    public void D2_TheRivalIsToldTheLifeChangeThatTheBufferLeft()
+    public void TheRivalIsToldTheLifeChangeThatTheBufferLeft()
     {
         string deck = "[{\"s\": 1, \"i\": 8109}, {\"s\": 2, \"i\": 1001}, {\"s\": 3, \"i\": 1001}, {\"s\": 4, \"i\": 1001}, {\"s\": 5, \"i\": 1001}, {\"s\": 6, \"i\": 1001}]";
         string side = "{\"UserName\": \"Hero\", \"Lv\": 20, \"Hp\": 4000, \"Head\": 6001, \"InitHands\": [1, 2, 3, 4, 5], \"CardGroup\": " + deck + "}";
@@ -364,9 +364,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D2: a failed duel start leaves the channel and puts the room back to idle with the error.</summary>
+    /// <summary>A failed duel start leaves the channel and puts the room back to idle with the error.</summary>
     [Fact]
-    public void D2_AFailedDuelStartPutsTheRoomBackToIdle()
+    public void AFailedDuelStartPutsTheRoomBackToIdle()
     {
         using (Session s = Room(Session.Responses("get_pvp_combat_init", "{\"data\": null, \"error\": \"The rival has left.\"}")))
         {
@@ -379,13 +379,13 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D2: 100 medals buy 80 gems and 100 gems buy 80 medals; below 100 the exchange is refused.</summary>
+    /// <summary>100 medals buy 80 gems and 100 gems buy 80 medals; below 100 the exchange is refused.</summary>
     [Theory]
     [InlineData("OnClickDuiHuanZuanshi", 100, 100, "", 0, 180)]
     [InlineData("OnClickDuiHuanZuanshi", 99, 500, "Not enough medals.", 99, 500)]
     [InlineData("OnClickDuiHuanXunzhang", 10, 100, "", 90, 0)]
     [InlineData("OnClickDuiHuanXunzhang", 10, 99, "Not enough gems.", 10, 99)]
-    public void D2_MedalsAndGemsExchangeOnlyFromOneHundred(string button, int medals, int gems, string dialog, int medalsAfter, int gemsAfter)
+    public void MedalsAndGemsExchangeOnlyFromOneHundred(string button, int medals, int gems, string dialog, int medalsAfter, int gemsAfter)
     {
         using (Session s = Room(Session.Responses("get_user_info", UserWith(gems),
             "get_pvp_info", "{\"data\": {\"Win\": 7, \"Count\": 10, \"Medal\": " + medals + "}}")))
@@ -398,7 +398,7 @@ public class CompetitiveTests
         }
     }
 
-    // ------------------------------------------------------------------ D3 score store
+    // ------------------------------------------------------------------ score store
 
     static Session Store(string responses = null)
     {
@@ -411,11 +411,11 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D3: the tier's six offers with their prices, an offer's details, and buying it with score:
+    /// The tier's six offers with their prices, an offer's details, and buying it with score:
     /// the confirmation, the success notice, the score taken and the card added.
     /// </summary>
     [Fact]
-    public void D3_AnOfferOfTheOwnTierIsBoughtWithScore()
+    public void AnOfferOfTheOwnTierIsBoughtWithScore()
     {
         using (Session s = Store())
         {
@@ -438,11 +438,11 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D3: browsing another tier shows its offers, but refresh and buy stay with the player's own
+    /// Browsing another tier shows its offers, but refresh and buy stay with the player's own
     /// tier, and browsing does not change that tier (the arena would then announce a tier-up).
     /// </summary>
     [Fact]
-    public void D3_OnlyTheOwnTierCanBeRefreshedOrBought()
+    public void OnlyTheOwnTierCanBeRefreshedOrBought()
     {
         using (Session s = Store())
         {
@@ -461,11 +461,11 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D3: a refresh costs the server's price in gems: too few bring the recharge notice, else confirm and pay.</summary>
+    /// <summary>A refresh costs the server's price in gems: too few bring the recharge notice, else confirm and pay.</summary>
     [Theory]
     [InlineData(19, "Not enough gems.", 19)]
     [InlineData(20, "Refresh the offers for 20 gems?", 0)]
-    public void D3_ARefreshNeedsItsGems(int gems, string dialog, int gemsAfter)
+    public void ARefreshNeedsItsGems(int gems, string dialog, int gemsAfter)
     {
         using (Session s = Store(Session.Responses("get_user_info", UserWith(gems),
             "refresh_score_exchanges", "{\"data\": [{\"ID\": 7, \"Score\": 90, \"Card\": 1003}]}")))
@@ -479,9 +479,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D3: a tier with no offers shows none and no details, and the next tier browsed still loads its offers.</summary>
+    /// <summary>A tier with no offers shows none and no details, and the next tier browsed still loads its offers.</summary>
     [Fact]
-    public void D3_ATierWithNoOffersShowsNone()
+    public void ATierWithNoOffersShowsNone()
     {
         using (Session s = Store(Session.Responses("get_score_exchanges?dan=1", "{\"data\": []}")))
         {
@@ -495,14 +495,14 @@ public class CompetitiveTests
         }
     }
 
-    // ------------------------------------------------------------------ D4 energy bar
+    // ------------------------------------------------------------------ energy bar
 
     /// <summary>
-    /// D4: with 7 energy the bar is full; a tap opens the score store in free mode (no price), and
+    /// With 7 energy the bar is full; a tap opens the score store in free mode (no price), and
     /// taking the card empties the bar, adds the card and goes back to the store.
     /// </summary>
     [Fact]
-    public void D4_AFullEnergyBarGivesAFreeCard()
+    public void AFullEnergyBarGivesAFreeCard()
     {
         string group = "{\"data\": {\"Cards\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"NewCards\": [], \"Group\": [1001, 1002, 1003, 1004, 1005, 8001, 8002, 9011, 1001, 1002], \"Count\": 10, \"TotalCost\": 32, \"CostPower\": 0, \"NengliangCard\": 7}}";
         using (Session s = Main(Session.Responses("get_cardgroup_data", group)))
@@ -527,9 +527,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D4: below 7 energy (the shipped 3) a tap only switches the tip text; the store stays shut.</summary>
+    /// <summary>Below 7 energy (the shipped 3) a tap only switches the tip text; the store stays shut.</summary>
     [Fact]
-    public void D4_BelowSevenTheBarOnlySwitchesItsTip()
+    public void BelowSevenTheBarOnlySwitchesItsTip()
     {
         using (Session s = Main())
         {
@@ -543,7 +543,7 @@ public class CompetitiveTests
         }
     }
 
-    // ------------------------------------------------------------------ D5 melee
+    // ------------------------------------------------------------------ melee
 
     static Session Melee(string responses = null)
     {
@@ -572,12 +572,12 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D5: the melee scene from the sports menu: the bracket's names, the state line, a rival's
+    /// The melee scene from the sports menu: the bracket's names, the state line, a rival's
     /// deck with its reward card; then a deck is drawn for the fee, ten cards are chosen with a
     /// reward card and sent (melee_card_setting), and Back returns to the hub's sports menu.
     /// </summary>
     [Fact]
-    public void D5_TheMeleeShowsTheBracketARivalsDeckAndJoinsWithAChosenDeck()
+    public void TheMeleeShowsTheBracketARivalsDeckAndJoinsWithAChosenDeck()
     {
         using (Session s = Melee())
         {
@@ -618,11 +618,11 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D5: the lobby shows the last winner and the prize; once joined, the deck button shows the
+    /// The lobby shows the last winner and the prize; once joined, the deck button shows the
     /// player's own deck in a later visit, and Back returns to the lobby.
     /// </summary>
     [Fact]
-    public void D5_TheLobbyShowsTheWinnerAndThePrize_AndAJoinedPlayersDeck()
+    public void TheLobbyShowsTheWinnerAndThePrize_AndAJoinedPlayersDeck()
     {
         using (Session s = Melee(Session.Responses("get_melee_info", "{\"data\": {\"Winner\": 20004, \"Reward\": 500, \"Fee\": 100, \"CFee\": 50, \"WaitCD\": 86400, \"Join\": true}}")))
         {
@@ -635,9 +635,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D5: each pairing of the bracket opens its entrants' decks, those of the later rounds too.</summary>
+    /// <summary>Each pairing of the bracket opens its entrants' decks, those of the later rounds too.</summary>
     [Fact]
-    public void D5_EveryPairingOfTheBracketOpensItsDecks()
+    public void EveryPairingOfTheBracketOpensItsDecks()
     {
         using (Session s = Melee())
         {
@@ -653,11 +653,11 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D5: a card id with no card data is left out of an entrant's deck and of the drawn card pool;
+    /// A card id with no card data is left out of an entrant's deck and of the drawn card pool;
     /// the other cards are shown and the loading screen goes.
     /// </summary>
     [Fact]
-    public void D5_ACardWithNoDataIsLeftOutOfTheDecks()
+    public void ACardWithNoDataIsLeftOutOfTheDecks()
     {
         string cards = "{\"data\": {\"lv\": 18, \"cards\": [1001, 99999, 1002], \"rewardcard\": 1002, \"hp\": 4000}}";
         string deck = "{\"data\": {\"Hp\": 4000, \"CardMax\": 10, \"Group\": [1001, 1002, 1003, 1004, 1005, 1006, 1007, 99999, 8001, 8002, 8003, 9011, 9012, 1001, 1002, 1003], \"Cards\": [], \"RewardCard\": 0, \"ChangeCount\": 0, \"RewardMasonry\": 200}}";
@@ -679,9 +679,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D5: no card is added past CardMax (3 here), but one can always be taken out.</summary>
+    /// <summary>No card is added past CardMax (3 here), but one can always be taken out.</summary>
     [Fact]
-    public void D5_TheChoiceStopsAtCardMax()
+    public void TheChoiceStopsAtCardMax()
     {
         string deck = "{\"data\": {\"Hp\": 4000, \"CardMax\": 3, \"Group\": [1001, 1002, 1003, 1004, 1005, 1006, 1007, 8001, 8002, 8003, 9011, 9012, 1001, 1002, 1003], \"Cards\": [], \"RewardCard\": 0, \"ChangeCount\": 0, \"RewardMasonry\": 200}}";
         using (Session s = Melee(Session.Responses("change_melee_cardgroup", deck)))
@@ -698,12 +698,12 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D5: a reroll costs ChangeCount * 50 + 50 gems: too few bring the recharge notice, else confirm and pay.</summary>
+    /// <summary>A reroll costs ChangeCount * 50 + 50 gems: too few bring the recharge notice, else confirm and pay.</summary>
     [Theory]
     [InlineData(0, 500, "Pay 50 gems for a melee deck?", 350)]
     [InlineData(2, 249, "Not enough gems.", 149)]
     [InlineData(2, 250, "Pay 150 gems for a melee deck?", 0)]
-    public void D5_ARerollCostsFiftyMoreEachTime(int changes, int gems, string dialog, int gemsAfter)
+    public void ARerollCostsFiftyMoreEachTime(int changes, int gems, string dialog, int gemsAfter)
     {
         string deck = "{\"data\": {\"Hp\": 4000, \"CardMax\": 10, \"Group\": [1001, 1002, 1003, 1004, 1005, 1006, 1007, 8001, 8002, 8003, 9011, 9012, 1001, 1002, 1003], \"Cards\": [1001, 1002, 1003], \"RewardCard\": 1001, \"ChangeCount\": " + changes + ", \"RewardMasonry\": 200}}";
         using (Session s = Melee(Session.Responses("get_user_info", UserWith(gems), "change_melee_cardgroup", deck,
@@ -722,7 +722,7 @@ public class CompetitiveTests
     }
 
     /// <summary>
-    /// D5: the state line: not joined, knocked out (missing from the last round with entrants) or
+    /// The state line: not joined, knocked out (missing from the last round with entrants) or
     /// through; a tap on a round without entrants keeps the shown round.
     /// </summary>
     [Theory]
@@ -730,7 +730,7 @@ public class CompetitiveTests
     [InlineData(true, "[20002, 20004]", "You are knocked out.")]
     [InlineData(true, "[10001, 20004]", "You are through to the next round.")]
     [InlineData(true, "[]", "You are through to the next round.")]
-    public void D5_TheStateLineFollowsTheJoinAndTheRounds(bool joined, string four, string state)
+    public void TheStateLineFollowsTheJoinAndTheRounds(bool joined, string four, string state)
     {
         using (Session s = Melee(Session.Responses(
             "get_melee_info", "{\"data\": {\"Winner\": 20004, \"Reward\": 500, \"Fee\": 100, \"CFee\": 50, \"WaitCD\": 86400, \"Join\": " + (joined ? "true" : "false") + "}}",
@@ -746,9 +746,9 @@ public class CompetitiveTests
         }
     }
 
-    /// <summary>D5: a refused deck is shown in the tip window and the deck setting stays open.</summary>
+    /// <summary>A refused deck is shown in the tip window and the deck setting stays open.</summary>
     [Fact]
-    public void D5_ARefusedDeckShowsATip()
+    public void ARefusedDeckShowsATip()
     {
         using (Session s = Melee(Session.Responses("melee_card_setting", "{\"data\": null, \"error\": \"The melee has already begun.\"}")))
         {

@@ -49,7 +49,7 @@ public class GmTests
 
 
     [Fact]
-    public void J1_ConnectsLogsInAndSavesTheInputs()
+    public void ConnectsLogsInAndSavesTheInputs()
     {
         using (Session s = Gm())
         {
@@ -71,7 +71,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J1_LoginErrorIsShownAndTheLoadingScreenGoes()
+    public void LoginErrorIsShownAndTheLoadingScreenGoes()
     {
         string responses = Session.Responses("id_login", "{\"data\": null, \"error\": \"No staff account {user}.\"}");
         using (Session s = Gm(responses))
@@ -83,7 +83,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J1_NonNumericPortStopsAfterTheIpIsSaved()
+    public void NonNumericPortStopsAfterTheIpIsSaved()
     {
         using (Session s = Gm())
         {
@@ -96,7 +96,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J2_ImportsTheRobotTableAndUpdatesTheRobotsWithTheirPassword()
+    public void ImportsTheRobotTableAndUpdatesTheRobotsWithTheirPassword()
     {
         string responses = Session.Responses("/update_robot", "{\"data\": null, \"error\": \"Wrong password.\"}",
             "/update_robot?password=r-pass", "{\"data\": null}");
@@ -113,7 +113,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J2_RowsGoAsJsonWithNumbersAndAnErrorStopsTheChain()
+    public void RowsGoAsJsonWithNumbersAndAnErrorStopsTheChain()
     {
         string responses = Session.Responses("/import_table", "{\"data\": null, \"error\": \"{tablename} {tabledata}\"}");
         using (Session s = Gm(responses))
@@ -129,7 +129,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J2_MissingFileSendsNothing()
+    public void MissingFileSendsNothing()
     {
         using (Session s = Gm())
         {
@@ -141,7 +141,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J3_GrantsARewardToOneAndToAll()
+    public void GrantsARewardToOneAndToAll()
     {
         using (Session s = Gm())
         {
@@ -161,7 +161,7 @@ public class GmTests
     [InlineData("OnClickQueren", "10001", "3", "5.5", "The amount must be a number.")]
     [InlineData("OnClickAll", "x", "3", "x", "The amount must be a number.")]
     [InlineData("OnClickFenghao", "", "3", "5", "The sn must be a number.")]
-    public void J3_J4_SnIdAndNumMustBeNumbers(string button, string sn, string id, string num, string tip)
+    public void SnIdAndNumMustBeNumbers(string button, string sn, string id, string num, string tip)
     {
         using (Session s = Gm())
         {
@@ -172,7 +172,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J4_BansAndUnbansAPlayer()
+    public void BansAndUnbansAPlayer()
     {
         using (Session s = Gm())
         {
@@ -186,7 +186,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J5_ChecksEveryLevelInOrderAndExports()
+    public void ChecksEveryLevelInOrderAndExports()
     {
         string responses = Session.Responses("/level_jiance", "{\"data\": \"passed {id}\"}");
         using (Session s = Gm(responses))
@@ -205,7 +205,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J5_AnErrorStopsTheLevelCheck()
+    public void AnErrorStopsTheLevelCheck()
     {
         string responses = Session.Responses("/level_jiance", "[{\"data\": \"ok\"}, {\"data\": null, \"error\": \"Level {id} has no exit.\"}]");
         using (Session s = Gm(responses))
@@ -219,7 +219,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J6_PostsAnAnnouncement()
+    public void PostsAnAnnouncement()
     {
         using (Session s = Gm())
         {
@@ -230,7 +230,7 @@ public class GmTests
     }
 
     [Fact]
-    public void J6_EmptyAnnouncementIsRefused()
+    public void EmptyAnnouncementIsRefused()
     {
         using (Session s = Gm())
         {

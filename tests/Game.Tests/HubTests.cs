@@ -58,7 +58,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B1_HubShowsTheOpenedChaptersAndTheHud()
+    public void HubShowsTheOpenedChaptersAndTheHud()
     {
         using (Session s = Hub())
         {
@@ -79,7 +79,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B1_ChaptersPastTheLastOpenedLevelStayLocked_AndARechargeHidesTheFirstRechargeButton()
+    public void ChaptersPastTheLastOpenedLevelStayLocked_AndARechargeHidesTheFirstRechargeButton()
     {
         string responses = Session.Responses(
             "get_maplevel_info", "{\"data\": {\"PassLevel\": {\"Levels\": [{\"ID\": 101, \"Num\": 0}]}, \"MoveLevel\": 0, \"NewLevelTips\": [101]}}",
@@ -98,7 +98,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B1_AFailedMapRequestStillOpensTheHubWithTheFirstChapter()
+    public void AFailedMapRequestStillOpensTheHubWithTheFirstChapter()
     {
         using (Session s = Hub(Session.Responses("get_maplevel_info", "{\"error\": \"Map busy.\"}")))
         {
@@ -109,7 +109,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B2_AReachedFeatureOpensFromItsTip()
+    public void AReachedFeatureOpensFromItsTip()
     {
         using (Session s = Hub())
         {
@@ -123,7 +123,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B2_ALockedFeatureOnlyShowsItsLevelForAWhile()
+    public void ALockedFeatureOnlyShowsItsLevelForAWhile()
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer)))
         {
@@ -137,7 +137,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B2_AFeatureTheServerRefusesStaysClosed()
+    public void AFeatureTheServerRefusesStaysClosed()
     {
         using (Session s = Hub(Session.Responses("game_option_open", "{\"data\": null, \"error\": \"Not yet.\"}")))
         {
@@ -149,11 +149,11 @@ public class HubTests
     }
 
     /// <summary>
-    /// B2: at Lv 3 the score store's hub button takes no tap, and the first tap on the reached
+    /// At Lv 3 the score store's hub button takes no tap, and the first tap on the reached
     /// Friends tip opens the feature and its window; the friends button then takes taps.
     /// </summary>
     [Fact]
-    public void B2_AGatedHubButtonIsLockedUntilItsFeatureOpens()
+    public void AGatedHubButtonIsLockedUntilItsFeatureOpens()
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Lv\": 1,", "\"Lv\": 3,").Replace("\"Guide\": 1}", "\"Guide\": 11}"),
             "get_game_option", "{\"data\": []}")))
@@ -166,7 +166,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B3_TheGuideLeadsANewPlayerIntoTheFirstFight()
+    public void TheGuideLeadsANewPlayerIntoTheFirstFight()
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer)))
         {
@@ -196,7 +196,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B4_MemberCentreIsNotSupported()
+    public void MemberCentreIsNotSupported()
     {
         using (Session s = Hub())
         {
@@ -206,7 +206,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B5_MenuSwitchesTheMusicAndTheAccount()
+    public void MenuSwitchesTheMusicAndTheAccount()
     {
         using (Session s = Hub())
         {
@@ -226,7 +226,7 @@ public class HubTests
     }
 
     [Fact]
-    public void B6_ChangeHeadShowsThePlayersHead()
+    public void ChangeHeadShowsThePlayersHead()
     {
         using (Session s = Hub())
         {
@@ -237,7 +237,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C1_MapShowsTheStarsAndTheLevelClickMovesThePlane()
+    public void MapShowsTheStarsAndTheLevelClickMovesThePlane()
     {
         using (Session s = Hub())
         {
@@ -259,7 +259,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C1_AFailedMapRefreshShowsItsErrorAndKeepsTheLevels()
+    public void AFailedMapRefreshShowsItsErrorAndKeepsTheLevels()
     {
         string map = JsonNode.Parse(File.ReadAllText(Server.DefaultResponsesPath))["get_maplevel_info"].ToJsonString();
         using (Session s = Hub(Session.Responses("get_maplevel_info", "[" + map + ", {\"error\": \"Map busy.\"}]")))
@@ -272,7 +272,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C1_UnopenedLevelsAreHidden_AClickedLevelBlocksBack_AndAMoveErrorOnlyShowsADialog()
+    public void UnopenedLevelsAreHidden_AClickedLevelBlocksBack_AndAMoveErrorOnlyShowsADialog()
     {
         using (Session s = Hub(Session.Responses("set_move_level", "{\"data\": null, \"error\": \"Move failed.\"}")))
         {
@@ -294,7 +294,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C2_LevelInfoShowsTheConditionsAndTheChest()
+    public void LevelInfoShowsTheConditionsAndTheChest()
     {
         using (Session s = Hub())
         {
@@ -326,7 +326,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C4_ExploreShowsTheRewardAndFlipsTheWonCard()
+    public void ExploreShowsTheRewardAndFlipsTheWonCard()
     {
         using (Session s = Hub())
         {
@@ -348,7 +348,7 @@ public class HubTests
 
     /// <summary>A second explore in the same visit reveals its won card too.</summary>
     [Fact]
-    public void C4_ASecondExploreShowsItsCardToo()
+    public void ASecondExploreShowsItsCardToo()
     {
         using (Session s = Hub(Session.Responses("get_upgrade_reward", "{\"data\": null}")))
         {
@@ -371,7 +371,7 @@ public class HubTests
     [InlineData("get_cardgroup_data", "{\"data\": {\"Cards\": [1001, 1002], \"NewCards\": [], \"Group\": [1001, 1002], \"Count\": 10, \"TotalCost\": 5, \"CostPower\": 0, \"NengliangCard\": 0}}", "The deck must hold 10 cards.")]
     [InlineData("get_user_strength", "{\"data\": {\"Strength\": 1, \"StrengthMax\": 60}}", "Not enough strength.")]
     [InlineData("level_explore", "{\"data\": null, \"error\": \"The level is closed.\"}", "The level is closed.")]
-    public void C4_ExploreIsRefused(string request, string answer, string message)
+    public void ExploreIsRefused(string request, string answer, string message)
     {
         using (Session s = Hub(Session.Responses(request, answer)))
         {
@@ -385,7 +385,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C5_TheStoryTypesItsLinesWithTheNickname()
+    public void TheStoryTypesItsLinesWithTheNickname()
     {
         using (Session s = Hub())
         {
@@ -407,9 +407,9 @@ public class HubTests
         }
     }
 
-    /// <summary>C5: after a won fight, the level's second story, played after its first, begins at its own first line.</summary>
+    /// <summary>After a won fight, the level's second story, played after its first, begins at its own first line.</summary>
     [Fact]
-    public void C5_TheSecondStoryStartsAtItsFirstLine()
+    public void TheSecondStoryStartsAtItsFirstLine()
     {
         using (Session s = Hub(Session.Responses("get_upgrade_reward", "{\"data\": null}")))
         {
@@ -428,7 +428,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C8_LevelUpDrawShufflesDrawsAndAsksBeforeLeaving()
+    public void LevelUpDrawShufflesDrawsAndAsksBeforeLeaving()
     {
         using (Session s = Hub())
         {
@@ -457,7 +457,7 @@ public class HubTests
 
     /// <summary>Guide chapter 3 leads through the level-up draw: the guide's tip and the draw's own hints are shown.</summary>
     [Fact]
-    public void C8_TheGuidedDrawShowsTheGuideTipAndTheDrawHints()
+    public void TheGuidedDrawShowsTheGuideTipAndTheDrawHints()
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 3"))))
         {
@@ -469,9 +469,9 @@ public class HubTests
         }
     }
 
-    /// <summary>C8: a draw already begun goes on at once, and its five-card tip shows in place of the shuffle hint.</summary>
+    /// <summary>A draw already begun goes on at once, and its five-card tip shows in place of the shuffle hint.</summary>
     [Fact]
-    public void C8_ABegunDrawShowsTheFiveCardTip()
+    public void ABegunDrawShowsTheFiveCardTip()
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 11"),
             "get_upgrade_reward", "{\"data\": {\"cards\": [1006, 1007, 1008, 8003, 9018], \"prices\": [0, 20, 50, 100, 200], \"index\": 1}}")))
@@ -484,7 +484,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C8_ADrawDearerThanTheGemsIsRefused()
+    public void ADrawDearerThanTheGemsIsRefused()
     {
         using (Session s = Hub(Session.Responses("get_user_info", NewPlayer.Replace("\"Guide\": 1", "\"Guide\": 11").Replace("\"Masonry\": 100", "\"Masonry\": 10"))))
         {
@@ -503,7 +503,7 @@ public class HubTests
     }
 
     [Fact]
-    public void C8_FiveDrawsCloseTheWindowWithoutAsking()
+    public void FiveDrawsCloseTheWindowWithoutAsking()
     {
         using (Session s = Hub())
         {

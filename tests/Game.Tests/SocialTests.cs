@@ -107,10 +107,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F1 sign-in
+    // ---------------------------------------------------------------- sign-in
 
     [Fact]
-    public void F1_ANewSignInOpensTheMonthWithTodayMarked_ThenTheMailIsChecked()
+    public void ANewSignInOpensTheMonthWithTodayMarked_ThenTheMailIsChecked()
     {
         using (Session s = Main())
         {
@@ -130,7 +130,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F1_ARepeatCheckMarksTheSameDaysButOnlyOpensWhenAsked()
+    public void ARepeatCheckMarksTheSameDaysButOnlyOpensWhenAsked()
     {
         using (Session s = Main(Session.Responses("qiandao_check", "{\"data\": -3}")))
         {
@@ -146,7 +146,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F1_AFailedCheckIsShown_AndTheMailIsStillChecked()
+    public void AFailedCheckIsShown_AndTheMailIsStillChecked()
     {
         using (Session s = Main(Session.Responses("qiandao_check", "{\"data\": null, \"error\": \"Sign-in is closed.\"}")))
         {
@@ -155,10 +155,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F2 welfare
+    // ---------------------------------------------------------------- welfare
 
     [Fact]
-    public void F2_WelfareRowsShowTheirState_AndAClaimCreditsTheReward()
+    public void WelfareRowsShowTheirState_AndAClaimCreditsTheReward()
     {
         using (Session s = Main())
         {
@@ -182,11 +182,11 @@ public class SocialTests
         }
     }
 
-    /// <summary>F2: a player with nothing claimed yet (no Pass list, or no welfare info) claims a row.</summary>
+    /// <summary>A player with nothing claimed yet (no Pass list, or no welfare info) claims a row.</summary>
     [Theory]
     [InlineData("{\"data\": {}}")]
     [InlineData("{\"data\": null}")]
-    public void F2_AClaimWorksBeforeAnyRowWasClaimed(string drawInfo)
+    public void AClaimWorksBeforeAnyRowWasClaimed(string drawInfo)
     {
         using (Session s = Main(Session.Responses("get_draw_info", drawInfo)))
         {
@@ -204,7 +204,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F2_ARechargeMakesTheRechargeRowClaimable()
+    public void ARechargeMakesTheRechargeRowClaimable()
     {
         string user = "{\"data\": {\"SN\": 10001, \"NickName\": \"{nickname}\", \"Sex\": \"0\", \"Head\": 6001, \"Lv\": 20, \"Exp\": 300, \"ExpMax\": 1000, \"Hp\": 5000, \"Gold\": 5000, \"Masonry\": 500, \"EMasonry\": 60, \"Magic\": 10, \"Guide\": 11}}";
         using (Session s = Main(Session.Responses("get_user_info", user)))
@@ -218,7 +218,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F2_AClaimedRowSendsNothing_AndARefusedClaimChangesNothing()
+    public void AClaimedRowSendsNothing_AndARefusedClaimChangesNothing()
     {
         using (Session s = Main(Session.Responses("draw_weal", "{\"data\": null, \"error\": \"Already claimed.\"}")))
         {
@@ -239,9 +239,9 @@ public class SocialTests
         }
     }
 
-    /// <summary>F2-F4: the card rows of welfare, mail and invites show the card's ATK, DEF and cost.</summary>
+    /// <summary>The card rows of welfare, mail and invites show the card's ATK, DEF and cost.</summary>
     [Fact]
-    public void F2_CardRowsOfWelfareMailAndInvitesShowTheCard()
+    public void CardRowsOfWelfareMailAndInvitesShowTheCard()
     {
         using (Session s = Main())
         {
@@ -258,10 +258,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F3 reward mail
+    // ---------------------------------------------------------------- reward mail
 
     [Fact]
-    public void F3_TheChestOpensTheMail_AndClaimingAllCreditsEachKind()
+    public void TheChestOpensTheMail_AndClaimingAllCreditsEachKind()
     {
         using (Session s = Main())
         {
@@ -287,7 +287,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F3_WithoutMailTheChestStaysHiddenAndOpensNothing_UntilAMailPush()
+    public void WithoutMailTheChestStaysHiddenAndOpensNothing_UntilAMailPush()
     {
         string none = "{\"data\": {\"list\": [], \"Max\": 20}}";
         string one = "{\"data\": {\"list\": [{\"Str\": \"Arena reward\", \"I\": 2, \"V\": 500}], \"Max\": 20}}";
@@ -304,9 +304,9 @@ public class SocialTests
         }
     }
 
-    /// <summary>F3: a refused claim shows the error and takes the loading screen away.</summary>
+    /// <summary>A refused claim shows the error and takes the loading screen away.</summary>
     [Fact]
-    public void F3_ARefusedClaimShowsTheErrorAndLeavesTheHubUsable()
+    public void ARefusedClaimShowsTheErrorAndLeavesTheHubUsable()
     {
         using (Session s = Main(Session.Responses("draw_reward_mail", "{\"data\": null, \"error\": \"The mail has expired.\"}")))
         {
@@ -319,10 +319,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F4 invites
+    // ---------------------------------------------------------------- invites
 
     [Fact]
-    public void F4_InvitesShowTheOwnCodeAndTheGoals_AndAReachedGoalIsClaimed()
+    public void InvitesShowTheOwnCodeAndTheGoals_AndAReachedGoalIsClaimed()
     {
         using (Session s = Main())
         {
@@ -344,7 +344,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F4_AGoalAlreadyClaimedShowsClaimedOnly()
+    public void AGoalAlreadyClaimedShowsClaimedOnly()
     {
         string info = "{\"data\": {\"invitedatas\": [{\"ID\": 1, \"Level\": 10, \"Count\": 1, \"Reward\": {\"I\": 3, \"V\": 50}}], \"inviteinfos\": [{\"ID\": 1, \"Count\": 2, \"Over\": true}]}}";
         using (Session s = Main(Session.Responses("get_invitereward_info", info)))
@@ -358,10 +358,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F5 announcements
+    // ---------------------------------------------------------------- announcements
 
     [Fact]
-    public void F5_TheAnnouncementWindowShowsTheServerText()
+    public void TheAnnouncementWindowShowsTheServerText()
     {
         using (Session s = Main())
         {
@@ -374,7 +374,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F5_AnAnnouncementPushScrollsTheBanner_AndPvpLinesQueueWithPkFirst()
+    public void AnAnnouncementPushScrollsTheBanner_AndPvpLinesQueueWithPkFirst()
     {
         using (Session s = Main())
         {
@@ -395,10 +395,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F6 first recharge
+    // ---------------------------------------------------------------- first recharge
 
     [Fact]
-    public void F6_TheFirstRechargeOfferShowsItsCardAndLeadsToTheRechargePage()
+    public void TheFirstRechargeOfferShowsItsCardAndLeadsToTheRechargePage()
     {
         using (Session s = Main())
         {
@@ -413,10 +413,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- F7 activities
+    // ---------------------------------------------------------------- activities
 
     [Fact]
-    public void F7_TheBannerShowsAfterLogin_AndTheListClaimsTheHourlyGems()
+    public void TheBannerShowsAfterLogin_AndTheListClaimsTheHourlyGems()
     {
         using (Session s = Main())
         {
@@ -440,7 +440,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F7_TheWorldBossShortcutClosesTheListAndOpensTheBoss()
+    public void TheWorldBossShortcutClosesTheListAndOpensTheBoss()
     {
         using (Session s = Main())
         {
@@ -453,7 +453,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F7_TheCardGiftShowsTheCardsAndAddsThem()
+    public void TheCardGiftShowsTheCardsAndAddsThem()
     {
         using (Session s = Main())
         {
@@ -470,7 +470,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void F7_ARefusedClaimIsOnlyLogged()
+    public void ARefusedClaimIsOnlyLogged()
     {
         using (Session s = Main(Session.Responses("get_activity_type1", "{\"data\": null, \"error\": \"Come back later.\"}")))
         {
@@ -484,10 +484,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- H1-H4 friends
+    // ---------------------------------------------------------------- friends
 
     [Fact]
-    public void H1_TheFriendsListShowsSlotsAPageCountAndDetails()
+    public void TheFriendsListShowsSlotsAPageCountAndDetails()
     {
         using (Session s = Main())
         {
@@ -514,7 +514,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H1_PagingStopsAtBothEnds()
+    public void PagingStopsAtBothEnds()
     {
         using (Session s = Main())
         {
@@ -533,7 +533,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H1_AnEmptyListShowsNoSlots()
+    public void AnEmptyListShowsNoSlots()
     {
         string none = "{\"data\": {\"list\": [], \"max\": 30, \"giftsday\": \"2024-05-01T00:00:00\", \"mygifts\": [], \"togifts\": [], \"togiftsmax\": 10, \"removes\": [], \"newfriends\": []}}";
         using (Session s = Main(Session.Responses("get_friend_info", none)))
@@ -545,7 +545,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H1_ClickingANewFriendClearsItsNewMark()
+    public void ClickingANewFriendClearsItsNewMark()
     {
         using (Session s = Main())
         {
@@ -559,7 +559,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H2_AWaitingGiftOpensTheGiftDialog_CollectingAddsStrength_AndGivingSends()
+    public void AWaitingGiftOpensTheGiftDialog_CollectingAddsStrength_AndGivingSends()
     {
         using (ServerLog log = new ServerLog())
         using (Session s = Main())
@@ -583,7 +583,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H2_GivingIsHiddenForAFriendGivenToToday()
+    public void GivingIsHiddenForAFriendGivenToToday()
     {
         string given = "{\"data\": {\"list\": [20001], \"max\": 30, \"giftsday\": \"" + DateTime.Now.ToString("yyyy-MM-dd") + "T00:00:00\", \"mygifts\": [], \"togifts\": [20001], \"togiftsmax\": 10, \"removes\": [], \"newfriends\": []}}";
         using (Session s = Main(Session.Responses("get_friend_info", given)))
@@ -601,7 +601,7 @@ public class SocialTests
     /// new 20003 shows 20004 unmarked.
     /// </summary>
     [Fact]
-    public void H1_H2_OnlyAGiftIsCollected_AndTheNewMarkGoesWithItsFriend()
+    public void OnlyAGiftIsCollected_AndTheNewMarkGoesWithItsFriend()
     {
         using (Session s = Main())
         {
@@ -619,7 +619,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H3_RemovingAFriendAsksFirst()
+    public void RemovingAFriendAsksFirst()
     {
         using (ServerLog log = new ServerLog())
         using (Session s = Main())
@@ -641,7 +641,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H4_AFriendFoundBySearchIsAdded()
+    public void AFriendFoundBySearchIsAdded()
     {
         using (Session s = Main())
         {
@@ -663,7 +663,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H4_AnEmptySearchOrNoSelectionSendsNothing_AndRefreshDrawsAgain()
+    public void AnEmptySearchOrNoSelectionSendsNothing_AndRefreshDrawsAgain()
     {
         using (ServerLog log = new ServerLog())
         using (Session s = Main())
@@ -683,10 +683,10 @@ public class SocialTests
         }
     }
 
-    // ---------------------------------------------------------------- H6 chat
+    // ---------------------------------------------------------------- chat
 
     [Fact]
-    public void H6_ChatJoinsWithTheBacklog_SendsPublicAndPrivateLines()
+    public void ChatJoinsWithTheBacklog_SendsPublicAndPrivateLines()
     {
         using (ServerLog log = new ServerLog())
         using (Session s = Main())
@@ -714,7 +714,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H6_TextOfOnlySymbolsSendsNothing()
+    public void TextOfOnlySymbolsSendsNothing()
     {
         using (ServerLog log = new ServerLog())
         using (Session s = Main())
@@ -729,7 +729,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void H6_LeavingTheHubLeavesTheChannel()
+    public void LeavingTheHubLeavesTheChannel()
     {
         using (ServerLog log = new ServerLog())
         using (Session s = Main())

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The start (A1-A6, I1-I3): boot, SDK and local sign-in, role creation, entering the hub, the
+/// The start: boot, SDK and local sign-in, role creation, entering the hub, the
 /// refresh after a reconnect, the server's kick and maintenance pushes, the play-time check.
 /// </summary>
 public class StartTests
@@ -75,7 +75,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A1_BootReachesLoginThroughTheSdkAndTheServer()
+    public void BootReachesLoginThroughTheSdkAndTheServer()
     {
         using (Session s = new Session())
         {
@@ -84,9 +84,9 @@ public class StartTests
         }
     }
 
-    /// <summary>A1: with the download on, a file whose download failed is fetched again before the game starts.</summary>
+    /// <summary>With the download on, a file whose download failed is fetched again before the game starts.</summary>
     [Fact]
-    public void A1_AFailedDownloadIsFetchedAgainBeforeTheGameStarts()
+    public void AFailedDownloadIsFetchedAgainBeforeTheGameStarts()
     {
         using (Session s = new Session())
         {
@@ -105,7 +105,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A2_SdkSignInShowsTheNicknameAndTheSex()
+    public void SdkSignInShowsTheNicknameAndTheSex()
     {
         using (Session s = new Session(responses: Session.Responses("id_login", "{\"data\": {\"user\": \"{user}\", \"sn\": 10001, \"nickname\": \"Ann\", \"sex\": \"1\"}}")))
         {
@@ -118,9 +118,9 @@ public class StartTests
         }
     }
 
-    /// <summary>A2: after a sign-in the sex buttons take no click; the signed-in sex stays for Start.</summary>
+    /// <summary>After a sign-in the sex buttons take no click; the signed-in sex stays for Start.</summary>
     [Fact]
-    public void A2_TheSexButtonsRefuseAClickAfterSignIn()
+    public void TheSexButtonsRefuseAClickAfterSignIn()
     {
         using (Session s = new Session())
         {
@@ -131,7 +131,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A2_AnAccountWithNoNicknameGoesToRoleCreation()
+    public void AnAccountWithNoNicknameGoesToRoleCreation()
     {
         using (Session s = new Session(account: "newplayer"))
         {
@@ -142,7 +142,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A2_ASignInErrorShowsTheMessageAndOkSignsInAgain()
+    public void ASignInErrorShowsTheMessageAndOkSignsInAgain()
     {
         string answers = "[{\"data\": null, \"error\": \"The server is full.\"}, {\"data\": {\"user\": \"{user}\", \"sn\": 10001, \"nickname\": \"{user}\", \"sex\": \"0\"}}]";
         using (Session s = new Session(responses: Session.Responses("id_login", answers)))
@@ -155,7 +155,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A3_LocalSignInKeepsTheName()
+    public void LocalSignInKeepsTheName()
     {
         using (Session s = new Session())
         {
@@ -175,7 +175,7 @@ public class StartTests
     [InlineData("")]
     [InlineData("ab_1")]
     [InlineData("abcdefghijk")]
-    public void A3_ANameNotOfOneToTenLettersOrDigitsIsRefused(string name)
+    public void ANameNotOfOneToTenLettersOrDigitsIsRefused(string name)
     {
         using (Session s = new Session())
         {
@@ -188,7 +188,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A4_CreateRoleWithARandomNameThenEnterTheHub()
+    public void CreateRoleWithARandomNameThenEnterTheHub()
     {
         using (Session s = new Session(account: "newplayer"))
         {
@@ -210,7 +210,7 @@ public class StartTests
     [InlineData("myadmin", "That name holds a forbidden word.")]
     [InlineData("abcdefghijklm", "That name is too long.")]
     [InlineData("taken", "That name is already taken.")]
-    public void A4_ARefusedNameKeepsRoleCreationOpen(string name, string message)
+    public void ARefusedNameKeepsRoleCreationOpen(string name, string message)
     {
         using (Session s = new Session(account: "newplayer"))
         {
@@ -224,7 +224,7 @@ public class StartTests
 
     /// <summary>An empty name is not sent; a refused long name does not block the next try.</summary>
     [Fact]
-    public void A4_AnEmptyNameIsRefusedAndALongOneDoesNotBlock()
+    public void AnEmptyNameIsRefusedAndALongOneDoesNotBlock()
     {
         using (Session s = new Session(account: "newplayer"))
         {
@@ -238,7 +238,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A5_StartEntersTheHubWithTheUserInfoOnTheHud()
+    public void StartEntersTheHubWithTheUserInfoOnTheHud()
     {
         using (Session s = new Session())
         {
@@ -252,7 +252,7 @@ public class StartTests
     [Theory]
     [InlineData("{\"data\": null, \"error\": \"No such user.\"}", "No such user.")]
     [InlineData("{\"data\": null}", "Login GetUserInfo error")]
-    public void A5_NoUserInfoKeepsThePlayerInLogin(string answer, string message)
+    public void NoUserInfoKeepsThePlayerInLogin(string answer, string message)
     {
         using (Session s = new Session(responses: Session.Responses("get_user_info", answer)))
         {
@@ -266,7 +266,7 @@ public class StartTests
     }
 
     [Fact]
-    public void A6_TheSocketReopeningRefreshesTheUserInfo()
+    public void TheSocketReopeningRefreshesTheUserInfo()
     {
         using (Session s = new Session())
         using (Server second = new Server())
@@ -287,7 +287,7 @@ public class StartTests
     [Theory]
     [InlineData(0, "You were signed out.")]
     [InlineData(3, "The server is under maintenance.")]
-    public void I1_KickAndMaintenanceLeadBackToLogin(int state, string message)
+    public void KickAndMaintenanceLeadBackToLogin(int state, string message)
     {
         using (Session s = new Session())
         {
@@ -304,7 +304,7 @@ public class StartTests
 
     /// <summary>Cancel on the kick notice ends the game.</summary>
     [Fact]
-    public void I1_CancelAfterAKickEndsThePlayer()
+    public void CancelAfterAKickEndsThePlayer()
     {
         using (Session s = new Session())
         {
@@ -317,7 +317,7 @@ public class StartTests
     }
 
     [Fact]
-    public void I2_AFailedFirstConnectShowsMaintenanceAndOkTriesAgain()
+    public void AFailedFirstConnectShowsMaintenanceAndOkTriesAgain()
     {
         using (Session s = new Session())
         using (Server second = new Server())
@@ -332,7 +332,7 @@ public class StartTests
     }
 
     [Fact]
-    public void I3_ThePlayTimeCheckStartsAndWarnsAMinor()
+    public void ThePlayTimeCheckStartsAndWarnsAMinor()
     {
         using (Session s = new Session())
         {
@@ -344,7 +344,7 @@ public class StartTests
     }
 
     [Fact]
-    public void I3_APlayTimeErrorIsShown()
+    public void APlayTimeErrorIsShown()
     {
         using (Session s = new Session(responses: Session.Responses("fangchenmi", "{\"data\": null, \"error\": \"Play time is not tracked.\"}")))
         {

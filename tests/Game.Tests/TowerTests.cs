@@ -109,7 +109,7 @@ public class TowerTests
     }
 
     [Fact]
-    public void C7_TheTowerMapLeadsThroughTheInfoToTheBoard_AndARollWalksToAFight()
+    public void TheTowerMapLeadsThroughTheInfoToTheBoard_AndARollWalksToAFight()
     {
         using (Session s = Hub())
         {
@@ -145,7 +145,7 @@ public class TowerTests
     }
 
     [Fact]
-    public void C9_TheBossActivityShowsTheBoss_AndStrengthJoinsTheFight()
+    public void TheBossActivityShowsTheBoss_AndStrengthJoinsTheFight()
     {
         using (Session s = Hub())
         {
@@ -172,11 +172,11 @@ public class TowerTests
     }
 
     /// <summary>
-    /// C9: the boss window opens with today's ranks in its rows (the scene's today box tells the
+    /// The boss window opens with today's ranks in its rows (the scene's today box tells the
     /// window), and the total box shows the all-time ranks; opened again, it shows the new ranks.
     /// </summary>
     [Fact]
-    public void C9_TheBossWindowOpensWithTodaysRanks_AndTheTotalBoxShowsAllTime()
+    public void TheBossWindowOpensWithTodaysRanks_AndTheTotalBoxShowsAllTime()
     {
         string info = "{\"data\": {\"TopTen\": [{\"s\": 20001, \"k\": 3, \"n\": \"Ann\"}], \"TotalTopTen\": [{\"s\": 20002, \"k\": 9, \"n\": \"Bob\"}], \"InitHp\": 100000, \"Hp\": 65000, \"JoinFee\": 5}}";
         string again = "{\"data\": {\"TopTen\": [{\"s\": 20003, \"k\": 5, \"n\": \"Cid\"}, {\"s\": 20001, \"k\": 4, \"n\": \"Ann\"}], \"InitHp\": 100000, \"Hp\": 60000, \"JoinFee\": 5}}";
