@@ -1073,7 +1073,7 @@ public class CombatWnd : Window<CombatWnd>
     {
         // With reverse set, the side is read from the peer's point of view: a code below
         // SelfPlayer on the sender's side is the local player's card.
-        bool our = reverse ? (target < Global.SelfPlayer ? true : false) : (target >= Global.SelfPlayer ? true : false);
+        bool our = reverse ? target < Global.SelfPlayer : target >= Global.SelfPlayer;
         return FindCard(our ? selfHandController : otherHandController, target, sn);
     }
 
@@ -1097,7 +1097,7 @@ public class CombatWnd : Window<CombatWnd>
 
     bool GetOurByTarget(Target target)
     {
-        return (int)target >= Global.SelfPlayer ? true : false;
+        return (int)target >= Global.SelfPlayer;
     }
 
     void ParseAction(ActionRunDto ard)
@@ -1380,7 +1380,7 @@ public class CombatWnd : Window<CombatWnd>
     {
         // A message from the peer is written from its own point of view, so its "enemy" marker
         // means the local player here; every *Parse handler relies on this swap.
-        return val == Global.Action_Enemy ? true : false;
+        return val == Global.Action_Enemy;
     }
 
     void OnChangeLifeParse(List<SmartInt> vs)
@@ -1768,8 +1768,8 @@ public class CombatWnd : Window<CombatWnd>
         SmartInt target = vs[1];
         SmartInt sn = vs[2];
         bool our = GetPvpParseOur(vs[3]);
-        bool combatState = (int)vs[4] == 1 ? true : false;
-        bool normal = (int)vs[5] == 1 ? true : false;
+        bool combatState = (int)vs[4] == 1;
+        bool normal = (int)vs[5] == 1;
         Card card = FindCardByTarget(target, sn, true);
         StartCoroutine(OnSummomDo(card, our, combatState, normal));
     }
@@ -2387,7 +2387,7 @@ public class CombatWnd : Window<CombatWnd>
 
     void OnChangeCardStateParse(List<SmartInt> vs)
     {
-        bool isAttack = (int)vs[3] == 1 ? true : false;
+        bool isAttack = (int)vs[3] == 1;
         CardCombat card = (CardCombat)FindCardByTarget(vs[1], vs[2], true);
         StartCoroutine(OnChangeCardStateDo(card, isAttack));
     }
@@ -3274,7 +3274,7 @@ public class CombatWnd : Window<CombatWnd>
             case Global.Action_Summom:
                 foreach (Card item in cards1)
                 {
-                    yield return StartCoroutine(OnSummom(item, self, (int)vs[1] == 1 ? true : false, null, false));
+                    yield return StartCoroutine(OnSummom(item, self, (int)vs[1] == 1, null, false));
                 }
                 break;
 
