@@ -10,11 +10,11 @@ public class CTCard : CardShow
 	public override void Setting ()
 	{
 		print ("Setting");
-		if (cardData.Type <= CardType.MONSTER_XUANXIANG) {
+		if (cardData.Type <= CardType.MonsterCard) {
 			//怪兽卡
 			SetMonsterCardDisplay ();
 			sprite_kuang.spriteName = "Monster_kuang";
-		} else if (cardData.Type <= CardType.MAGIC_XUANXIANG) {
+		} else if (cardData.Type <= CardType.MagicCard) {
 			//魔法卡
 			SetMagicTrapCardDisplay ();
 			sprite_kuang.spriteName = "magic_kuang";

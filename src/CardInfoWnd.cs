@@ -131,10 +131,10 @@ public class CardInfoWnd : Window<CardInfoWnd>
     void InitInfo()
     {
         label_name1.text = mCardData.Name;
-        // Card types are ordered: values up to MonsterEarthTAG11 are monsters, values up to
-        // MagicTAG21 are magic, and anything higher is a trap. Reordering CardType would change
+        // Card types are ordered: values up to MonsterCard are monsters, values up to
+        // MagicCard are magic, and anything higher is a trap. Reordering CardType would change
         // this branch.
-        if (mCardData.Type <= CardType.MonsterEarthTAG11)         //怪兽卡显示
+        if (mCardData.Type <= CardType.MonsterCard)         //怪兽卡显示
         {
             //  怪兽卡设置
             SetMonsterCardDisplay();
@@ -192,7 +192,7 @@ public class CardInfoWnd : Window<CardInfoWnd>
 
         }
         //  魔陷卡设置
-        else if (mCardData.Type <= CardType.MagicTAG21)        //魔法卡显示
+        else if (mCardData.Type <= CardType.MagicCard)        //魔法卡显示
         {
             label_needOblation.enabled = false;
             label_needOblationNot.enabled = false;

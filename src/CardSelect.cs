@@ -21,14 +21,14 @@ public class CardSelect : CardShow
 
     public override void Setting()
     {
-        // Unlike CardInfoWnd, this uses equality with MagicTAG21, so any other non-monster type
+        // Unlike CardInfoWnd, this uses equality with MagicCard, so any other non-monster type
         // gets the trap frame.
-        if (cardData.Type <= CardType.MonsterEarthTAG11)         //怪兽卡显示
+        if (cardData.Type <= CardType.MonsterCard)         //怪兽卡显示
         {
             SetMonsterCardDisplay();
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (cardData.Type == CardType.MagicTAG21)        //魔法卡显示
+        else if (cardData.Type == CardType.MagicCard)        //魔法卡显示
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";

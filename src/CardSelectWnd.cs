@@ -344,7 +344,7 @@ public class CardSelectWnd : Window<CardSelectWnd> {
 		}
 		// The card-type enum is ordered: anything up to SpecialCard is a monster, up to MagicCard
 		// is magic, and the rest is trap.
-		if (cd.Type <= CardType.Type_SpecialCard) {
+		if (cd.Type <= CardType.MonsterCard) {
 			SetMonsterCardDisplay();
 			// Stars shift 8 units left per star to stay centred. For example, 3 stars gives x = 35
 			// - 24 = 11.
@@ -352,7 +352,7 @@ public class CardSelectWnd : Window<CardSelectWnd> {
 			sprite_kuang.spriteName = "Monster_kuang";
 			label_atk.text = string.Format (label_atk.cacheText, cd.Atk);
 			label_def.text = string.Format (label_def.cacheText, cd.Def);
-		} else if (cd.Type <= CardType.Type_MagicCard) {
+		} else if (cd.Type <= CardType.MagicCard) {
 			SetMagicTrapCardDisplay();
 			cardGrid.transform.localPosition = new Vector3(-32+cd.Star*-8,119,0);			
 			sprite_kuang.spriteName = "magic_kuang";

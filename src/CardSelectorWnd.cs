@@ -216,15 +216,15 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
         }
         else if (mSelectorStar == 0)
         {
-            if (mSelectorCardType == (int)CardType.Spell)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
-                // With the Spell filter, every type whose value is at or below Spell is kept, so
-                // the Spell filter covers more than one type.
+                // With the Monster filter, every type whose value is at or below Monster is kept, so
+                // the Monster filter covers more than one type.
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType);
             }
-            else if (mSelectorCardType == (int)CardType.Building || mSelectorCardType == (int)CardType.Trap)
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
-                // Building and Trap keep their whole group: 12 to 21 and 22 to 31.
+                // MagicSpell and MagicTrap keep their whole group: 12 to 21 and 22 to 31.
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10);
             }
             else
@@ -234,11 +234,11 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
         }
         else
         {
-            if (mSelectorCardType == (int)CardType.Spell)
+            if (mSelectorCardType == (int)CardDataType.Monster)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Star == mSelectorStar);
             }
-            else if (mSelectorCardType == (int)CardType.Building || mSelectorCardType == (int)CardType.Trap)
+            else if (mSelectorCardType == (int)CardDataType.MagicSpell || mSelectorCardType == (int)CardDataType.MagicTrap)
             {
                 mCardDatas = mCardDatasCache.FindAll(obj => obj.Type <= mSelectorCardType && obj.Type > mSelectorCardType - 10 && obj.Star == mSelectorStar);
             }
@@ -260,10 +260,10 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
                 break;
             case (int)SortType.AtkUp:
                 mCardDatas.Sort((x, y) => ((int)x.Atk).CompareTo((int)y.Atk));
-                // After sorting by attack, types at or below Spell stay first and higher types are
+                // After sorting by attack, types at or below Monster stay first and higher types are
                 // moved to the end; FindAll keeps the sorted order inside each group.
-                List<CardData> list = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardType.Spell));
-                list.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardType.Spell));  //放法在最后
+                List<CardData> list = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                list.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));  //放法在最后
                 mCardDatas = list;
                 break;
             case (int)SortType.CostDown:
@@ -278,8 +278,8 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
             case (int)SortType.DefUp:
                 mCardDatas.Sort((x, y) => ((int)x.Def).CompareTo((int)y.Def));
                 // Same regrouping as the AtkUp case, applied after sorting by defence.
-                List<CardData> list2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardType.Spell));
-                list2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardType.Spell));  //放法在最后
+                List<CardData> list2 = new List<CardData>(mCardDatas.FindAll(obj => obj.Type <= (int)CardDataType.Monster));
+                list2.AddRange(mCardDatas.FindAll(obj => obj.Type > (int)CardDataType.Monster));  //放法在最后
                 mCardDatas = list2;
                 break;
             default:
@@ -400,15 +400,15 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
             }
             else if (index == 1)
             {
-                mSelectorCardType = (int)CardType.Spell;
+                mSelectorCardType = (int)CardDataType.Monster;
             }
             else if (index == 2)
             {
-                mSelectorCardType = (int)CardType.Building;
+                mSelectorCardType = (int)CardDataType.MagicSpell;
             }
             else if (index == 3)
             {
-                mSelectorCardType = (int)CardType.Trap;
+                mSelectorCardType = (int)CardDataType.MagicTrap;
             }
             ShowBySelector();
         });
@@ -460,35 +460,35 @@ public class CardSelectorWnd : Window<CardSelectorWnd>
             // other.
             if (index == 1)
             {
-                mSelectorCardType = (int)CardType.Spell;
+                mSelectorCardType = (int)CardDataType.Monster;
             }
             else if (index == 2)
             {
-                mSelectorCardType = (int)CardType.Building;
+                mSelectorCardType = (int)CardDataType.MagicSpell;
             }
             else if (index == 3)
             {
-                mSelectorCardType = (int)CardType.Trap;
+                mSelectorCardType = (int)CardDataType.MagicTrap;
             }
             else if (index == 4)
             {
-                mSelectorCardType = (int)CardType.Barbarian;
+                mSelectorCardType = (int)CardDataType.CMonsterWater;
             }
             else if (index == 5)
             {
-                mSelectorCardType = (int)CardType.Archer;
+                mSelectorCardType = (int)CardDataType.CMonsterFire;
             }
             else if (index == 6)
             {
-                mSelectorCardType = (int)CardType.Giant;
+                mSelectorCardType = (int)CardDataType.CMonsterWood;
             }
             else if (index == 7)
             {
-                mSelectorCardType = (int)CardType.Magician;
+                mSelectorCardType = (int)CardDataType.CMonsterEarth;
             }
             else if (index == 8)
             {
-                mSelectorCardType = (int)CardType.Mountaineer;
+                mSelectorCardType = (int)CardDataType.CMonsterGold;
             }
             else
             {

@@ -41,11 +41,11 @@ public class CardShow : Card {
 		}
 
 		if (label_atk != null) {
-			if (cardData.Type <= CardType.Type_SpecialCard) {
+			if (cardData.Type <= CardType.MonsterCard) {
 			SetMonsterCardDisplay();
 			label_atk.text = string.Format(label_atk.cacheText,cardData.Atk);
 			label_def.text = string.Format(label_def.cacheText,cardData.Def);
-			} else if (cardData.Type == CardType.Type_MagicCard) {
+			} else if (cardData.Type == CardType.MagicCard) {
 			SetMagicTrapCardDisplay();
 
 			} else {

@@ -58,7 +58,7 @@ public class Cemetery : MonoBehaviour {
 		// clicks reach the graveyard itself.
 		ch.gameObject.SetActive (false);
 		Destroy (ch.collider);
-		if (card.cardData.Type <= CardType.Type_SpecialCard && (card.MyTarget == Target.OurCombat || card.MyTarget == Target.EnemyCombat)) {
+		if (card.cardData.Type <= CardType.MonsterCard && (card.MyTarget == Target.OurCombat || card.MyTarget == Target.EnemyCombat)) {
 			if (card.groupGO != null) {
 				card.groupGO.animation.Play ("Shake1");
 			}
@@ -84,7 +84,7 @@ public class Cemetery : MonoBehaviour {
 					SpwanLine (suiPians.GetChild (i).gameObject);
 				}
 			yield return new WaitForSeconds (0.6f);
-			} else if (card.cardData.Type == CardType.Type_MagicCard) {
+			} else if (card.cardData.Type == CardType.MagicCard) {
 				Window<CombatFXManager>.instance.SpwanFX (Window<CombatFXManager>.instance.chuPai_3, 
 			                                          card.transform.position, 2f);
 				yield return new WaitForSeconds (0.5f);

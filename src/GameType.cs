@@ -456,7 +456,7 @@ public enum ActionID
 public static class CardType
 {
     // Plain int constants: the card table's Type is an int and the views compare it with these
-    // directly (Type <= CardType.MONSTER_XUANXIANG).
+    // directly (Type <= CardType.MonsterCard).
     public const int
     King = 1,
     Savage = 2,
@@ -469,29 +469,7 @@ public static class CardType
     MagicCard = 21,
     TrapCard = 31,
 
-    NengliangCard = 41,
-
-    // The views' names for the category bounds: a Type up to 11 is a monster, up to 21 magic,
-    // anything higher a trap.
-    MonsterEarthTAG11 = 11,
-    Type_SpecialCard = 11,
-    MONSTER_XUANXIANG = 11,
-    SpriteY = 11,
-    MagicTAG21 = 21,
-    Type_MagicCard = 21,
-    MAGIC_XUANXIANG = 21,
-    Juxianshu = 21,
-
-    // Card selector filters: Spell keeps every monster (Type up to 11), Building the magic cards,
-    // Trap the traps; the five races are the monster Types 1 to 5 in the selector's order.
-    Spell = 11,
-    Building = 21,
-    Trap = 31,
-    Barbarian = 1,
-    Archer = 2,
-    Giant = 3,
-    Magician = 4,
-    Mountaineer = 5;
+    NengliangCard = 41;
 }
 public enum GameLink
 {

@@ -259,10 +259,10 @@ public class ScoreExchangePanel : MonoBehaviour
 			});
 			// 解决魔法陷阱攻击力问题
 			List<CardData> cds = new List<CardData> (mCardDatas.FindAll (delegate(CardData obj) {
-				return obj.Type <= CardType.MONSTER_XUANXIANG;
+				return obj.Type <= CardType.MonsterCard;
 			}));
 			cds.AddRange (mCardDatas.FindAll (delegate(CardData obj) {
-				return obj.Type > CardType.MONSTER_XUANXIANG;
+				return obj.Type > CardType.MonsterCard;
 			}));
 			mCardDatas = cds;
 			break;
@@ -287,10 +287,10 @@ public class ScoreExchangePanel : MonoBehaviour
 			});
 			// 解决魔法陷阱攻击力问题
 			List<CardData> cds2 = new List<CardData> (mCardDatas.FindAll (delegate(CardData obj) {
-				return obj.Type <= CardType.MONSTER_XUANXIANG;
+				return obj.Type <= CardType.MonsterCard;
 			}));
 			cds2.AddRange (mCardDatas.FindAll (delegate(CardData obj) {
-				return obj.Type > CardType.MONSTER_XUANXIANG;
+				return obj.Type > CardType.MonsterCard;
 			}));
 			mCardDatas = cds2;
 			break;
@@ -439,7 +439,7 @@ public class ScoreExchangePanel : MonoBehaviour
 		label_useinfo.text = cd.GetEffectInfo ();
 		label_race.text = cd.GetRaceInfo ();
 		label_infocost.text = cd.Cost.ToString ();
-		if (cd.Type <= CardType.MONSTER_XUANXIANG) {
+		if (cd.Type <= CardType.MonsterCard) {
 			SetMonsterCardDisplay ();
 			// Shifts the star row left by 5 for each star beyond the first; monsters are offset by
 			// a further 10, so 3 stars gives x = 0.
@@ -447,7 +447,7 @@ public class ScoreExchangePanel : MonoBehaviour
 			label_atk.text = string.Format (label_atk.cacheText, cd.Atk);
 			label_def.text = string.Format (label_def.cacheText, cd.Def);
 			sprite_kuang.spriteName = "Monster_kuang";
-		} else if (cd.Type <= CardType.MAGIC_XUANXIANG) {
+		} else if (cd.Type <= CardType.MagicCard) {
 			SetMagicTrapCardDisplay ();
 			cardGrid.transform.localPosition = new Vector3 ((cd.Star - 1) * -5, 69, 0);
 			sprite_kuang.spriteName = "magic_kuang";

@@ -53,9 +53,9 @@ public class ScoreItem : MonoBehaviour
             label_name1.text = mCardData.Name;
         }
 
-        // Card types up to SpriteY are monsters and show attack and defence; other types hide
+        // Card types up to MonsterCard are monsters and show attack and defence; other types hide
         // them.
-        if (mCardData.Type <= (SmartInt)CardType.SpriteY)//monster
+        if (mCardData.Type <= (SmartInt)CardType.MonsterCard)//monster
         {
             label_atk.gameObject.SetActive(true);
             label_def.gameObject.SetActive(true);

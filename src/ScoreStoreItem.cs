@@ -90,14 +90,14 @@ public class ScoreStoreItem : MonoBehaviour
             label_name1.text = mCardData.Name;
         }
 
-        if (mCardData.Type <= (SmartInt)CardType.SpriteY)//monster
+        if (mCardData.Type <= (SmartInt)CardType.MonsterCard)//monster
         {
             SetMonsterCardDisplay();
             label_atk.text = string.Format(label_atk.cacheText, mCardData.Atk);
             label_def.text = string.Format(label_def.cacheText, mCardData.Def);
             sprite_kuang.spriteName = "Monster_kuang";
         }
-        else if (mCardData.Type <= (SmartInt)CardType.Juxianshu)
+        else if (mCardData.Type <= (SmartInt)CardType.MagicCard)
         {
             SetMagicTrapCardDisplay();
             sprite_kuang.spriteName = "magic_kuang";

@@ -19,7 +19,7 @@ public class UnLoadCard : MonoBehaviour
 		}
 		set {
 			mCardData = value;
-			if (mCardData.Type <= CardType.MONSTER_XUANXIANG) {
+			if (mCardData.Type <= CardType.MonsterCard) {
 				label_atk.gameObject.SetActive (true);
 				label_def.gameObject.SetActive (true);
 				
