@@ -231,8 +231,8 @@ public class CardSelectWnd : Window<CardSelectWnd> {
         else
         {
                 // In select and summon mode a card shows its face only if its target is at least
-                // DetailSelf or it is flagged as shown; hidden cards stay face down.
-                cs.Show(cards[i].MyTarget >= Target.DetailSelf || cards[i].isShow);
+                // OurCardGroup or it is flagged as shown; hidden cards stay face down.
+                cs.Show(cards[i].MyTarget >= Target.OurCardGroup || cards[i].isShow);
 			UIHelper.Register (cs.gameObject).onClick = OnClickSelect;
 		}
 			

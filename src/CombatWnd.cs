@@ -1041,7 +1041,7 @@ public class CombatWnd : Window<CombatWnd>
         Card temp = null;
         SmartInt temptarget = target;
         // Codes below Global.SelfPlayer are shifted by Global.SelfPlayerOffset so that both sides'
-        // codes fall on the same Target.*Self cases; the controller argument already decides which
+        // codes fall on the same Target.Our* cases; the controller argument already decides which
         // side is searched.
         if (temptarget < Global.SelfPlayer)
         {
@@ -1049,19 +1049,19 @@ public class CombatWnd : Window<CombatWnd>
         }
         switch ((int)temptarget)
         {
-            case (int)Target.GroupSelf:
+            case (int)Target.OurCardGroup:
                 temp = controller.cardGroupPoint.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
-            case (int)Target.HandCardSelf:
+            case (int)Target.OurHand:
                 temp = controller.CardHandList.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
-            case (int)Target.CombatCardSelf:
+            case (int)Target.OurCombat:
                 temp = controller.AllCardCombat.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             case (int)Target.OurCemetery:
                 temp = controller.cemetery.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
-            case (int)Target.TrapArea:
+            case (int)Target.OurTrap:
                 temp = controller.trap.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             default:
@@ -3422,7 +3422,7 @@ public class CombatWnd : Window<CombatWnd>
                     {
                         yield return StartCoroutine(OnCantUse(card, (SmartInt)(Round + card.cardData.LastRound) > 0 ? (SmartInt)(Round + card.cardData.LastRound) : 1, vs[1], !self));
                     }
-                    else if ((int)vs[4] == (int)Target.OurPlayer)
+                    else if ((int)vs[4] == (int)Target.OurLife)
                     {
                         yield return StartCoroutine(OnCantUse(card, (SmartInt)(Round + card.cardData.LastRound) > 0 ? (SmartInt)(Round + card.cardData.LastRound) : 1, vs[1], self));
                     }
@@ -3444,7 +3444,7 @@ public class CombatWnd : Window<CombatWnd>
             case Global.Action_CannalBufferByPlayer:
                 {
                     SmartInt target2 = vs[4];
-                    if ((int)target2 == (int)Target.OurPlayer)
+                    if ((int)target2 == (int)Target.OurLife)
                     {
                         yield return StartCoroutine(OnCannalBufferByPlayer(card, vs[1], self));
                     }
@@ -4016,14 +4016,14 @@ public class CombatWnd : Window<CombatWnd>
 
         switch ((int)target)
         {
-            case (int)Target.EnemyGroup:
+            case (int)Target.EnemyCardGroup:
                 foreach (Card item in GetController(!our).cardGroupPoint.Cards)
                 {
                     temp.cards1.Add(item);
                 }
                 break;
 
-            case (int)Target.OurGroup:
+            case (int)Target.OurCardGroup:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
                     temp.cards1.Add(item);
@@ -4110,7 +4110,7 @@ public class CombatWnd : Window<CombatWnd>
                 }
                 break;
 
-            case (int)Target.DoubleGroupIn:
+            case (int)Target.DoubleCardGroup:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
                     temp.cards1.Add(item);
@@ -4120,7 +4120,7 @@ public class CombatWnd : Window<CombatWnd>
                     temp.cards2.Add(item);
                 }
                 break;
-            case (int)Target.DoubleHandIn:
+            case (int)Target.DoubleCardHand:
                 foreach (CardHand item in GetController(our).CardHandList)
                 {
                     temp.cards1.Add(item);
@@ -4130,7 +4130,7 @@ public class CombatWnd : Window<CombatWnd>
                     temp.cards2.Add(item);
                 }
                 break;
-            case (int)Target.DoubleCombatIn:
+            case (int)Target.DoubleCardCombat:
                 foreach (CardCombat item in GetController(our).AllCardCombat)
                 {
                     temp.cards1.Add(item);
@@ -4151,8 +4151,8 @@ public class CombatWnd : Window<CombatWnd>
                 }
                 break;
 
-            case (int)Target.ThisCard:
-                // ThisCard returns before the removal step below, so the card itself stays
+            case (int)Target.Self:
+                // Self returns before the removal step below, so the card itself stays
                 // selectable; every other area excludes the card using the effect. Unknown codes
                 // return empty lists.
                 temp.cards1.Add(exceptCard);

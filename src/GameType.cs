@@ -360,22 +360,6 @@ public enum Target
 	
     Self = 31,
 
-    // Names the combat code uses for the values above. The *Self codes and DetailSelf are the
-    // local side's (our) codes; OurPlayer is the player's life; the *In codes give both sides'
-    // cards in two lists; ThisCard is the card using the effect.
-    GroupSelf = 11,
-    HandCardSelf = 12,
-    CombatCardSelf = 13,
-    TrapArea = 17,
-    DetailSelf = 11,
-    EnemyGroup = 1,
-    OurGroup = 11,
-    OurPlayer = 15,
-    DoubleGroupIn = 21,
-    DoubleHandIn = 22,
-    DoubleCombatIn = 23,
-    ThisCard = 31,
-
     // The attacking (our) and attacked (enemy) card of the current fight, 10 apart like the areas.
     LookEnemyCard = 8,
     LookOurCard = 18,
