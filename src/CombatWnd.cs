@@ -313,7 +313,7 @@ public class CombatWnd : Window<CombatWnd>
 
         yield return StartCoroutine(IntoDrawLink(cards));
 
-        if (CombatManager.instance.combatType == CombatType.VERSACOMBAT)
+        if (CombatManager.instance.combatType == CombatType.NORMAL)
         {
             if (!Self || Auto)
             {
@@ -396,7 +396,7 @@ public class CombatWnd : Window<CombatWnd>
     IEnumerator RoundOver()
     {
         Debug.Log("RoundOver");
-        if (CombatManager.instance.combatType == CombatType.VERSACOMBAT)
+        if (CombatManager.instance.combatType == CombatType.NORMAL)
         {
             // The server checks the round's recorded actions and returns either a reward, which
             // ends the match, or the cards for the next draw.
@@ -1018,7 +1018,7 @@ public class CombatWnd : Window<CombatWnd>
         }
         yield return new WaitForSeconds(0.5f);
 
-        if (CombatManager.instance.combatType == CombatType.VERSACOMBAT)
+        if (CombatManager.instance.combatType == CombatType.NORMAL)
             StartCoroutine(RoundOver());
         else if (CombatManager.instance.combatType == CombatType.PVP)
         {

@@ -34,9 +34,6 @@ public enum CombatType
     NORMAL,
     PVP,
     Play,
-
-    // The name CombatWnd uses for a normal (server-checked) fight.
-    VERSACOMBAT = NORMAL,
 }
 
 public enum ECompareType
