@@ -1,5 +1,5 @@
 /// <summary>
-/// What a player's CantUseBuffer blocks; the value is the buffer's ToValue (CardHand and
+/// What a player's WuFaShiYong buffer blocks; the value is the buffer's ToValue (CardHand and
 /// CardCombat test 1 to 3, 5 and 6 by number).
 /// </summary>
 public enum CantUseType

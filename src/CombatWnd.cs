@@ -548,7 +548,7 @@ public class CombatWnd : Window<CombatWnd>
         {
             HandController currentController = GetController(Self);
 
-            if (currentController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Summon))
+            if (currentController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Summon))
             {
                 yield break;
             }
@@ -666,7 +666,7 @@ public class CombatWnd : Window<CombatWnd>
         {
             HandController currentController = GetController(Self);
 
-            if (currentController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Trap))
+            if (currentController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Trap))
             {
                 yield break;
             }
@@ -692,7 +692,7 @@ public class CombatWnd : Window<CombatWnd>
 
             HandController currentController = GetController(Self);
 
-            if (currentController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Magic))
+            if (currentController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Magic))
             {
                 yield break;
             }
@@ -1318,19 +1318,19 @@ public class CombatWnd : Window<CombatWnd>
             {
                 HandController control = GetController(our);
                 bool canXiXue = false;
-                // SafeBuffer flips the sign only for magic damage; the branches are exclusive, so
+                // XiaoGuoFanZhuan flips the sign only for magic damage; the branches are exclusive, so
                 // only the first buffer that matches applies.
-                if (control.ExistsBuffer((int)ActionID.SafeBuffer) && card != null && card.cardData.Type == Global.CardMagicType)
+                if (control.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan) && card != null && card.cardData.Type == Global.CardMagicType)
                 {
                     life = 0 - life;
                 }
-                else if (control.ExistsBuffer((int)ActionID.ReverseBuffer))
+                else if (control.ExistsBuffer((int)ActionID.ShangHaiFanTan))
                 {
                     our = !our;
                 }
-                else if (control.ExistsBuffer((int)ActionID.BecomeBuffer))
+                else if (control.ExistsBuffer((int)ActionID.ShangHaiGongXiang))
                 {
-                    // BecomeBuffer applies the same change to the other player as well. It is
+                    // ShangHaiGongXiang applies the same change to the other player as well. It is
                     // started without waiting, and checkBuffer=false stops it from looping back
                     // here.
                     StartCoroutine(OnChangeLife(card, life, !our, false));
@@ -1437,9 +1437,9 @@ public class CombatWnd : Window<CombatWnd>
             SmartInt val = (card.Atk + atk < 0) ? -card.Atk : atk;
 
             HandController control = GetControllerByTarget((int)card.MyTarget);
-            // SafeBuffer on the card owner's side reverses the change, so a debuff becomes a buff
+            // XiaoGuoFanZhuan on the card owner's side reverses the change, so a debuff becomes a buff
             // of the same size.
-            if (control.ExistsBuffer((int)ActionID.SafeBuffer))
+            if (control.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan))
             {
                 val = 0 - val;
             }
@@ -1509,7 +1509,7 @@ public class CombatWnd : Window<CombatWnd>
             SmartInt val = (card.Def + def < 0) ? -card.Def : def;
 
             HandController control = GetControllerByTarget((int)card.MyTarget);
-            if (control.ExistsBuffer((int)ActionID.SafeBuffer))
+            if (control.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan))
             {
                 val = 0 - val;
             }
@@ -1691,12 +1691,12 @@ public class CombatWnd : Window<CombatWnd>
         for (int i = 0; i < controll.buffers.Count; i++)
         {
             var cb = controll.buffers[i];
-            if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Attack)
+            if ((int)cb.ID == (int)ActionID.WuFaShiYong && (int)cb.ToValue == (int)CantUseType.Attack)
             {
                 noattack = true;
                 nodef = false;
             }
-            else if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Def)
+            else if ((int)cb.ID == (int)ActionID.WuFaShiYong && (int)cb.ToValue == (int)CantUseType.Def)
             {
                 noattack = false;
                 nodef = true;
@@ -2349,12 +2349,12 @@ public class CombatWnd : Window<CombatWnd>
         {
             var cb = controll.buffers[i];
 
-            if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Attack)
+            if ((int)cb.ID == (int)ActionID.WuFaShiYong && (int)cb.ToValue == (int)CantUseType.Attack)
             {
                 noattack = true;
                 nodef = false;
             }
-            else if ((int)cb.ID == (int)ActionID.CantUseBuffer && (int)cb.ToValue == (int)CantUseType.Def)
+            else if ((int)cb.ID == (int)ActionID.WuFaShiYong && (int)cb.ToValue == (int)CantUseType.Def)
             {
                 noattack = false;
                 nodef = true;

@@ -419,12 +419,6 @@ public enum ActionID
 	
     CannalBufferByCard =45,
     CannalBufferByPlayer=46,
-
-    // Player buffer IDs are the codes of the actions that set them.
-    SafeBuffer = XiaoGuoFanZhuan,
-    ReverseBuffer = ShangHaiFanTan,
-    BecomeBuffer = ShangHaiGongXiang,
-    CantUseBuffer = WuFaShiYong,
 	
     ParticleShow = 997,
     DrawCards = 998,

@@ -349,12 +349,12 @@ public class HandController : MonoBehaviour
     /// </summary>
     public void CantUserBuffer(SmartInt round, SmartInt val)
     {
-        SetBuffer((int)ActionID.CantUseBuffer, val, round);
+        SetBuffer((int)ActionID.WuFaShiYong, val, round);
     }
 
     public void XiaoGuoFanZhuanBuffer(SmartInt round)
     {
-        CardBuffer buffer = SetBuffer((int)ActionID.SafeBuffer, 0, round);
+        CardBuffer buffer = SetBuffer((int)ActionID.XiaoGuoFanZhuan, 0, round);
         if (buffer.EffectGo == null)
         {
             buffer.EffectGo = PutEffect(XiaoGuoFanZhuanEffect.Create());
@@ -363,7 +363,7 @@ public class HandController : MonoBehaviour
 
     public void ShangHaiFanTanBuffer(SmartInt round)
     {
-        CardBuffer buffer = SetBuffer((int)ActionID.ReverseBuffer, 0, round);
+        CardBuffer buffer = SetBuffer((int)ActionID.ShangHaiFanTan, 0, round);
         if (buffer.EffectGo == null)
         {
             buffer.EffectGo = PutEffect(ShangHaiFanTanEffect.Create());
@@ -372,7 +372,7 @@ public class HandController : MonoBehaviour
 
     public void ShangHaiGongXiangBuffer(SmartInt round)
     {
-        CardBuffer buffer = SetBuffer((int)ActionID.BecomeBuffer, 0, round);
+        CardBuffer buffer = SetBuffer((int)ActionID.ShangHaiGongXiang, 0, round);
         if (buffer.EffectGo == null)
         {
             buffer.EffectGo = PutEffect(ShangHaiGongXiangEffect.Create());

@@ -533,8 +533,8 @@ public class CombatTests
     /// ShangHaiFanTan sends the damage to the other player, ShangHaiGongXiang gives it to both.
     /// </summary>
     [Theory]
-    [InlineData(8109, (int)ActionID.ReverseBuffer, 4000, 3500)]
-    [InlineData(8110, (int)ActionID.BecomeBuffer, 3500, 3500)]
+    [InlineData(8109, (int)ActionID.ShangHaiFanTan, 4000, 3500)]
+    [InlineData(8110, (int)ActionID.ShangHaiGongXiang, 3500, 3500)]
     public void BuffersTurnALifeChange(int card, int buffer, int ourLife, int enemyLife)
     {
         string fight = Fight(new[] { card, 1001, 1001, 1001, 1001, 1001 }, 4000, new[] { 1001, 1001, 1001, 1001, 1001, 1001 });
@@ -580,9 +580,9 @@ public class CombatTests
         using (Session s = Spar(Responses("normal_combat_init", fight), true))
         {
             UseMagic(s);
-            Assert.True(s.WaitFor(() => Ours.ExistsBuffer((int)ActionID.SafeBuffer)));
+            Assert.True(s.WaitFor(() => Ours.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan)));
             UseMagic(s);
-            Assert.True(s.WaitFor(() => Ours.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Magic)));
+            Assert.True(s.WaitFor(() => Ours.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Magic)));
             s.Run("wait 1");
             s.Run("click " + HandGrid + "000");
             Assert.True(s.WaitFor(() => Shown<CardInfoWnd>()));
