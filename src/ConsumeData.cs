@@ -13,15 +13,15 @@ public class ConsumeData
     /// </summary>
     public static string GetIcon(SmartInt id)
     {
-        if(id == 2)
+        if(id == (int)PropsType.Gold)
         {
             return "gold";
         }
-        if (id == 3)
+        if (id == (int)PropsType.Masonry)
         {
             return "zuanshi";
         }
-        if (id == 4)
+        if (id == (int)PropsType.Strength)
         {
             return "shandian";
         }
