@@ -17,7 +17,7 @@ public class RandomData
     /// </summary>
     public void Deserialize(RandomDataTable sdt)
     {
-        ID = (SmartInt)sdt.ID;
+        ID = sdt.ID;
         string[] Card1Arr = sdt.Card1.Split(';');
         string[] Card2Arr = sdt.Card2.Split(';');
         string[] Card3Arr = sdt.Card3.Split(';');

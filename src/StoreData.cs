@@ -27,8 +27,8 @@ public class StoreData
         Consume = new ConsumeData();
         // A missing '*' leaves one part and makes the next line throw; non-numeric text makes
         // Int32.Parse throw FormatException.
-        Consume.ID = (SmartInt)(Int32.Parse(exchangeString[0]));
-        Consume.Num = (SmartInt)(Int32.Parse(exchangeString[1]));
+        Consume.ID = Int32.Parse(exchangeString[0]);
+        Consume.Num = Int32.Parse(exchangeString[1]);
         Group = Exchange.Deserialize(sdt.Group);
     }
 
