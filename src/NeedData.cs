@@ -6,10 +6,10 @@ public class NeedData
     /// <summary>
     /// A null Reward throws here, and a blank one throws in int.Parse; values are ';'-separated.
     /// </summary>
-    public void Deserialize(NeedDataTable sdt)
+    public void Deserialize(NeedDataTable ndt)
     {
-        ID = sdt.ID;
-        string[] strarr = sdt.Reward.Split(';');
+        ID = ndt.ID;
+        string[] strarr = ndt.Reward.Split(';');
         Reward = new int[strarr.Length];
         for (int i = 0; i < strarr.Length; i++)
         {

@@ -9,12 +9,12 @@ public class NpcData
     public SmartInt Level { get; set; }
     public SmartInt Hp { get; set; }
 
-    public void Deserialize(NpcDataTable sdt)
+    public void Deserialize(NpcDataTable ndt)
     {
-        ID = sdt.ID;
-        Name = sdt.Name;
-        Head = sdt.Head;
-        Level = sdt.Level;
-        Hp = sdt.Hp;
+        ID = ndt.ID;
+        Name = ndt.Name;
+        Head = ndt.Head;
+        Level = ndt.Level;
+        Hp = ndt.Hp;
     }
 }

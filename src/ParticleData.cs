@@ -6,9 +6,9 @@ public class ParticleData
     public SmartInt ID { get; set; }
     public string Name { get; set; }
 
-    public void Deserialize(ParticleDataTable sdt)
+    public void Deserialize(ParticleDataTable pdt)
     {
-        ID = sdt.ID;
-        Name = sdt.Name;
+        ID = pdt.ID;
+        Name = pdt.Name;
     }
 }

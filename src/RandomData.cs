@@ -15,16 +15,16 @@ public class RandomData
     /// Every Card and Value column must be non-null and made only of ';'-separated integers; a
     /// blank cell throws.
     /// </summary>
-    public void Deserialize(RandomDataTable sdt)
+    public void Deserialize(RandomDataTable rdt)
     {
-        ID = sdt.ID;
-        string[] Card1Arr = sdt.Card1.Split(';');
-        string[] Card2Arr = sdt.Card2.Split(';');
-        string[] Card3Arr = sdt.Card3.Split(';');
-        string[] Card4Arr = sdt.Card4.Split(';');
-        string[] Card5Arr = sdt.Card5.Split(';');
-        string[] ValueArr = sdt.Value.Split(';');
-        Random = sdt.Random;
+        ID = rdt.ID;
+        string[] Card1Arr = rdt.Card1.Split(';');
+        string[] Card2Arr = rdt.Card2.Split(';');
+        string[] Card3Arr = rdt.Card3.Split(';');
+        string[] Card4Arr = rdt.Card4.Split(';');
+        string[] Card5Arr = rdt.Card5.Split(';');
+        string[] ValueArr = rdt.Value.Split(';');
+        Random = rdt.Random;
         Card1 = setArr(Card1Arr);
         Card2 = setArr(Card2Arr);
         Card3 = setArr(Card3Arr);

@@ -13,13 +13,13 @@ public class RobotData
     /// <summary>
     /// 数据转换
     /// </summary>
-    public void Deserialize(RobotDataTable sdt)
+    public void Deserialize(RobotDataTable rdt)
     {
-        ID = sdt.ID;
-        User = sdt.User;
-        NickName = sdt.NickName;
-        Sex = sdt.Sex;
-        PlayerID = sdt.PlayerID;
-        InitID = sdt.InitID;
+        ID = rdt.ID;
+        User = rdt.User;
+        NickName = rdt.NickName;
+        Sex = rdt.Sex;
+        PlayerID = rdt.PlayerID;
+        InitID = rdt.InitID;
     }
 }

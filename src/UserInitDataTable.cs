@@ -28,14 +28,14 @@ public class UserInitData
     public int Masonry { get; set; }
     public int Magic { get; set; }
     public int Gold { get; set; }
-    public void Deserialize(UserInitDataTable ctbdt)
+    public void Deserialize(UserInitDataTable uidt)
     {
-        ID = ctbdt.ID;
+        ID = uidt.ID;
         // Only the card group needs parsing; the three resource amounts are copied as they stand.
-        CardGroup = LevelData.DeserializeForCards(ctbdt.CardGroup);
-        Masonry = ctbdt.Masonry;
-        Magic = ctbdt.Magic;
-        Gold = ctbdt.Gold;
+        CardGroup = LevelData.DeserializeForCards(uidt.CardGroup);
+        Masonry = uidt.Masonry;
+        Magic = uidt.Magic;
+        Gold = uidt.Gold;
     }
 
 }

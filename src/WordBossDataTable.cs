@@ -53,21 +53,21 @@ public class WordBossData
     /// card group uses the same parser as UserInitData. The kill reward and the three numbered
     /// rewards are each parsed into a separate Exchange list.
     /// </summary>
-    public void Deserialize(WordBossDataTable ctbdt)
+    public void Deserialize(WordBossDataTable wbdt)
     {
-        ID = ctbdt.ID;
-        JoinFee = ctbdt.JoinFee;
-        AgainFee = ctbdt.AgainFee;
-        Description = ctbdt.Description;
-        BeginTime = ctbdt.BeginTime;
-        EndTime = ctbdt.EndTime;
-        CardGroup = LevelData.DeserializeForCards(ctbdt.CardGroup);
-        NpcID = ctbdt.NpcID;
-        ScoreReward = ctbdt.ScoreReward;
-        KillReward = Exchange.Deserialize(ctbdt.KillReward);
-        OneReward = Exchange.Deserialize(ctbdt.OneReward);
-        TwoReward = Exchange.Deserialize(ctbdt.TwoReward);
-        ThreeReward = Exchange.Deserialize(ctbdt.ThreeReward);
+        ID = wbdt.ID;
+        JoinFee = wbdt.JoinFee;
+        AgainFee = wbdt.AgainFee;
+        Description = wbdt.Description;
+        BeginTime = wbdt.BeginTime;
+        EndTime = wbdt.EndTime;
+        CardGroup = LevelData.DeserializeForCards(wbdt.CardGroup);
+        NpcID = wbdt.NpcID;
+        ScoreReward = wbdt.ScoreReward;
+        KillReward = Exchange.Deserialize(wbdt.KillReward);
+        OneReward = Exchange.Deserialize(wbdt.OneReward);
+        TwoReward = Exchange.Deserialize(wbdt.TwoReward);
+        ThreeReward = Exchange.Deserialize(wbdt.ThreeReward);
     }
 
 }
