@@ -78,15 +78,13 @@ public class QianDaoDataManager
     public List<QianDaoData> getMonthItem()
     {
         List<QianDaoData> Items = new List<QianDaoData>();
-        int mouth = System.DateTime.Now.Month;
+        int month = System.DateTime.Now.Month;
         //按天奖励,要从01天开始
-        int monstart = mouth * 100 + 1;
-        int monend = mouth * 100 + 20;
+        int monstart = month * 100 + 1;
+        int monend = month * 100 + 20;
         for (int i = monstart; i <= monend; i++)
         {
-            QianDaoData qq = new QianDaoData();
-            qq = KeyTItemMap[i];
-            Items.Add(qq);
+            Items.Add(KeyTItemMap[i]);
         }
         return Items;
     }
