@@ -131,17 +131,17 @@ public class LevelData
     /// </summary>
     public List<int> DeserializeForCard(string card)
     {
-        List<int> _ss = new List<int>();
+        List<int> cards = new List<int>();
         if (string.IsNullOrEmpty(card))
         {
-            return _ss;
+            return cards;
         }
         string[] ss = card.Split(';');
         foreach (string str in ss)
         {
-            _ss.Add(int.Parse(str));
+            cards.Add(int.Parse(str));
         }
-        return _ss;
+        return cards;
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ public class LevelData
     /// </summary>
     public static List<LevelPropsReward> DeserializeForProps(string props)
     {
-        List<LevelPropsReward> _lpr = new List<LevelPropsReward>();
+        List<LevelPropsReward> rewards = new List<LevelPropsReward>();
         if (!string.IsNullOrEmpty(props))
         {
             string[] ss = props.Split(';');
@@ -165,24 +165,24 @@ public class LevelData
                 {
                     lpr.Precent = int.Parse(lprs[2]);
                 }
-                _lpr.Add(lpr);
+                rewards.Add(lpr);
             }
         }
-        return _lpr;
+        return rewards;
     }
 	
 	public static List<int> DeserializeForCards(string cardstr)
     {
-        List<int> _ss = new List<int>();
+        List<int> cards = new List<int>();
         if (!string.IsNullOrEmpty(cardstr))
         {
             string[] ss = cardstr.Split(';');
             foreach (string str in ss)
             {
-                _ss.Add(int.Parse(str));
+                cards.Add(int.Parse(str));
             }
         }
-        return _ss;
+        return cards;
     }
 }
 
