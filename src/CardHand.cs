@@ -76,7 +76,7 @@ public class CardHand : CardShow {
                 {
                     // Controller buffer 42 with values 1, 2 and 3 blocks summon, magic and trap
                     // respectively; when blocked or while combat runs, only the info view opens.
-                    if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Summon) == false)
+                    if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Summon) == false)
                     {
                         if (Window<CombatWnd>.instance.CombatIng == false)
                         {
@@ -99,7 +99,7 @@ public class CardHand : CardShow {
             }
             else if (cardData.Type == Global.CardMagicType)
             {
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Magic) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Magic) == false)
                 {
                     if (Window<CombatWnd>.instance.CombatIng == false)
                     {
@@ -117,7 +117,7 @@ public class CardHand : CardShow {
             }
             else if (cardData.Type == Global.CardTrapType)
             {
-                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Trap) == false)
+                if (Window<CombatWnd>.instance.CurController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Trap) == false)
                 {
                     if (Window<CombatWnd>.instance.CombatIng == false)
                     {

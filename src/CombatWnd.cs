@@ -313,7 +313,7 @@ public class CombatWnd : Window<CombatWnd>
 
         yield return StartCoroutine(IntoDrawLink(cards));
 
-        if (CombatManager.instance.combatType == CombatType.VERSACOMBAT)
+        if (CombatManager.instance.combatType == CombatType.NORMAL)
         {
             if (!Self || Auto)
             {
@@ -396,7 +396,7 @@ public class CombatWnd : Window<CombatWnd>
     IEnumerator RoundOver()
     {
         Debug.Log("RoundOver");
-        if (CombatManager.instance.combatType == CombatType.VERSACOMBAT)
+        if (CombatManager.instance.combatType == CombatType.NORMAL)
         {
             // The server checks the round's recorded actions and returns either a reward, which
             // ends the match, or the cards for the next draw.
@@ -548,7 +548,7 @@ public class CombatWnd : Window<CombatWnd>
         {
             HandController currentController = GetController(Self);
 
-            if (currentController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Summon))
+            if (currentController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Summon))
             {
                 yield break;
             }
@@ -666,7 +666,7 @@ public class CombatWnd : Window<CombatWnd>
         {
             HandController currentController = GetController(Self);
 
-            if (currentController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Trap))
+            if (currentController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Trap))
             {
                 yield break;
             }
@@ -691,7 +691,7 @@ public class CombatWnd : Window<CombatWnd>
 
             HandController currentController = GetController(Self);
 
-            if (currentController.ExistsBuffer((int)ActionID.CantUseBuffer, (int)CantUseType.Magic))
+            if (currentController.ExistsBuffer((int)ActionID.WuFaShiYong, (int)CantUseType.Magic))
             {
                 yield break;
             }
@@ -1017,7 +1017,7 @@ public class CombatWnd : Window<CombatWnd>
         }
         yield return new WaitForSeconds(0.5f);
 
-        if (CombatManager.instance.combatType == CombatType.VERSACOMBAT)
+        if (CombatManager.instance.combatType == CombatType.NORMAL)
             StartCoroutine(RoundOver());
         else if (CombatManager.instance.combatType == CombatType.PVP)
         {
@@ -1040,7 +1040,7 @@ public class CombatWnd : Window<CombatWnd>
         Card found = null;
         SmartInt sideTarget = target;
         // Codes below Global.SelfPlayer are shifted by Global.SelfPlayerOffset so that both sides'
-        // codes fall on the same Target.*Self cases; the controller argument already decides which
+        // codes fall on the same Target.Our* cases; the controller argument already decides which
         // side is searched.
         if (sideTarget < Global.SelfPlayer)
         {
@@ -1048,19 +1048,19 @@ public class CombatWnd : Window<CombatWnd>
         }
         switch ((int)sideTarget)
         {
-            case (int)Target.GroupSelf:
+            case (int)Target.OurCardGroup:
                 found = controller.cardGroupPoint.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
-            case (int)Target.HandCardSelf:
+            case (int)Target.OurHand:
                 found = controller.CardHandList.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
-            case (int)Target.CombatCardSelf:
+            case (int)Target.OurCombat:
                 found = controller.AllCardCombat.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             case (int)Target.OurCemetery:
                 found = controller.cemetery.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
-            case (int)Target.TrapArea:
+            case (int)Target.OurTrap:
                 found = controller.trap.Cards.Find((obj) => { return obj.cardDto.s == sn; });
                 break;
             default:
@@ -1317,19 +1317,19 @@ public class CombatWnd : Window<CombatWnd>
             {
                 HandController control = GetController(our);
                 bool canXiXue = false;
-                // SafeBuffer flips the sign only for magic damage; the branches are exclusive, so
+                // XiaoGuoFanZhuan flips the sign only for magic damage; the branches are exclusive, so
                 // only the first buffer that matches applies.
-                if (control.ExistsBuffer((int)ActionID.SafeBuffer) && card != null && card.cardData.Type == Global.CardMagicType)
+                if (control.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan) && card != null && card.cardData.Type == Global.CardMagicType)
                 {
                     life = 0 - life;
                 }
-                else if (control.ExistsBuffer((int)ActionID.ReverseBuffer))
+                else if (control.ExistsBuffer((int)ActionID.ShangHaiFanTan))
                 {
                     our = !our;
                 }
-                else if (control.ExistsBuffer((int)ActionID.BecomeBuffer))
+                else if (control.ExistsBuffer((int)ActionID.ShangHaiGongXiang))
                 {
-                    // BecomeBuffer applies the same change to the other player as well. It is
+                    // ShangHaiGongXiang applies the same change to the other player as well. It is
                     // started without waiting, and checkBuffer=false stops it from looping back
                     // here.
                     StartCoroutine(OnChangeLife(card, life, !our, false));
@@ -1436,9 +1436,9 @@ public class CombatWnd : Window<CombatWnd>
             SmartInt val = (card.Atk + atk < 0) ? -card.Atk : atk;
 
             HandController control = GetControllerByTarget((int)card.MyTarget);
-            // SafeBuffer on the card owner's side reverses the change, so a debuff becomes a buff
+            // XiaoGuoFanZhuan on the card owner's side reverses the change, so a debuff becomes a buff
             // of the same size.
-            if (control.ExistsBuffer((int)ActionID.SafeBuffer))
+            if (control.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan))
             {
                 val = 0 - val;
             }
@@ -1508,7 +1508,7 @@ public class CombatWnd : Window<CombatWnd>
             SmartInt val = (card.Def + def < 0) ? -card.Def : def;
 
             HandController control = GetControllerByTarget((int)card.MyTarget);
-            if (control.ExistsBuffer((int)ActionID.SafeBuffer))
+            if (control.ExistsBuffer((int)ActionID.XiaoGuoFanZhuan))
             {
                 val = 0 - val;
             }
@@ -1690,12 +1690,12 @@ public class CombatWnd : Window<CombatWnd>
         for (int i = 0; i < controller.buffers.Count; i++)
         {
             var buffer = controller.buffers[i];
-            if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Attack)
+            if ((int)buffer.ID == (int)ActionID.WuFaShiYong && (int)buffer.ToValue == (int)CantUseType.Attack)
             {
                 noattack = true;
                 nodef = false;
             }
-            else if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Def)
+            else if ((int)buffer.ID == (int)ActionID.WuFaShiYong && (int)buffer.ToValue == (int)CantUseType.Def)
             {
                 noattack = false;
                 nodef = true;
@@ -2348,12 +2348,12 @@ public class CombatWnd : Window<CombatWnd>
         {
             var buffer = controller.buffers[i];
 
-            if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Attack)
+            if ((int)buffer.ID == (int)ActionID.WuFaShiYong && (int)buffer.ToValue == (int)CantUseType.Attack)
             {
                 noattack = true;
                 nodef = false;
             }
-            else if ((int)buffer.ID == (int)ActionID.CantUseBuffer && (int)buffer.ToValue == (int)CantUseType.Def)
+            else if ((int)buffer.ID == (int)ActionID.WuFaShiYong && (int)buffer.ToValue == (int)CantUseType.Def)
             {
                 noattack = false;
                 nodef = true;
@@ -3094,7 +3094,7 @@ public class CombatWnd : Window<CombatWnd>
                 if (vs.Count >= 5)
                 {
                     // Target 15 in vs[4] hits the card user; any other value hits the opponent.
-                    who = (int)vs[4] == (int)Target.OurPlayer ? self : !self;
+                    who = (int)vs[4] == (int)Target.OurLife ? self : !self;
                 }
                 Debug.Log("target : " + who);
 
@@ -3421,7 +3421,7 @@ public class CombatWnd : Window<CombatWnd>
                     {
                         yield return StartCoroutine(OnCantUse(card, (SmartInt)(Round + card.cardData.LastRound) > 0 ? (SmartInt)(Round + card.cardData.LastRound) : 1, vs[1], !self));
                     }
-                    else if ((int)vs[4] == (int)Target.OurPlayer)
+                    else if ((int)vs[4] == (int)Target.OurLife)
                     {
                         yield return StartCoroutine(OnCantUse(card, (SmartInt)(Round + card.cardData.LastRound) > 0 ? (SmartInt)(Round + card.cardData.LastRound) : 1, vs[1], self));
                     }
@@ -3443,7 +3443,7 @@ public class CombatWnd : Window<CombatWnd>
             case Global.Action_CannalBufferByPlayer:
                 {
                     SmartInt playerTarget = vs[4];
-                    if ((int)playerTarget == (int)Target.OurPlayer)
+                    if ((int)playerTarget == (int)Target.OurLife)
                     {
                         yield return StartCoroutine(OnCannalBufferByPlayer(card, vs[1], self));
                     }
@@ -4014,14 +4014,14 @@ public class CombatWnd : Window<CombatWnd>
 
         switch ((int)target)
         {
-            case (int)Target.EnemyGroup:
+            case (int)Target.EnemyCardGroup:
                 foreach (Card item in GetController(!our).cardGroupPoint.Cards)
                 {
                     result.cards1.Add(item);
                 }
                 break;
 
-            case (int)Target.OurGroup:
+            case (int)Target.OurCardGroup:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
                     result.cards1.Add(item);
@@ -4108,7 +4108,7 @@ public class CombatWnd : Window<CombatWnd>
                 }
                 break;
 
-            case (int)Target.DoubleGroupIn:
+            case (int)Target.DoubleCardGroup:
                 foreach (Card item in GetController(our).cardGroupPoint.Cards)
                 {
                     result.cards1.Add(item);
@@ -4118,7 +4118,7 @@ public class CombatWnd : Window<CombatWnd>
                     result.cards2.Add(item);
                 }
                 break;
-            case (int)Target.DoubleHandIn:
+            case (int)Target.DoubleCardHand:
                 foreach (CardHand item in GetController(our).CardHandList)
                 {
                     result.cards1.Add(item);
@@ -4128,7 +4128,7 @@ public class CombatWnd : Window<CombatWnd>
                     result.cards2.Add(item);
                 }
                 break;
-            case (int)Target.DoubleCombatIn:
+            case (int)Target.DoubleCardCombat:
                 foreach (CardCombat item in GetController(our).AllCardCombat)
                 {
                     result.cards1.Add(item);
@@ -4149,8 +4149,8 @@ public class CombatWnd : Window<CombatWnd>
                 }
                 break;
 
-            case (int)Target.ThisCard:
-                // ThisCard returns before the removal step below, so the card itself stays
+            case (int)Target.Self:
+                // Self returns before the removal step below, so the card itself stays
                 // selectable; every other area excludes the card using the effect. Unknown codes
                 // return empty lists.
                 result.cards1.Add(exceptCard);

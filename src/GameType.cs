@@ -34,9 +34,6 @@ public enum CombatType
     NORMAL,
     PVP,
     Play,
-
-    // The name CombatWnd uses for a normal (server-checked) fight.
-    VERSACOMBAT = NORMAL,
 }
 
 public enum ECompareType
@@ -360,22 +357,6 @@ public enum Target
 	
     Self = 31,
 
-    // Names the combat code uses for the values above. The *Self codes and DetailSelf are the
-    // local side's (our) codes; OurPlayer is the player's life; the *In codes give both sides'
-    // cards in two lists; ThisCard is the card using the effect.
-    GroupSelf = 11,
-    HandCardSelf = 12,
-    CombatCardSelf = 13,
-    TrapArea = 17,
-    DetailSelf = 11,
-    EnemyGroup = 1,
-    OurGroup = 11,
-    OurPlayer = 15,
-    DoubleGroupIn = 21,
-    DoubleHandIn = 22,
-    DoubleCombatIn = 23,
-    ThisCard = 31,
-
     // The attacking (our) and attacked (enemy) card of the current fight, 10 apart like the areas.
     LookEnemyCard = 8,
     LookOurCard = 18,
@@ -438,12 +419,6 @@ public enum ActionID
 	
     CannalBufferByCard =45,
     CannalBufferByPlayer=46,
-
-    // Player buffer IDs are the codes of the actions that set them.
-    SafeBuffer = XiaoGuoFanZhuan,
-    ReverseBuffer = ShangHaiFanTan,
-    BecomeBuffer = ShangHaiGongXiang,
-    CantUseBuffer = WuFaShiYong,
 	
     ParticleShow = 997,
     DrawCards = 998,
@@ -456,7 +431,7 @@ public enum ActionID
 public static class CardType
 {
     // Plain int constants: the card table's Type is an int and the views compare it with these
-    // directly (Type <= CardType.MONSTER_XUANXIANG).
+    // directly (Type <= CardType.MonsterCard).
     public const int
     King = 1,
     Savage = 2,
@@ -469,29 +444,7 @@ public static class CardType
     MagicCard = 21,
     TrapCard = 31,
 
-    NengliangCard = 41,
-
-    // The views' names for the category bounds: a Type up to 11 is a monster, up to 21 magic,
-    // anything higher a trap.
-    MonsterEarthTAG11 = 11,
-    Type_SpecialCard = 11,
-    MONSTER_XUANXIANG = 11,
-    SpriteY = 11,
-    MagicTAG21 = 21,
-    Type_MagicCard = 21,
-    MAGIC_XUANXIANG = 21,
-    Juxianshu = 21,
-
-    // Card selector filters: Spell keeps every monster (Type up to 11), Building the magic cards,
-    // Trap the traps; the five races are the monster Types 1 to 5 in the selector's order.
-    Spell = 11,
-    Building = 21,
-    Trap = 31,
-    Barbarian = 1,
-    Archer = 2,
-    Giant = 3,
-    Magician = 4,
-    Mountaineer = 5;
+    NengliangCard = 41;
 }
 public enum GameLink
 {
