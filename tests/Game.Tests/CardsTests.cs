@@ -96,6 +96,17 @@ public class CardsTests
             s.Run("click CardGroupWnd/" + panel + "/grid/" + cell + "/sprite_selected");
     }
 
+    /// <summary>Level 1-3's chest list, opened from the hub through the map and the level window.</summary>
+    static void OpenLevelChest(Session s)
+    {
+        s.Run("click MainWnd/Level_DragPanel/Grid/1");
+        Assert.True(s.WaitFor(() => Shown<MapWnd>()));
+        s.Run("click MapWnd/levels/button_level3");
+        Assert.True(s.WaitFor(() => Shown<LevelInfoWnd>()));
+        s.Run("click LevelInfoWnd OnClickBaoXiang");
+        Assert.True(s.WaitFor(() => Shown<CardListShowWnd>()));
+    }
+
     /// <summary>Wins level 1-3 (one round, as the reply says) and goes back to the hub.</summary>
     static void WinLevelFight(Session s)
     {
@@ -535,12 +546,7 @@ public class CardsTests
     {
         using (Session s = Main())
         {
-            s.Run("click MainWnd/Level_DragPanel/Grid/1");
-            Assert.True(s.WaitFor(() => Shown<MapWnd>()));
-            s.Run("click MapWnd/levels/button_level3");
-            Assert.True(s.WaitFor(() => Shown<LevelInfoWnd>()));
-            s.Run("click LevelInfoWnd OnClickBaoXiang");
-            Assert.True(s.WaitFor(() => Shown<CardListShowWnd>()));
+            OpenLevelChest(s);
             Assert.Equal("1007", Ids(s, "CardListShowWnd/grid"));
 
             s.Run("click CardListShowWnd/grid/1007");
@@ -563,12 +569,7 @@ public class CardsTests
         {
             // Level 1-3's chest lists a card the card table lacks before its Flame Dragon.
             LevelDataManager.Instance.GetNewItem(103).CompleteReward.Insert(0, new Exchange { I = 4242, N = 1 });
-            s.Run("click MainWnd/Level_DragPanel/Grid/1");
-            Assert.True(s.WaitFor(() => Shown<MapWnd>()));
-            s.Run("click MapWnd/levels/button_level3");
-            Assert.True(s.WaitFor(() => Shown<LevelInfoWnd>()));
-            s.Run("click LevelInfoWnd OnClickBaoXiang");
-            Assert.True(s.WaitFor(() => Shown<CardListShowWnd>()));
+            OpenLevelChest(s);
             Assert.Equal("1007", Ids(s, "CardListShowWnd/grid"));
             Assert.False(Window<DataLoadingWnd>.instance.gameObject.activeSelf);
         }
